@@ -5,8 +5,6 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using PrimitiveAI;
-using ProjectStarlight;
 using SpriteFontPlus;
 using Steamworks;
 using Microsoft.Xna.Framework.Audio;

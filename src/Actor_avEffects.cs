@@ -254,7 +254,7 @@ namespace Tactics
 			// Refresh runs even when the actor is incapacitated and nothing was added.
 			refreshAV(actorValue, true, true);
 		}
-		public void applyAVEffect(string sourceName,string actorValue, float magnitude, float duration, bool bypassReactions = true)
+		public void applyAVEffect(string sourceName,string actorValue, float magnitude, float duration = -1, bool bypassReactions = true)
 		{
 			if (bypassReactions)
 			{
@@ -274,7 +274,7 @@ namespace Tactics
                 applyAVEffect(aa.calculateActorValueEffect(null,this,0,ref f));
 			}
 		}
-		public void applyAVEffect(string actorValue, float magnitude, float duration)
+		public void applyAVEffect(string actorValue, float magnitude, float duration = -2)
 		{
 			applyAVEffect("",actorValue, magnitude, duration);
 		}

@@ -2624,9 +2624,9 @@ namespace Tactics
                             {
                                 Game1.debug_drawString("d", distance);
                                 Game1.debug_drawString("tileScreenOffset", tileScreenOffset);
-                                Game1.debug_drawWorldPoint(targetVector, scale: .0001f);
-                                Game1.debug_drawWorldPoint(playerPos, scale: .0001f);
-                                Game1.debug_drawWorldPoint(playerPos2, scale: .0001f);
+                                Game1.debug_drawWorldPoint(targetVector, timer: .0001f);
+                                Game1.debug_drawWorldPoint(playerPos, timer: .0001f);
+                                Game1.debug_drawWorldPoint(playerPos2, timer: .0001f);
                             }
 
                             if (distance < (.52f))

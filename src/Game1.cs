@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using System;
 using Krypton;
-using Krypton.FarseerPhysics.Collision;
 using System.Text.RegularExpressions;
 using Steamworks;
 using Tactics.UI;
@@ -19,7 +18,7 @@ namespace Tactics
     /// Main game class. Most state is static so other managers can reach it without holding the
     /// instance.
     /// </summary>
-    public class Game1 : Game
+    public partial class Game1 : Game
     {
         public enum GameMode { Menu, Game, Loading, Quitting, Splash };
         public static GraphicsDeviceManager graphics;
@@ -656,6 +655,7 @@ namespace Tactics
             if (!DataManager.loadTextFile(Data.filepath_Ini + "config.ini")) DataManager.loadTextFile((Content.RootDirectory) + "/default.config.ini"); 
             if (!DataManager.loadTextFile(Data.filepath_Ini + "keybinds.ini")) DataManager.loadTextFile((Content.RootDirectory) + "/default.keybinds.ini");
             DataManager.loadTextFile("consoleCommands.txt");
+            InputManager.I.setup_onLoadGame();
             camera.scale = 3f;
 
             worldTint = Color.White;
@@ -1956,7 +1956,7 @@ namespace Tactics
         /// Like a zone load, but loads a whole save. The confirmation call with mostly empty
         /// arguments is part of starting the load.
         /// </summary>
-        public static void beginLoadingNewSave(string saveName, bool systemSave)
+        public static void beginLoadingNewSave(string saveName, bool systemSave = false)
         {
             currentGameMode = GameMode.Loading;
             InputManager.I.loading = true;
@@ -1978,6 +1978,7 @@ namespace Tactics
             if (loading_newSave)
             {
                 DataManager.loadGame(loading_nameToLoad, loading_systemSave);
+                InputManager.I.setup_onLoadGame();
                 loading_showIcon = true;
             }
             else ZoneManager.I.loadNewZone(loading_nameToLoad, loading_newPlayerTC);

@@ -1687,7 +1687,7 @@ namespace Tactics
             if (canAutosave)
                 if (isSavingAllowedByHardcoreMode(zoneName))
                 {
-                    Game1.addTexture("screenshot", Game1.getScreenshot(Game1.camera.position, centerX:Game1.screenRectangle.Width/2, centerY: Game1.screenRectangle.Height / 2, drawMe:true));
+                    Game1.addTexture("screenshot", Game1.getScreenshot(Game1.camera.position));
                     Tasker.addTask(new Task("save", "", "", 0, -1, -1, false, false, delay - 0.01f));
                 }
 

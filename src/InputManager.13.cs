@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Tactics.UI;
-using TacticsUtility;
 using Steamworks;
 
 namespace Tactics {

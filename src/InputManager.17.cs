@@ -376,7 +376,7 @@ namespace Tactics
 				for (int c = 0; c < maxCrewCapacityPerShip; c++)
 				{
 					//crew portraits
-					MovableUI n = new Tactics.UI.UIActorContent ("b" + r.ToString () + "_c" + c.ToString (),//name
+					UIPart n = new Tactics.UI.UIActorContent ("b" + r.ToString () + "_c" + c.ToString (),//name
 						"", //actorID	
 						"portrait_crew", //text
 						new Vector2 (200 + ( (24 + 10) * c), 8), //position
@@ -394,7 +394,7 @@ namespace Tactics
 					fleetGrid.addUIPart (n, -1);
 					n.buttonCursor_prioritizeOneDirectionMovementY = true; 
 					n.blockButtonCursorWhileHoldingItem = true; 
-					MovableUI hpbar;
+					UIPart hpbar;
 					hpbar = new Tactics.UI.UIActorContent ("b" + r.ToString () + "_c" + c.ToString () + "_HP",//name
 						"", //actorID	
 						"HPBarNums", //text
@@ -415,7 +415,7 @@ namespace Tactics
 					// crew member is placed in the slot.
 					hpbar.visible = false;
 					fleetGrid.addUIPart (hpbar, -1);
-					MovableUI mpbar;
+					UIPart mpbar;
 					mpbar = new Tactics.UI.UIActorContent ("b" + r.ToString () + "_c" + c.ToString () + "_MP",//name
 						"", //actorID	
 						"MPBarNums", //text
@@ -431,7 +431,7 @@ namespace Tactics
 					mpbar.outlineThickness = 1;
 					mpbar.visible = false;
 					fleetGrid.addUIPart (mpbar, -1);
-					MovableUI xbar;
+					UIPart xbar;
 					xbar = new Tactics.UI.UIActorContent ("b" + r.ToString () + "_c" + c.ToString () + "_XP",//name
 						"", //actorID	
 						"XPBar", //text

@@ -7,7 +7,7 @@ using Tactics.UI;
 
 namespace Tactics {
 	public sealed partial class InputManager {
-		public void Draw(float depth) {
+		public void Draw(float depth = 0.00001f) {
 			#region buttonCursor
             Vector2 buttonCursor_pos = buttonCursorAt;
 			// The visual offset of the focused button shifts where carried items and units are

@@ -373,6 +373,7 @@ namespace Tactics
                 // Char creation fixes the camera on a set spot and starts the creation song.
                 // Quickslots and char stats are hidden through the properties, unlike build mode.
                 case gameMode.chargen:
+                    enter_chargen();
                     quickslotWindow.visible = false;
                     hideQuickslots = true;
                     hideCharstats = true;

@@ -8,30 +8,12 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using Rectangle = Microsoft.Xna.Framework.Rectangle;
-using KeyboardLayout;
-using PerformanceMode = Tactics.Zone.PerformanceMode;
 
-using Screen = Tactics.UI.Screen;
-using Window = Tactics.UI.Window;
 using UIPart = Tactics.UI.UIPart;
-using UIGroup = Tactics.UI.UIGroup;
-using UIGrid = Tactics.UI.UIGrid;
 using UIActorContent = Tactics.UI.UIActorContent;
-using UISkillset = Tactics.UI.UISkillset;
 using UIButton = Tactics.UI.Button;
-using UIParticle = Tactics.UI.UIParticle;
-using UICheckbox = Tactics.UI.UICheckbox;
-using UIInputBox = Tactics.UI.UIInputBox;
-using UILabel = Tactics.UI.UILabel;
-using UIImage = Tactics.UI.UIImage;
-using UISlot = Tactics.UI.UISlot;
-using Dialogue = Tactics.UI.Dialogue;
-using TacticsText = Tactics.UI.TacticsText;
-using DescriptionModes = Tactics.UI.DescriptionModes;
 using UIManager = Tactics.UI.UIManager;
 
-using SpriteList = System.Collections.Generic.List<TacticsAssets.Sprite>;
 
 namespace Tactics
 {

@@ -429,7 +429,7 @@ namespace Tactics
                         // Without an fReq, a stat is always allowed. With an fReq, the stat needs
                         // a positive result for the current rank count.
                         if (Data.avs[relevantStat].fReq != null)
-                            flag1 = (double) Data.avs[relevantStat].fReq.calculate((IfuActor) actor, (IfuActor) actor, (float) num5, false, 0.0f, (IfuActor) null, (IfuActor) null, false) > 0.0;
+                            flag1 = (double) Data.avs[relevantStat].fReq.calculate(actor, actor, (float) num5, false, 0.0f, null, null, false) > 0.0;
                         uiPart.uiPartsDict["rankCost"].textColor = Color.White;
                         uiPart.uiPartsDict["rankCost"].color = Color.Black;
                         // Costs from 1 to 5 show as that many stars. Any other cost keeps the "*N"
@@ -547,7 +547,7 @@ namespace Tactics
                     this.classWindow.uiPartsDict[classID].interactive = false;
                     // A class is revealed when it is known, in build mode, or when its requirement
                     // is met. It only becomes clickable if the actor can also use it.
-                    if (Game1.currentGameState.knownClasses.Contains(classID) || this.currentMode == InputManager.gameMode.build || (double)Data.actorClasses[classID].fReq.calculate((IfuActor)actor, (IfuActor)actor, 0.0f, false, 0.0f, (IfuActor)null, (IfuActor)null, false) > 0.0)
+                    if (Game1.currentGameState.knownClasses.Contains(classID) || this.currentMode == InputManager.gameMode.build || (double)Data.actorClasses[classID].fReq.calculate(actor, actor, 0.0f, false, 0.0f, null, null, false) > 0.0)
                     {
                         flag1 = true;
                         icon = aClass.icon;
@@ -590,7 +590,7 @@ namespace Tactics
                     // when its requirement formula fails for the actor.
                     if (icon == "classIcon_locked" || aClass.meetStatsReq(actor))
                     {
-                        if ((double)aClass.fReq.calculate((IfuActor)actor, (IfuActor)null, 0.0f, false, 0.0f, (IfuActor)null, (IfuActor)null, false) <= 0.0)
+                        if ((double)aClass.fReq.calculate(actor, null, 0.0f, false, 0.0f, null, null, false) <= 0.0)
                         {
                             if (Data.actorClasses[classID].hideWhenLocked)
                                 this.classWindow.uiPartsDict[classID].visible = false;

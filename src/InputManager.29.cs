@@ -295,6 +295,7 @@ namespace Tactics
         /// </summary>
         public void setup_onLoadGame()
         {
+            setupUI();
             refreshUIKeybindingInfo();
 
             // A short input block keeps the press that loaded the game from also acting in the

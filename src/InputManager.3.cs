@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace Tactics
 {
-    public sealed class InputManager
+    public sealed partial class InputManager
     {
         public static InputManager I { get; } = new InputManager();
 

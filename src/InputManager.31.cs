@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using KopiLua;
 using Tactics.UI;
 using Steamworks;
 

@@ -15,7 +15,7 @@ namespace Tactics
         public void setEscMenuVisibility(
             bool visible,
             bool leftInfoVisible,
-            bool rightInfoVisible,
+            bool rightInfoVisible = false,
             bool alsoAffectBG = true
         )
         {
@@ -348,7 +348,7 @@ namespace Tactics
             mainMenu.visible = visible;
         }
 
-        public bool getMainMenuVisible(bool hideIfOtherMenuVisible)
+        public bool getMainMenuVisible(bool hideIfOtherMenuVisible = false)
         {
             // Callers can ask whether the main menu is actually in front: any open options, save
             // or mods window counts as covering it.

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using System.Linq;
 using Steamworks;
-using ProjectStarlight.API.SteamPublishing;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.IO.Compression;
-using ProjectStarlight.API.ModInterfaces;
 using Tactics.UI;
 
 namespace Tactics
@@ -657,7 +655,7 @@ namespace Tactics
 			{
 				lastPlayerMovementInput = Vector2.Zero;
 				returnToExamineModeAfterClosingJournal = false;
-				if (!journalWindow.visible) refreshJournal(openWindow: true);
+				if (!journalWindow.visible) refreshJournal(makeVisible: true);
 				else handleUIPartInput("closeWindow_journal_lm");
 			}
 			#endregion

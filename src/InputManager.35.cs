@@ -2,15 +2,9 @@ using Microsoft.Xna.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Tactics.ActorType;
-using static Tactics.ActorStatus;
-using static Tactics.ItemEnums;
 using Steamworks;
 using static Tactics.InputManager;
 using static Tactics.UI.UIManager;
-using static Tactics.AbilityAction;
-using static Tactics.ZoneManager;
-using static Tactics.SoundManager;
 using Tactics.UI;
 
 namespace Tactics
@@ -486,7 +480,7 @@ namespace Tactics
                         if (!ZoneManager.I.cutsceneMode && delay_preventInteraction <= 0 && !interaction_paused)
                         {
                             //camera controls
-                            if (!keyboard_cameraControls(elapsedTime))
+                            if (!keyboard_cameraControls(elapsedTime, Globals.cameraSpeed_combat, Globals.cameraSpeed_combat))
                                 if (!using_additionalCameraRangePassive || !playerCanAct || ZoneManager.I.NPCTurn_nonCombat || playerActor.movement != Vector2.Zero || playerActor.movementInputs!=Vector2.Zero)
                                     Game1.camera.pointCameraAt(playerActor.ID, true);
                         }

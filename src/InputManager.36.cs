@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Tactics.UI;
-using Tactics.UI.Menu;
 using Tactics.Dialog;
 
 namespace Tactics

@@ -7,10 +7,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
-using TactileInterchange;
 using System.Collections;
 using System.Security.Cryptography;
-using PSSFile;
 using Tactics.UI;
 
 #if WINDOWS

@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using ProjectStarlight.Interchange;
-using Tactics.Interchange;
 using System.IO.Compression;
 
 namespace Tactics {
@@ -198,7 +196,7 @@ namespace Tactics {
 							if (!heldItems.getItem().hasSpecialProperty(ItemType.specialProperty.canBeDroppedInOverworld)) {
 								if (heldItems.items[1] == null)
 									if (ControlsManager.I.commandPressed[inputKey])
-										askForConfirmation("Destroy " + heldItems.getItem().getNameString(true) + "?", confirmed: "confirm_destroyHeldItem", height: 900);
+										askForConfirmation("Destroy " + heldItems.getItem().getNameString(true) + "?", action: "confirm_destroyHeldItem", maxInputWidth: 900);
 								return false;
 							}
 				}
@@ -215,7 +213,7 @@ namespace Tactics {
 				if (!boxThisUpdate || examineMode) {
 					highlightAnItem(null);
 					if (itemUnderCursor.hasSpecialProperty(ItemType.specialProperty.cannotBePickedUp) || Data.itemTypes[itemUnderCursor.ID].weight > other_maxItemCarryWeight) {
-						if (checkIfCanReachTileCoordInCurrentMode(tcOrigin, tc, interactive: true)) {
+						if (checkIfCanReachTileCoordInCurrentMode(tcOrigin, tc, showMessages: true)) {
 
 							if (itemUnderCursor.isInteractive()) {
 								Game1.setCursor("handPoint", 0);
@@ -228,7 +226,7 @@ namespace Tactics {
 						}
 					}
 					else {
-						if (checkIfCanReachTileCoordInCurrentMode(tcOrigin, tc, interactive: true))
+						if (checkIfCanReachTileCoordInCurrentMode(tcOrigin, tc, showMessages: true))
 							Game1.setCursor("handOpen", 0);
 						var highlightedAnItem_valid = true;
 						highlightAnItem(itemUnderCursor, tc);
@@ -289,8 +287,8 @@ namespace Tactics {
 								if (!heldItem.hasSpecialProperty(ItemType.specialProperty.enhanceSlots_0)) {
 									var enhanceUI = true;
 									if (Globals.steamAPIInit)
-										I.handleUIPartInput("triggerEffect", "trySetAchievement", customValue: "ITEM_AUGMENT");
-									openContainerUI(heldItem.container, spawnPosition_centerTile: tc);
+										I.handleUIPartInput("triggerEffect", "trySetAchievement", value: "ITEM_AUGMENT");
+									openContainerUI(heldItem.container, "", tc, null);
 								}
 						}
 						else {
@@ -355,7 +353,7 @@ namespace Tactics {
 								else if (itemUnderCursor.hasSpecialProperty(ItemType.specialProperty.container_drawRandomItem) && currentMode != gameMode.build)
 									heldItems.addItem(itemUnderCursor.container.removeRandomItem());
 								else
-									openContainerUI(itemUnderCursor.container, spawnPosition_centerTile: tc, destroyWhenOutOfRange_KeepThisMuchOfBottomRow: true);
+									openContainerUI(itemUnderCursor.container, "", tc, null);
 
 
 								foreach (var trigger in ZoneManager.I.z.triggers)

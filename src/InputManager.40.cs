@@ -4,11 +4,8 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using KopiLua;
 
 using Tactics.UI;
-using Tactics.Base;
-using Tactics.Collections;
 
 namespace Tactics
 {
@@ -435,7 +432,7 @@ namespace Tactics
                                         else
                                         {
                                             if (clickedActor.isControllable()) reassign_classWindow(clickedActorID, clickedActor.actorClass, true);//open class wind
-                                            else openContainerUI(clickedActor.inventory, clickedActorID);//open inv
+                                            else openContainerUI(clickedActor.inventory, clickedActorID, clickedTileCoord, null, true, true);//open inv
                                             UIManager.I.cancelTimer("changePlayerActor");
                                         }
                                     }
@@ -490,7 +487,7 @@ namespace Tactics
         }
         #endregion
 
-        public void changePlayerActor(string newPlayerActorID, bool pushCurrentActorToBack, bool bringSubsequentActorsToFront, bool pushLeadingActorsToBack, bool playFX = true, bool changeEvenIfLeaderIsBusy = false)
+        public void changePlayerActor(string newPlayerActorID, bool pushCurrentActorToBack, bool bringSubsequentActorsToFront = false, bool pushLeadingActorsToBack = true, bool playFX = true, bool changeEvenIfLeaderIsBusy = false)
         {
             if (hideCharstats) return;
             playerActorMoveInputsBuffer = Vector2.Zero;

@@ -6,18 +6,10 @@ using Microsoft.Xna.Framework.Audio;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using static Tactics.Data;
-using static Tactics.ZoneManager;
-using static Tactics.AreaOfEffect;
 using static Tactics.Camera;
-using static Tactics.ControlsManager;
 using static Tactics.Element;
-using static Tactics.ReactionManager;
-using static Tactics.LoggerStuff;
-using static Tactics.PuppetMaster;
 using static Tactics.Game1;
-using static Tactics.Programs;
 using static Tactics.UI.UIManager;
-using static Tactics.UI.MessageWindow;
 using Tactics.UI;
 
 namespace Tactics
@@ -292,7 +284,7 @@ namespace Tactics
 								}
 							}
 
-							Actor actorBumped = ZoneManager.I.getActorAt(tileBumped, actorIsNotDead: true);
+							Actor actorBumped = ZoneManager.I.getActorAt(tileBumped, prioritizeNonIncapped: true);
 
 							// Haul actors around
 							if (actorBumped != null) if (!actorBumped.incapacitated && actorBumped.ID != playerActor.mountedOn)
@@ -300,7 +292,7 @@ namespace Tactics
 										ZoneManager.I.pushActor(actorBumped, tileBumped - playerActor.positionTC, false, true);
 						}
 
-						Actor actorBumped2 = ZoneManager.I.getActorAt(tileBumped, actorIsNotDead: true);
+						Actor actorBumped2 = ZoneManager.I.getActorAt(tileBumped, prioritizeNonIncapped: true);
 						// Idle, non-hostile party members in the way are relocated so they never
 						// block the leader. Either side's ignoreCollisionsTimer suppresses this.
 						if (playerActor.ignoreCollisionsTimer <= 0) if (Game1.currentGameState.partyActors.Contains(actorBumped2) && actorBumped2 != playerActor && !actorBumped2.isHostile() && !actorBumped2.incapacitated && actorBumped2.ignoreCollisionsTimer <= 0)

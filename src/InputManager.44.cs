@@ -14,7 +14,7 @@ namespace Tactics
         /// purchase itself happens in buyItem once the dialog returns "buyItem_confirmed" with the
         /// same slot.
         /// </summary>
-        void tryToBuyAnItem(Container c, int slot, string actor, bool containerIsActorInventory, int quantity)
+        void tryToBuyAnItem(Container c, int slot, string actor, bool containerIsActorInventory, int quantity = 1)
         {
             // Cleared on every call so a previous actor-inventory purchase can't make buyItem
             // unequip from the wrong place.
@@ -215,7 +215,7 @@ namespace Tactics
         /// Opens the sell confirmation; sellItem does the sale once the dialog returns
         /// "sellItem_confirmed".
         /// </summary>
-        void tryToSellAnItem(Container c, int slot, string actor, bool containerIsActorInventory, int quantity)
+        void tryToSellAnItem(Container c, int slot, string actor, bool containerIsActorInventory, int quantity = 1)
         {
             buySell_actorInventoryID = "";
             if (containerIsActorInventory) buySell_actorInventoryID = actor;

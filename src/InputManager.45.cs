@@ -561,7 +561,7 @@ namespace Tactics
         /// direction on at least one axis, so diagonal windows also qualify. A zero direction
         /// accepts any window. Returns null when nothing qualifies.
         /// </summary>
-        private ContainerUI getNearestContainerUI(Vector2 position, Vector2 direction, ContainerUI excludeContainer)
+        private ContainerUI getNearestContainerUI(Vector2 position, Vector2 direction = default(Vector2), ContainerUI excludeContainer = null)
         {
             List<ContainerUI> availCUIs = new List<ContainerUI>();
             foreach (ContainerUI cUI in containerUIs)

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using KopiLua;
 using Steamworks;
 
 namespace Tactics
@@ -215,7 +214,7 @@ namespace Tactics
                         // deduplicated once after they have all been added.
                         Game1.camera.tileHighlightsGreen = Data.removeDuplicateTileCoords(Game1.camera.tileHighlightsGreen);
                     }
-                    Actor highlightedActor = ZoneManager.I.getActorAt(Game1.camera.tileSelectorPosition, true, onlyIfCanBeTargeted: true);
+                    Actor highlightedActor = ZoneManager.I.getActorAt(Game1.camera.tileSelectorPosition, true);
                     // Target stats are shown only when a targetable actor stands inside the
                     // affected (green) area. A mounted actor is shown through its mount.
                     if (highlightedActor != null && Game1.camera.doTileHighlightsGreenContainTC(Game1.camera.tileSelectorPosition))
@@ -383,7 +382,7 @@ namespace Tactics
                 {
                     int num = action.queueAnotherAction.IndexOf(str);
                     if (ZoneManager.I.tryAction(casterAct, str, null, false, false))
-                        if (action.fReq_queueAnotherAction.Count <= num || action.fReq_queueAnotherAction[num].calculate(casterAct, ZoneManager.I.getActorAt(target, true, onlyIfCanBeTargeted: true), casterAct.getActorValue(actionID, true), false, 0f, target) > 0)
+                        if (action.fReq_queueAnotherAction.Count <= num || action.fReq_queueAnotherAction[num].calculate(casterAct, ZoneManager.I.getActorAt(target, true), casterAct.getActorValue(actionID, true), false, 0f, target) > 0)
                         {
                             highlightAvAffecters(ref highlights, ref arrowBGHighlights, ref arrowHighlights, caster, str, target, false, rotIfNoCaster, useCasterAsHighlightID);
                             break;
@@ -414,7 +413,7 @@ namespace Tactics
                 if (!ZoneManager.I.z.actors.ContainsKey(caster) && !(currentMode == gameMode.action))
                     return;
                 if (av.fReq != null)
-                    if (av.fReq.calculate(ZoneManager.I.getActor(caster), ZoneManager.I.getActorAt(target, true, onlyIfCanBeTargeted: true), 0, false, 0f, target) <= 0)
+                    if (av.fReq.calculate(ZoneManager.I.getActor(caster), ZoneManager.I.getActorAt(target, true), 0, false, 0f, target) <= 0)
                         return;
 
                 // A weapon affecter expands into the weapon action's visible affecters. The
@@ -626,7 +625,7 @@ namespace Tactics
                 buttonCursor_restrictToWindow_prev = null;
                 buttonCursor_button_lastRestrictedWindow = null;
             }
-            assignFavoredHand("", -1, preserveHand: true);
+            assignFavoredHand("", -1);
 
             // At combat turn start, an open confirmation is kept unless
             // confirmWindow_clearWithTurnStart asks for it to close.

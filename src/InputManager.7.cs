@@ -57,7 +57,7 @@ namespace Tactics {
 			inventory.borderSetTexture = "ui_itemQslotBorder";
 			// The returned list holds the per-item UI parts created inside the inventory group,
 			// and is changed in the loop below before the group is added to the window.
-			var quickslotList = setup_UIActorContent_inventory(ref inventory, "inventory", Game1.currentGameState.playerActorID, new Vector2(0,0), textScale: 2, initText:"");
+			var quickslotList = setup_UIActorContent_inventory(ref inventory, "inventory", Game1.currentGameState.playerActorID, new Vector2(0,0), scale: 2, bgTex:"");
 			foreach(UI.UIActorContent UI_I_Item in quickslotList) {
 				UI_I_Item.sourceRect.X = 0;
 				UI_I_Item.sourceRect.Y = 0;

@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Tactics.Audio;
-using Tactics.Engine;
 using Tactics.UI;
 
 namespace Tactics

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Steamworks;
-using ProjectStarlight.Interchange;
 
 namespace Tactics {
     public sealed partial class InputManager {

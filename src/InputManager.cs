@@ -1,10 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Starlight.SpriteFontPlus;
 using Tactics.UI;
-using Rectangle = Microsoft.Xna.Framework.Rectangle;
 using Steamworks;
-using ReinCore;
 
 namespace Tactics
 {

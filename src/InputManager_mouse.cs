@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using ProjectStarlight.Interchange;
 
 namespace Tactics
 {
@@ -318,7 +317,7 @@ namespace Tactics
                 #region left mouse stuff
                 bool shouldReturn = false;
                 if (!buttonCursor_itemMode)
-                    if (!mouse_actorDragAndDrop(playerActor.positionTC))
+                    if (!mouse_actorDragAndDrop(playerActor.positionTC, false, ControlsManager.I.mousePos()))
                         if (!mouse_itemDragAndDrop(playerActor.positionTC, ControlsManager.I.mousePos()))
                         {
                             if (heldItems.numOfItem() == 0)
@@ -500,7 +499,7 @@ namespace Tactics
                         if (currentActor == null)
                             return;
 
-                        mouse_actorDragAndDrop(currentActor.positionTC);
+                        mouse_actorDragAndDrop(currentActor.positionTC, false, ControlsManager.I.mousePos());
                         if (canActor(ZoneManager.I.currentTurn, false, false, true, true))
                         {
                             bool examineModeBeforeItemDragAndDrop = examineMode;

@@ -1,4 +1,3 @@
-using ProjectStarlight;
 using System;
 using System.Collections.Generic;
 using System.Linq;

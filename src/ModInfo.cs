@@ -1,4 +1,3 @@
-using ProjectStarlight.DataPlus;
 using System;
 using System.Collections.Generic;
 using System.Linq;

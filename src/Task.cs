@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using ProjectStarlight;
 using System;
 using System.Collections.Generic;
 

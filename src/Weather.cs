@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
-using ProjectStarlight.Interchange;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Tactics 

@@ -9,11 +9,6 @@ using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using System.Windows.Forms;
-using Nuclex.UserInterface;
-using Nuclex.UserInterface.Controls.Desktop;
-using Nuclex.UserInterface.Visuals.Flat;
-using Nuclex.UserInterface.Visuals;
-using KopiLua;//INTERPRETER
 #endregion
 namespace Tactics {
 	public sealed partial class ZoneManager{

@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 
 namespace Tactics
 {
-    public sealed class ZoneManager
+    public sealed partial class ZoneManager
     {
         public Zone z;
 

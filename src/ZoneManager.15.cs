@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using System;
 using System.Linq;
-using PriorityQueue;
-using Tactics.Grids;
 using Tactics.UI;
-using Tactics.Tiles;
 
 namespace Tactics {
     public sealed partial class ZoneManager {

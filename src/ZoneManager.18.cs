@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Priority_Queue;
 using System;
 using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Tactics.UI;
-using Tactics.DialogNS;
 using Microsoft.Xna.Framework.Graphics;
 using Steamworks;
 

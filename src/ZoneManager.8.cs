@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tactics.Tiles;
 using Microsoft.Xna.Framework;
 using Tactics.UI;
-using ProjectStarlight;
-using PS_Console;
 
 namespace Tactics
 {

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 
-using Tactics.Graphics;
-using Tactics.GUI;
 using Tactics.UI;
-using Tactics.AI;
 
 namespace Tactics
 {

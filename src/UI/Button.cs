@@ -1,10 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
-using Tactics.PQ;
-using Tactics.FX;
 using Microsoft.Xna.Framework.Graphics;
-using Tactics.Sim;
-using Tactics.Graphs;
 using Microsoft.Xna.Framework.Input;
 
 namespace Tactics.UI {

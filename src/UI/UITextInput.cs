@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using System.Collections.Generic;
-using KopiLuaInterface;
 using Steamworks;
 
 using Microsoft.Xna.Framework;
