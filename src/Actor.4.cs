@@ -996,7 +996,7 @@ namespace Tactics
             checkShieldBonus(0f);
         }
 
-        public void updateActiveEffects_endDay(float daysPassed)
+        public void updateActiveEffects_endDay(float daysPassed = 1f)
         {
             for (int c = 0; c < activeEffects.Count; c++)
             {

@@ -267,7 +267,7 @@ namespace Tactics
         /// <summary>
         /// Wraps a single element in a list so both overloads share one path.
         /// </summary>
-        public bool react(Element element, string actorValue, Actor caster = null)
+        public bool react(Element element, string actorValue = "", Actor caster = null)
         {
             List<Element> temp = new List<Element>();
             temp.Add(element);
@@ -454,18 +454,18 @@ namespace Tactics
                             AIManager.I.anActorReacted(this);
 
                             if (a.checkForWeaponAvAffecter(true))
-                                ZoneManager.I.castAction(this, er.action, aoeCenter, true, true, weapon: getWeapon(a.requiredWeaponElement));
+                                ZoneManager.I.castAction(this, er.action, aoeCenter, true, true, itemToUse: getWeapon(a.requiredWeaponElement));
                             else
                                 ZoneManager.I.castAction(this, er.action, aoeCenter, true, true);
                         }
                         else
                         {
-                            // Actions with a charge time are queued. Instant ones run now with a
-                            // forced hit.
+                            // Actions with a charge time are queued. Instant ones are executed at
+                            // once.
                             if (a.chargeTime.calculate(this, null, getActorValue(er.action), false, 0f, aoeCenter, null, false) > 0)
                                 ZoneManager.I.castAction(new ActionExecution(this, er.action, aoeCenter, true, true), false);
                             else
-                                ZoneManager.I.executeAction(this, er.action, aoeCenter, true, forceHit: true);
+                                ZoneManager.I.executeAction(this, er.action, aoeCenter, true, forceExecuteNow: true);
                         }
 
                         // Player input stays blocked until the longer of the next-action delay and

@@ -630,8 +630,8 @@ namespace Tactics
                 // Crew members without a zone copy are left out, so this list can be shorter than
                 // crew.
                 foreach(Actor a in crew)
-                    if (ZoneManager.I.getActor(a.ID, player: false) != null)
-                        result.Add(ZoneManager.I.getActor(a.ID, player: false));
+                    if (ZoneManager.I.getActor(a.ID, false) != null)
+                        result.Add(ZoneManager.I.getActor(a.ID, false));
             }
             else
                 result.AddRange(crew);

@@ -463,7 +463,7 @@ namespace Tactics
 						walkNow(getFacingDirection_Vector2(0, 1), AVEffect.magnitude);
 						break;
 					case "walkBackward":
-						UIManager.I.timer(AVEffect.magnitude / getCurrentMoveSpeed() + 0.6f,"facingRot",ID, -1f, ID, facingRot);
+						UIManager.I.timer(AVEffect.magnitude / getCurrentMoveSpeed(ZoneManager.I.getTile(positionTC).getMoveCost(movementAoE)) + 0.6f,"facingRot",ID, -1f, ID, facingRot);
                         walkNow(getFacingDirection_Vector2(180, 1), AVEffect.magnitude);
 						break;
 					case "relocate":

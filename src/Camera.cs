@@ -1799,7 +1799,7 @@ namespace Tactics
             {
               if (initialDelayMod == 0f)
               SoundManager.I.playSound(fx);
-              else SoundManager.I.queueSound(fx, 1f, 1f, initialDelayMod);
+              else SoundManager.I.queueSound(fx, 1f, 0f, initialDelayMod);
             }
         }
         public static void addFXtoQueue(string fx, TileCoord worldTC, string color = "White")

@@ -196,12 +196,11 @@ namespace Tactics
             keyboardState = Keyboard.GetState();
             mouseState = Mouse.GetState();
             padState = GamePad.GetState(PlayerIndex.One);
-            float scale = Globals.screenScale > 0 ? Globals.screenScale : 1f;
-            mousePosition = new Vector2(mouseState.X, mouseState.Y) / scale;
+            mousePosition = new Vector2(mouseState.X, mouseState.Y) / Globals.screenScale;
 
             if (firstUpdate)
             {
-                // Nothing counts as pressed or moved on the very first read.
+                // The first read has nothing before it, so it counts as no movement or change.
                 keyboardStatePrev = keyboardState;
                 mouseStatePrev = mouseState;
                 padStatePrev = padState;
@@ -554,7 +553,7 @@ namespace Tactics
             if (SDL2.SDL.SDL_HasScreenKeyboardSupport() != SDL2.SDL.SDL_bool.SDL_TRUE) return;
             if (textField != null)
             {
-                float scale = Globals.screenScale > 0 ? Globals.screenScale : 1f;
+                float scale = Globals.screenScale;
                 SDL2.SDL.SDL_Rect rect = new SDL2.SDL.SDL_Rect();
                 rect.x = (int)(textField.lastScreenPos.X * scale);
                 rect.y = (int)(textField.lastScreenPos.Y * scale);

@@ -118,6 +118,7 @@ namespace Tactics
             {
                 mergeLoadDepth--;
             }
+            fileLoadTimes[path] = File.GetLastWriteTimeUtc(path);
             return true;
         }
 
@@ -149,12 +150,13 @@ namespace Tactics
             if (!Directory.Exists(folder))
                 return;
 
-            foreach (string file in getFilePathsInFolder(folder, ".txt", includeSubfolders, excludeFolders))
+            foreach (string file in getFilePathsInFolder(folder, new string[] { ".txt" }, includeSubfolders, excludeFolders))
             {
-                string text = loadTextFileAsString(file);
-                if (getFirstHeader(text) == "Zone")
+                List<KeyValuePair<string, Dictionary<string, string>>> blocks = parseBlocks(loadTextFileAsString(file));
+                if (blocks.Count > 0 && blocks[0].Key.Equals("Zone", StringComparison.OrdinalIgnoreCase))
                     continue;
-                loadTextFile(file);
+                readBlocks(blocks, loadingModData, file);
+                fileLoadTimes[file] = File.GetLastWriteTimeUtc(file);
             }
         }
 
@@ -165,13 +167,18 @@ namespace Tactics
         /// </summary>
         public static void readInTextFileData(string text, bool modData, string sourcePath = "")
         {
+            readBlocks(parseBlocks(text), modData, sourcePath);
+        }
+
+        static void readBlocks(List<KeyValuePair<string, Dictionary<string, string>>> blocks, bool modData, string sourcePath)
+        {
             ensureDataTables();
 
             ReadContext context = new ReadContext();
             context.modData = modData;
             context.sourcePath = sourcePath;
 
-            foreach (KeyValuePair<string, Dictionary<string, string>> block in parseBlocks(text))
+            foreach (KeyValuePair<string, Dictionary<string, string>> block in blocks)
             {
                 try
                 {
@@ -315,14 +322,6 @@ namespace Tactics
             return i < text.Length && readHeaderAt(text, i, out end) != null;
         }
 
-        static string getFirstHeader(string text)
-        {
-            List<KeyValuePair<string, Dictionary<string, string>>> blocks = parseBlocks(text);
-            if (blocks.Count == 0)
-                return "";
-            return blocks[0].Key;
-        }
-
         static string resolveTextFilePath(string filepath)
         {
             if (string.IsNullOrEmpty(filepath))
@@ -426,7 +425,7 @@ namespace Tactics
                     break;
                 case "actorvalue":
                 case "av":
-                    define<ActorValue>(Data.avs, header, v, context.modData, d => new ActorValue(d), (s, d) => new ActorValue(s, d), (id, av) => refreshActorValueIndexes());
+                    define<ActorValue>(Data.avs, header, v, context.modData, d => new ActorValue(d), (s, d) => new ActorValue(s, d), (id, av) => Data.refreshAvIndices());
                     break;
                 case "actorvalueaffecter":
                 case "avaffecter":
@@ -707,7 +706,7 @@ namespace Tactics
                     break;
                 case "consolecommand":
                     if (v.ContainsKey("cc"))
-                        assignValueFromString(InputManager.I, "consoleCommandsExecuted", v["cc"]);
+                        appendToListField(InputManager.I, "consoleCommandsExecuted", v["cc"]);
                     break;
 
                 default:
@@ -1006,33 +1005,7 @@ namespace Tactics
                 added = true;
             }
             if (added)
-                refreshActorValueIndexes();
-        }
-
-        /// <summary>
-        /// Numbers the actor values in table order, rebuilds Data.avs_array and sets every
-        /// Data.avIndex_X to the number of value X.
-        /// </summary>
-        public static void refreshActorValueIndexes()
-        {
-            ActorValue[] array = new ActorValue[Data.avs.Count];
-            int i = 0;
-            foreach (ActorValue av in Data.avs.Values)
-            {
-                av.IDnum = i;
-                array[i] = av;
-                i++;
-            }
-            Data.avs_array = array;
-
-            foreach (System.Reflection.FieldInfo f in typeof(Data).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-            {
-                if (!f.Name.StartsWith("avIndex_") || f.FieldType != typeof(int) || f.IsLiteral || f.IsInitOnly)
-                    continue;
-                string avID = f.Name.Substring("avIndex_".Length);
-                if (Data.avs.ContainsKey(avID))
-                    f.SetValue(null, Data.avs[avID].IDnum);
-            }
+                Data.refreshAvIndices();
         }
 
         static void attachAvAffecterToAction(Dictionary<string, string> v)
@@ -1207,7 +1180,7 @@ namespace Tactics
             // Every class has its XP values, also classes made before their values existed.
             foreach (KeyValuePair<string, ActorClass> kvp in Data.actorClasses)
                 registerActorClass(kvp.Key, kvp.Value);
-            refreshActorValueIndexes();
+            Data.refreshAvIndices();
 
             foreach (List<DialogNodeOverride> overrides in Data.dialogNodeOverrides.Values)
                 overrides.Sort(new DialogNodeOverrideComparer());

@@ -3231,7 +3231,7 @@ namespace Tactics
                     retVarFloat = Game1.currentGameState.getRepairsNeeded();
                     break;
                 case "fleetRepairsCost":
-                    retVarFloat = Game1.currentGameState.getRepairCost();
+                    retVarFloat = Game1.currentGameState.getRepairCost(true);
                     break;
                 case "fleetRepairsCostBase":
                     retVarFloat = Game1.currentGameState.getRepairCost(false);

@@ -321,9 +321,10 @@ namespace Tactics
             magnifyShader = Content.Load<Effect>("Shader/magnify");
 
             videos = new Dictionary<string, Video>();
-            videos["introAnim"] = Content.Load<Video>("Movies/introAnim.ogv");
-
-            videoPlayer = new VideoPlayer();
+            // Where the platform can't play video (MonoGame DesktopGL), no video is loaded and the
+            // splash takes its no-video path.
+            try { videoPlayer = new VideoPlayer(); } catch (NotImplementedException) { videoPlayer = null; }
+            if (videoPlayer != null) videos["introAnim"] = Content.Load<Video>("Movies/introAnim.ogv");
 
             Window.Title = "Kingsvein";
 
@@ -647,6 +648,7 @@ namespace Tactics
                 ZoneManager.I.addActor(new Actor("Player", "man", "none", 0f, 0f, 90f), true, false);
                 ZoneManager.I.z.actors["Player"].facingRot = 90f;
                 currentGameState = new GameState("", "Player", "zoneBlank");
+                InputManager.I.setupUI();
                 currentGameState.addToParty("Player", true, true);
                 currentGameState.initFogOfWar("zoneBlank", 1, 1, false, false);
             }
@@ -1604,7 +1606,7 @@ namespace Tactics
         /// </summary>
         public static void drawVideoPlayer(ref SpriteBatch spriteBatch)
         {
-            if (videoPlayer.State == MediaState.Playing)
+            if (videoPlayer != null && videoPlayer.State == MediaState.Playing)
             {
                 Texture2D texture = videoPlayer.GetTexture();
                 Rectangle videoDims = new Rectangle(0,0,texture.Bounds.Width,texture.Bounds.Height);
@@ -1852,7 +1854,7 @@ namespace Tactics
         {
             if (!videos.ContainsKey(video))
             {
-                videoPlayer.Stop();
+                videoPlayer?.Stop();
             }
             else
             {

@@ -3718,7 +3718,7 @@ namespace Tactics
         /// at -95 with mod -10 and minimum -99 becomes -99. The value must parse as a float, or
         /// this throws.
         /// </summary>
-        public void modGlobalVar(string var, float mod, float minimum = -9999999f, float maximum = 9999999f)
+        public void modGlobalVar(string var, float mod = 1f, float minimum = -9999999f, float maximum = 9999999f)
         {
             string value;
             g.TryGetValue(var, out value);

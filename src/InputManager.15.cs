@@ -73,7 +73,7 @@ namespace Tactics {
 
             // The extra hitboxes widen the clickable area beyond the masked region, so the fold
             // and expand tabs that stick out past the border still receive clicks.
-            classWindow.setExtraHitbox(new Vector2(-9,-9));
+            classWindow.setExtraHitbox(new Vector2(-9,-9), null);
             classWindow.addUIPart(new Button("ui_foldedParchment", null, new Vector2(136, -18), new Vector2(build_CamSpeed_slow, 428), "expandClassWindow", "foldedParchment"));
                 ((Button)classWindow.uiPartsDict["foldedParchment"]).playFX = false;
                 classWindow.uiPartsDict["foldedParchment"].canBeMasked = false;

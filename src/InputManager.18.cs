@@ -46,13 +46,13 @@ namespace Tactics
 
 			// Done and back sit 120 pixels either side of the screen centre, mirrored. On a
 			// 1280x720 screen, done starts at X 852 and back at X 338, both 100 above the bottom.
-			uiPart = (UI.Button)charGenBGWindow.addUIPart(new UI.Button("ui_chargen_done", null, new Vector2(WindowSize.X / 2 + ((float)92f + 120), (WindowSize.Y - 100)), new Vector2(92, 32), "chargenDone", "chargenDone", -1, Color.White, false, "", "", ""));
+			charGenBGWindow.addUIPart(uiPart = new UI.Button("ui_chargen_done", null, new Vector2(WindowSize.X / 2 + ((float)92f + 120), (WindowSize.Y - 100)), new Vector2(92, 32), "chargenDone", "chargenDone", -1, Color.White, false, "", "", ""));
 			uiPart.hoverTexture = "ui_chargen_done_hover";
 			uiPart.downColor = Color.Gold;
 			uiPart.disabledColor = Color.Gray;
 			uiPart.actionFX = "sfx_quietThunk_low";
 
-			uiPart = (UI.Button)charGenBGWindow.addUIPart(new UI.Button("ui_chargen_back", null, new Vector2(WindowSize.X / 2 - 90 - 120, (WindowSize.Y - 100)), new Vector2(90, 32), "chargenBack", "chargenBack", -1, Color.White, false, "", "", ""));
+			charGenBGWindow.addUIPart(uiPart = new UI.Button("ui_chargen_back", null, new Vector2(WindowSize.X / 2 - 90 - 120, (WindowSize.Y - 100)), new Vector2(90, 32), "chargenBack", "chargenBack", -1, Color.White, false, "", "", ""));
 			uiPart.hoverTexture = "ui_chargen_back_hover";
 			uiPart.downColor = Color.Gold;
 			uiPart.disabledColor = Color.Gray;

@@ -431,7 +431,7 @@ namespace Tactics
       // faction.
       if (loc.port)
         if (icon.texture.EndsWith("_small"))
-          icon.texture = loc.getFactionIcon() + "_small";
+          icon.texture = loc.getFactionIcon(false) + "_small";
 
       // The icon takes the texture's own pixel size and is not scaled with the zoom; only its
       // centre position follows the zoom.

@@ -166,7 +166,7 @@ namespace Tactics
 						// The per-node D_ counter is bumped here only when the override node is
 						// not already current. This avoids counting the same node twice.
 						if (dNO.ID != I.currentDialogNode)
-							Game1.currentGameState.modGlobalVar ("D_" + dNO.ID);
+							Game1.currentGameState.modGlobalVar ("D_" + dNO.ID, 1);
 						
 						// make sure to override speaker not just NPC (who we are talking to) because dialogNodeOverride may be y=tryalled from a different node
 						if (Data.dialogNodes.ContainsKey (dNO.ID) && Data.dialogNodes [dNO.ID].statements.Count > 0) {
@@ -610,7 +610,7 @@ namespace Tactics
 					}
 				}
 				
-				Game1.currentGameState.modGlobalVar ("D_" + dialogNodeID);
+				Game1.currentGameState.modGlobalVar ("D_" + dialogNodeID, 1);
 				currentDialogNode = dialogNodeID;
 				if (currentActorTalkingTo != "")
 					if (!(currentDialogLine != -1 && Data.dialogNodes [currentDialogNode].animations.Count > currentDialogLine) || Data.dialogNodes [currentDialogNode].animations [currentDialogLine] == "")

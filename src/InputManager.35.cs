@@ -229,7 +229,7 @@ namespace Tactics
                             // Leaving stamp mode also removes the "grabZone" special zone and
                             // clears the set piece ID, so no half-placed stamp is left behind.
                             lastClickMode = "";
-                            Zone.SpecialZone grabZone = ZoneManager.I.getSpecialZone("grabZone");
+                            ZoneManager.SpecialZone grabZone = ZoneManager.I.getSpecialZone("grabZone");
                             if (grabZone != null) ZoneManager.I.specialZones.Remove(grabZone);
                             build_specialZone_setPieceID = "";
                             escPressAlreadyHandled = true;

@@ -248,7 +248,7 @@ namespace Tactics {
 					if (!checkIfCanReachTileCoordInCurrentMode(ZoneManager.I.getCurrentActor().positionTC, tc))
 						return false;
 
-					var actorUnderCursorID = Game1.camera.getActorIDAtScreenPosition(mousePos, highlightActor: false);
+					var actorUnderCursorID = Game1.camera.getActorIDAtScreenPosition(mousePos);
 					var actorUnderCursor = ZoneManager.I.getActor(actorUnderCursorID);
 
 					#region giving items to a controllable Actor
@@ -299,10 +299,10 @@ namespace Tactics {
 					#endregion
 					#region dropping held items onto ground
 					if (ZoneManager.I.z.canDropItems || currentMode == gameMode.build)
-						if (ZoneManager.I.canItemsFit(heldItems.getAllItems(false), tc, checkActors: false)) {
+						if (ZoneManager.I.canItemsFit(heldItems.getAllItems(false), tc, ignoreActors: true)) {
 							timeSinceDroppedItem = 0f;
 							ZoneManager.I.addItems(heldItems.getAllItems(), tc);
-							Camera.addFXtoQueue(data: "item_impact_small", tc_uCoords: tc.ToVector2());
+							Camera.addFXtoQueue("item_impact_small", tc.ToVector2());
 							SoundManager.I.playSound("sfx_step_rand");
 							// Returns true only when the drop tile differs from where the item was
 							// taken, so putting an item straight back on its own tile is not
@@ -333,7 +333,7 @@ namespace Tactics {
 								if (!itemUnderCursor.hasSpecialProperty(ItemType.specialProperty.container))
 									if (itemUnderCursor.hasSpecialProperty(ItemType.specialProperty.pushable)) {
 										if (!itemUnderCursor.containsReactionTo(Element.use))
-											if (ZoneManager.I.pushItems(tcOrigin, tc, 1, checkForActors: false)) {
+											if (ZoneManager.I.pushItems(tcOrigin, tc, 1)) {
 												var actor_push = ZoneManager.I.getCurrentActor();
 												ZoneManager.I.nonCombat_playerActedOrMoved();
 												if (actor_push != null) {
@@ -496,7 +496,7 @@ namespace Tactics {
 									newItem.offset = new Vector2(item.offset.X, item.offset.Y);
 									ZoneManager.I.addItem(newItem, tc);
 								}
-								Camera.addFXtoQueue(data: "item_impact_small", tc_uCoords: tc.ToVector2());
+								Camera.addFXtoQueue("item_impact_small", tc.ToVector2());
 								SoundManager.I.playSound("sfx_step_rand");
 								return true;
 							}
@@ -509,7 +509,7 @@ namespace Tactics {
 				#region build mode: item quantity
 				if (heldItems.numOfItem() > 0) {
 					if (ZoneManager.I.z.canDropItems || currentMode == gameMode.build)
-						if (ZoneManager.I.canItemFit(heldItems.getItem(), tc, ignoreBoxActors: false)) {
+						if (ZoneManager.I.canItemFit(heldItems.getItem(), tc, ignoreActors: false)) {
 							// A quantity of -2 places a single new copy and leaves the held item
 							// in hand, so it can be stamped repeatedly; any other quantity drops
 							// the held item itself.
@@ -517,7 +517,7 @@ namespace Tactics {
 								ZoneManager.I.addItem(new Item(heldItems.getItem(0).ID, 1, heldItems.getItem(0).rot), tc);
 							else
 								ZoneManager.I.addItem(heldItems.removeItem(), tc);
-							Camera.addFXtoQueue(data: "item_impact_small", tc_uCoords: tc.ToVector2());
+							Camera.addFXtoQueue("item_impact_small", tc.ToVector2());
 							SoundManager.I.playSound("sfx_step_rand");
 							if (tc != previousItemLocation)
 								return true;

@@ -272,7 +272,7 @@ namespace Tactics
 								}
 
 								// Then, the script may have prevented the push, so check if the player can push yet.
-								if (ZoneManager.I.pushItems(playerActor.positionTC, tileBumped, pusherRange: 1, onlyPushIfCargo: true))
+								if (ZoneManager.I.pushItems(playerActor.positionTC, tileBumped, 1))
 								{
 									if (playerActor != null)
 									{
@@ -415,7 +415,7 @@ namespace Tactics
 						&& (ZoneManager.I.getActorAt(atmovetoTC, false, at.ID) == null || ZoneManager.I.getActorAt(atmovetoTC, false, at.ID).isAbleToMove()))
 					{
 						// AI will use pathing if there's a wall in the way.
-						if (ZoneManager.I.checkLineOfSightOrEffect(atposTC, atmovetoTC))
+						if (ZoneManager.I.checkLineOfSightOrEffect(atposTC, atmovetoTC, false, false, true))
 						{
 							// Followers more than 3 tiles away are teleported. Nearer ones walk
 							// only with line of sight, using the player's speed.
@@ -709,6 +709,7 @@ namespace Tactics
 		/// </summary>
 		public void newZoneLoaded(bool loadingASave)
 		{
+			setupUI();
 			delay_preventInteraction = Math.Max(delay_preventInteraction, 0.1f);
 			recentlyChangedTiles.Clear();
 			recentlyChangedTileIDs.Clear();

@@ -838,7 +838,7 @@ namespace Tactics
                 invViewButtonUsedToMoveItem = true;
                 Camera.addFXtoQueue("popSilent", tc, "White");
                 Camera.addFXtoQueue("item_impact_small", tc, "White");
-                SoundManager.I.playSound("sfx_cloth1", 1f, Game1.random.Next() * 0.5f);
+                SoundManager.I.playSound("sfx_cloth1", 1f, (float)Game1.random.NextDouble() * 0.5f);
             }
             return done;
         }
@@ -879,7 +879,7 @@ namespace Tactics
                 invViewButtonUsedToMoveItem = true;
                 Camera.addFXtoQueue("popSilent", "White", ControlsManager.I.mousePos() - Game1.tileVector2);
                 Camera.addFXtoQueue("item_impact_small", "White", ControlsManager.I.mousePos() - Game1.tileVector2);
-                SoundManager.I.playSound("sfx_cloth1", 1f, Game1.random.Next() * 0.5f);
+                SoundManager.I.playSound("sfx_cloth1", 1f, (float)Game1.random.NextDouble() * 0.5f);
             }
             else
             {

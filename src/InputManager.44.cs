@@ -201,7 +201,7 @@ namespace Tactics
                     return;
                 }
                 if (ZoneManager.I.getActor(currentActorTalkingTo, false, false, false, false) != null)
-                    Camera.addFXtoQueue("throw_" + i.ID, "White", ZoneManager.I.getPlayer(false, false).position, ZoneManager.I.getActor(currentActorTalkingTo, false, false, false, false).position, 0);
+                    Camera.addFXtoQueue("throw_" + i.ID, "White", ZoneManager.I.getPlayer(false, false).position, ZoneManager.I.getActor(currentActorTalkingTo, false, false, false, false).position, 0, 0, 1, Vector2.Zero, Vector2.Zero);
             }
             else
             {

@@ -109,7 +109,7 @@ namespace Tactics
                 // actor value for this action.
                 targetsToSelect = (int)action.numTargets.calculate(caster, null, (int)caster.getActorValue(actionID), true);
 
-                if (action.checkForWeaponAvAffecter(isItemManipulationAction: true))
+                if (action.checkForWeaponAvAffecter(includeAlwaysAssignItemToUse: true))
                     item = caster.getWeapon(ref slot, action.requiredWeaponElement);
                 // A required weapon element replaces any item passed in. slot comes back as -1
                 // when no matching weapon is held, and that stops preparation.
@@ -494,7 +494,7 @@ namespace Tactics
 
                     directionOfOriginToTCIntRotBias = getDirectionRotBiasOfPush(av, caster, target, action);
 
-                    TileCoord direction = ZoneManager.getDirectionToTC(directionOfOriginToTCInt, t, directionRotBias: directionOfOriginToTCIntRotBias);
+                    TileCoord direction = ZoneManager.getDirectionToTC(directionOfOriginToTCInt, t, rotBias: directionOfOriginToTCIntRotBias);
                     if (av.actorValue == "pull")
                         direction *= -1;
 

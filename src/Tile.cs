@@ -315,15 +315,14 @@ namespace Tactics
 
         /// <summary>
         /// Whether the terrain or the items block what is checked: sight, effects, walking,
-        /// jumping or placing items. The origin tile never blocks itself. Items that override
-        /// terrain collisions (bridges and the like) lift the terrain's blocking, and with
-        /// ignoreFallTerrain a pit does not block. item, e.g. the one being placed, is not counted.
+        /// jumping or placing items. Items that override terrain collisions (bridges and the like)
+        /// lift the terrain's blocking, and with ignoreFallTerrain a pit does not block. item, e.g.
+        /// the one being placed, is not counted. A jump coming from another tile (origin) is also
+        /// blocked by a ledge item on the side it enters through.
         /// </summary>
         public bool getBlockedBy(TileCoord origin, bool checkSight, bool checkEffect = false, bool checkWalking = false,
             bool checkJumping = false, bool checkItems = false, bool ignoreFallTerrain = false, Item item = null)
         {
-            if (origin != null && origin.X == X && origin.Y == Y)
-                return false;
             TerrainType tt = Data.terrainTypes_array[terrainTypeIDnum];
             bool terrainCounts = !hasAnyItemsWithProperty(ItemType.specialProperty.overrideTerrainCollisions, item, true);
             if (terrainCounts && ignoreFallTerrain && isFallTerrain())
@@ -332,7 +331,40 @@ namespace Tactics
                 if ((checkSight && tt.blockLoS) || (checkEffect && tt.blockLoE) || (checkWalking && tt.blockWalking)
                     || (checkJumping && tt.blockJumping) || (checkItems && tt.blockItems))
                     return true;
+            if (checkJumping && origin != null && blocksJumpFrom(origin))
+                return true;
             return itemsBlock(checkSight, checkEffect, checkWalking, checkJumping, checkItems, item);
+        }
+
+        /// <summary>
+        /// Whether an unburied ledge item blocks a jump entering from origin: moving east enters
+        /// through the west side, and so on. A rotated ledge at 0, 90, 180 or 270 blocks the west,
+        /// north, east or south side.
+        /// </summary>
+        private bool blocksJumpFrom(TileCoord origin)
+        {
+            int dx = X - origin.X, dy = Y - origin.Y;
+            if (dx == 0 && dy == 0)
+                return false;
+            bool west = false, east = false, north = false, south = false;
+            foreach (Item i in items)
+            {
+                if (i.buried)
+                    continue;
+                if (i.hasSpecialProperty(ItemType.specialProperty.blockJumping_W)) west = true;
+                if (i.hasSpecialProperty(ItemType.specialProperty.blockJumping_E)) east = true;
+                if (i.hasSpecialProperty(ItemType.specialProperty.blockJumping_N)) north = true;
+                if (i.hasSpecialProperty(ItemType.specialProperty.blockJumping_S)) south = true;
+                if (i.hasSpecialProperty(ItemType.specialProperty.blockJumpingRot))
+                {
+                    float rot = i.getTrueRotation();
+                    if (rot == 0f) west = true;
+                    if (rot == 90f) north = true;
+                    if (rot == 180f) east = true;
+                    if (rot == 270f) south = true;
+                }
+            }
+            return (dx > 0 && west) || (dx < 0 && east) || (dy > 0 && north) || (dy < 0 && south);
         }
 
         /// <summary>
@@ -340,8 +372,6 @@ namespace Tactics
         /// </summary>
         public bool getBlockedBy(TileCoord origin, Element restrictedToTerrainElement)
         {
-            if (origin != null && origin.X == X && origin.Y == Y)
-                return false;
             if (restrictedToTerrainElement == Element.none)
                 return false;
             return Data.terrainTypes_array[terrainTypeIDnum].terrainElement != restrictedToTerrainElement;
@@ -353,8 +383,6 @@ namespace Tactics
         public bool getBlockedBy_items(TileCoord origin, bool checkSight, bool checkEffect, bool checkWalking,
             bool checkJumping, bool checkItems, Item item)
         {
-            if (origin != null && origin.X == X && origin.Y == Y)
-                return false;
             return itemsBlock(checkSight, checkEffect, checkWalking, checkJumping, checkItems, item);
         }
 
@@ -366,8 +394,6 @@ namespace Tactics
         public bool getBlockedBy_eR(TileCoord origin, bool checkSight, bool checkEffect, bool checkWalking, bool checkJumping,
             Element elementRestriction, Element elementBypass, bool airborne)
         {
-            if (origin != null && origin.X == X && origin.Y == Y)
-                return false;
             TerrainType tt = Data.terrainTypes_array[terrainTypeIDnum];
             if (elementRestriction != Element.none && tt.terrainElement != elementRestriction)
                 return true;
@@ -521,12 +547,13 @@ namespace Tactics
             drawTerrain(terrainTypeIDnum, spriteOffset, pt, color, scaleX, scaleY, tileDepth, forceIgnoreDarkness);
 
             // The raised side shows down to the tile in front (the next row), or to the ground at
-            // the zone's edge.
+            // the zone's edge. It hangs over that row, so it is drawn in front of the row's
+            // terrain while staying behind the actors of this row.
             int drop = getEffectiveHeight();
             if (Y + 1 < zone.sizeY)
                 drop -= zone.tiles[X, Y + 1].getEffectiveHeight();
             if (drop > 0)
-                drawSide(tt, pt, color, scaleX, scaleY, drop * heightAdj, tileDepth - .0000001f, forceIgnoreDarkness);
+                drawSide(tt, pt, color, scaleX, scaleY, drop * heightAdj, depth - .00099f, forceIgnoreDarkness);
 
             drawItems(pt, color, scaleX, scaleY, tileDepth - .00001f, drawBuriedItems, drawRoofs, forceIgnoreDarkness, tt);
         }
@@ -662,11 +689,12 @@ namespace Tactics
         }
 
         /// <summary>
-        /// Queues the lights of the unburied items here, turned and flipped with their items.
-        /// Roof lights are left out while roofs are hidden.
+        /// Queues the lights of the unburied items here, raised with the tile and turned and
+        /// flipped with their items. Roof lights are left out while roofs are hidden.
         /// </summary>
         public void DrawItemLights(Vector2 drawPt, float scale, bool drawRoofs)
         {
+            drawPt.Y += getHeightDrawPtMod(scale);
             foreach (Item i in items)
             {
                 if (i.buried)

@@ -190,15 +190,15 @@ namespace Tactics
         }
 
         /// <summary>
-        /// The facing of a step, in degrees as atan2 gives them (-180 to 180). With anyAngle off
+        /// The facing of a step in degrees, from 0 up to 360: (0,-1) gives 270. With anyAngle off
         /// it is snapped to the nearest 90 degrees.
         /// </summary>
         public static float getFacingRotOfTileCoord(TileCoord tc, bool anyAngle = true)
         {
-            float rot = MathHelper.ToDegrees((float)Math.Atan2(tc.Y, tc.X));
+            float rot = (float)(Math.Atan2(tc.Y, tc.X) * 180.0 / Math.PI);
             if (!anyAngle)
                 rot = (float)Math.Round(rot / 90f) * 90f;
-            return rot;
+            return (rot % 360f + 360f) % 360f;
         }
 
         /// <summary>

@@ -901,7 +901,7 @@ namespace Tactics
 
                 case "interact":
                 {
-                    InputManager.I.tryUsingAtTileCoord(tileAffecterTimers[i].t, tileAffecterTimers[i].caster);
+                    InputManager.I.tryUsingAtTileCoord(tileAffecterTimers[i].t, tileAffecterTimers[i].caster, true);
                 }
                     break;
 

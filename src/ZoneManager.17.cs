@@ -398,7 +398,7 @@ namespace Tactics
 		/// target is the tile to whether Los Exists bewteen origin and target.
 		/// </summary>
 		/// <returns></returns>
-		public bool checkLineOfSightOrEffect(TileCoord origin, TileCoord target, bool checkSight, bool checkEffect = false, bool checkWalking = false, bool checkJumping = false, float maxDist = -1f, bool arc = false, bool airborne = false, Element elementRestriction = Element.none, Element elementBypass = Element.none, string ignoreFaction = "")
+		public bool checkLineOfSightOrEffect(TileCoord origin, TileCoord target, bool checkSight = false, bool checkEffect = true, bool checkWalking = false, bool checkJumping = false, float maxDist = -1f, bool arc = false, bool airborne = false, Element elementRestriction = Element.none, Element elementBypass = Element.none, string ignoreFaction = "")
 		{
 			if (maxDist != -1f && (float)origin.distance(target) > maxDist)
 			{

@@ -192,7 +192,7 @@ namespace Tactics
             if (DataManager.checkIfZoneExistsInCurrentData(zoneName))
             {
                 SpecialZone sZone = loadSpecialZone(zoneName);
-                List<Item> toReturn = sZone.zone.removeAllItems();
+                List<Item> toReturn = sZone.zone.removeAllItems(true);
                 specialZones.Remove(sZone);
                 return toReturn;
             }

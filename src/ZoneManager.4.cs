@@ -407,7 +407,7 @@ namespace Tactics
             Game1.camera.zoneTileLimit_topLeft = TileCoord.NegativeOne;
             Game1.camera.zoneTileLimit_btmRight = TileCoord.NegativeOne;
 
-            Game1.currentGameState.returnMissingPartyMembers(withMaxHP: 1);
+            Game1.currentGameState.returnMissingPartyMembers(1);
 
             foreach (Actor a in z.actors.Values)
                 a.alreadyLostMaxHPThisCombat = false;

@@ -90,7 +90,7 @@ public sealed partial class ZoneManager
 		thisActor.react(Element.startTurn, "", null);
 		reactTileWithElement(thisActor.positionTC, Element.startTurn);
 		reactAllTriggersWithElement(Element.startTurn);
-		thisActor.updateActiveEffects();
+		thisActor.updateActiveEffects(0);
 		LuaManager.I.sendSignal_toOneActor(thisActor, "startTurn", "");
 
 		if (thisActor.isControllable())

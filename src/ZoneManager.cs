@@ -452,7 +452,7 @@ namespace Tactics
                             a.assignRandomName();
 
                 // add actTimer components for each actTimer item!
-                Item[] items = a.inventory.getAllItems(false, ItemType.specialProperty.none, ItemType.specialProperty.none, true);
+                List<Item> items = a.inventory.getAllItems(false, ItemType.specialProperty.none, ItemType.specialProperty.none, true);
                 foreach (Item itm in items)
                 {
                     // Skip timer items that don't increment while in the inventory.

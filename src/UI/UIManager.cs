@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -243,7 +242,7 @@ namespace Tactics.UI
             foreach (UIPart child in uiPartsDict.Values)
             {
                 Dictionary<string, UIPart> inner = getChildDict(child);
-                if (inner == null || child is Window) continue;
+                if (inner == null) continue;
                 found = getUIPart(inner, name);
                 if (found != null) return found;
             }
@@ -400,7 +399,7 @@ namespace Tactics.UI
                 }
             }
 
-            bool holdingItem = InputManager.I.heldItems != null && InputManager.I.heldItems.numOfItem("", false, false) > 0;
+            bool holdingItem = InputManager.I.heldItems.numOfItem("", false, false) > 0;
             bool holdingActor = InputManager.I.heldActor != null;
             Vector2 dirN = direction;
             if (dirN != Vector2.Zero) dirN.Normalize();
@@ -415,12 +414,7 @@ namespace Tactics.UI
                 if (holdingActor && part.blockButtonCursorWhileHoldingActor) continue;
 
                 Vector2 partPos = part.lastScreenPos + part.buttonCursorOffset + part.buttonCursorOffset_input;
-                if (mustContainPosition)
-                {
-                    Vector2 size = part.hitbox != Vector2.Zero ? part.hitbox : part.size;
-                    Vector2 tl = part.lastScreenPos + (part.hitbox != Vector2.Zero ? part.hitboxOffset : Vector2.Zero);
-                    if (position.X < tl.X || position.X > tl.X + size.X || position.Y < tl.Y || position.Y > tl.Y + size.Y) continue;
-                }
+                if (mustContainPosition && !isPositionOverPart(part, position)) continue;
 
                 Vector2 delta = partPos - position;
                 if (delta.Length() > maxDistance) continue;
@@ -474,7 +468,7 @@ namespace Tactics.UI
         public void Update(float elapsedTime)
         {
             frameCount++;
-            tooltipSetThisFrame = false;
+            windowUnderMouse = null;
             refreshWindowsDict();
 
             foreach (Window w in windows.ToArray())
@@ -510,7 +504,6 @@ namespace Tactics.UI
         /// </summary>
         public bool handleInput()
         {
-            windowUnderMouse = null;
             ControlsManager cm = ControlsManager.I;
             Vector2 mouse = cm.mousePos();
             bool mousePressed = cm.commandPressed["lm"] || cm.commandPressed["rm"] || cm.commandPressed["mm"];
@@ -579,7 +572,7 @@ namespace Tactics.UI
             return pos.X >= tl.X && pos.X <= tl.X + size.X && pos.Y >= tl.Y && pos.Y <= tl.Y + size.Y;
         }
 
-        /// <summary>Queues the shown windows back to front, then the frame's tooltip in front of all.</summary>
+        /// <summary>Queues the shown windows back to front, then the frame's tooltip in front of all of them.</summary>
         public void Draw()
         {
             float depth = windowBaseDepth;
@@ -592,6 +585,8 @@ namespace Tactics.UI
 
             if (tooltipSetThisFrame && _tooltip != null && _tooltip.alpha >= 0)
                 _tooltip.Draw(Vector2.Zero, tooltipDepth);
+            // A tooltip lasts one drawn frame; the next one has to be asked for again.
+            tooltipSetThisFrame = false;
         }
 
         #endregion
@@ -611,7 +606,7 @@ namespace Tactics.UI
             if (m.tooltipSetThisFrame) return false;
             if (!allowWhileHolding)
             {
-                if (InputManager.I.heldItems != null && InputManager.I.heldItems.numOfItem("", false, false) > 0) return false;
+                if (InputManager.I.heldItems.numOfItem("", false, false) > 0) return false;
                 if (InputManager.I.heldActor != null) return false;
             }
             float restTime = ControlsManager.I.lastInteractionWasPad ? ControlsManager.I.timeSinceLastPadChange : ControlsManager.I.timeSinceLastMouseChange;
@@ -642,12 +637,15 @@ namespace Tactics.UI
 
             ControlsManager cm = ControlsManager.I;
             UIPart anchorPart = null;
-            if (cm.UIPartMouseHover != null && (Globals.enableButtonCursor || m.windowUnderMouse != null))
-                anchorPart = cm.UIPartMouseHover;
+            if (cm.UIPartMouseHover != null)
+            {
+                if (Globals.enableButtonCursor) anchorPart = cm.UIPartMouseHover;
+                else if (m.windowUnderMouse != null) anchorPart = findDeepestPartAt(cm.UIPartMouseHover, cm.mousePos());
+            }
 
             Vector2 anchor;
             if (anchorPart != null)
-                anchor = anchorPart.lastScreenPos + new Vector2(anchorPart.size.X, anchorPart.size.Y) + offset_sizeMult * anchorPart.size;
+                anchor = anchorPart.lastScreenPos + anchorPart.size + offset_sizeMult * anchorPart.size;
             else
             {
                 float tilePixels = Game1.tileSize * (Game1.camera != null ? Game1.camera.scale : 1f);
@@ -676,6 +674,22 @@ namespace Tactics.UI
             }
             t.alpha = alpha;
             m.tooltipSetThisFrame = true;
+        }
+
+        /// <summary>The innermost shown part of a group or grid that lies under the position.</summary>
+        private static UIPart findDeepestPartAt(UIPart part, Vector2 pos)
+        {
+            if (part is UIGroup || part is UIGrid)
+            {
+                List<UIPart> children = getChildList(part);
+                for (int i = children.Count - 1; i >= 0; i--)
+                {
+                    UIPart child = children[i];
+                    if (!child.visible || child.hiddenByMask) continue;
+                    if (isPositionOverPart(child, pos)) return findDeepestPartAt(child, pos);
+                }
+            }
+            return part;
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace Tactics
+{
+    /// <summary>
+    /// One frame of a Game2DAnimation.
+    /// </summary>
+    public class AnimFrame
+    {
+    }
+}
