@@ -62,7 +62,7 @@ namespace Tactics
                 if (currentWindAngle == 180)
                     sailRotModifier += -.25f * (1 - uBonus); // slow progress into the wind according to upwind string, from 0 to -25%
             }
-            if (Game1.currentGameState.currentWeather != ZoneWeather.None)
+            if (Game1.currentGameState.currentWeather != WeatherType.none)
                 sailRotModifier += -0.10f;
 
             initial_speed *= 1 + (crewMorale / 100) * 0.25f; //crew morale raises sail efficiency from 0 to 25% according to crew morale (0.75 min) from 0 to 100

@@ -310,7 +310,7 @@ namespace Tactics
                                 if (Data.avs.ContainsKey(er.newID))
                                     applyAVEffect(er.newID, getActorValue(av), getDurationOfActorValueEffect(Data.avs_array[av].ID));
 
-                                removeAVEffect(actorValueEffectID: Data.avs_array[av].ID);
+                                removeAVEffect("", actorValue: Data.avs_array[av].ID);
                             }
                         }
                     }

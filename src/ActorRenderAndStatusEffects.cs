@@ -502,7 +502,7 @@ namespace Tactics
                     BodyPart BP = mount.getBodyPart("mount");
                     if (BP != null)
                     {
-                        newPosMod3 += Data.bodyStructures[Data.actorTypes_array[mount.actorTypeIDnum].bodyStructure].BodyPartConnections["mount"].getOffset(0);
+                        newPosMod3 += Data.bodyStructures[Data.actorTypes_array[mount.actorTypeIDnum].bodyStructure].BodyPartConnections["mount"].getOffset(0, base_facingRot);
                         float adjust2 = 0f;
                         float adjust3 = 0.0f;
                         float newDep22 = 0.0f;

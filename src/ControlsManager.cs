@@ -543,9 +543,10 @@ namespace Tactics
         }
 
         /// <summary>
-        /// Opens the system's on-screen keyboard for a text field when the pad is the device in use
-        /// and the platform has one. A limit of 99 means the field asked for no particular limit.
-        /// Whatever is typed there arrives as ordinary text input.
+        /// Opens the system's on-screen keyboard beside a text field when the pad is the device in
+        /// use and the platform has one. What is typed there arrives as ordinary text input, and
+        /// the field applies its own character limit to it; SDL's keyboard takes no limit or
+        /// starting text of its own.
         /// </summary>
         public void showGamepadOSKIfApplicable(UIPart textField, uint charLimit, string existingText = "")
         {
@@ -569,10 +570,10 @@ namespace Tactics
         #region Bindings
 
         /// <summary>
-        /// Binds a keyboard key to a command. index is the slot asked for among the command's
-        /// keys: a free slot is taken in order, and a slot already taken puts the key after the
-        /// others, so bindings read one after another all stay, in file order. A key already bound
-        /// to the command stays where it is.
+        /// Binds a keyboard key to a command, after the keys it already has. index is the slot the
+        /// caller asks for; the keybinds loader asks for slot 0 for every key it reads, and a taken
+        /// slot never pushes out the key in it, so every key read from a file stays, in file order.
+        /// A key already bound to the command stays where it is.
         /// </summary>
         public void bindKey(Keys key, string command, int index)
         {

@@ -54,8 +54,7 @@ namespace Tactics
 
         // Task types register their editor help here; load() leaves this table alone.
         public static Dictionary<string, TaskTypeInfo> taskTypeInfo = new Dictionary<string, TaskTypeInfo>();
-        // Filled from consoleCommands.txt, which is read once after load().
-        public static Dictionary<string, string> consoleCommandDescriptions = new Dictionary<string, string>();
+        public static Dictionary<string, string> consoleCommandDescriptions; //what the console offers to complete: every task, with its help text
 
         //Lists the data files fill---------------------------------------------------------------------
         public static List<string> questTypes;
@@ -115,6 +114,7 @@ namespace Tactics
 
         //Misc--------------------------------------------------------------------------------------------
         public static List<Animator> constantAnimators; //animators that run all the time, shared by every item and tile that names their animation
+        private static int constantAnimators_typesIndexed; //item and terrain types counted when they were last given their animators
         public static Dictionary<string, string> keybindingNames; //rebindable command to the label the options menu shows
         public static int[] journalEntryRewardValues; //credits for a journal entry, by its rarity
         private static Actor _dummyActor;
@@ -186,6 +186,13 @@ namespace Tactics
             loadWeather();
             loadDays();
             loadKeybindingNames();
+            // Console input runs as a task, so the commands are the task types and the task IDs.
+            consoleCommandDescriptions = new Dictionary<string, string>();
+            foreach (Task.TaskType t in System.Enum.GetValues(typeof(Task.TaskType)))
+                if (t != Task.TaskType.none)
+                    consoleCommandDescriptions[t.ToString()] = "";
+            foreach (KeyValuePair<string, TaskTypeInfo> info in taskTypeInfo)
+                consoleCommandDescriptions[info.Key] = info.Value.description;
             // Basic, uncommon and rare entries.
             journalEntryRewardValues = new int[] { 10, 25, 50 };
 
@@ -193,6 +200,7 @@ namespace Tactics
             // Slot 0 always runs the plain idle loop; small sprites that just need a steady frame
             // cycle read it.
             constantAnimators.Add(new Animator("c_idle"));
+            refreshConstantAnimators();
             _dummyActor = null;
             _playerUsable_clothPalettes = null;
             _playerUsable_armorPalettes = null;
@@ -289,10 +297,11 @@ namespace Tactics
 
         /// <summary>
         /// Gives every item and terrain type that names an animation the index of a constant
-        /// animator playing it, making one animator per animation. Run after the types are loaded.
+        /// animator playing it, making one animator per animation.
         /// </summary>
-        public static void refreshConstantAnimators()
+        private static void refreshConstantAnimators()
         {
+            constantAnimators_typesIndexed = itemTypes.Count + terrainTypes.Count;
             Dictionary<string, int> indexOfAnimation = new Dictionary<string, int>();
             // Slot 0 is the shared idle loop; the rest are rebuilt.
             constantAnimators.RemoveRange(1, constantAnimators.Count - 1);
@@ -315,8 +324,14 @@ namespace Tactics
             return index;
         }
 
+        /// <summary>
+        /// Runs the constant animators. The types are indexed again whenever their number changed,
+        /// i.e. after the data files (or mods) added types.
+        /// </summary>
         public static void updateAnimators(float elapsedTime)
         {
+            if (itemTypes.Count + terrainTypes.Count != constantAnimators_typesIndexed)
+                refreshConstantAnimators();
             foreach (Animator a in constantAnimators)
                 a.Update(elapsedTime, Vector2.Zero, "", false);
         }

@@ -19,7 +19,7 @@ namespace Tactics
         /// gives 0 and -90 gives 270. A rotation exactly between two steps goes to the one closer
         /// to tieBreakRot when that is given, otherwise up.
         /// </summary>
-        public static float getNearestRot(float rot, float nearest = 45, float tieBreakRot = -360)
+        public static float getNearestRot(float rot, float nearest = 90, float tieBreakRot = -360)
         {
             float result = rot;
             if (nearest > 0)
@@ -39,7 +39,8 @@ namespace Tactics
         {
             rot %= 360;
             if (rot < 0) rot += 360;
-            return rot;
+            // -0 would print as "-0" in rotation-named animations.
+            return rot == 0 ? 0 : rot;
         }
 
         /// <summary>
@@ -110,12 +111,14 @@ namespace Tactics
         }
 
         /// <summary>
-        /// A roll for chance checks: 0 to 100 as a percentage, or 0 to 1 with percent off.
+        /// A roll on the scale of chance formulas (100 always hits): a whole number from 1 to 100,
+        /// or with wholeNumber off any value from 0 up to 100, for checks that compare finer
+        /// chances.
         /// </summary>
-        public static float rollRandomChance(bool percent = true)
+        public static float rollRandomChance(bool wholeNumber = true)
         {
-            float roll = (float)Game1.random.NextDouble();
-            return percent ? roll * 100f : roll;
+            if (wholeNumber) return Game1.random.Next(1, 101);
+            return (float)Game1.random.NextDouble() * 100f;
         }
 
         //Lists---------------------------------------------------------------------------------------

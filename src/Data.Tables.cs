@@ -146,7 +146,7 @@ namespace Tactics
         private static void loadPalettes()
         {
             Texture2D tex = Game1.textures[Globals.paletteFile];
-            int capacity = Math.Min(32, tex.Width) * (tex.Height / 4);
+            int capacity = 32 * (tex.Height / 4);
             int numbered = Math.Max(3, capacity - namedPalettes.Length - zonePalettes.Length);
 
             palettes = new Dictionary<string, int>();
@@ -323,27 +323,40 @@ namespace Tactics
             };
         }
 
+        /// <summary>
+        /// Every command a key can be bound to, in the order the options menu lists them; the
+        /// keybinds file is written from this list.
+        /// </summary>
         private static void loadKeybindingNames()
         {
             keybindingNames = new Dictionary<string, string>
             {
                 { "up", "Up" }, { "down", "Down" }, { "left", "Left" }, { "right", "Right" },
-                { "use", "Use / Confirm" }, { "cancel", "Cancel" }, { "escMenu", "Menu" },
-                { "wait", "Wait" }, { "endTurn", "End Turn" }, { "rotate", "Rotate" },
-                { "abilSelect", "Abilities" }, { "weaponSelect", "Weapons" }, { "commandSelect", "Commands" },
+                { "use", "Use / Confirm" }, { "cancel", "Cancel" }, { "esc", "Back" }, { "escMenu", "Menu" },
+                { "move", "Move" }, { "wait", "Wait" }, { "endTurn", "End Turn" }, { "rotate", "Rotate" },
+                { "manualPathing", "Manual Path" }, { "combatMode", "Combat Mode" }, { "examine", "Examine" },
+                { "get", "Pick Up" }, { "grabMode", "Grab" }, { "itemContext", "Item Options" },
+                { "splitStack", "Split Stack" }, { "sendToStash", "Send to Stash" },
+                { "abil", "Ability" }, { "abilSelect", "Abilities" }, { "weaponSelect", "Weapons" }, { "commandSelect", "Commands" },
                 { "abil1", "Ability 1" }, { "abil2", "Ability 2" }, { "abil3", "Ability 3" }, { "abil4", "Ability 4" },
+                { "abil5", "Ability 5" }, { "abil6", "Ability 6" }, { "abil7", "Ability 7" }, { "abil8", "Ability 8" },
+                { "abil9", "Ability 9" }, { "abil10", "Ability 10" }, { "abil11", "Ability 11" }, { "abil12", "Ability 12" },
+                { "abil13", "Ability 13" }, { "abil14", "Ability 14" },
                 { "item1", "Item 1" }, { "item2", "Item 2" },
-                { "nextTarget", "Next Target" }, { "prevTarget", "Previous Target" },
+                { "nextTarget", "Next Target" }, { "prevTarget", "Previous Target" }, { "highlightAll", "Highlight All" },
                 { "nextPlayer", "Next Character" }, { "prevPlayer", "Previous Character" },
                 { "player1", "Character 1" }, { "player2", "Character 2" }, { "player3", "Character 3" },
                 { "player4", "Character 4" }, { "player5", "Character 5" }, { "player6", "Character 6" },
+                { "reorderLeft", "Reorder Left" }, { "reorderRight", "Reorder Right" },
                 { "inventory", "Inventory" }, { "inventoryView", "Inventory View" }, { "classWindow", "Class" },
-                { "fleetWindow", "Fleet" }, { "journal", "Journal" }, { "map", "Map" }, { "examine", "Examine" },
-                { "get", "Pick Up" }, { "grabMode", "Grab" }, { "sendToStash", "Send to Stash" },
-                { "combatMode", "Combat Mode" }, { "manualPathing", "Manual Path" },
-                { "speedUp", "Speed Up" }, { "speedUpToggle", "Toggle Speed Up" }, { "highlightAll", "Highlight All" },
+                { "fleetWindow", "Fleet" }, { "journal", "Journal" }, { "map", "Map" },
+                { "pointPlayer", "Point at Character" }, { "pointInv", "Point at Inventory" },
+                { "pointPlayerInv", "Point at Character Inventory" }, { "pointStash", "Point at Stash" },
+                { "speedUp", "Speed Up" }, { "speedUpToggle", "Toggle Speed Up" },
                 { "quicksave", "Quick Save" }, { "quickload", "Quick Load" }, { "saveWindow", "Save" },
-                { "console", "Console" },
+                { "console", "Console" }, { "buildMode", "Build Mode" }, { "undo", "Undo" }, { "stamp", "Stamp" },
+                { "fillTool", "Fill" }, { "eyedropper", "Eyedropper" }, { "toggleLight", "Toggle Light" },
+                { "triggerWindow", "Triggers" },
             };
         }
     }

@@ -528,9 +528,7 @@ namespace Tactics
             }
 
             bool wasLoadingNewSave = Game1.loading_newSave;
-            bool wasLoading = InputManager.I.loading;
             Game1.loading_newSave = true;
-            InputManager.I.loading = true;
             try
             {
                 if (Path.GetFullPath(folder) != Path.GetFullPath(currentSaveFolder))
@@ -561,7 +559,6 @@ namespace Tactics
             finally
             {
                 Game1.loading_newSave = wasLoadingNewSave;
-                InputManager.I.loading = wasLoading;
             }
             return true;
         }
@@ -595,9 +592,17 @@ namespace Tactics
                     copyFolder(currentSaveFolder, target, true);
 
                 writeFile(target + savePreviewDataFileName, gs.ToPreviewDataString(saveName), true);
-                Texture2D preview = makeSavePreviewImage();
-                if (preview != null)
-                    writeTexture(target + savePreviewImageFileName, preview);
+                try
+                {
+                    Texture2D preview = makeSavePreviewImage();
+                    if (preview != null)
+                        writeTexture(target + savePreviewImageFileName, preview);
+                }
+                catch (Exception e)
+                {
+                    // The save is complete without its picture.
+                    Game1.debug_error("No preview image for " + saveName + ": " + e.Message);
+                }
                 return true;
             }
             catch (Exception e)
@@ -669,7 +674,6 @@ namespace Tactics
         public static Dictionary<string, List<string>> zoneMerges = new Dictionary<string, List<string>>();
 
         static bool loadingModData = false;
-        static int mergeLoadDepth = 0;
 
         static bool isZoneMergeFile(string fileName)
         {

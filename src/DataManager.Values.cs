@@ -158,17 +158,6 @@ namespace Tactics
             }
         }
 
-        /// <summary>
-        /// Adds one entry, given as text, to a list field of obj.
-        /// </summary>
-        static void appendToListField(object obj, string fieldName, string value)
-        {
-            FieldInfo f = getField(obj.GetType(), fieldName);
-            if (f == null || !isCollection(f.FieldType))
-                return;
-            setFieldFromDict(obj, f, new Dictionary<string, string> { { fieldName, value } }, fieldName);
-        }
-
         static void setFieldFromDict(object obj, FieldInfo f, Dictionary<string, string> v, string key)
         {
             Type type = f.FieldType;

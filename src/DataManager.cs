@@ -11,7 +11,25 @@ namespace Tactics
     /// The game's file layer. Text data is written as blocks: a "[Header]" followed by
     /// "key=value;" pairs. A key that appears more than once in a block is stored as key, key1,
     /// key2 ... in the order read, which is how lists are written (see convert_List_toSaveString).
-    /// Each block is handed to the class named by its header (see the handler table below).
+    /// Each block is handed to the class named by its header (handleBlock):
+    /// Definitions, added to their Data table under ID ("cloneFrom=otherID;" starts from another
+    /// entry): [ActorType] [ActorClass] [Action] [ActorValue] [ActorValueAffecter]
+    /// [ActorValueEffect]/[Effect] [ItemType] [TerrainType] [Animation] [FXData] [Particle]
+    /// [AreaOfEffect] [SupportAbility] [JournalEntry] [Faction] [LevelData] [SetPiece]
+    /// [SpawnData] [SpecialSpawn] [DialogNode] [ActorPrefab] [GlobalTrigger] ([Trigger] outside
+    /// zone files).
+    /// Parts of a definition, whose ID names the owner: [Keyframe] (animation, bodyPart=),
+    /// [TerrainReaction] [ItemReaction] [ActorTypeReaction] [ActorValueReaction] [ClassReaction]
+    /// [SupportAbilityReaction] [ElementReaction], [ItemEffect] [ClassEffect]
+    /// [SupportAbilityEffect] (list= picks another list of the owner), [ActionAvAffecter], [Light],
+    /// [Screenshake] [ScreenTint] [Screenwave] (FX); [DialogOption] (the node above or ID),
+    /// [DialogNodeOverride], [TriggerEffect] (the trigger above).
+    /// Zones: [Zone] [HeightMap] [Item] [Actor] [Trigger] [actTimer]; actors take the
+    /// [ActorState] [ActorEffect] [ActorInventory] [ActorItem] [ActorCrew] blocks below them.
+    /// Saves: [GameState] [TriggerFlags] [Location] [LocationContainer] [LocationItem]
+    /// [PlayerActor] [PlayerActorMissing/Barracks/Dead/Corpse] [StashItem] [CargoItem],
+    /// [SavePreview] [ActorSavePrefab], [ActorClone] (cloneActor).
+    /// Settings: [GameSettings] [Keybinding] [ModInfo] [ConsoleCommand]; [Task] runs a task.
     /// </summary>
     public sealed partial class DataManager
     {
@@ -92,32 +110,17 @@ namespace Tactics
                 return false;
             }
 
-            // A mod zone that merges into another zone is set up as a special zone. The special
-            // zone's own load comes back here with mergeLoadDepth raised and reads the blocks.
+            // A mod zone that merges into another zone is set up as a special zone (which the
+            // merge then takes from the end of specialZones). The special zone's own load comes
+            // back here while it is being set up and reads the blocks.
             string fileName = Path.GetFileNameWithoutExtension(path);
-            if (mergeLoadDepth == 0 && isZoneMergeFile(fileName))
+            if (string.IsNullOrEmpty(ZoneManager.I.settingUpSpecialZone) && isZoneMergeFile(fileName))
             {
-                mergeLoadDepth++;
-                try
-                {
-                    ZoneManager.I.loadSpecialZone(fileName);
-                }
-                finally
-                {
-                    mergeLoadDepth--;
-                }
+                ZoneManager.I.loadSpecialZone(fileName);
                 return true;
             }
 
-            mergeLoadDepth++;
-            try
-            {
-                readInTextFileData(text, loadingModData, path);
-            }
-            finally
-            {
-                mergeLoadDepth--;
-            }
+            readInTextFileData(text, loadingModData, path);
             fileLoadTimes[path] = File.GetLastWriteTimeUtc(path);
             return true;
         }
@@ -358,7 +361,8 @@ namespace Tactics
 
             public Dictionary<int, Container> containersByID = new Dictionary<int, Container>();
             public DialogNode dialogNode;
-            public object trigger;
+            public Trigger trigger;
+            public bool zoneRead = false;         // a [Zone] block was read: this is a zone file
 
             /// <summary>
             /// Puts the actors read since the last top-level actor where their header says.
@@ -561,37 +565,33 @@ namespace Tactics
                     readActor(v, "ActorPrefab", context);
                     break;
                 case "globaltrigger":
-                    {
-                        Trigger t = constructFromDict<Trigger>(v);
-                        string id = v.ContainsKey("ID") ? v["ID"] : getValueFromString(t, "ID") as string;
-                        if (string.IsNullOrEmpty(id))
-                            throw new InvalidDataException("no ID");
-                        Data.globalTriggers[id] = t;
-                        context.trigger = t;
-                    }
+                    addGlobalTrigger(v, context);
                     break;
 
                 // ---------- zones ----------
                 case "zone":
                     getZoneBeingLoaded().setupZone(v);
+                    context.zoneRead = true;
                     break;
                 case "heightmap":
                     getZoneBeingLoaded().applyHeightmap(v);
                     break;
                 case "trigger":
+                    // In a zone file a trigger belongs to the zone; elsewhere it is a global
+                    // trigger, known by its aliasID.
+                    if (context.zoneRead)
                     {
-                        Trigger t = constructFromDict<Trigger>(v);
+                        Trigger t = new Trigger(v);
                         getZoneBeingLoaded().triggers.Add(t);
                         context.trigger = t;
                     }
+                    else
+                        addGlobalTrigger(v, context);
                     break;
                 case "triggereffect":
-                    {
-                        if (context.trigger == null)
-                            throw new InvalidDataException("no [Trigger] above it");
-                        TriggerEffect tE = constructFromDict<TriggerEffect>(v);
-                        ((Trigger)context.trigger).triggerEffects.Add(tE);
-                    }
+                    if (context.trigger == null)
+                        throw new InvalidDataException("no [Trigger] above it");
+                    context.trigger.triggerEffects.Add(new TriggerEffect(v));
                     break;
                 case "acttimer":
                     {
@@ -644,6 +644,14 @@ namespace Tactics
                 case "actoritem":
                     readItem(v, requireActor(context).inventory, context);
                     break;
+                case "container":
+                    // A bare container is the inventory of the actor being read, or else the next
+                    // container of the location being read.
+                    if (context.actor != null)
+                        goto case "actorinventory";
+                    if (context.location != null)
+                        goto case "locationcontainer";
+                    throw new InvalidDataException("no actor or location above it");
 
                 // ---------- game state ----------
                 case "gamestate":
@@ -665,19 +673,14 @@ namespace Tactics
                     {
                         if (context.location == null)
                             throw new InvalidDataException("no [Location] above it");
-                        Container c = new Container(v);
                         // The first container written is the cargo, the second the stash.
-                        if (context.locationContainersRead == 0)
-                        {
-                            c.style = context.location.cargo.style;
-                            context.location.cargo = c;
-                        }
-                        else
-                        {
-                            c.style = context.location.stash.style;
-                            context.location.stash = c;
-                        }
-                        if (v.ContainsKey("style")) c.style = v["style"];
+                        bool cargo = context.locationContainersRead == 0;
+                        Container old = cargo ? context.location.cargo : context.location.stash;
+                        Container c = new Container(v);
+                        c.ID = old.ID;
+                        if (!v.ContainsKey("style")) c.style = old.style;
+                        if (cargo) context.location.cargo = c;
+                        else context.location.stash = c;
                         context.locationContainer = c;
                         context.locationContainersRead++;
                     }
@@ -686,6 +689,9 @@ namespace Tactics
                     if (context.locationContainer == null)
                         throw new InvalidDataException("no [LocationContainer] above it");
                     readItem(v, context.locationContainer, context);
+                    break;
+                case "task":
+                    Tasker.addTask(new Task(v));
                     break;
                 case "savepreview":
                     InputManager.I.loadSavePreviewData(v);
@@ -705,8 +711,9 @@ namespace Tactics
                     }
                     break;
                 case "consolecommand":
-                    if (v.ContainsKey("cc"))
-                        appendToListField(InputManager.I, "consoleCommandsExecuted", v["cc"]);
+                    // The file lists the newest command first; the history keeps it last.
+                    if (v.ContainsKey("cc") && getValueFromString(InputManager.I, "consoleCommandsExecuted") is System.Collections.IList history)
+                        history.Insert(0, v["cc"]);
                     break;
 
                 default:
@@ -734,7 +741,7 @@ namespace Tactics
         /// </summary>
         static Zone getZoneBeingLoaded()
         {
-            string special = getValueFromString(ZoneManager.I, "settingUpSpecialZone") as string;
+            string special = ZoneManager.I.settingUpSpecialZone;
             if (!string.IsNullOrEmpty(special))
             {
                 ZoneManager.SpecialZone sZone = ZoneManager.I.getSpecialZone(special);
@@ -999,9 +1006,7 @@ namespace Tactics
             {
                 if (Data.avs.ContainsKey(avID))
                     continue;
-                ActorValue av = new ActorValue(avID, ac.name, ac.icon, "", 0);
-                av.rankOrXPAV = avID == ac.actorValueXP;
-                Data.avs.Add(avID, av);
+                Data.avs.Add(avID, new ActorValue(avID, ac.name, ac.icon, "", 0));
                 added = true;
             }
             if (added)
@@ -1127,22 +1132,14 @@ namespace Tactics
             }
         }
 
-        /// <summary>
-        /// Makes a T through its (Dictionary&lt;string, string&gt;) constructor.
-        /// </summary>
-        static T constructFromDict<T>(Dictionary<string, string> v) where T : class
+        static void addGlobalTrigger(Dictionary<string, string> v, ReadContext context)
         {
-            System.Reflection.ConstructorInfo ctor = typeof(T).GetConstructor(new Type[] { typeof(Dictionary<string, string>) });
-            if (ctor == null)
-                throw new InvalidDataException(typeof(T).Name + " cannot be read from text");
-            try
-            {
-                return (T)ctor.Invoke(new object[] { v });
-            }
-            catch (System.Reflection.TargetInvocationException e)
-            {
-                throw e.InnerException ?? e;
-            }
+            Trigger t = new Trigger(v);
+            string id = v.ContainsKey("ID") ? v["ID"] : t.aliasID;
+            if (string.IsNullOrEmpty(id))
+                throw new InvalidDataException("no ID or aliasID");
+            Data.globalTriggers[id] = t;
+            context.trigger = t;
         }
 
         /// <summary>

@@ -1890,7 +1890,7 @@ namespace Tactics
             // The menu save is reloaded through the loading fade only if it exists and is not
             // already loaded. Otherwise the menu is entered directly with a short blacken effect.
             // The title animation is queued in both cases.
-            if (currentGameState.saveName != "mainMenu" && DataManager.checkIfSaveExists("mainMenu")) beginLoadingNewSave("mainMenu", true);
+            if (currentGameState.saveName != "mainMenu" && DataManager.checkIfSaveExists("mainMenu", true)) beginLoadingNewSave("mainMenu", true);
             else
             {
                 currentGameMode = GameMode.Menu;

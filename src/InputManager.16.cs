@@ -38,14 +38,14 @@ namespace Tactics {
             UI.UIManager.I.addWindow(actionNameWindow);
             UI.UIManager.I.addWindow(actEvaluateWindow);
 
-            actionNameUIPart = new UI.UIPart("", null, new Vector2(20, 1), "Spell name goes here...", "generic");
+            actionNameUIPart = new UI.UIPart("", null, new Vector2(20, 1), "Spell name goes here...", "generic", Vector2.Zero);
             actionNameWindow.addUIPart(actionNameUIPart);
 
-            actionNameWindow.addUIPart(new UI.UIPart("", null, new Vector2(17, 1), "", "thickIcons", textColor: Color.Black, hotkeyString: "MP"));
-            actionNameWindow.addUIPart(new UI.UIPart("MP", null, new Vector2(0, 1), iconTexture: "MPIcon"));
+            actionNameWindow.addUIPart(new UI.UIPart("", null, new Vector2(17, 1), "", "thickIcons", Vector2.Zero, textColor: Color.Black, name: "MP"));
+            actionNameWindow.addUIPart(new UI.UIPart("MP", null, new Vector2(0, 1), name: "MPIcon"));
 
-            actionNameWindow.addUIPart(new UI.UIPart("", null, new Vector2(145, 1), "", "thickIcons", textColor: Color.Black, hotkeyString: "Time"));
-            actionNameWindow.addUIPart(new UI.UIPart("time", null, new Vector2(130, 1), iconTexture: "TimeIcon"));
+            actionNameWindow.addUIPart(new UI.UIPart("", null, new Vector2(145, 1), "", "thickIcons", Vector2.Zero, textColor: Color.Black, name: "Time"));
+            actionNameWindow.addUIPart(new UI.UIPart("time", null, new Vector2(130, 1), name: "TimeIcon"));
             
             // Hidden and disabled. The visible icon in the same spot is the "attackIcon" part
             // added next.
@@ -67,7 +67,7 @@ namespace Tactics {
 
                 actEvaluateWindow.addUIPart(new UI.UIDynamicText(new Vector2(105, yPos), "duration" + i.ToString(), "thickIcons"));
                 actEvaluateWindow.uiPartsDict["duration" + i.ToString()].textColor = Color.Black;
-                actEvaluateWindow.addUIPart(new UI.UIPart("", null, new Vector2(140, yPos), "", "thickIcons", textColor: Color.Black, hotkeyString: "chanceToHit" + i.ToString()));
+                actEvaluateWindow.addUIPart(new UI.UIPart("", null, new Vector2(140, yPos), "", "thickIcons", Vector2.Zero, textColor: Color.Black, name: "chanceToHit" + i.ToString()));
                 yPos += 10;
             }
             actEvaluateWindow.visible = false;
@@ -77,8 +77,8 @@ namespace Tactics {
             actEvaluateTooltipWindow.interactive = false;
             // Both hints start at x = actEvaluateWindow.size.X, the right edge of that window, and
             // stay hidden until shown.
-            actEvaluateTooltipWindow.addUIPart(new UI.UIPart("", null, new Vector2(actEvaluateWindow.size.X, 0), "Next Target", "thickIconsRevise", textColor: Color.White, hotkeyString: "nextTargetHotkey"));
-            actEvaluateTooltipWindow.addUIPart(new UI.UIPart("", null, new Vector2(actEvaluateWindow.size.X, 16), "Prev Target", "thickIconsRevise", textColor: Color.White, hotkeyString: "prevTargetHotkey"));
+            actEvaluateTooltipWindow.addUIPart(new UI.UIPart("", null, new Vector2(actEvaluateWindow.size.X, 0), "Next Target", "thickIconsRevise", Vector2.Zero, textColor: Color.White, name: "nextTargetHotkey"));
+            actEvaluateTooltipWindow.addUIPart(new UI.UIPart("", null, new Vector2(actEvaluateWindow.size.X, 16), "Prev Target", "thickIconsRevise", Vector2.Zero, textColor: Color.White, name: "prevTargetHotkey"));
             actEvaluateTooltipWindow.uiPartsDict["nextTargetHotkey"].textDropShadow = true;
             actEvaluateTooltipWindow.uiPartsDict["nextTargetHotkey"].textDropShadowColor = Color.Black;
             actEvaluateTooltipWindow.uiPartsDict["nextTargetHotkey"].textDropShadowOffset = new Vector2(1, 1);
@@ -105,8 +105,8 @@ namespace Tactics {
             actConfirmCancelWindow.alignCenterX = true;
             // The -1 passed to both buttons is their action value, and it is the same for confirm
             // and cancel.
-            actConfirmCancelWindow.addUIPart(new UI.Button("ui_cancelButton", null, Vector2.Zero, new Vector2(40, 40), "cancelAction", "cancelAction", -1, name: "Cancel (Esc)"));
-            actConfirmCancelWindow.addUIPart(new UI.Button("ui_confirmButton", null, new Vector2(260, 0), new Vector2(40, 40), "confirmAction", "confirmAction", -1, name: "Confirm (Spacebar/Enter)"));
+            actConfirmCancelWindow.addUIPart(new UI.Button("ui_cancelButton", null, Vector2.Zero, new Vector2(40, 40), "cancelAction", "cancelAction", -1, tooltipTitle: "Cancel (Esc)"));
+            actConfirmCancelWindow.addUIPart(new UI.Button("ui_confirmButton", null, new Vector2(260, 0), new Vector2(40, 40), "confirmAction", "confirmAction", -1, tooltipTitle: "Confirm (Spacebar/Enter)"));
             actConfirmCancelWindow.visible = false;
         }
 
@@ -290,7 +290,7 @@ namespace Tactics {
             dialogWindowPC.addUIPart(new UI.UIActorContent("portrait", actorID, "largeFacePortrait", new Vector2(12, 6)));
             dialogWindowPC.uiPartsDict["portrait"].canBePointedAtByButtonCursor = false;
 
-            dialogWindowPC.addUIPart(new UI.UIPart("ui_gp", null, new Vector2(dialogWindowPC.size.X - 104, 162), "$100", "thickIconsRevise2", textureOffset: new Vector2(32, 0), textColor: Color.Black, origin: new Vector2(32, 32), hotkeyString: "gp", textHotkeyColor: Color.White));
+            dialogWindowPC.addUIPart(new UI.UIPart("ui_gp", null, new Vector2(dialogWindowPC.size.X - 104, 162), "$100", "thickIconsRevise2", textPosition: new Vector2(32, 0), textColor: Color.Black, size: new Vector2(32, 32), name: "gp", color: Color.White));
             dialogWindowPC.uiPartsDict["gp"].canBePointedAtByButtonCursor = false;
             dialogWindowPC.uiPartsDict["gp"].textDropShadow = true;
             dialogWindowPC.uiPartsDict["gp"].textDropShadowColor = Globals.UI_stoneDark;
@@ -301,7 +301,7 @@ namespace Tactics {
             gpIndicatorPCDialogOrigPos = new Vector2(dialogWindowPC.size.X - 104, 162);
 
             // This invisible button is kept at the back, so is the fallback when you have a bunch of buttons in the way. lol.
-            dialogWindowPC.addUIPart(new UI.Button("", null, new Vector2(0, 0), new Vector2(2000,200), "noDialogOption", "noDialogOption", 0, invisible: true));
+            dialogWindowPC.addUIPart(new UI.Button("", null, new Vector2(0, 0), new Vector2(2000,200), "noDialogOption", "noDialogOption", 0, color: Color.Transparent));
             (dialogWindowPC.uiPartsDict["noDialogOption"] as UI.Button).interactive = false;
             (dialogWindowPC.uiPartsDict["noDialogOption"] as UI.Button).visible = false;
             // Without this, the catch-all button could sit in front of the options and swallow

@@ -41,6 +41,11 @@ namespace Tactics
             setup_charSelectWindow();
             setup_charManageWindow();
             setup_classWindow(Game1.currentGameState.playerActorID);
+            // The minimap is built from the current zone's fog of war. A game state made without a
+            // save has none yet (and no saved fog image), so it gets a blank one first.
+            string zoneName = Game1.currentGameState.currentZoneName;
+            if (Game1.currentGameState.createTex2DFromFogOfWar(zoneName, Globals.UI_stoneLight) == null)
+                Game1.currentGameState.initFogOfWar(zoneName, ZoneManager.I.z.sizeX, ZoneManager.I.z.sizeY);
             setup_minimapWindow();
             setup_journal();
 

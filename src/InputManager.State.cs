@@ -39,14 +39,6 @@ namespace Tactics
             actorClass
         }
 
-        /// <summary>
-        /// Font names of Game1.fonts used by the build windows.
-        /// </summary>
-        static class FontStyle
-        {
-            public const string smallStats = "smallStats";
-        }
-
         #region mode
 
         public gameMode currentMode = gameMode.none;

@@ -15,6 +15,14 @@ namespace Tactics
     /// </summary>
     public class Item
     {
+        /// <summary>
+        /// Special quantities: an infinity stack (-2) is never used up.
+        /// </summary>
+        public enum itemQuantityTypes
+        {
+            infinity = -2,
+        }
+
         private string _ID;
         /// <summary>
         /// Setting ID also refreshes IDnum, but only for known types; an unknown ID leaves IDnum at

@@ -13,10 +13,10 @@ namespace Tactics
         public enum JournalCategory
         {
             /// <summary>
-            /// The first six names take values 0 to 5 and other is 8, so nothing holds 6 or 7.
+            /// The first seven names take values 0 to 6, invisible is 7 and other is 8.
             /// Parsed names must match these exactly, including case.
             /// </summary>
-            notes, help, creature, item, actorClass, equipment, artifact, other = 8
+            notes, help, creature, item, actorClass, equipment, artifact, invisible = 7, other = 8
         }
 
         public string ID;

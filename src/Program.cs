@@ -13,9 +13,17 @@ namespace Tactics
         [STAThread]
         static void Main()
         {
-            NativeLibrary.SetDllImportResolver(typeof(SDL2.SDL).Assembly, resolveSDL);
+            mapSDL();
             using (var game = new Game1())
                 game.Run();
+        }
+
+        /// <summary>
+        /// Called once, before the first Game1 is made (the tests do the same).
+        /// </summary>
+        public static void mapSDL()
+        {
+            NativeLibrary.SetDllImportResolver(typeof(SDL2.SDL).Assembly, resolveSDL);
         }
 
         static IntPtr resolveSDL(string libraryName, Assembly assembly, DllImportSearchPath? searchPath)

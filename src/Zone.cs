@@ -2577,7 +2577,7 @@ namespace Tactics
                     }
                     else if (Data.spawnData.ContainsKey(specialSpawn.spawnID))
                     {
-                        List<Actor> spawnedActors = Data.spawnData[specialSpawn.spawnID].createActors(specialSpawn.spawnID);
+                        List<Actor> spawnedActors = Data.spawnData[specialSpawn.spawnID].createActors(specialSpawn.spawnID, 0);
                         TileCoord a = new TileCoord(tc);
                         foreach (Actor b in spawnedActors)
                         {

@@ -26,7 +26,7 @@ namespace Tactics.UI
         private bool _check = false;
         private string textureUnchecked;
         private string textureChecked;
-        public UICheckbox(string name, Vector2 position, bool startChecked = false, string text = "", string font = "smallStats", Color? textColor = null, Color? textColor_hover = null, string action = "checkboxToggled") : base()
+        public UICheckbox(string name, Vector2 position, bool startState = false, string text = "", string fontName = "smallStats", Color? textColor = null, Color? textColor_hover = null, string action = "checkboxToggled") : base()
         {
             this.name = name;
             this.position = position;
@@ -36,7 +36,7 @@ namespace Tactics.UI
             this.action = action;
 
             this.text = text;
-            this.font = font;
+            this.font = fontName;
             this.textPosition = new Vector2(21, 2);
             this.textColor = Color.White;
             if (textColor != null)
@@ -51,12 +51,12 @@ namespace Tactics.UI
             // With label text the hitbox widens to the measured text plus the 21-pixel offset, so
             // clicking the label toggles too; without text it stays the 18x18 box.
             if (text != "")
-                hitbox = Game1.fonts[font].MeasureString(text) + new Vector2(textPosition.X, 0);
+                hitbox = Game1.fonts[fontName].MeasureString(text) + new Vector2(textPosition.X, 0);
             else
                 hitbox = new Vector2(18, 18);
             // Set through the property so the checked or unchecked texture and its "_hover"
             // variant are chosen.
-            this.check = startChecked;
+            this.check = startState;
             this.sourceRect = new Rectangle(0, 0, 18, 18);
             this.interactive = true;
         }

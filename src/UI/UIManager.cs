@@ -70,6 +70,7 @@ namespace Tactics.UI
 
         private int frameCount = 0;
         private bool tooltipSetThisFrame = false;
+        private bool tooltipDrawnLastFrame = false;
         private int tooltipBlockedUntilFrame = -1;
         private string tooltipKey = "";
         private Vector2 tooltipAnchor = Vector2.Zero;
@@ -130,7 +131,7 @@ namespace Tactics.UI
         /// <summary>Re-places every window after the screen size changed.</summary>
         public void Window_ClientSizeChanged()
         {
-            foreach (Window w in windows.ToArray())
+            foreach (Window w in windows)
                 w.Window_ClientSizeChanged();
         }
 
@@ -583,7 +584,8 @@ namespace Tactics.UI
                 depth = Math.Max(windowMinDepth, depth - windowDepthStep);
             }
 
-            if (tooltipSetThisFrame && _tooltip != null && _tooltip.alpha >= 0)
+            tooltipDrawnLastFrame = tooltipSetThisFrame && _tooltip != null && _tooltip.alpha >= 0;
+            if (tooltipDrawnLastFrame)
                 _tooltip.Draw(Vector2.Zero, tooltipDepth);
             // A tooltip lasts one drawn frame; the next one has to be asked for again.
             tooltipSetThisFrame = false;
@@ -597,7 +599,8 @@ namespace Tactics.UI
         /// Whether a tooltip may be shown now. Only one tooltip is shown per frame, none while
         /// tooltips are held back by clearTooltip, and none while an item or actor is carried
         /// unless allowWhileHolding. useDelay waits until the pointer (mouse or pad cursor) has
-        /// rested a moment; useLongDelay waits longer, for the full tooltip of a thing in the world.
+        /// rested a moment, unless a tooltip was shown the frame before; useLongDelay always waits
+        /// longer, for the full tooltip of a thing in the world.
         /// </summary>
         public static bool tryTooltip(bool useDelay = true, bool useLongDelay = false, bool allowWhileHolding = false)
         {
@@ -610,7 +613,8 @@ namespace Tactics.UI
                 if (InputManager.I.heldActor != null) return false;
             }
             float restTime = ControlsManager.I.lastInteractionWasPad ? ControlsManager.I.timeSinceLastPadChange : ControlsManager.I.timeSinceLastMouseChange;
-            if (useDelay && restTime < tooltipDelay) return false;
+            // Once a tooltip is up, moving on to the next thing shows its tooltip without waiting again.
+            if (useDelay && restTime < tooltipDelay && !m.tooltipDrawnLastFrame) return false;
             if (useLongDelay && restTime < tooltipLongDelay) return false;
             return true;
         }
