@@ -575,7 +575,7 @@ namespace Tactics
             return anim;
         }
 
-        public string getTooltipIcons(Actor caster)
+        public string getTooltipIcons(Actor caster = null)
         {
             return tooltipIcons + getIconsText(caster);
         }

@@ -282,7 +282,7 @@ namespace Tactics
                     Actor actor = ZoneManager.I.getActor(actorID, false, false, false, false);
 
                     if (actor != null)
-                        Camera.addFXtoQueue(animation.keyframes[keyframeNum].fx, "White", pos, pos, actor.facingRot);
+                        Camera.addFXtoQueue(animation.keyframes[keyframeNum].fx, pos, pos, "White", actor.facingRot);
                     else
                         Camera.addFXtoQueue(animation.keyframes[keyframeNum].fx, pos, "White");
                 } 
@@ -374,7 +374,7 @@ namespace Tactics
                                         // dividing by tile size and camera scale before adding the
                                         // actor's position.
                                         Vector2 fxStart = actor.position + (actor.bodyParts[partName].position + actor.bodyParts[partName].offset) / Game1.tileSize / Game1.camera.scale;
-                                        Camera.addFXtoQueue(animation.bodyPartKeyframes[partName][bodyPartKeyframeNums[partName]].fx, "White", fxStart, fxStart, actor.facingRot);
+                                        Camera.addFXtoQueue(animation.bodyPartKeyframes[partName][bodyPartKeyframeNums[partName]].fx, fxStart, fxStart, "White", actor.facingRot);
                                     }
                                 }
                         }

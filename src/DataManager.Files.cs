@@ -386,10 +386,12 @@ namespace Tactics
                     Texture2D tex = loadTexture2D(png, true);
                     Color[] pixels = new Color[tex.Width * tex.Height];
                     tex.GetData(pixels);
-                    if (!pixels.Contains(oldColor))
-                        continue;
-                    replaceColorTexture2D(ref tex, oldColor, newColor);
-                    writeTexture(png, tex);
+                    if (pixels.Contains(oldColor))
+                    {
+                        replaceColorTexture2D(ref tex, oldColor, newColor);
+                        writeTexture(png, tex);
+                    }
+                    tex.Dispose();
                 }
             }
         }
@@ -596,7 +598,10 @@ namespace Tactics
                 {
                     Texture2D preview = makeSavePreviewImage();
                     if (preview != null)
+                    {
                         writeTexture(target + savePreviewImageFileName, preview);
+                        preview.Dispose();
+                    }
                 }
                 catch (Exception e)
                 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
-using Microsoft.Xna.Framework;
 using Tactics.Dialog;
 
 namespace Tactics
@@ -397,6 +395,14 @@ namespace Tactics
 
         static void handleBlock(string header, Dictionary<string, string> v, ReadContext context)
         {
+            // A bare container is the inventory of the actor being read, or else the next
+            // container of the location being read.
+            if (header.Equals("Container", StringComparison.OrdinalIgnoreCase))
+            {
+                if (context.actor != null) header = "ActorInventory";
+                else if (context.location != null) header = "LocationContainer";
+            }
+
             // [Item] blocks with containedIn belong to the container above, whatever its owner.
             bool nestedItem = header.Equals("Item", StringComparison.OrdinalIgnoreCase) && v.ContainsKey("containedIn");
 
@@ -645,12 +651,6 @@ namespace Tactics
                     readItem(v, requireActor(context).inventory, context);
                     break;
                 case "container":
-                    // A bare container is the inventory of the actor being read, or else the next
-                    // container of the location being read.
-                    if (context.actor != null)
-                        goto case "actorinventory";
-                    if (context.location != null)
-                        goto case "locationcontainer";
                     throw new InvalidDataException("no actor or location above it");
 
                 // ---------- game state ----------
@@ -755,8 +755,9 @@ namespace Tactics
 
         static void readActor(Dictionary<string, string> v, string header, ReadContext context)
         {
+            // Party actors bring their action slots (action0..11) with them.
             bool partyActor = header.StartsWith("PlayerActor", StringComparison.OrdinalIgnoreCase);
-            Actor a = new Actor(v, partyActor || header.Equals("ActorClone", StringComparison.OrdinalIgnoreCase));
+            Actor a = new Actor(v, partyActor);
             context.actor = a;
             context.crewOwner = a;
             context.actorHeader = header;

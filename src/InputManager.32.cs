@@ -621,6 +621,7 @@ namespace Tactics
                         )
                     );
                 ((Button)uiGroup.uiPartsDict["editTags"]).canBePointedAtByButtonCursor = false;
+                ((Button)uiGroup.uiPartsDict["editTags"]).value = cleanmodname;
                 ((Button)uiGroup.uiPartsDict["editTags"]).downColor = Color.Red;
                 ((Button)uiGroup.uiPartsDict["editTags"]).hoverColor = Color.Gold;
                 ((Button)uiGroup.uiPartsDict["editTags"]).upColor = Color.White;

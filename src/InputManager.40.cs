@@ -268,7 +268,7 @@ namespace Tactics
                                             heldActor.dismount();
                                             ZoneManager.I.putDownActor(heldActor);
                                             heldActor.mount(clickedActor);
-                                            if (heldActor.actorTypeID.Contains("wisp")) clickedActor.applyAVEffect("possess");
+                                            if (heldActor.actorTypeID.Contains("wisp")) clickedActor.applyAVEffect("possess", 1, -1);
 
                                             if (heldActor.ID == Game1.currentGameState.playerActorID) Game1.currentGameState.addToParty(Game1.currentGameState.playerActorID, true, true);
 

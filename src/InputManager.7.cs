@@ -6,7 +6,7 @@ namespace Tactics {
     public sealed partial class InputManager {
 		#region Quickslots
 		void setup_quickslotWindow() {
-			quickslotWindow = new UI.Window(new Vector2(0, 0), new Vector2(384, 32), Color.Black, Color.White);
+			quickslotWindow = new UI.Window(new Vector2(0, 0), new Vector2(384, 32), Color.Black, Color.White, 0);
 			quickslotWindow.name = "quickslotWindow";
 			quickslotWindow.borderSetTexture = "ui_playerBorder";
 			quickslotWindow.canButtonCursorOntoFromOtherWindows = false;
@@ -50,7 +50,7 @@ namespace Tactics {
 
 			// The size, outline thickness and color are set again below after construction; keep
 			// them in step with the constructor arguments.
-			inventory = new UI.UIGroup(new Vector2(16, -34), new Vector2(288, 33), "inventory", Globals.color_friendlyInventoryBG, null, borderThickness:2, borderSetPath:"");
+			inventory = new UI.UIGroup(new Vector2(16, -34), new Vector2(288, 33), "inventory", Globals.color_friendlyInventoryBG, null, outlineThickness:2);
 			inventory.size = new Vector2(288, 33);
 			inventory.outlineThickness = 2;
 			inventory.color = Globals.color_friendlyInventoryBG;

@@ -10,7 +10,7 @@ namespace Tactics
 
         private void setup_travelCommandsWindow()
         {
-            travelCommandsWindow = new Window(new Vector2(592, 204), new Vector2(206, 32), Color.Transparent, Color.White);
+            travelCommandsWindow = new Window(new Vector2(592, 204), new Vector2(206, 32), Color.Transparent, Color.White, 0);
             travelCommandsWindow.name = "travelCommands";
             UIManager.I.addWindow(travelCommandsWindow);
             travelCommandsWindow.visible = true;
@@ -160,7 +160,7 @@ namespace Tactics
         }
         private void setup_helpGemWindow()
         {
-            helpGemWindow = new Window(new Vector2(16, 16), new Vector2(16, 16), Color.Transparent, Color.White);
+            helpGemWindow = new Window(new Vector2(16, 16), new Vector2(16, 16), Color.Transparent, Color.White, 0);
             // This reads quickslotWindow's position and size, so that window must be set up before
             // this method runs or the gem will be placed from its unset values.
             helpGemWindow.position.X = quickslotWindow.position.X + quickslotWindow.size.X;

@@ -749,21 +749,23 @@ namespace Tactics
                     {
                         Window w = getStatsWindow(value);
                         if (w == null) return false;
-                        if (w.size.Y > charStatsWindowMinimizedHeight) handleUIPartInput("minimize_charStats", "", -1f, value, -1f);
-                        else handleUIPartInput("maximize_charStats", "", -1f, value, -1f);
+                        if (w.maxY == charStatsWindowHiddenHeight) handleUIPartInput("maximize_charStats", "", -1f, value, -1f);
+                        else handleUIPartInput("minimize_charStats", "", -1f, value, -1f);
                     }
                     return true;
 
                 case "maximize_charStats":
                 case "minimize_charStats":
                     {
+                        // The stats window sits on the bottom edge; minimized, its lowest part is
+                        // held below the screen, maximized it shows whole.
                         Window w = getStatsWindow(value);
                         if (w == null) return false;
                         bool maximize = action == "maximize_charStats";
-                        // Minimized, only the part above the first divider line shows.
-                        w.size.Y = maximize ? 200 : charStatsWindowMinimizedHeight;
+                        w.minY = maximize ? 0 : charStatsWindowHiddenHeight;
+                        w.maxY = w.minY;
                         w.uiPartsDict["viewChangeY"].tooltip = maximize ? "Minimize" : "Maximize";
-                        w.uiPartsDict["line1"].visible = maximize;
+                        w.alignWindow();
                     }
                     return true;
 
@@ -808,9 +810,11 @@ namespace Tactics
                 case "portrait_noHighlight_lm":
                 case "portrait_noHighlight_rm":
                 case "smallPortrait_lm":
-                    actor = ZoneManager.I.getActor(value);
+                    actor = ZoneManager.I.getActor(value, true);
                     if (actor == null) return false;
-                    if (actor.isControllable()) reassign_classWindow(value, actor.actorClass, true);
+                    // A ship's sheet is its fleet's window, anyone else's the class window.
+                    if (Data.actorTypes_array[actor.actorTypeIDnum].iAmABoat) refresh_fleetWindow(FleetManager.I.getFleet(actor));
+                    else if (actor.isControllable()) reassign_classWindow(value, actor.actorClass, true);
                     else reassign_targetStatsWindow(value);
                     return true;
 
@@ -1700,7 +1704,7 @@ namespace Tactics
                     if (value == "terrainType")
                     {
                         string s = "";
-                        foreach (TerrainType t in Data.terrainTypes.Values) if (t != null) s += t.ToString() + "\n";
+                        foreach (TerrainType t in Data.terrainTypes.Values) if (t != null) s += t.ToString(false) + "\n";
                         DataManager.writeFile("Content/Data/SystemData/Definitions/terrainTypes", s, true);
                     }
                     else if (value == "palette")
@@ -1709,7 +1713,7 @@ namespace Tactics
 
                 case "saveToClipboard_lm":
                     if (!Data.terrainTypes.ContainsKey(terrainTypeEditor.IDToEdit)) return false;
-                    SDL2.SDL.SDL_SetClipboardText(Data.terrainTypes[terrainTypeEditor.IDToEdit].ToString());
+                    SDL2.SDL.SDL_SetClipboardText(Data.terrainTypes[terrainTypeEditor.IDToEdit].ToString(false));
                     return true;
 
                 case "saveToClipboard_actor_lm":
@@ -1727,9 +1731,15 @@ namespace Tactics
                         while (Data.terrainTypes.ContainsKey(newID)) newID = original.ID + "_copy" + n++;
                         int newIDnum = 0;
                         foreach (TerrainType t in Data.terrainTypes.Values) if (t != null) newIDnum = Math.Max(newIDnum, t.IDnum + 1);
-                        TerrainType copy = new TerrainType(original, newID, newIDnum, original.color);
+                        // Terrain types are told apart by their map colour, so the copy takes the
+                        // nearest colour no type uses yet.
+                        Color newColor = original.color;
+                        while (Data.terrainTypesByColor.ContainsKey(newColor))
+                            newColor = new Color(newColor.R, newColor.G, (byte)(newColor.B + 1), newColor.A);
+                        TerrainType copy = new TerrainType(original, newID, newIDnum, newColor);
                         Data.terrainTypes.Add(newID, copy);
                         Data.terrainTypes_array[newIDnum] = copy;
+                        Data.terrainTypesByColor[newColor] = copy;
                         terrainTypeEditor.setupEditor(copy, newID);
                         refreshBuildTerrainSelectWindow();
                     }
@@ -1741,7 +1751,11 @@ namespace Tactics
                         string id = terrainTypeEditor.IDToEdit;
                         // The brushes must keep pointing at a terrain that still exists.
                         if (id == buildModeID_lm || id == buildModeID_rm) return false;
+                        TerrainType removed = Data.terrainTypes[id];
                         Data.terrainTypes.Remove(id);
+                        Data.terrainTypes_array[removed.IDnum] = null;
+                        if (Data.terrainTypesByColor.ContainsKey(removed.color) && Data.terrainTypesByColor[removed.color] == removed)
+                            Data.terrainTypesByColor.Remove(removed.color);
                         terrainTypeEditor.visible = false;
                         refreshBuildTerrainSelectWindow();
                     }
@@ -1846,10 +1860,11 @@ namespace Tactics
 
                 case "reactZone200":
                     {
-                        // Staggered batches of 200 rows of the zone react to the element.
+                        // Staggered batches of 200 rows of the zone react to the element; IDnum keeps
+                        // the tiles that close to the centre out.
                         Element e;
                         if (!Enum.TryParse(name, out e)) return false;
-                        ZoneManager.I.reactZoneWithElement(e, 0, (int)Math.Max(0, IDnum), (int)fValue, (int)fValue + 200);
+                        ZoneManager.I.reactZoneWithElement(e, (int)Math.Max(0, IDnum), 0, (int)fValue, (int)fValue + 200);
                     }
                     return true;
 
@@ -1860,6 +1875,67 @@ namespace Tactics
 
                 case "waitForDropdownScroll":
                     // Only a lock that lets a dropdown list scroll one step per wait.
+                    return true;
+
+                case "spawnFactionFleets_merchant":
+                case "spawnFactionFleets_battle":
+                    if (!Data.factions.ContainsKey(name)) return false;
+                    Data.factions[name].tryToSpawnFleets(action == "spawnFactionFleets_merchant", action == "spawnFactionFleets_battle");
+                    return true;
+
+                case "retryLoadFog":
+                    // The fog of a zone whose file was not written yet is tried once more.
+                    if (!DataManager.checkIfFileExistsInSave("current", name + "_fog.png")) return false;
+                    Game1.currentGameState.loadFogOfWarFromTex2D(DataManager.loadTexture2D("Content/SystemSaves/current/" + name + "_fog.png"), name);
+                    return true;
+
+                case "enterFleetCombat_timer":
+                    {
+                        // Once the fleet battle zone is in place, combat starts around the enemy
+                        // flagship (name), taking in every ship of the battle.
+                        Actor target = ZoneManager.I.getActor(name);
+                        if (target == null) return false;
+                        ZoneManager.I.enterCombatMode(target.position, Math.Max(ZoneManager.I.z.sizeX, ZoneManager.I.z.sizeY), name, true, true);
+                    }
+                    return true;
+
+                case "addBoarder":
+                    {
+                        // A boarding crew member jumps over into the boarding zone.
+                        actor = ZoneManager.I.getActor(name, true);
+                        if (actor == null) return false;
+                        if (!ZoneManager.I.z.actors.ContainsKey(actor.ID)) ZoneManager.I.addActor(actor, true);
+                    }
+                    return true;
+
+                case "specialZoneSpeed":
+                    if (ZoneManager.I.specialZones.Count == 0) return false;
+                    ZoneManager.I.specialZones[0].speed = IDnum;
+                    return true;
+
+                case "specialZoneTargetPosX":
+                    if (ZoneManager.I.specialZones.Count == 0) return false;
+                    ZoneManager.I.specialZones[0].targetPosition.X = IDnum;
+                    return true;
+
+                case "specialZoneTargetPosY":
+                    if (ZoneManager.I.specialZones.Count == 0) return false;
+                    ZoneManager.I.specialZones[0].targetPosition.Y = IDnum;
+                    return true;
+
+                case "finishActorTween":
+                    // At the end of a push the actor is settled on its new tile, whose reactions
+                    // and triggers then fire.
+                    actor = ZoneManager.I.getActor(value);
+                    if (actor == null) return false;
+                    ZoneManager.I.repositionActor(actor, actor.positionTC, true);
+                    return true;
+
+                case "boostFx":
+                    // The boost shows on the actor as long as auto-move goes on.
+                    actor = ZoneManager.I.getActor(name);
+                    if (actor == null || !playerActor_autoMoveMode) return false;
+                    Camera.addFXtoQueue("boostStartEffect", "White", actor.position, actor.facingRot, 1f, Vector2.Zero, Vector2.Zero, 1f);
                     return true;
 
                 #endregion
@@ -1892,8 +1968,8 @@ namespace Tactics
 
         #region helpers of handleUIPartInput_command
 
-        /// <summary>Height of a stats window shown minimized: the part above its first divider.</summary>
-        const float charStatsWindowMinimizedHeight = 84f;
+        /// <summary>How far a minimized stats window reaches below the bottom of the screen, as its setup places it.</summary>
+        const int charStatsWindowHiddenHeight = 48;
 
         /// <summary>
         /// The options and the menu it was opened from: the escape menu in game, the main menu

@@ -894,7 +894,7 @@ namespace Tactics
                         if (hasSpecialProperty(ItemType.specialProperty.addCastersRotationOnSpawn))
                             rot = getTrueRotation();
                         if (X != -1)
-                            Camera.addFXtoQueue(fx, "White", ZoneManager.I.adjForHeight(new Vector2(X, Y)), rot);
+                            Camera.addFXtoQueue(fx, "White", ZoneManager.I.adjForHeight(new Vector2(X, Y)), rot, 1f, Vector2.Zero, Vector2.Zero);
                         else if (!Data.FXs.ContainsKey(fx) && !Data.particles.ContainsKey(fx))
                             Camera.addFXtoQueue(fx, Game1.camera.position, "White");
                     }

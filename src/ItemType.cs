@@ -699,7 +699,7 @@ namespace Tactics
                 // X defaults to -1 in the overload without coordinates, so the irregular offset is
                 // applied only when tile coordinates are given.
                 if (X >= 0 && useIrregularAnim) {
-                    TerrainType.getSprOffsetBasedOnXY(X + irregularAnim_offsetX, Y, ref adjustedSprite, 1, sprite);
+                    TerrainType.getSprOffsetBasedOnXY(X + irregularAnim_offsetX, Y, ref adjustedSprite, 1, sprite, 12, 0, 1, 1, 0, true);
                 }
             }
             // This is integer division cast to float. The column count is whole, so the modulo and

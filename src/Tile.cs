@@ -460,9 +460,11 @@ namespace Tactics
         /// Applies the element to every item here, then to the terrain: the first terrain
         /// reaction that matches plays its FX, runs its action on this tile, spawns its items and
         /// turns the terrain into its new type. With applyToTriggersToo, triggers covering this
-        /// tile are checked for the element as well. Returns true if anything reacted.
+        /// tile are checked for the element as well. actorValue is the value an affecter carrying
+        /// the element changes; terrain reactions that list values match on it. Returns true if
+        /// anything reacted.
         /// </summary>
-        public bool react(Element e, bool tileIsOccupied = false, bool forceMakeReactableAgain = false, bool applyToTriggersToo = false)
+        public bool react(Element e, bool tileIsOccupied = false, bool forceMakeReactableAgain = false, bool applyToTriggersToo = false, string actorValue = "")
         {
             bool reacted = false;
             // Reactions may remove or replace items, so a copy is walked and items already gone
@@ -478,7 +480,7 @@ namespace Tactics
             TileCoord here = tc();
             foreach (ElementReaction r in Data.terrainTypes_array[terrainTypeIDnum].reactions)
             {
-                if (!r.checkMatch(e))
+                if (!r.checkMatch(e, actorValue))
                     continue;
                 reacted = true;
                 foreach (string fx in r.fx)
@@ -501,6 +503,19 @@ namespace Tactics
             return reacted;
         }
 
+        /// <summary>
+        /// Applies each element of an affecter's list to this tile in turn. Returns true if any
+        /// of them reacted.
+        /// </summary>
+        public bool react(ref List<Element> element, bool tileIsOccupied, string actorValue)
+        {
+            bool reacted = false;
+            foreach (Element e in element)
+                if (react(e, tileIsOccupied, false, false, actorValue))
+                    reacted = true;
+            return reacted;
+        }
+
         #endregion
 
         #region Drawing
@@ -514,8 +529,9 @@ namespace Tactics
         /// drawRoofs.
         /// </summary>
         public void Draw(ref Zone zone, ref Vector2 drawPt, Color color, float scaleX, float scaleY, float depth, bool drawBuriedItems,
-            bool forceIgnoreHeight = false, bool drawRoofs = true, float overrideHeightAdj = -1f, bool forceIgnoreDarkness = false)
+            bool forceIgnoreHeight = false, bool drawRoofs = true, float overrideHeightAdj = -1f, bool? forceIgnoreDarkness = null)
         {
+            bool ignoreDarkness = forceIgnoreDarkness == true;
             TerrainType tt = Data.terrainTypes_array[terrainTypeIDnum];
             float heightAdj = overrideHeightAdj >= 0 ? overrideHeightAdj : scaleY;
             Vector2 pt = drawPt;
@@ -535,16 +551,16 @@ namespace Tactics
             {
                 Tile under = zone.tiles[underX, underY];
                 drawTerrain(under.terrainTypeIDnum, under.spriteOffset, pt, color, scaleX, scaleY,
-                    tileDepth + .0000005f + tt.depthMod_typeUnder * .000001f, forceIgnoreDarkness);
+                    tileDepth + .0000005f + tt.depthMod_typeUnder * .000001f, ignoreDarkness);
             }
             else if (tt.typeToDrawUnderThisTile != "" && Data.terrainTypes.ContainsKey(tt.typeToDrawUnderThisTile))
             {
                 TerrainType underType = Data.terrainTypes[tt.typeToDrawUnderThisTile];
                 drawTerrain(underType.IDnum, underType.defaultSpriteOffset, pt, color, scaleX, scaleY,
-                    tileDepth + .0000005f + tt.depthMod_typeUnder * .000001f, forceIgnoreDarkness);
+                    tileDepth + .0000005f + tt.depthMod_typeUnder * .000001f, ignoreDarkness);
             }
 
-            drawTerrain(terrainTypeIDnum, spriteOffset, pt, color, scaleX, scaleY, tileDepth, forceIgnoreDarkness);
+            drawTerrain(terrainTypeIDnum, spriteOffset, pt, color, scaleX, scaleY, tileDepth, ignoreDarkness);
 
             // The raised side shows down to the tile in front (the next row), or to the ground at
             // the zone's edge. It hangs over that row, so it is drawn in front of the row's
@@ -553,9 +569,9 @@ namespace Tactics
             if (Y + 1 < zone.sizeY)
                 drop -= zone.tiles[X, Y + 1].getEffectiveHeight();
             if (drop > 0)
-                drawSide(tt, pt, color, scaleX, scaleY, drop * heightAdj, depth - .00099f, forceIgnoreDarkness);
+                drawSide(tt, pt, color, scaleX, scaleY, drop * heightAdj, depth - .00099f, ignoreDarkness);
 
-            drawItems(pt, color, scaleX, scaleY, tileDepth - .00001f, drawBuriedItems, drawRoofs, forceIgnoreDarkness, tt);
+            drawItems(pt, color, scaleX, scaleY, tileDepth - .00001f, drawBuriedItems, drawRoofs, ignoreDarkness, tt);
         }
 
         private void drawTerrain(int typeIDnum, int offset, Vector2 pt, Color color, float scaleX, float scaleY, float depth, bool forceIgnoreDarkness)

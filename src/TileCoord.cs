@@ -145,11 +145,26 @@ namespace Tactics
         }
 
         /// <summary>
-        /// The one-tile step from this coordinate toward tc.
+        /// The one-tile step from this coordinate toward tc. With onlyXorYNotBoth a diagonal step
+        /// keeps only the axis of the larger gap (X on a tie), as ZoneManager.getDirectionToTC does.
         /// </summary>
-        public TileCoord directionTo(TileCoord tc)
+        public TileCoord directionTo(TileCoord tc, bool onlyXorYNotBoth = false)
         {
-            return new TileCoord(Math.Sign(tc.X - X), Math.Sign(tc.Y - Y));
+            int dx = tc.X - X, dy = tc.Y - Y;
+            if (onlyXorYNotBoth && dx != 0 && dy != 0)
+            {
+                if (Math.Abs(dx) < Math.Abs(dy)) dx = 0;
+                else dy = 0;
+            }
+            return new TileCoord(Math.Sign(dx), Math.Sign(dy));
+        }
+
+        /// <summary>
+        /// The tile halfway between this coordinate and tc, rounded down to whole tiles.
+        /// </summary>
+        public TileCoord getMidpointTo(TileCoord tc)
+        {
+            return new TileCoord((int)Math.Floor((X + tc.X) / 2f), (int)Math.Floor((Y + tc.Y) / 2f));
         }
 
         public TileCoord negative()

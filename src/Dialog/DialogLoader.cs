@@ -88,7 +88,7 @@ namespace Tactics.Dialog
             }
             else
             {
-                Task t = new Task(effect, null);
+                Task t = new Task(effect);
                 t.actorID = currentActorTalkingTo;
                 t.currentDialogNodeID = currentDialogNode;
                 Tasker.executeTask(t, currentActorTalkingTo);

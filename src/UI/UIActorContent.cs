@@ -1430,7 +1430,7 @@ namespace Tactics.UI
                         }
 
                         if (ControlsManager.I.commandPressed[inputKey])
-                            InputManager.I.openContainerUI(ZoneManager.I.getActor(value).inventory, value);
+                            InputManager.I.openContainerUI(ZoneManager.I.getActor(value).inventory, value, ZoneManager.I.getActor(value).positionTC, null, true, true);
                     }
 
                     break;

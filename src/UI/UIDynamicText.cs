@@ -430,7 +430,7 @@ namespace Tactics.UI
                 Game1.camera.Draw(
                     new Rectangle((int)specialZonePositions[i].X, (int)specialZonePositions[i].Y, (int)specialZoneSizes[i].X, (int)specialZoneSizes[i].Y),
                     specialZones[i].position, specialZones[i].zone, -0.1f, specialZones[i].scale,
-                    false, false, false, false, asIsometric: true);
+                    false, false, false, false, drawingSpecialZone: true);
             }
 
             // textColor is shared button state overwritten per entry above. It is reset so code

@@ -106,7 +106,7 @@ namespace Tactics.UI
             Rectangle drawRectangle = new Rectangle((int)drawPosition.X, (int)drawPosition.Y, (int)size.X, (int)size.Y);
             Color drawColor = color;
 
-            if (texture != "") Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture(texture, sourceRect, color:drawColor, positionInWorld:false, depth:depth));
+            if (texture != "") Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture(texture, drawRectangle, sourceRect, drawColor, 0, Vector2.Zero, SpriteEffects.None, depth));
             // The outline is drawn outside the group's rectangle, o pixels wide, e.g. size 100x50
             // with o = 2 gives top and bottom bars 104 wide.
             if(outlineThickness != 0 && borderSetTexture == "")
@@ -119,10 +119,10 @@ namespace Tactics.UI
                 Rectangle bottomRect = new Rectangle((int)(x - o), (int)(y + s.Y), (int)(s.X + 2 * o), o);
                 Rectangle leftRect = new Rectangle((int)(x - o), (int)(y - o), o, (int)(s.Y + 2 * o));
                 Rectangle rightRect = new Rectangle((int)(x + s.X), (int)(y - o), o, (int)(s.Y + 2 * o));
-                Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture("pixel", topRect, color:outlineColor, positionInWorld:false,depth:depth));
-                Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture("pixel", bottomRect, color:outlineColor, positionInWorld:false, depth:depth));
-                Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture("pixel", leftRect, color:outlineColor, positionInWorld:false, depth:depth));
-                Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture("pixel", rightRect, color:outlineColor, positionInWorld:false, depth:depth));
+                Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture("pixel", topRect, null, outlineColor, 0, Vector2.Zero, SpriteEffects.None, depth));
+                Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture("pixel", bottomRect, null, outlineColor, 0, Vector2.Zero, SpriteEffects.None, depth));
+                Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture("pixel", leftRect, null, outlineColor, 0, Vector2.Zero, SpriteEffects.None, depth));
+                Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture("pixel", rightRect, null, outlineColor, 0, Vector2.Zero, SpriteEffects.None, depth));
             }
             foreach (UIPart u in uiParts)
             {
