@@ -306,7 +306,9 @@ namespace Tactics
             bool frightened = a.isCritical() && a.bravery < 0.5f;
             if (nearestEnemy < 999f)
             {
-                float keepAway = frightened ? 1f : -1f;
+                // Turns spent idle this combat make an actor close in harder.
+                int idleTurns = idleTurnsThisCombat.ContainsKey(a.ID) ? idleTurnsThisCombat[a.ID] : 0;
+                float keepAway = frightened ? 1f : -1f - 0.5f * idleTurns;
                 p.rating += keepAway * nearestEnemy * (0.05f + 0.1f * a.aggressiveness);
             }
             if (pos == new TileCoord(originalPosition))

@@ -610,6 +610,12 @@ namespace Tactics
                 case "item":
                     readItem(v, null, context);
                     break;
+                case "fleet":
+                    FleetManager.I.readFleet(v);
+                    break;
+                case "fleetcargoitem":
+                    readItem(v, FleetManager.I.getCargoOfFleetBeingRead(), context);
+                    break;
 
                 // ---------- actors ----------
                 case "actor":
@@ -620,6 +626,7 @@ namespace Tactics
                 case "playeractorbarracks":
                 case "playeractordead":
                 case "playeractorcorpse":
+                case "fleetboat":
                     readActor(v, header, context);
                     break;
                 case "actorcrew":
@@ -775,6 +782,9 @@ namespace Tactics
             {
                 case "actor":
                     ZoneManager.I.addActor(a, true);
+                    break;
+                case "fleetboat":
+                    FleetManager.I.readFleetBoat(a);
                     break;
                 case "playeractor":
                     if (!requireGameState().partyActors.Contains(a))

@@ -287,7 +287,6 @@ namespace Tactics
                 boat.destination = -Vector2.One;
                 boat.state.path.Clear();
                 boat.aiTarget = "";
-                boat.faction = f.faction;
                 boat.refreshStatModifiers(true, true);
             }
         }
@@ -295,7 +294,7 @@ namespace Tactics
 
         #region fleet AI
         /// <summary>
-        /// Keeps the fleets' actors in step with the zone and, about once a second outside combat,
+        /// In a boat zone, keeps the fleets' actors in step with the zone and, about once a second outside combat,
         /// gives orders to the fleets on the standard fleet AI whose flagship is in this zone:
         /// a battle fleet that sees the player and dares to fight gives chase, every other fleet
         /// sails its waypoint route to another port. The flagship's own movement carries the
@@ -304,7 +303,7 @@ namespace Tactics
         public void Update(float elapsedTime)
         {
             ZoneManager zm = ZoneManager.I;
-            if (zm.z == null) return;
+            if (zm.z == null || !zm.z.boatZone) return;
             refreshActors_zonePriority();
 
             foreach (Fleet f in fleets)
@@ -319,7 +318,7 @@ namespace Tactics
             fleetAITimer -= elapsedTime;
             if (fleetAITimer > 0) return;
             fleetAITimer = fleetAIInterval;
-            if (zm.combatMode || !zm.z.boatZone || Game1.currentGameState == null) return;
+            if (zm.combatMode || Game1.currentGameState == null) return;
 
             Actor player = zm.getPlayer(false, true);
             Fleet playerFleet = getPlayerFleet();

@@ -2470,6 +2470,8 @@ namespace Tactics
             Info.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
             Info.CreateNoWindow = true;
             Info.FileName = "cmd.exe";
+            // Where there is no cmd (Linux), the shell waits the same second.
+            if (!OperatingSystem.IsWindows()) { Info.FileName = "/bin/sh"; Info.Arguments = "-c \"sleep 1 && exec '" + Application.ExecutablePath + "'\""; }
             System.Diagnostics.Process.Start(Info);
             Environment.Exit(0);
         }

@@ -53,6 +53,8 @@ namespace Tactics
                 Script s = new Script(CoreModules.Preset_SoftSandbox);
                 s.Options.DebugPrint = text => Game1.debug_drawString("lua_" + name, text);
                 s.Globals["log"] = (System.Action<string>)(text => Game1.debug_drawString("lua_" + name, text));
+                s.Globals["zone"] = ZoneManager.I;
+                s.Globals["aiManager"] = AIManager.I;
                 try
                 {
                     s.DoString(File.ReadAllText(file), null, name);
@@ -103,7 +105,7 @@ namespace Tactics
             allArgs[0] = me;
             allArgs[1] = runner;
             args.CopyTo(allArgs, 2);
-            call(runner.script, () => s.Call(f, allArgs));
+            call(s, runner.script, () => s.Call(f, allArgs));
         }
 
         /// <summary>
@@ -111,7 +113,9 @@ namespace Tactics
         /// </summary>
         public void runClosure(Actor me, LuaRunner runner, Closure function)
         {
-            call(runner.script, () => function.Call(me, runner));
+            Script s = getScript(runner.script);
+            if (s == null) return;
+            call(s, runner.script, () => function.Call(me, runner));
         }
 
         private Script getScript(string name)
@@ -125,8 +129,10 @@ namespace Tactics
             return null;
         }
 
-        private void call(string scriptName, Func<DynValue> run)
+        private void call(Script s, string scriptName, Func<DynValue> run)
         {
+            // The game state is handed over on each call, since a new or loaded game replaces it.
+            s.Globals["game"] = Game1.currentGameState;
             try
             {
                 run();

@@ -14,9 +14,10 @@ namespace Tactics
     public partial class Task
     {
         #region inputs
+        /// <summary>The i-th string given; a missing or empty one is fallback.</summary>
         private string s(int i, string fallback = "")
         {
-            return strings != null && strings.Count > i && strings[i] != null ? strings[i] : fallback;
+            return strings != null && strings.Count > i && !string.IsNullOrEmpty(strings[i]) ? strings[i] : fallback;
         }
 
         private float f(int i, float fallback = 0f)
@@ -243,8 +244,13 @@ namespace Tactics
 
                 #region factions and AI
                 case TaskType.setFactionHostile:
+                    zm.setFactionHostile(s(0), b(0, true));
+                    return true;
                 case TaskType.hostile:
-                    zm.setFactionHostile(s(0, a != null ? a.faction : ""), b(0, true));
+                    // The one being talked to (else the task's actor) turns hostile, or friendly with false.
+                    target = zm.getActor(InputManager.I.currentActorTalkingTo) ?? a;
+                    if (target == null) return false;
+                    target.hostile = b(0, true);
                     return true;
                 case TaskType.setFactionAI:
                     zm.setFactionAI(s(0), s(1));
@@ -408,7 +414,6 @@ namespace Tactics
                     gs.setGlobalVar(s(0), gs.getGlobalVar_string(s(0)) + new Formula(s(1)).calculate(a, a).ToString());
                     return true;
                 case TaskType.set:
-                case TaskType.setk:
                     gs.setGlobalVar(s(0), floats.Count > 0 ? f(0) : 1f);
                     return true;
                 case TaskType.get:
@@ -479,7 +484,8 @@ namespace Tactics
                 case TaskType.die:
                 case TaskType.kill:
                 case TaskType.k:
-                    target = actorNamed(0, a);
+                    // From the console, an actor without a name is the one under the cursor.
+                    target = type == TaskType.die || strings.Count > 0 ? actorNamed(0, a) : zm.getActor(InputManager.I.highlightActorID);
                     if (target == null) return false;
                     target.modifyAV("HP", -target.getActorValue("HP"));
                     target.becomeIncapped();
@@ -496,7 +502,14 @@ namespace Tactics
 
                 #region effects, sound and camera
                 case TaskType.fx:
-                    Camera.addFXtoQueue(s(0), zm.adjForHeight(place(a)), s(1, "White"));
+                    // A given point is a tile, or a screen point for an effect drawn on the screen;
+                    // a screen effect without one plays over the view.
+                    if (tc(0) != null)
+                        Camera.addFXtoQueue(s(0), tc(0).ToVector2(), s(1, "White"));
+                    else if (Data.FXs.ContainsKey(s(0)) && Data.FXs[s(0)].positionIsScreenPosition)
+                        Camera.addFXtoQueue(s(0), true);
+                    else
+                        Camera.addFXtoQueue(s(0), zm.adjForHeight(place(a)), s(1, "White"));
                     return true;
                 case TaskType.fxOnTalker:
                     target = zm.getActor(InputManager.I.currentActorTalkingTo);
@@ -799,12 +812,6 @@ namespace Tactics
                     if (target == null) return false;
                     InputManager.I.changePlayerActor(target.ID, b(0));
                     return true;
-                case TaskType.hideParty:
-                case TaskType.hideparty:
-                case TaskType.hidep:
-                    foreach (Actor p in gs.partyActors)
-                        if (p.ID != gs.playerActorID) p.visible = !b(0, true) ? true : false;
-                    return true;
                 #endregion
 
                 #region spawning
@@ -827,8 +834,21 @@ namespace Tactics
                         TileCoord at = place(a);
                         if (type == TaskType.spawn_g_nearPlayer && zm.getPlayer(false, true) != null) at = zm.getPlayer(false, true).positionTC;
                         List<Actor> group = Data.spawnData[spawnID].createActors(zm.getUnusedActorID(spawnID), f(0, gs.getPartyPowerLevel()));
+                        // Each one takes the nearest free tile around the spot, in growing squares.
+                        List<TileCoord> taken = new List<TileCoord>();
                         foreach (Actor spawned in group)
-                            spawned.positionTC = zm.getAdjacentOccupiableTile(at, spawned);
+                        {
+                            spawned.positionTC = at;
+                            for (int r = 0; r < 8; r++)
+                            {
+                                List<TileCoord> free = zm.getOccupiableTCWithin(at - TileCoord.One * r, at + TileCoord.One * r, spawned);
+                                free.RemoveAll(t => taken.Contains(t) || zm.getActorAt(t) != null);
+                                if (free.Count == 0) continue;
+                                spawned.positionTC = zm.getNearestTileCoord(free, at);
+                                break;
+                            }
+                            taken.Add(spawned.positionTC);
+                        }
                         zm.addActors(group, true);
                         return group.Count > 0;
                     }
@@ -880,6 +900,59 @@ namespace Tactics
                 case TaskType.UIPartInputCommand:
                     InputManager.I.handleUIPartInput(s(0), s(1), f(0, -1), s(2), f(1, -1));
                     return true;
+                case TaskType.enterBuyMode:
+                case TaskType.enterSellMode:
+                case TaskType.enterSellMode_stash:
+                case TaskType.enterSellMode_cargo:
+                    {
+                        // The trade screen: the trader's goods beside the party's stash (or cargo).
+                        Actor trader = zm.getActor(InputManager.I.currentActorTalkingTo);
+                        if (trader == null) return false;
+                        Globals.tradeMode = true;
+                        InputManager.I.openContainerUI(trader.inventory, trader.ID, null, null, true, true, false, true, true, true, false, true, false);
+                        InputManager.I.openContainerUI(type == TaskType.enterSellMode_cargo ? gs.cargoInventory : gs.stashInventory, "", null, null, true, true, false, true, true, false, false, true, false);
+                        return true;
+                    }
+                case TaskType.openCargo:
+                    InputManager.I.openContainerUI(gs.cargoInventory);
+                    return true;
+                case TaskType.setBuyPriceMult:
+                    Globals.buyPriceMult = f(0, 1f);
+                    return true;
+                case TaskType.gotoNodeIf:
+                case TaskType.gotoIf:
+                    // "gotoNodeIf,formula,node[,otherwise]": the dialog moves on when the formula holds.
+                    if (new Formula(s(0)).calculate(a, a) > 0)
+                        InputManager.I.changeToDialogNode(s(1));
+                    else if (s(2) != "")
+                        InputManager.I.changeToDialogNode(s(2));
+                    else return false;
+                    return true;
+                case TaskType.setMyNodeIf:
+                    target = zm.getActor(InputManager.I.currentActorTalkingTo) ?? a;
+                    if (target == null || new Formula(s(0)).calculate(target, target) <= 0) return false;
+                    target.dialogNodeID = s(1);
+                    return true;
+                case TaskType.getResponse_combat:
+                case TaskType.getResponse_peace:
+                case TaskType.getResponse_bribe:
+                    {
+                        // The one being talked to weighs its side against the party and answers.
+                        Actor talker = zm.getActor(InputManager.I.currentActorTalkingTo);
+                        Actor player = zm.getPlayer(false, true);
+                        if (talker == null || player == null) return false;
+                        string intent = type == TaskType.getResponse_combat ? "combat" : type == TaskType.getResponse_peace ? "peace" : "bribe";
+                        string node = talker.getNegotiationResponse(intent, zm.getPowerLevelOfActorCombatGroup(talker.ID), gs.getPartyPowerLevel(), talker.isHostile() ? 1f : 0f, player.actorTypeID);
+                        InputManager.I.changeToDialogNode(node);
+                        return true;
+                    }
+                case TaskType.peace:
+                    {
+                        Actor talker = zm.getActor(InputManager.I.currentActorTalkingTo);
+                        if (talker == null) return false;
+                        zm.setFactionHostile(talker.faction, false, false);
+                        return true;
+                    }
                 case TaskType.learnJournalEntry:
                     return gs.tryLearnNewJournalEntry(s(0), !b(0));
                 case TaskType.openJournal:
@@ -895,6 +968,14 @@ namespace Tactics
                         Actor at = type == TaskType.playerInitiateCombat ? zm.getPlayer(false, true) : (a ?? zm.getPlayer(false, true));
                         if (at == null) return false;
                         return zm.enterCombatMode(at.position, (int)f(0, 14), at.ID);
+                    }
+                case TaskType.enterCombat_timer:
+                    {
+                        // Run from a timer once the scene is set (boarding): the fight starts now,
+                        // around the player.
+                        Actor p = zm.getPlayer(false, true);
+                        if (p == null) return false;
+                        return zm.enterCombatMode(p.position, (int)f(1, 28), p.ID, true, true);
                     }
                 case TaskType.enemyInitiateCombat:
                     {
@@ -986,6 +1067,18 @@ namespace Tactics
                 case TaskType.fog:
                     gs.initFogOfWar(zm.z.ID, zm.z.sizeX, zm.z.sizeY, true);
                     return true;
+                case TaskType.setZoneSongs:
+                    zm.z.travelSong = s(0, zm.z.travelSong);
+                    zm.z.combatSong = s(1, zm.z.combatSong);
+                    return true;
+                case TaskType.discoverFog:
+                    zm.playerActor_discoverFogOfWar(zm.getPlayer(false, true), tc(0), 0f, f(0));
+                    return true;
+                case TaskType.safe:
+                    zm.safe = b(0, true);
+                    return true;
+                case TaskType.advanceTimers:
+                    return zm.advanceToNextTimer(f(0, 9999), f(0, -1), b(0));
                 case TaskType.changeScreenResolution2:
                     Game1.changeScreenResolution2();
                     return true;

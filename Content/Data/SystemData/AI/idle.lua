@@ -7,11 +7,11 @@
 
 function update(me, ai)
   if me.incapacitated or me.controllable then return end
+  -- Already after someone, or sailing its own route.
+  if me.aiTarget ~= "" then return end
 
-  if me:isHostile() and me.detectAoE ~= "" then
-    if me.aiTarget ~= "" or zone:seekNearestEnemyActorUsingAoE(me.ID, true, -1) then
-      return
-    end
+  if me:isHostile() and me.detectAoE ~= "" and zone:seekNearestEnemyActorUsingAoE(me.ID, true, -1) then
+    return
   end
 
   me:moveRandom(0.25, true, 4)
