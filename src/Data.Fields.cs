@@ -169,6 +169,7 @@ namespace Tactics
             supportAbilities = new Dictionary<string, SupportAbility>();
             setPieces = new Dictionary<string, SetPiece>();
             bodyStructures = new Dictionary<string, BodyStructure>();
+            loadBodyStructures();
             spawnData = new Dictionary<string, SpawnData>();
             specialSpawns = new Dictionary<string, SpecialSpawn>();
             formulaGlobals = new Dictionary<string, Formula>();

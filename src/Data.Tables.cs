@@ -302,6 +302,38 @@ namespace Tactics
         /// One entry per weather type, so the current weather is always found; what a weather
         /// spawns or casts starts empty.
         /// </summary>
+        /// <summary>
+        /// The body structures that actor types name. A part is added after the part it hangs
+        /// from; the held items (item0, item1) hang from the arms.
+        /// </summary>
+        private static void loadBodyStructures()
+        {
+            BodyStructure humanoid = new BodyStructure();
+            humanoid.addBodyPart("body");
+            humanoid.addBodyPart("back", "body");
+            humanoid.addBodyPart("legs", "body");
+            humanoid.addBodyPart("torso", "body");
+            humanoid.addBodyPart("armL", "torso");
+            humanoid.addBodyPart("shoulderL", "armL");
+            humanoid.addBodyPart("item1", "armL");
+            humanoid.addBodyPart("armR", "torso");
+            humanoid.addBodyPart("shoulderR", "armR");
+            humanoid.addBodyPart("item0", "armR");
+            humanoid.addBodyPart("head", "torso");
+            humanoid.addBodyPart("face", "head");
+            humanoid.addBodyPart("front", "torso");
+            bodyStructures["humanoid"] = humanoid;
+
+            BodyStructure boat = new BodyStructure();
+            boat.addBodyPart("body", solidCollision: true);
+            boat.addBodyPart("mount", "body");
+            bodyStructures["boat"] = boat;
+
+            BodyStructure single = new BodyStructure();
+            single.addBodyPart("body");
+            bodyStructures["single"] = single;
+        }
+
         private static void loadWeather()
         {
             weather = new Dictionary<WeatherType, Weather>();

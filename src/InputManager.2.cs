@@ -24,14 +24,14 @@ namespace Tactics {
                     new Vector2     (5, 2), new Vector2(50, 10), ZoneManager.I.z.ID,
                     FontStyle.smallStats, false, null, null, "textInput_entered", false, false, true, 0, 0, -1, -1, 1));
 
-            buildTerrain_selectWindow.addUIPart(new UIPart(null, null, new Vector2(0*3+0+17, 3*3+3), "Size",                                         FontStyle.smallStats, Vector2.Zero, Color.White, null, "sizeX",                                    null, null, null, null, null)); // X
+            buildTerrain_selectWindow.addUIPart(new UIPart("", null, new Vector2(0*3+0+17, 3*3+3), "Size",                                         FontStyle.smallStats, Vector2.Zero, Color.White, null, "sizeX",                                    null, null, null, null, null)); // X
                 // The size buttons all share the modifyZoneSize action, and the argument picks the
                 // axis and direction.
                 buildTerrain_selectWindow.addUIPart(new Button("ui_minusBtn",      null, new Vector2(0, 14), new Vector2(18, 18),             "modifyZoneSize", "minusX",     -1,       null, false, "", "DECREASE Zone X size by 1."));
                 buildTerrain_selectWindow.addUIPart(new Button("ui_plusBtn",       null, new Vector2(34, 14), new Vector2(18, 18),             "modifyZoneSize", "plusX",      -1,       null, false, "", "INCREASE Zone X size by 1."));
             // The Y size label has empty text, so the single "Size" label before it covers both
             // axes.
-            buildTerrain_selectWindow.addUIPart(new UIPart(null, null, new Vector2(0*3+0+67, 3*3+3), "",                                            FontStyle.smallStats, Vector2.Zero, Color.White, null, "sizeY",                                    null, null, null, null, null)); // Y
+            buildTerrain_selectWindow.addUIPart(new UIPart("", null, new Vector2(0*3+0+67, 3*3+3), "",                                            FontStyle.smallStats, Vector2.Zero, Color.White, null, "sizeY",                                    null, null, null, null, null)); // Y
                 buildTerrain_selectWindow.addUIPart(new Button("ui_minusBtn",      null, new Vector2(50, 14), new Vector2(18,  18),            "modifyZoneSize", "minusY",     -1,       null, false, "", "DECREASE Zone Y size by 1."));
                 buildTerrain_selectWindow.addUIPart(new Button("ui_plusBtn",       null, new Vector2(85, 14), new Vector2(18,  18),            "modifyZoneSize", "plusY",      -1,       null, false, "", "INCREASE Zone Y size by 1."));
 
@@ -85,10 +85,10 @@ namespace Tactics {
             buildTerrain_selectWindow.addUIPart(new Button("classIcon_unknown", null,    new Vector2(120, 4), new Vector2(16, 16), "",  "",   -1, null,  false, "<color=SkyBlue>Hotkeys --------------------", str, ""));
 
 
-            buildTerrain_selectWindow.addUIPart(new UIPart(null, null, new Vector2(0*3+0+103+9, 22),        "Brush Size",              FontStyle.smallStats, Vector2.Zero, Color.White, null, "", null, null, null, null, null));
+            buildTerrain_selectWindow.addUIPart(new UIPart("", null, new Vector2(0*3+0+103+9, 22),        "Brush Size",              FontStyle.smallStats, Vector2.Zero, Color.White, null, "", null, null, null, null, null));
             // The brush size display starts at "0" and is keyed "brushSize" so it can be updated
             // by that name.
-            buildTerrain_selectWindow.addUIPart(new UIPart(null, null, new Vector2(128, 36), "0",                       FontStyle.smallStats, Vector2.Zero, Color.White, null, "brushSize", null, null, null, null, null));
+            buildTerrain_selectWindow.addUIPart(new UIPart("", null, new Vector2(128, 36), "0",                       FontStyle.smallStats, Vector2.Zero, Color.White, null, "brushSize", null, null, null, null, null));
             buildTerrain_selectWindow.addUIPart(new Button("ui_minusBtn",      null, new Vector2(110, 34),            new Vector2(18, 18), "modifyBrushSize", "minus1", -1, null, false));
             buildTerrain_selectWindow.addUIPart(new Button("ui_plusBtn",       null, new Vector2(134, 34),            new Vector2(18, 18), "modifyBrushSize", "plus1",  -1, null, false));
 
