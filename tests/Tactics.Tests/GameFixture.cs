@@ -39,6 +39,12 @@ namespace Tactics.Tests
             return condition();
         }
 
+        /// <summary>A private field of the game's own classes, for checks that need a window or part.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(owner);
+        }
+
         public void Dispose()
         {
             Game.Dispose();
