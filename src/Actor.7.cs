@@ -1092,7 +1092,7 @@ namespace Tactics
 
                     if (isBoat && faction != "sm")
                     {
-                        InputManager.I.talkToActor("dialog_fleet_aggressive_attack", true);
+                        InputManager.I.talkToActor(ID, true, "dialog_fleet_aggressive_attack");
                     }
                     else
                     {

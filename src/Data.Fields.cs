@@ -181,7 +181,8 @@ namespace Tactics
             randomGossips_fleet = new List<string>();
             grove_randomNames_prefix = new List<string>();
             grove_randomNames_suffix = new List<string>();
-            defaultkj = new List<string>();
+            // Every game knows its notes page and the category pages the journal tabs open.
+            defaultkj = new List<string> { "notes", "label_item", "label_equipment", "label_creature", "label_class", "label_artifact" };
 
             loadElements();
             loadWeather();

@@ -1692,7 +1692,7 @@ namespace Tactics
         private float evaluateMath(string mathCalc, Actor caster, Actor target, float rank, float x, TileCoord targetTC = null, TileCoord originTC = null)
         {
             float retVarFloat = 0;
-            TileCoord secondary_tc = new TileCoord(targetTC);
+            TileCoord secondary_tc = targetTC == null ? null : new TileCoord(targetTC);
             if (target != null)
                 secondary_tc = target.positionTC;
 

@@ -1979,7 +1979,13 @@ namespace Tactics
             drawMainMenuBG = true;
             if (loading_newSave)
             {
-                DataManager.loadGame(loading_nameToLoad, loading_systemSave);
+                // A save that can't be loaded leaves the game in progress as it was; play goes on.
+                if (!DataManager.loadGame(loading_nameToLoad, loading_systemSave))
+                {
+                    InputManager.I.loading = false;
+                    if (currentGameState.saveName != "mainMenu")
+                        InputManager.I.changeMode(InputManager.I.previousMode);
+                }
                 InputManager.I.setup_onLoadGame();
                 loading_showIcon = true;
             }

@@ -586,7 +586,7 @@ namespace Tactics {
 										((UIActorContent)fleetGrid.uiPartsDict["b" + i + "_c" + j + "_MP"]).visible = true;
 
 								((UIActorContent)fleetGrid.uiPartsDict["b" + i + "_c" + j + "_XP"]).visible = true;
-								((UIActorContent)fleetGrid.uiPartsDict["b" + i + "_c" + j + "_XP"]).value = crew.ID;
+								((UIActorContent)fleetGrid.uiPartsDict["b" + i + "_c" + j + "_XP"]).value = fp.crew[firstValidCrew + j].ID;
 							}
 						}
 					}

@@ -394,11 +394,12 @@ namespace Tactics
         {
             bool steamMod = false;
             string filepathToShow = "";
-            // The displayed path is shortened to the part after the first "Kingsvein", and any
-            // other path is treated as a workshop mod. A non-workshop path with neither word would
-            // make the split index out of range.
+            // The displayed path is shortened to the part from the game's user folder name on; a
+            // path under the workshop root is a workshop mod, and any other local path is shown whole.
             if (filepath.Contains("Kingsvein"))
                 filepathToShow = "...Kingsvein" + filepath.Split(new string[] { "Kingsvein" }, 2, StringSplitOptions.None)[1];
+            else if (!filepath.StartsWith(Data.filepath_ModData_Steam))
+                filepathToShow = filepath;
             else
             {
                 filepathToShow = "...workshop" + filepath.Split(new string[] { "workshop" }, 2, StringSplitOptions.None)[1];

@@ -27,9 +27,9 @@ namespace Tactics
 
             // condition for looting corpses
             Actor actorObj = ZoneManager.I.getActor(actor);
-            // Outside build mode, actor inventories are not opened here unless
-            // ignoreUIRestrictions is set. In travel mode, a lootable corpse is emptied onto its
-            // tile instead.
+            // Outside build mode and dialog (where the trade screen lays them out below),
+            // actor inventories are not opened here unless ignoreUIRestrictions is set. In
+            // travel mode, a lootable corpse is emptied onto its tile instead.
             if (actorInventory && (currentMode != gameMode.build))
             {
                 if (currentMode == gameMode.travel)
@@ -45,9 +45,9 @@ namespace Tactics
                             return -100;
                         }
 
-                // Every other actor-inventory request outside build mode stops here unless the
-                // caller overrides UI restrictions.
-                if (!ignoreUIRestrictions)
+                // Every other actor-inventory request outside build mode and dialog stops here
+                // unless the caller overrides UI restrictions.
+                if (!ignoreUIRestrictions && currentMode != gameMode.dialog)
                     return -100;
             }
             // Shop containers are always opened as buy containers, whatever the caller passed.

@@ -1476,7 +1476,8 @@ namespace Tactics
                     return true;
 
                 case "modifyBrushSize_lm":
-                    build_brushSize = Math.Max(0, build_brushSize + (name == "plus1" ? 1 : -1));
+                    // 0 to 9, as the brush size keys keep it.
+                    build_brushSize = Math.Min(9, Math.Max(0, build_brushSize + (name == "plus1" ? 1 : -1)));
                     buildTerrain_selectWindow.uiPartsDict["brushSize"].text = build_brushSize.ToString();
                     return true;
 

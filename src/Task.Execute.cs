@@ -441,6 +441,9 @@ namespace Tactics
                 #region saving
                 case TaskType.save:
                 case TaskType.csave:
+                    // A save menu slot (or the console) names the save; without a name it is the autosave.
+                    if (s(0) != "")
+                        return DataManager.saveGame(s(0));
                     return DataManager.autosave(true);
                 case TaskType.quietsave:
                     return DataManager.autosave(false);
@@ -967,6 +970,16 @@ namespace Tactics
                     {
                         Actor at = type == TaskType.playerInitiateCombat ? zm.getPlayer(false, true) : (a ?? zm.getPlayer(false, true));
                         if (at == null) return false;
+                        if (InputManager.I.currentMode == InputManager.gameMode.dialog && !zm.combatMode)
+                        {
+                            // Picked in a dialog: the fight starts once the dialog has closed, so
+                            // closing it does not put dialog mode back over the combat.
+                            zm.enterCombatASAP = true;
+                            zm.enterCombatAt = at.position;
+                            zm.enterCombatRadius = (int)f(0, 14);
+                            zm.enterCombatActor = at.ID;
+                            return true;
+                        }
                         return zm.enterCombatMode(at.position, (int)f(0, 14), at.ID);
                     }
                 case TaskType.enterCombat_timer:
@@ -1107,10 +1120,218 @@ namespace Tactics
                     return true;
                 #endregion
 
+                #region console
+                case TaskType.help:
+                case TaskType.h:
+                case TaskType.listfx:
+                case TaskType.listav:
+                case TaskType.howmany:
+                case TaskType.go:
+                case TaskType.xp:
+                case TaskType.allxp:
+                case TaskType.xpall:
+                case TaskType.godmode:
+                case TaskType.gm:
+                case TaskType.debug:
+                case TaskType.dm:
+                case TaskType.realtime:
+                case TaskType.toggleTooltips:
+                case TaskType.toggleDamageNumbers:
+                case TaskType.toggleDebugMessages:
+                case TaskType.toggleCombat:
+                case TaskType.allc:
+                case TaskType.allclass:
+                case TaskType.retro:
+                case TaskType.bighead:
+                case TaskType.loadtxt:
+                    return executeConsoleCommand(a);
+                #endregion
+
                 default:
                     Game1.debug_error("Task type '" + type + "' is not carried out here.");
                     return false;
             }
         }
+
+        #region console
+        // The debug console's own commands (the task types from retro on): help and lists, going
+        // to a zone or tile, debug switches, XP, and reading a data file. They answer in the
+        // console's text lines (the debug strings drawn over the console backdrop).
+
+        /// <summary>Longest line the console answers in before it wraps.</summary>
+        const int consoleLineLength = 96;
+
+        /// <summary>
+        /// Whether a console entry is one of the console's own commands: a task ID from the table,
+        /// or a task type from the console part of the list on.
+        /// </summary>
+        static bool isConsoleCommand(string name)
+        {
+            if (Data.taskTypeInfo.ContainsKey(name)) return true;
+            TaskType t;
+            return Enum.TryParse(name, out t) && t >= TaskType.retro;
+        }
+
+        /// <summary>
+        /// Shows words in the console as lines under key, key2, key3... in place of what the
+        /// command showed before.
+        /// </summary>
+        static void consoleAnswer(string key, string heading, IEnumerable<string> words)
+        {
+            for (int n = 2; Game1.debug_getString(key + n) != ""; n++)
+                Game1.debug_clearDrawString(key + n);
+            List<string> lines = new List<string>();
+            string line = heading;
+            foreach (string w in words)
+            {
+                if (line.Length > 0 && line.Length + 1 + w.Length > consoleLineLength)
+                {
+                    lines.Add(line);
+                    line = "";
+                }
+                line += (line.Length > 0 ? " " : "") + w;
+            }
+            lines.Add(line);
+            for (int i = 0; i < lines.Count; i++)
+                Game1.debug_drawString(i == 0 ? key : key + (i + 1), lines[i]);
+        }
+
+        static List<string> startingWith(IEnumerable<string> names, string prefix)
+        {
+            List<string> found = new List<string>();
+            foreach (string n in names)
+                if (n.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)) found.Add(n);
+            return found;
+        }
+
+        /// <summary>Sets a debug switch to the bool given, else flips it, and shows it.</summary>
+        bool consoleSwitch(ref bool setting)
+        {
+            setting = b(0, !setting);
+            Game1.debug_drawString(type.ToString(), setting.ToString());
+            return true;
+        }
+
+        private bool executeConsoleCommand(Actor a)
+        {
+            GameState gs = Game1.currentGameState;
+            ZoneManager zm = ZoneManager.I;
+            switch (type)
+            {
+                case TaskType.help:
+                case TaskType.h:
+                    {
+                        // "help" lists the console's commands; "help word" tells what the command
+                        // does, or lists every command (task types included) starting with word.
+                        string word = s(0);
+                        string description;
+                        if (word != "" && Data.consoleCommandDescriptions.TryGetValue(word, out description))
+                        {
+                            TaskTypeInfo info;
+                            if (Data.taskTypeInfo.TryGetValue(word, out info))
+                            {
+                                if (info.data1Text != "") description += " (" + info.data1Text + (info.data2Text != "" ? ", " + info.data2Text : "") + ")";
+                            }
+                            consoleAnswer("help", word + ":", new string[] { description != "" ? description : "no description." });
+                            return true;
+                        }
+                        List<string> names = new List<string>();
+                        foreach (string name in Data.consoleCommandDescriptions.Keys)
+                            if (word == "" ? isConsoleCommand(name) : name.StartsWith(word, StringComparison.OrdinalIgnoreCase))
+                                names.Add(name);
+                        if (names.Count == 0)
+                        {
+                            Game1.debug_error("No command starts with '" + word + "'.");
+                            return false;
+                        }
+                        consoleAnswer("help", word == "" ? "Commands (help word, Tab completes):" : "", names);
+                        return true;
+                    }
+                case TaskType.listfx:
+                    consoleAnswer("listfx", "", startingWith(Data.FXs.Keys, s(0)));
+                    return true;
+                case TaskType.listav:
+                    consoleAnswer("listav", "", startingWith(Data.avs.Keys, s(0)));
+                    return true;
+                case TaskType.howmany:
+                    Game1.debug_drawString("howmany", s(0) + ": " + zm.numOfItems(s(0)));
+                    return true;
+
+                case TaskType.go:
+                    // "go zone [x y]" loads the zone (at the tile given); "go x y" puts the party
+                    // on that tile of this zone.
+                    if (s(0) != "")
+                    {
+                        if (!DataManager.checkIfZoneExistsInZoneData(s(0)) && !DataManager.checkIfZoneExistsInCurrentData(s(0)))
+                        {
+                            Game1.debug_error("No zone called '" + s(0) + "'.");
+                            return false;
+                        }
+                        gs.travelToZone(s(0), floats.Count >= 2 ? new TileCoord((int)f(0), (int)f(1)) : TileCoord.NegativeOne, false);
+                        return true;
+                    }
+                    if (floats.Count < 2 || zm.getPlayer(false, true) == null) return false;
+                    zm.moveParty(new TileCoord((int)f(0), (int)f(1)));
+                    Game1.camera.pointCameraAt(gs.playerActorID, true);
+                    return true;
+
+                case TaskType.xp:
+                case TaskType.allxp:
+                case TaskType.xpall:
+                    {
+                        // "xp amount [actor]" for the player (or the actor named), allxp for the
+                        // whole party.
+                        List<Actor> to = type == TaskType.xp ? new List<Actor>() { actorNamed(0, zm.getPlayer(false, true)) } : partyAndCurrent();
+                        bool any = false;
+                        foreach (Actor p in to)
+                            if (p != null)
+                            {
+                                p.awardXP((int)f(0, 100), "", true, false, false, true, true);
+                                any = true;
+                            }
+                        return any;
+                    }
+                case TaskType.godmode:
+                case TaskType.gm:
+                    {
+                        // The party cannot be killed while it is on.
+                        bool on = true;
+                        foreach (Actor p in gs.partyActors) if (p.unkillable) on = false;
+                        on = b(0, on);
+                        foreach (Actor p in gs.partyActors) p.unkillable = on;
+                        Game1.debug_drawString(type.ToString(), on.ToString());
+                        return true;
+                    }
+
+                case TaskType.debug:
+                case TaskType.dm:
+                    return consoleSwitch(ref Globals.debugMode);
+                case TaskType.realtime:
+                    return consoleSwitch(ref Globals.realtimeMode);
+                case TaskType.toggleTooltips:
+                    return consoleSwitch(ref Globals.drawTooltips);
+                case TaskType.toggleDamageNumbers:
+                    return consoleSwitch(ref Globals.drawDamageNumbers);
+                case TaskType.toggleDebugMessages:
+                    return consoleSwitch(ref Globals.drawDebugMessages);
+                case TaskType.toggleCombat:
+                    return consoleSwitch(ref Globals.enableCombatMode);
+                case TaskType.allc:
+                case TaskType.allclass:
+                    return consoleSwitch(ref Globals.unlockAllClasses);
+                case TaskType.retro:
+                    return consoleSwitch(ref Globals.RetroVisualsMode);
+                case TaskType.bighead:
+                    return consoleSwitch(ref Globals.bigHeadMode);
+
+                case TaskType.loadtxt:
+                    // Reads a data file (a path, or a name the data folders hold) over the data.
+                    if (DataManager.loadTextFile(s(0))) return true;
+                    Game1.debug_error("No data file '" + s(0) + "'.");
+                    return false;
+            }
+            return false;
+        }
+        #endregion
     }
 }

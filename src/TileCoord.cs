@@ -66,8 +66,12 @@ namespace Tactics
             }
         }
 
+        /// <summary>
+        /// A copy of tc; a copy of no coordinate (formulas run without a target tile) is (0,0).
+        /// </summary>
         public TileCoord(TileCoord tc)
         {
+            if (tc == null) return;
             X = tc.X;
             Y = tc.Y;
         }
@@ -235,6 +239,12 @@ namespace Tactics
         public override int GetHashCode()
         {
             return X * 7919 + Y;
+        }
+
+        /// <summary>"X,Y", as the data files write a tile (the console shows the tile under the mouse so).</summary>
+        public override string ToString()
+        {
+            return X + "," + Y;
         }
 
         public static bool operator ==(TileCoord a, TileCoord b)

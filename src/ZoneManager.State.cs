@@ -142,7 +142,7 @@ namespace Tactics
         /// <summary>
         /// Scratch coordinate for tile loops.
         /// </summary>
-        TileCoord t;
+        TileCoord t = new TileCoord(0, 0);
         #endregion
 
         /// <summary>

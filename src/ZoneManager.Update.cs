@@ -51,7 +51,7 @@ namespace Tactics
             updateItemList(elapsedTime);
 
             Actor player = getPlayer(false, true);
-            if (enterCombatASAP && delayUntilNextAction <= 0 && (player == null || player.state.busyTimer <= 0))
+            if (enterCombatASAP && delayUntilNextAction <= 0 && (player == null || player.state.busyTimer <= 0) && InputManager.I.currentMode != InputManager.gameMode.dialog)
             {
                 enterCombatASAP = false;
                 enterCombatMode(enterCombatAt, enterCombatRadius, enterCombatActor, true, true);

@@ -39,6 +39,37 @@ namespace Tactics.Tests
             return condition();
         }
 
+        /// <summary>
+        /// Starts a new game as the main menu's New Game button does, completes character creation
+        /// through the chargen Done buttons and steps frames until the party stands in the starting
+        /// zone in travel mode. From a game in progress it first goes back to the main menu the way
+        /// the escape menu's "main menu" button does.
+        /// </summary>
+        public void NewGame()
+        {
+            Until(() => !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading, 600);
+            if (InputManager.I.currentMode != InputManager.gameMode.mainMenu)
+            {
+                InputManager.I.handleUIPartInput("quitToMainMenu_lm", "quitToMainMenu", -1, "");
+                Frames(1);
+                Until(() => InputManager.I.currentMode == InputManager.gameMode.mainMenu && !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading, 600);
+            }
+            InputManager.I.handleUIPartInput("mainMenu_loadGame_lm", "mainMenu_newGame", -1, "newGame");
+            if (!Until(() => InputManager.I.currentMode == InputManager.gameMode.chargen, 600))
+                throw new InvalidOperationException("new game never reached character creation");
+            Frames(2);
+            InputManager.I.handleUIPartInput("chargenDone_lm", "chargenDone", -1, "chargenDone");
+            Frames(2);
+            if (InputManager.I.currentMode == InputManager.gameMode.chargen)
+            {
+                InputManager.I.handleUIPartInput("chargenDone2_lm", "chargenDone", -1, "chargenDone");
+                Frames(2);
+            }
+            if (!Until(() => InputManager.I.currentMode == InputManager.gameMode.travel && !InputManager.I.loading
+                && ZoneManager.I.z != null && ZoneManager.I.z.ID == "zTown1", 600))
+                throw new InvalidOperationException("new game never reached zTown1 in travel mode");
+        }
+
         /// <summary>A private field of the game's own classes, for checks that need a window or part.</summary>
         public static T Field<T>(object owner, string name)
         {
