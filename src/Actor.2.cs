@@ -151,10 +151,10 @@ namespace Tactics
 
                 // The nested ifs skip this snap only for the travel-mode player when it is not a
                 // boat. They also skip it while retracting into a tail part, and until the
-                // movement is fully used up.
+                // movement is used up (a float leftover that is dropped below counts as used up).
                 if (Data.actorTypes_array[actorTypeIDnum].iAmABoat || ID != Game1.currentGameState.playerActorID || InputManager.I.currentMode != InputManager.gameMode.travel)
                 if (moveInwardToTailPart == -1)
-                if (movement == Vector2.Zero)
+                if (movement.LengthSquared() < 0.001f)
                 {
                     // Snapping to whole tiles on arrival removes float drift before the AI picks
                     // its next path step.

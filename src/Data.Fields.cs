@@ -193,6 +193,8 @@ namespace Tactics
             foreach (Task.TaskType t in System.Enum.GetValues(typeof(Task.TaskType)))
                 if (t != Task.TaskType.none)
                     consoleCommandDescriptions[t.ToString()] = "";
+            // Task's static constructor fills the task ID table; it has not run yet when no task was made.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Task).TypeHandle);
             foreach (KeyValuePair<string, TaskTypeInfo> info in taskTypeInfo)
                 consoleCommandDescriptions[info.Key] = info.Value.description;
             // Basic, uncommon and rare entries.

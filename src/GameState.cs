@@ -1732,7 +1732,7 @@ namespace Tactics
                     Game1.currentGameState.stashInventory.dumpContainerIntoMe(InputManager.I.heldItems);
                     Game1.currentGameState.cargoInventory.dumpContainerIntoMe(InputManager.I.heldItems);
 
-                    ZoneManager.I.addItems(InputManager.I.heldItems.getAllItems(), ZoneManager.I.getPlayer(false, false).positionTC, true);
+                    ZoneManager.I.addItems(InputManager.I.heldItems.getAllItems(true), ZoneManager.I.getPlayer(false, false).positionTC, true);
                 }
 
                 Game1.currentGameState.travelToZone_actualFade(before.zoneThisLocationIsIn, before.xy + destinationOffset, canAutosave, fadeSpeed: 7.5f);

@@ -113,9 +113,10 @@ namespace Tactics {
         void setup_containerUI() {
             containerUIs = new List<UI.ContainerUI>();
             // A fixed pool of 20 container windows, indexed 0 to 19. Each is kept at least 100
-            // pixels in from the right and bottom edges of the screen size at setup time.
+            // pixels in from the right and bottom edges of the screen size at setup time. Each
+            // has its own name, which its close, loot and tab buttons and bringWindowToFront use.
             for (int i = 0; i < 20; i++) {
-                containerUIs.Add(new UI.ContainerUI(i, ""));
+                containerUIs.Add(new UI.ContainerUI(i, "containerUI" + i));
                 UI.UIManager.I.addWindow(containerUIs[i]);
                 containerUIs[i].maxX = Game1.screenRectangle.Width - 100;
                 containerUIs[i].maxY = Game1.screenRectangle.Height - 100;

@@ -540,7 +540,8 @@ namespace Tactics
 			handleEscPress(); //PARTSLORD - INPUT
 
 			//all-purpose esc button
-			if (ControlsManager.I.commandReleased["escMenu"])
+			// Skipped when the same release was already handled above (escape and menu share a key).
+			if (ControlsManager.I.commandReleased["escMenu"] && !escPressAlreadyHandled)
 			{
 				if (currentMode == InputManager.gameMode.travel || currentMode == InputManager.gameMode.combat || currentMode == InputManager.gameMode.menu)
 				{

@@ -328,7 +328,7 @@ namespace Tactics
                                 // its starting layout.
                                 escPressAlreadyHandled = true;
                                 //open stash
-                                openContainerUI(Game1.currentGameState.stashInventory, "", null, null, true, true, false, true, true, false,false, true, false);
+                                openContainerUI(Game1.currentGameState.stashInventory, "", null, null, false, true, false, true, true, false,false, true, false);
                                 return;
                             }
                         }
@@ -348,10 +348,11 @@ namespace Tactics
                                 // is marked escOption. Other options are skipped.
                                 if (escOption.nextNodeID != "" && !escOption.escOption) continue;
 
-                                // The option is taken only when its requirement works out to at
-                                // least 1 for the player talker and the actor being talked to. The
-                                // first such option from the end wins.
-                                if (escOption.fReq.calculate(ZoneManager.I.getActor(playerTalker), ZoneManager.I.getActor(currentActorTalkingTo, true), 0, false) >= 1)
+                                // The option is taken when it has no requirement or its
+                                // requirement works out to at least 1 for the player talker and
+                                // the actor being talked to. The first such option from the end
+                                // wins.
+                                if (escOption.fReq == null || escOption.fReq.calculate(ZoneManager.I.getActor(playerTalker), ZoneManager.I.getActor(currentActorTalkingTo, true), 0, false) >= 1)
                                 {
                                     pointButtonCursorAt();
                                     foreach (string effect in escOption.specialEffect)
@@ -425,6 +426,7 @@ namespace Tactics
                             if (currentMode != gameMode.menu)
                                 handleUIPartInput("openEscMenu_lm", "", -1f, "", -1f);
                             else changeMode(previousMode);
+                            escPressAlreadyHandled = true;
                         }
                     }
                     else if (ControlsManager.I.commandReleased["cancel"])

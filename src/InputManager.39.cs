@@ -301,7 +301,7 @@ namespace Tactics {
 					if (ZoneManager.I.z.canDropItems || currentMode == gameMode.build)
 						if (ZoneManager.I.canItemsFit(heldItems.getAllItems(false), tc, ignoreActors: true)) {
 							timeSinceDroppedItem = 0f;
-							ZoneManager.I.addItems(heldItems.getAllItems(), tc);
+							ZoneManager.I.addItems(heldItems.getAllItems(true), tc);
 							Camera.addFXtoQueue("item_impact_small", tc.ToVector2());
 							SoundManager.I.playSound("sfx_step_rand");
 							// Returns true only when the drop tile differs from where the item was

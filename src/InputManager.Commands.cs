@@ -129,6 +129,8 @@ namespace Tactics
                     return true;
 
                 case "openEscMenu_lm":
+                    // The escape menu belongs to a game in progress, never to the main menu.
+                    if (currentMode == gameMode.mainMenu) return false;
                     if (currentMode == gameMode.menu) changeMode(previousMode);
                     else changeMode(gameMode.menu);
                     return true;
@@ -1892,8 +1894,38 @@ namespace Tactics
 
                 case "enterFleetCombat_timer":
                     {
-                        // Once the fleet battle zone is in place, combat starts around the enemy
-                        // flagship (name), taking in every ship of the battle.
+                        // Once the fleet battle zone is in place, the enemy (and assisting)
+                        // fleet's boats sail in at its B travel points, each on the nearest free
+                        // tile, and combat starts around the enemy flagship (name), taking in
+                        // every ship of the battle.
+                        ZoneManager zm = ZoneManager.I;
+                        List<TileCoordAndRot> points = zm.getTravelPointSet(ItemType.specialProperty.travel_pointB, zm.z);
+                        int boatNum = 0;
+                        foreach (Fleet fleet in new Fleet[] { zm.enemyFleet, zm.assistFleet })
+                        {
+                            if (fleet == null) continue;
+                            foreach (Actor boat in fleet.getBoats())
+                            {
+                                if (zm.z.actors.ContainsKey(boat.ID)) continue;
+                                TileCoord at = zm.z.getCenter();
+                                if (points.Count > 0)
+                                {
+                                    at = new TileCoord(points[boatNum % points.Count]);
+                                    boat.facingRot = points[boatNum % points.Count].rot;
+                                }
+                                for (int r = 0; r < 8; r++)
+                                {
+                                    List<TileCoord> free = zm.getOccupiableTCWithin(at - TileCoord.One * r, at + TileCoord.One * r, boat);
+                                    free.RemoveAll(t => zm.getActorAt(t) != null);
+                                    if (free.Count == 0) continue;
+                                    at = zm.getNearestTileCoord(free, at);
+                                    break;
+                                }
+                                boat.positionTC = at;
+                                zm.addActor(boat, true);
+                                boatNum++;
+                            }
+                        }
                         Actor target = ZoneManager.I.getActor(name);
                         if (target == null) return false;
                         ZoneManager.I.enterCombatMode(target.position, Math.Max(ZoneManager.I.z.sizeX, ZoneManager.I.z.sizeY), name, true, true);

@@ -909,11 +909,16 @@ namespace Tactics
                 case TaskType.enterSellMode_cargo:
                     {
                         // The trade screen: the trader's goods beside the party's stash (or cargo).
+                        // The window traded from opens last, so it lies on top where they overlap.
                         Actor trader = zm.getActor(InputManager.I.currentActorTalkingTo);
                         if (trader == null) return false;
                         Globals.tradeMode = true;
+                        Container partyGoods = type == TaskType.enterSellMode_cargo ? gs.cargoInventory : gs.stashInventory;
+                        if (type == TaskType.enterBuyMode)
+                            InputManager.I.openContainerUI(partyGoods, "", null, null, false, true, false, true, true, false, false, true, false);
                         InputManager.I.openContainerUI(trader.inventory, trader.ID, null, null, true, true, false, true, true, true, false, true, false);
-                        InputManager.I.openContainerUI(type == TaskType.enterSellMode_cargo ? gs.cargoInventory : gs.stashInventory, "", null, null, true, true, false, true, true, false, false, true, false);
+                        if (type != TaskType.enterBuyMode)
+                            InputManager.I.openContainerUI(partyGoods, "", null, null, false, true, false, true, true, false, false, true, false);
                         return true;
                     }
                 case TaskType.openCargo:

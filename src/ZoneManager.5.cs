@@ -476,7 +476,7 @@ public sealed partial class ZoneManager
 		Tactics.UI.UIManager.clearTooltip();
 		InputManager.I.setCombatUIVisible(false);
 		InputManager.I.heldActor = null;
-		InputManager.I.heldItems.getAllItems();
+		InputManager.I.heldItems.getAllItems(true);
 		Game1.paused = true;
 		Camera.addFXtoQueue("blackenScreen_gameOver");
 		SoundManager.I.playSound("sfx_thunder_quiet");

@@ -308,9 +308,10 @@ namespace Tactics.UI
                 if (!uiPartsDict.ContainsKey("gp"))
                 {
                     // The gold display is created once and reused on later assignments, because
-                    // the key check above skips it after the first time.
+                    // the key check above skips it after the first time; it re-reads the money
+                    // every 0.1 s.
                     addUIPart(new UIDynamicText(new Vector2(38, 4), "", "thickIconsRevise", Globals.UI_stoneLighter, "", "gp"));
-                    (uiPartsDict["gp"] as UIDynamicText).assignText("<icon=ui_gp><dropShadow_math=m:money=71,71,89>", 250, "", 1);
+                    (uiPartsDict["gp"] as UIDynamicText).assignText("<icon=ui_gp><dropShadow_math=m:money=71,71,89>", 250, "", 1, 0.1f);
                     uiPartsDict["gp"].canBePointedAtByButtonCursor = false;
                     uiPartsDict["gp"].size = new Vector2(250, 32);
                     uiPartsDict["gp"].textDropShadow = true;
