@@ -136,6 +136,9 @@ namespace Tactics
                 #region flow and debugging
                 case TaskType.none:
                 case TaskType.doNothing:
+                case TaskType.noSpeechFXLookOrAnim:
+                    // noSpeechFXLookOrAnim marks a dialog node (read where the node is shown); as
+                    // one of the node's effects it does nothing itself.
                     return true;
                 case TaskType.clear:
                     Tasker.tasksToExecute.Clear();
@@ -335,11 +338,31 @@ namespace Tactics
                 case TaskType.travel_leaveLocation:
                     gs.leaveLocation(tc(0, TileCoord.Zero), !b(0));
                     return true;
+                case TaskType.travel_setReturnPath:
+                    // An exit back the way the party came (Zone): the zone entered gets a returnPath
+                    // exit leading here.
+                    zm.moveToNewZone(s(0), new TileCoord(-99, (int)f(0)), -1f, 2.5f, true);
+                    return true;
+                case TaskType.returnPath:
+                    // Arriving fills in the zone left, its tile (or -99,point) and the facing
+                    // (ZoneManager); an exit not filled in leads to its zone's travel point.
+                    if (tc(0) != null && tc(0).X != -1 && tc(0).Y != -1) gs.travelToZone(s(0), tc(0), true, f(0, -1));
+                    else gs.travelToZone(s(0), (int)f(0));
+                    return true;
                 case TaskType.loadItOnUpYo:
                     zm.moveToNewZone(s(0), tc(0, TileCoord.NegativeOne), f(0, -1), f(1, 0));
                     return true;
                 case TaskType.loadSpecialZone:
                     return zm.loadSpecialZone(s(0)) != null;
+                case TaskType.loadSpecialZone_precision:
+                    {
+                        // Set down exactly at the point given (an @X/@Y point, else the tile), where it stays.
+                        ZoneManager.SpecialZone sz = zm.loadSpecialZone(s(0));
+                        if (sz == null) return false;
+                        if (v2s != null && v2s.Count > 0) sz.position = sz.targetPosition = v2s[0];
+                        else if (tc(0) != null) sz.position = sz.targetPosition = tc(0).ToVector2();
+                        return true;
+                    }
                 case TaskType.setZonePeaceful:
                     zm.z.peaceful = b(0, true);
                     foreach (Actor other in zm.z.actors.Values) other.refreshPeacefulInvincible();
@@ -855,6 +878,27 @@ namespace Tactics
                         zm.addActors(group, true);
                         return group.Count > 0;
                     }
+                case TaskType.spawn_actorPrefab_point_specialZone:
+                    {
+                        // "prefab,zone,point[,set]": on a travel point of a special zone (the one
+                        // loaded last when none is named).
+                        ZoneManager.SpecialZone sz = s(1) != "" ? zm.getSpecialZone(s(1)) : (zm.specialZones.Count > 0 ? zm.specialZones[zm.specialZones.Count - 1] : null);
+                        if (sz == null || !Data.actorPrefabs.ContainsKey(s(0))) return false;
+                        Actor spawned = Actor.cloneActor(Data.actorPrefabs[s(0)], zm.getUnusedActorID(s(0)), true);
+                        List<TileCoord> at = new List<TileCoord>();
+                        List<float> rot = new List<float>();
+                        Zone inZone = sz.zone;
+                        zm.getNearestItem(TileCoord.One, ref at, ref rot, ref inZone, 999, "", ItemType.getTravelPoint((int)f(0), (int)f(1)), (int)f(0) + 1);
+                        if (at.Count > 0)
+                        {
+                            spawned.positionTC = at[0];
+                            spawned.facingRot = rot[0];
+                        }
+                        zm.settingUpSpecialZone = sz.zone.ID;
+                        zm.addActor(spawned, true);
+                        zm.settingUpSpecialZone = "";
+                        return true;
+                    }
                 case TaskType.spawn_fleet:
                     return FleetManager.I.spawnFleet(s(0), b(0), b(1), s(1), s(2), s(3), f(0), place(a), true) != null;
                 #endregion
@@ -1103,6 +1147,10 @@ namespace Tactics
                 case TaskType.maximizeWindowSet:
                     Game1.maximizeWindowSet(b(0, true));
                     return true;
+                case TaskType.maximizeWindowIfTrue:
+                    // The title sets the bool when the window is to open maximized.
+                    if (b(0)) Game1.maximizeWindowSet(true);
+                    return true;
                 #endregion
 
                 #region platform
@@ -1113,6 +1161,7 @@ namespace Tactics
                     // Achievements and stats live on the platform service, which is not running.
                     return SteamAPI.IsSteamRunning();
                 case TaskType.uploadmod:
+                case TaskType.editmod:
                 case TaskType.editmodtags:
                     Tasker.modToUploadName = s(0);
                     Tasker.modToUploadTags = strings.Count > 1 ? strings.GetRange(1, strings.Count - 1) : new List<string>();
@@ -1123,6 +1172,15 @@ namespace Tactics
                         return false;
                     }
                     return true;
+                case TaskType.getmod:
+                case TaskType.loadModPageInBrowser:
+                    {
+                        // The workshop, or the page of the mod uploaded last, opens through Steam.
+                        if (!SteamAPI.IsSteamRunning()) return false;
+                        string page = type == TaskType.getmod ? "steam://url/SteamWorkshopPage/" + Globals.STEAM_APPID : "steam://url/CommunityFilePage/" + Tasker.recentModID.m_PublishedFileId;
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(page) { UseShellExecute = true });
+                        return true;
+                    }
                 #endregion
 
                 #region console

@@ -133,11 +133,14 @@ namespace Tactics
         }
 
         /// <summary>
-        /// Number of items with the property, whatever their stack sizes.
+        /// Total quantity of the items with the property (a travel point's quantity is its number).
         /// </summary>
         public int numOfItem(ItemType.specialProperty property)
         {
-            return getAllItemsWithProperty(property).Count;
+            int num = 0;
+            foreach (Item i in getAllItemsWithProperty(property))
+                num += i.quantity;
+            return num;
         }
 
         public float getTotalItemWeight()

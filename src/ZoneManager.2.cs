@@ -205,8 +205,8 @@ namespace Tactics
         public void boardingSpecialZoneTimers()
         {
             //Size and position of special zone
-            float targetX = Data.actorTypes[getActor(boardActor_target, false, false).actorTypeID].shipTileWidth / 2f - 0.5f;
-            float casterX = Data.actorTypes[getActor(boardActor_caster, false, false).actorTypeID].shipTileWidth / 2f - 0.5f;
+            float targetX = Data.actorTypes[getActor(boardActor_target, true, false).actorTypeID].shipTileWidth / 2f - 0.5f;
+            float casterX = Data.actorTypes[getActor(boardActor_caster, true, false).actorTypeID].shipTileWidth / 2f - 0.5f;
 
             TileCoord ctc = z.getCenter();
             TileCoord sctc = specialZones[0].zone.getCenter();
@@ -232,7 +232,7 @@ namespace Tactics
 
             // At most maxActorsBoarding crew board; they are shuffled so the order and spots are
             // random.
-            foreach (Actor b in getActor(boardActor_caster, false, false).crew) { if (i >= maxActorsBoarding) { break; } boardingCrew.Add(b); i += 1; }
+            foreach (Actor b in getActor(boardActor_caster, true, false).crew) { if (i >= maxActorsBoarding) { break; } boardingCrew.Add(b); i += 1; }
             ListHelper.shuffleList(boardingCrew);
 
             List<TileCoordAndRot> tcrs = getTravelPointSet(ItemType.specialProperty.travel_pointA, specialZones[0].zone);
@@ -272,7 +272,7 @@ namespace Tactics
             UIManager.I.timer(0.85f, "specialZoneTargetPosX", "", finalX + 2.2f);
             UIManager.I.timer(0.85f, "specialZoneTargetPosY", "", finalY - 10);
             // The shake plays only when both ship types allow it.
-            if (Data.actorTypes[getActor(boardActor_caster, false, false).actorTypeID].boardingAnimationShake && Data.actorTypes[getActor(boardActor_target, false, false).actorTypeID].boardingAnimationShake) UIManager.I.timer(0.87f, "fx", "fx_shake_boarding");
+            if (Data.actorTypes[getActor(boardActor_caster, true, false).actorTypeID].boardingAnimationShake && Data.actorTypes[getActor(boardActor_target, true, false).actorTypeID].boardingAnimationShake) UIManager.I.timer(0.87f, "fx", "fx_shake_boarding");
 
             //a quick bump back and forth
             UIManager.I.timer(0.95f, "specialZoneSpeed", "", 22f);
