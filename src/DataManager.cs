@@ -431,7 +431,7 @@ namespace Tactics
                     define<ActorClass>(Data.actorClasses, header, v, context.modData, d => new ActorClass(d), (s, d) => new ActorClass(s, d), registerActorClass);
                     break;
                 case "action":
-                    define<Action>(Data.actions, header, v, context.modData, d => new Action(d), (s, d) => new Action(s, d), null);
+                    define<Action>(Data.actions, header, v, context.modData, d => new Action(d), (s, d) => new Action(s, d), registerActionRank);
                     break;
                 case "actorvalue":
                 case "av":
@@ -1022,6 +1022,18 @@ namespace Tactics
             }
             if (added)
                 Data.refreshAvIndices();
+        }
+
+        /// <summary>
+        /// An actor's rank in an action is the actor value named after the action. It is made
+        /// when the action is defined, before the prefabs and saves that size actors' values.
+        /// </summary>
+        static void registerActionRank(string id, Action action)
+        {
+            if (Data.avs.ContainsKey(action.ID))
+                return;
+            Data.avs.Add(action.ID, new ActorValue(action.ID, action.name, action.icon, action.tooltip, 0));
+            Data.refreshAvIndices();
         }
 
         static void attachAvAffecterToAction(Dictionary<string, string> v)
