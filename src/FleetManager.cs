@@ -327,7 +327,7 @@ namespace Tactics
                 if (f.controllable || !f.useStandardFleetAI) continue;
                 Actor flagship = f.getFlagship(true);
                 if (flagship == null || !zm.z.actors.ContainsKey(flagship.ID)) continue;
-                if (flagship.state.nextAction != null || flagship.movement != Vector2.Zero) continue;
+                if (flagship.state.nextAction != null) continue;
 
                 bool chasing = flagship.aiTarget != "" && flagship.aiTarget != flagship.ID;
                 if (!f.merchant && flagship.isHostile() && player != null && playerFleet != null
@@ -350,7 +350,8 @@ namespace Tactics
                     flagship.state.path.Clear();
                 }
 
-                if (flagship.state.path.Count == 0 && flagship.destination == -Vector2.One)
+                // A step under way is finished before a new route is taken.
+                if (flagship.movement == Vector2.Zero && flagship.state.path.Count == 0 && flagship.destination == -Vector2.One)
                 {
                     // Merchants trade between ports; battle fleets patrol any place.
                     Location port = Game1.currentGameState.getRandomLocation(zm.z.ID, f.merchant, flagship.positionTC, 4, 9999);
