@@ -1934,10 +1934,17 @@ namespace Tactics
 
                 case "addBoarder":
                     {
-                        // A boarding crew member jumps over into the boarding zone.
+                        // A boarding crew member jumps over into the boarding zone; the player's
+                        // own boarders join the party (the first one is the player), as the
+                        // controllable actors already aboard did (ZoneManager.setupBoardingZone).
                         actor = ZoneManager.I.getActor(name, true);
                         if (actor == null) return false;
                         if (!ZoneManager.I.z.actors.ContainsKey(actor.ID)) ZoneManager.I.addActor(actor, true);
+                        if (actor.controllable)
+                        {
+                            if (!Game1.currentGameState.partyActors.Contains(actor)) Game1.currentGameState.partyActors.Add(actor);
+                            if (Game1.currentGameState.playerActorID == "") Game1.currentGameState.playerActorID = actor.ID;
+                        }
                     }
                     return true;
 
