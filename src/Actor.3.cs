@@ -152,8 +152,10 @@ namespace Tactics
         public void animateMovement()
         {
             #region ADDITIONAL ANIMATION REQUIREMENTS COME HERE
+            // The dead animation plays once and holds its end (loops 0, no idle after), so it
+            // stays past its attack keyframe: combat waits on a fallen actor only while it falls.
             if (incapacitated)
-                animator.Animate(getAnim("dead"));
+                animator.Animate(getAnim("dead"), 1, 0, false, false, 0, false);
             #endregion
 
             if (state.busyTimer > 0) //Cutscene anim

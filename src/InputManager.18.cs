@@ -78,6 +78,10 @@ namespace Tactics
 			charGenBGWindow.uiPartsDict["skipIntro"].visible = Globals.extraOptionsUnlocked || Globals.debugMode;
 
 			charGenBGWindow.uiPartsDict["createText"].text = "Who are you?";
+			// Done and back are placed for the screen of this visit, as setup_chargen places them:
+			// the screen may have been resized since setup, which left them under the editors.
+			charGenBGWindow.uiPartsDict["chargenDone"].position = new Vector2(WindowSize.X / 2 + ((float)92f + 120), (WindowSize.Y - 100));
+			charGenBGWindow.uiPartsDict["chargenBack"].position = new Vector2(WindowSize.X / 2 - 90 - 120, (WindowSize.Y - 100));
 
 			// Assumes the party has at least one actor. The other editors are only reassigned when
 			// the party is large enough, so they keep their earlier contents otherwise.

@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Linq;
+using Tactics;
+using Tactics.UI;
+using Xunit;
+
+namespace Tactics.Tests
+{
+    [Collection("game")]
+    public class FleetTests
+    {
+        readonly GameFixture game;
+        public FleetTests(GameFixture game) { this.game = game; }
+
+        /// <summary>Each fleet's boats as faction, boat, crew and the fleet's cargo, for comparing.</summary>
+        static List<string> describeFleets()
+        {
+            var result = new List<string>();
+            foreach (Actor a in FleetManager.I.getAllActors())
+            {
+                Fleet f = FleetManager.I.getFleet(a);
+                if (f.boats.Contains(a))
+                    result.Add(f.faction + "/" + f.controllable + ": " + a.ID + "(" + a.actorTypeID + ") crew " + string.Join(",", a.crew.Select(c => c.ID))
+                        + " cargo " + string.Join(",", f.cargo.getAllItems(false).Select(i => i.ID + "x" + i.quantity)));
+            }
+            return result;
+        }
+
+        [Fact]
+        public void TheFleetWindowListsThePartysBoatAndAFleetReadsBackFromTheSave()
+        {
+            game.NewGame();
+            Fleet fleet = FleetManager.I.getPlayerFleet();
+            Assert.NotNull(fleet);
+            Assert.Equal("playerShip", fleet.getFlagship().ID);
+
+            // The travel window's fleet button opens the window on the party's fleet; its crew
+            // is at sea, not in the town.
+            InputManager.I.handleUIPartInput("toggleFleetWindow_lm", "fleetBtn", -1, "");
+            game.Frames(2);
+            Window window = GameFixture.Field<Window>(InputManager.I, "fleetWindow");
+            UIGrid grid = GameFixture.Field<UIGrid>(InputManager.I, "fleetGrid");
+            Assert.True(window.visible);
+            Assert.Equal("playerShip", ((UIActorContent)grid.uiPartsDict["b0"]).value);
+            Assert.Equal("deckhand1", ((UIActorContent)grid.uiPartsDict["b0_c0"]).value);
+            Assert.Equal("", ((UIActorContent)grid.uiPartsDict["b1"]).value);
+            InputManager.I.handleUIPartInput("toggleFleetWindow_lm", "closeX", -1, "fleetWindow");
+            Assert.False(window.visible);
+
+            // What the save holds of the fleets reads back into the same fleets.
+            List<string> before = describeFleets();
+            string saved = FleetManager.I.ToString();
+            FleetManager.I.clearFleets();
+            DataManager.readInTextFileData(saved, false);
+            Assert.Equal(before, describeFleets());
+            Assert.Contains("player/True: playerShip(skiff) crew deckhand1 cargo foodx10", before);
+            Assert.Contains("pirates/False: pirateShip(skiff) crew pirateCaptain,pirateMate cargo ", before);
+        }
+
+        /// <summary>
+        /// Out to sea by the town's pier, the party takes the helm of its ship (a click on it), a
+        /// pirate fleet in sight gives chase and hails it, and "To arms!" starts the fleet battle.
+        /// </summary>
+        void sailIntoAFleetBattle()
+        {
+            game.NewGame();
+            ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
+            InputManager.I.handleUIPartInput("changePlayerActor", "", -1, "playerShip");
+            game.Frames(1);
+            Assert.Equal("playerShip", Game1.currentGameState.playerActorID);
+
+            Actor pirate = ZoneManager.I.getActor("pirateShip");
+            pirate.positionTC = new TileCoord(10, 20);
+            Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.dialog, 600));
+            Assert.Equal("pirateShip", InputManager.I.currentActorTalkingTo);
+            Assert.Equal("dialog_fleet_aggressive_attack", InputManager.I.currentDialogNode);
+            Assert.True(pirate.positionTC.distanceInTiles(ZoneManager.I.getActor("playerShip").positionTC) <= 1);
+
+            InputManager.I.handleUIPartInput("chooseDialogOption_lm", "dialogOption_0", 0, "");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "zFleetBattle" && ZoneManager.I.combatMode, 600));
+        }
+
+        [Fact]
+        public void AtSeaAPirateFleetChasesThePlayersShipAndMeetingItStartsAFleetBattle()
+        {
+            sailIntoAFleetBattle();
+            // The party is the fleet; each side comes in at its travel points (A1, B1).
+            Actor pirate = ZoneManager.I.getActor("pirateShip");
+            Assert.Same(FleetManager.I.getFleet(pirate), ZoneManager.I.enemyFleet);
+            Assert.Equal(new[] { "playerShip" }, Game1.currentGameState.partyActors.Select(a => a.ID).ToArray());
+            Assert.Equal(new TileCoord(6, 8), ZoneManager.I.getActor("playerShip").positionTC);
+            Assert.Equal(new TileCoord(17, 8), pirate.positionTC);
+        }
+
+        [Fact]
+        public void BoardingTheEnemyFlagshipTakesTheCrewsAboard()
+        {
+            sailIntoAFleetBattle();
+            Tasker.executeTask(new Task("boardActor,pirateShip,playerShip"), "playerShip");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_pirateShip" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
+            game.Frames(2);
+            // The pirates hold their deck at the A points; the deckhand jumps across.
+            Assert.Equal(new TileCoord(10, 4), ZoneManager.I.getActor("pirateCaptain").positionTC);
+            Assert.Equal(new TileCoord(10, 5), ZoneManager.I.getActor("pirateMate").positionTC);
+            Assert.True(game.Until(() => ZoneManager.I.combatMode, 600));
+            Assert.Equal("deckhand1", Game1.currentGameState.playerActorID);
+            Assert.NotNull(ZoneManager.I.getActor("deckhand1"));
+        }
+    }
+}
