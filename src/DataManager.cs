@@ -1200,11 +1200,6 @@ namespace Tactics
             // Every class has its XP values, also classes made before their values existed.
             foreach (KeyValuePair<string, ActorClass> kvp in Data.actorClasses)
                 registerActorClass(kvp.Key, kvp.Value);
-            // An actor's rank in an action is the actor value named after the action (read from
-            // the actor's data, counted by getAllActions, bought with XP).
-            foreach (Action action in Data.actions.Values)
-                if (!Data.avs.ContainsKey(action.ID))
-                    Data.avs.Add(action.ID, new ActorValue(action.ID, action.name, action.icon, action.tooltip, 0));
             Data.refreshAvIndices();
 
             foreach (List<DialogNodeOverride> overrides in Data.dialogNodeOverrides.Values)

@@ -1064,6 +1064,16 @@ namespace Tactics
                         zm.enterFleetBattle(enemyID, s(1), type == TaskType.enterFleetBattle_player);
                         return true;
                     }
+                case TaskType.setupPartyFromGVars:
+                    {
+                        // Back from the fleet battle: the flagship is the party again, at the zone
+                        // and tile enterFleetBattle stored in the global variables.
+                        string prevZone = gs.getGlobalVar_string("playerPrevZone");
+                        if (prevZone == "") return false;
+                        gs.swapToBoatOrCrew(true);
+                        zm.moveToNewZone(prevZone, new TileCoord((int)gs.getGlobalVar("playerX"), (int)gs.getGlobalVar("playerY")));
+                        return true;
+                    }
                 case TaskType.boardActor:
                     zm.moveToBoardingZone(s(0), s(1, gs.playerActorID), f(0, 80f), f(1, 9f));
                     return true;

@@ -376,6 +376,11 @@ namespace Tactics
                 if (!string.IsNullOrEmpty(at.actorID) && at.itemTimed == null && at.actionToBeExecuted == null)
                     loadedCombatActTimersWithZone = true;
 
+            // At sea the party is its ship: a party on foot (or none) takes the flagship.
+            Actor partyLeader = getPlayer(false, true);
+            if (z.boatZone && !loadingSave && (partyLeader == null || !Data.actorTypes_array[partyLeader.actorTypeIDnum].iAmABoat))
+                Game1.currentGameState.swapToBoatOrCrew(true);
+
             foreach (Actor a in Game1.currentGameState.partyActors)
                 if (!z.actors.ContainsKey(a.ID))
                     addActor(a, true);
