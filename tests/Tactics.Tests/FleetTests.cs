@@ -58,7 +58,7 @@ namespace Tactics.Tests
         }
 
         /// <summary>
-        /// Out to sea by the town's pier, the party takes the helm of its ship (a click on it), a
+        /// Out to sea by the town's pier, the party sails as its ship (its flagship is the player), a
         /// pirate fleet in sight gives chase and hails it, and "To arms!" starts the fleet battle.
         /// </summary>
         void sailIntoAFleetBattle()
@@ -66,9 +66,8 @@ namespace Tactics.Tests
             game.NewGame();
             ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
             Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
-            InputManager.I.handleUIPartInput("changePlayerActor", "", -1, "playerShip");
-            game.Frames(1);
             Assert.Equal("playerShip", Game1.currentGameState.playerActorID);
+            Assert.Equal(new[] { "playerShip" }, Game1.currentGameState.partyActors.Select(a => a.ID).ToArray());
 
             Actor pirate = ZoneManager.I.getActor("pirateShip");
             pirate.positionTC = new TileCoord(10, 20);
@@ -91,6 +90,22 @@ namespace Tactics.Tests
             Assert.Equal(new[] { "playerShip" }, Game1.currentGameState.partyActors.Select(a => a.ID).ToArray());
             Assert.Equal(new TileCoord(6, 8), ZoneManager.I.getActor("playerShip").positionTC);
             Assert.Equal(new TileCoord(17, 8), pirate.positionTC);
+        }
+
+        [Fact]
+        public void SinkingThePirateShipWinsTheBattleAndTheShipSailsOnWhereItWas()
+        {
+            sailIntoAFleetBattle();
+            TileCoord left = new TileCoord((int)Game1.currentGameState.getGlobalVar("playerX"), (int)Game1.currentGameState.getGlobalVar("playerY"));
+            Actor pirate = ZoneManager.I.getActor("pirateShip");
+            pirate.applyAVEffect("HP", -9999f, -2f);
+            pirate.becomeIncapped(false, true);
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && !ZoneManager.I.combatMode && !InputManager.I.loading, 900));
+            Assert.Equal("playerShip", Game1.currentGameState.playerActorID);
+            Assert.Equal(left, ZoneManager.I.getActor("playerShip").positionTC);
+            // The beaten pirate fleet is gone from the sea.
+            Assert.Null(FleetManager.I.getActor("pirateShip"));
+            Assert.True(game.Until(() => !ZoneManager.I.z.actors.ContainsKey("pirateShip"), 300));
         }
 
         [Fact]
