@@ -66,12 +66,8 @@ namespace Tactics
             }
         }
 
-        /// <summary>
-        /// A copy of tc; a copy of no coordinate (formulas run without a target tile) is (0,0).
-        /// </summary>
         public TileCoord(TileCoord tc)
         {
-            if (tc == null) return;
             X = tc.X;
             Y = tc.Y;
         }
