@@ -467,6 +467,18 @@ namespace Tactics
                             actorEditor.setupEditor<Actor>(
                                 ZoneManager.I.getActor(clickedActorID), clickedActorID, -1);
                         }
+                        else if (buildMode)
+                        {
+                            // On a tile without an actor the terrain type under it is edited.
+                            string terrainTypeID = ZoneManager.I.z.getTileAt(clickedTileCoord).terrainTypeID;
+                            terrainTypeEditor.visible = true;
+                            actorEditor.visible = false;
+                            zoneEditor.visible = false;
+                            buildTriggerWindow.visible = false;
+
+                            terrainTypeEditor.setupEditor(Data.terrainTypes[terrainTypeID], terrainTypeID);
+                            UIManager.I.bringWindowToFront(terrainTypeEditor);
+                        }
                 }
             }
 

@@ -1752,8 +1752,10 @@ namespace Tactics
                     {
                         if (!Data.terrainTypes.ContainsKey(terrainTypeEditor.IDToEdit)) return false;
                         string id = terrainTypeEditor.IDToEdit;
-                        // The brushes must keep pointing at a terrain that still exists.
+                        // The brushes and the zone's tiles must keep pointing at a terrain that
+                        // still exists.
                         if (id == buildModeID_lm || id == buildModeID_rm) return false;
+                        foreach (Tile tile in ZoneManager.I.z.tiles) if (tile.terrainTypeID == id) return false;
                         TerrainType removed = Data.terrainTypes[id];
                         Data.terrainTypes.Remove(id);
                         Data.terrainTypes_array[removed.IDnum] = null;

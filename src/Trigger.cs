@@ -208,13 +208,14 @@ namespace Tactics
         }
 
         /// <summary>
-        /// Outlines one area, given the screen positions of its corner tiles.
+        /// Outlines one area, given the screen positions of its corner tiles (a tile's screen
+        /// position is its centre, so the outline reaches half a tile beyond each).
         /// </summary>
         public void Draw(Vector2 topLeftScreenPos, Vector2 btmRightScreenPos, float thickness, Color color, float depth)
         {
-            Vector2 tile = Vector2.One * Game1.camera.tileScale;
-            Vector2 tl = topLeftScreenPos;
-            Vector2 br = btmRightScreenPos + tile;
+            Vector2 halfTile = Vector2.One * Game1.camera.tileScale / 2;
+            Vector2 tl = topLeftScreenPos - halfTile;
+            Vector2 br = btmRightScreenPos + halfTile;
             Vector2 tr = new Vector2(br.X, tl.Y);
             Vector2 bl = new Vector2(tl.X, br.Y);
             Game1.drawQueueIgnoreDarkness.Add(new drawOrderLine(tl, tr, thickness, color, depth));

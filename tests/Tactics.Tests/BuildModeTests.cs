@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Tactics;
 using Tactics.UI;
@@ -33,6 +35,110 @@ namespace Tactics.Tests
             Mouse.SetPosition(Game1.screenRectangle.Width / 2, Game1.screenRectangle.Height / 2);
             game.Frames(2);
             Assert.Equal(InputManager.gameMode.build, im.currentMode);
+        }
+
+        /// <summary>
+        /// The mouse at a screen position and a button pressed (or let go) there, as build mode's
+        /// mouse handling (handleMouseInput_build) takes it.
+        /// </summary>
+        void mouseInBuildMode(Vector2 screenPos, string button, bool released = false)
+        {
+            Mouse.SetPosition((int)(screenPos.X * Globals.screenScale), (int)(screenPos.Y * Globals.screenScale));
+            game.Frames(1);
+            ControlsManager.CommandTable<bool> state = released ? ControlsManager.I.commandReleased : ControlsManager.I.commandPressed;
+            state[button] = true;
+            try
+            {
+                typeof(InputManager).GetMethod("handleMouseInput_build", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(im, new object[] { 0f, ZoneManager.I.getPlayer() });
+            }
+            finally { state[button] = false; }
+        }
+
+        [Fact]
+        public void TheStampKeyPicksUpTheSetPieceAndALeftClickPlacesIt()
+        {
+            enterBuildMode();
+            try
+            {
+                var keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                keys.Add(Keys.OemPipe);
+                game.Frames(1);
+                keys.Remove(Keys.OemPipe);
+                game.Frames(1);
+                Assert.Equal("stamp", im.lastClickMode);
+
+                TileCoord tc = new TileCoord(8, 10);
+                Assert.Equal("c_grass1", ZoneManager.I.z.tiles[tc.X, tc.Y].terrainTypeID);
+                mouseInBuildMode(Game1.camera.getTileCoordScreenPosition(tc), "lm");
+                Assert.Equal("c_stone1", ZoneManager.I.z.tiles[tc.X, tc.Y].terrainTypeID);
+                Assert.Equal("c_stone1", ZoneManager.I.z.tiles[tc.X + 2, tc.Y + 2].terrainTypeID);
+                Assert.Contains(ZoneManager.I.z.tiles[tc.X + 1, tc.Y + 1].items, i => i.ID == "woodPlank");
+            }
+            finally
+            {
+                // out of stamp mode, as Esc leaves it
+                im.lastClickMode = "";
+                ZoneManager.I.clearSpecialZone("grabZone");
+                im.changeMode(InputManager.gameMode.travel);
+            }
+        }
+
+        [Fact]
+        public void AMiddleClickOnATileOpensItsTerrainTypeWhichCanBeDuplicatedAndDeleted()
+        {
+            enterBuildMode();
+            try
+            {
+                mouseInBuildMode(Game1.camera.getTileCoordScreenPosition(new TileCoord(8, 10)), "mm");
+                ProceduralEditorUI editor = GameFixture.Field<ProceduralEditorUI>(im, "terrainTypeEditor");
+                Assert.True(editor.visible);
+                Assert.Equal("c_grass1", editor.IDToEdit);
+
+                // the zone still has grass tiles, so grass is not deleted
+                im.handleUIPartInput("deleteEditedType_lm", "deleteEditedType", -1, "terrainType");
+                Assert.True(Data.terrainTypes.ContainsKey("c_grass1"));
+
+                im.handleUIPartInput("duplicateEditedType_lm", "duplicateEditedType", -1, "terrainType");
+                Assert.Equal("c_grass1_copy", editor.IDToEdit);
+                TerrainType copy = Data.terrainTypes["c_grass1_copy"];
+                Assert.Same(copy, Data.terrainTypes_array[copy.IDnum]);
+                Assert.True(im.buildTerrain_selectGrid.uiPartsDict.ContainsKey("c_grass1_copy"));
+
+                im.handleUIPartInput("deleteEditedType_lm", "deleteEditedType", -1, "terrainType");
+                Assert.False(Data.terrainTypes.ContainsKey("c_grass1_copy"));
+                Assert.False(im.buildTerrain_selectGrid.uiPartsDict.ContainsKey("c_grass1_copy"));
+            }
+            finally
+            {
+                im.changeMode(InputManager.gameMode.travel);
+            }
+        }
+
+        [Fact]
+        public void ClickingTheMiddleOfATriggersOutlineSelectsIt()
+        {
+            enterBuildMode();
+            try
+            {
+                GameFixture.Field<Window>(im, "buildTriggerWindow").visible = true;
+                im.handleUIPartInput("addNewTrigger_lm", "addNewTrigger");
+                Trigger t = GameFixture.Field<Trigger>(im, "currentTrigger");
+                // nothing chosen in the trigger window, as after the zone is reloaded
+                typeof(InputManager).GetMethod("assignTriggerToWindow", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(im, new object[] { null });
+
+                int n = Game1.drawQueueIgnoreDarkness.Count;
+                t.Draw(Game1.camera.getTileCoordScreenPosition(t.topLeft[0]), Game1.camera.getTileCoordScreenPosition(t.btmRight[0]), 1, Color.DarkMagenta, 0);
+                Vector2 middle = Game1.drawQueueIgnoreDarkness.Skip(n).Aggregate(Vector2.Zero, (sum, line) => sum + line.position) / 4;
+                Game1.drawQueueIgnoreDarkness.RemoveRange(n, 4);
+
+                mouseInBuildMode(middle, "lm", true);
+                Assert.Same(t, GameFixture.Field<Trigger>(im, "currentTrigger"));
+            }
+            finally
+            {
+                im.changeMode(InputManager.gameMode.travel);
+            }
         }
 
         [Fact]
