@@ -144,6 +144,14 @@ namespace Tactics
             terrainTextureColumns = (Game1.textures_array[terrainTextureIndex].Width + 1) / ((int)Game1.tileSize + 1);
             loadWallSets();
             loadPalettes();
+            // The lists the editors' text fields offer (UITextInput.dropdownListToUse), each made
+            // from the data it lists as that data is built; tooltips run beside their list.
+            UI.UITextInput.dropdownLists = new Dictionary<string, List<string>>();
+            UI.UITextInput.dropdownListsTooltips = new Dictionary<string, List<string>>();
+            UI.UITextInput.dropdownLists["palette"] = new List<string>(palettes.Keys);
+            UI.UITextInput.dropdownLists["terrainSpriteType"] = new List<string>(System.Enum.GetNames(typeof(TerrainType.SpriteType)));
+            UI.UITextInput.dropdownLists["terrainWallSetStyle"] = new List<string>(System.Enum.GetNames(typeof(TerrainType.wallSetStyle)));
+            UI.UITextInput.dropdownLists["element"] = new List<string>(System.Enum.GetNames(typeof(Element)));
 
             loadTerrainTypes();
             actorTypes = new Dictionary<string, ActorType>();
@@ -170,6 +178,12 @@ namespace Tactics
             setPieces = new Dictionary<string, SetPiece>();
             bodyStructures = new Dictionary<string, BodyStructure>();
             loadBodyStructures();
+            // Refilled with one actor type's parts when the character editor shows it.
+            UI.UITextInput.dropdownLists["bodyPart"] = new List<string>();
+            foreach (BodyStructure b in bodyStructures.Values)
+                foreach (string part in b.bodyParts)
+                    if (!UI.UITextInput.dropdownLists["bodyPart"].Contains(part))
+                        UI.UITextInput.dropdownLists["bodyPart"].Add(part);
             spawnData = new Dictionary<string, SpawnData>();
             specialSpawns = new Dictionary<string, SpecialSpawn>();
             formulaGlobals = new Dictionary<string, Formula>();
@@ -197,6 +211,9 @@ namespace Tactics
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Task).TypeHandle);
             foreach (KeyValuePair<string, TaskTypeInfo> info in taskTypeInfo)
                 consoleCommandDescriptions[info.Key] = info.Value.description;
+            // A trigger's effects and tasks name the same task types and IDs, with the same help.
+            UI.UITextInput.dropdownLists["trigger"] = new List<string>(consoleCommandDescriptions.Keys);
+            UI.UITextInput.dropdownListsTooltips["trigger"] = new List<string>(consoleCommandDescriptions.Values);
             // Basic, uncommon and rare entries.
             journalEntryRewardValues = new int[] { 10, 25, 50 };
 

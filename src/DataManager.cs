@@ -196,7 +196,7 @@ namespace Tactics
 
         /// <summary>
         /// Splits text into (header, values) pairs. A header is "[Name]" where a key could start.
-        /// A value runs to the next ';'. A line starting with "//" is a comment.
+        /// A value runs to the next ';'. A line starting with "//" or "--" is a comment.
         /// </summary>
         public static List<KeyValuePair<string, Dictionary<string, string>>> parseBlocks(string text)
         {
@@ -219,7 +219,7 @@ namespace Tactics
                 }
 
                 // comment line
-                if (c == '/' && pos + 1 < len && text[pos + 1] == '/')
+                if ((c == '/' || c == '-') && pos + 1 < len && text[pos + 1] == c)
                 {
                     while (pos < len && text[pos] != '\n') pos++;
                     continue;

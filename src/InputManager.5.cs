@@ -545,6 +545,7 @@ namespace Tactics
                 false,
                 true
                 );
+            saveMenuWindow.name = "saveMenu";
             // The outline is set after construction because the constructor is given no border
             // color.
             saveMenuWindow.outlineColor = Color.White;

@@ -65,6 +65,8 @@ namespace Tactics
                     Game1.debug_error("AI script '" + name + "' could not be read: " + e.DecoratedMessage);
                 }
             }
+            // The editors offer the scripts read here for an actor's AI.
+            UI.UITextInput.dropdownLists["luaScripts"] = new List<string>(scripts.Keys);
         }
 
         /// <summary>
