@@ -14,7 +14,7 @@ namespace Tactics
         /// purchase itself happens in buyItem once the dialog returns "buyItem_confirmed" with the
         /// same slot.
         /// </summary>
-        void tryToBuyAnItem(Container c, int slot, string actor, bool containerIsActorInventory, int quantity = 1)
+        public void tryToBuyAnItem(Container c, int slot, string actor, bool containerIsActorInventory, int quantity = 1)
         {
             // Cleared on every call so a previous actor-inventory purchase can't make buyItem
             // unequip from the wrong place.

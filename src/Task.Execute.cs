@@ -73,6 +73,99 @@ namespace Tactics
         {
             return new List<Actor>(Game1.currentGameState.partyActors);
         }
+
+        /// <summary>The actor found, or null with the game's error line naming what was asked for.</summary>
+        private static Actor mustExist(Actor found, string asked)
+        {
+            if (found == null) Game1.debug_error("No actor '" + asked + "'.");
+            return found;
+        }
+
+        private static bool isItemType(string itemID)
+        {
+            if (Data.itemTypes.ContainsKey(itemID)) return true;
+            Game1.debug_error("No item called '" + itemID + "'.");
+            return false;
+        }
+
+        /// <summary>
+        /// The location the i-th string names, else the one the party is at; null, with the
+        /// game's error line, when there is none.
+        /// </summary>
+        private Location locationNamed(int i)
+        {
+            Location loc = s(i) != "" ? Game1.currentGameState.getLocation(s(i)) : Game1.currentGameState.getCurrentLocation();
+            if (loc == null) Game1.debug_error(s(i) != "" ? "No location called '" + s(i) + "'." : "The party is at no location.");
+            return loc;
+        }
+
+        /// <summary>
+        /// Takes the price from the party's money; when it is short, says so as the trade screen
+        /// does and takes nothing.
+        /// </summary>
+        private static bool pay(int price)
+        {
+            if (Game1.currentGameState.money < price)
+            {
+                InputManager.I.askForConfirmation("Not enough $...", "", "", -1, "", true, false, "", "", true, null, null, true, false, 900);
+                return false;
+            }
+            Game1.currentGameState.money -= price;
+            return true;
+        }
+
+        /// <summary>
+        /// Buys the quantity of a cargo good into the hold at its buy price, out of the seller's
+        /// container when one is given; the hold must have the room, as in the trade screen.
+        /// </summary>
+        private static bool buyIntoCargo(string itemID, int quantity, Container seller = null)
+        {
+            GameState gs = Game1.currentGameState;
+            if (!isItemType(itemID)) return false;
+            if (gs.getCargoSpace() < quantity)
+            {
+                InputManager.I.askForConfirmation("Cargo is full!", "", "", -1, "", true, false, "", "", true, null, null, true, false, 900);
+                return false;
+            }
+            if (seller != null) quantity = Math.Min(quantity, seller.numOfItem(itemID));
+            if (quantity <= 0)
+            {
+                Game1.debug_error("No '" + itemID + "' left to buy.");
+                return false;
+            }
+            if (!pay(Data.itemTypes[itemID].getBuyPrice(quantity, false))) return false;
+            // By slot, so an endless stack (a port's food) stays.
+            if (seller != null) seller.removeItem(seller.getSlotOfItem(itemID), quantity);
+            gs.cargoInventory.addItem(new Item(itemID, quantity));
+            return true;
+        }
+
+        /// <summary>A job of the place's notice board in words, with its pay.</summary>
+        private static string describeJob(Location loc, int n)
+        {
+            string goal = loc.questGoals[n];
+            if (Game1.currentGameState.getLocation(goal) != null) goal = Game1.currentGameState.getLocation(goal).name;
+            else if (Data.itemTypes.ContainsKey(goal)) goal = Data.itemTypes[goal].name;
+            else if (Data.actorTypes.ContainsKey(goal)) goal = Data.actorTypes[goal].name;
+            return loc.questTypes[n] + ": " + goal + " ($" + loc.questRewards[n] + ")";
+        }
+
+        /// <summary>
+        /// The current dialog node's options made by code (those whose first effect starts with
+        /// effectPrefix) are replaced by the ones given, put before the node's own options.
+        /// </summary>
+        private bool setDialogOptions(string effectPrefix, List<Dialog.DialogOption> options)
+        {
+            Dialog.DialogNode node;
+            if (!Data.dialogNodes.TryGetValue(currentDialogNodeID, out node))
+            {
+                Game1.debug_error("Task type '" + type + "' builds the options of a dialog node; there is none here.");
+                return false;
+            }
+            node.dialogOptions.RemoveAll(o => o.specialEffect.Count > 0 && o.specialEffect[0].StartsWith(effectPrefix));
+            node.dialogOptions.InsertRange(0, options);
+            return true;
+        }
         #endregion
 
         #region task IDs
@@ -650,6 +743,128 @@ namespace Tactics
                     }
                 case TaskType.removeItemFromParty:
                     return gs.takeItemFromParty(s(0), (int)f(0, 1));
+                case TaskType.removeItemsNearPlayerActor:
+                    {
+                        // "removeItemsNearPlayerActor[,item],radius": on the tiles around the player (every item without a type).
+                        Actor p = zm.getPlayer(false, true);
+                        if (p == null) return false;
+                        int r = (int)f(0, 1);
+                        foreach (TileCoord t in zm.getTCWithin(p.positionTC - TileCoord.One * r, p.positionTC + TileCoord.One * r))
+                            if (zm.z.checkForZoneBounds(t)) continue;
+                            else if (s(0) == "") zm.removeItems(t);
+                            else zm.removeItems(t, s(0));
+                        return true;
+                    }
+                case TaskType.removeItemOfValue:
+                    // One item worth at least the value, from the task's tile (ZoneManager.removeItems' minimum value).
+                    return zm.removeItems(place(a), "", 1, f(0, 1)).Count > 0;
+                case TaskType.removeAllItemsOfValue:
+                    foreach (TileCoord t in zm.getTCWithin(topLeftTC, btmRightTC))
+                        zm.removeItems(t, "", -1, f(0, 1));
+                    return true;
+                case TaskType.removeEmptyItem:
+                    // Items left with a quantity of 0 (an unlucky spawn chance) go, on the ground and in hand.
+                    zm.removeQuantity0Items();
+                    return true;
+                case TaskType.removeHeldItems:
+                    for (int i = 0; i < InputManager.I.heldItems.items.Length; i++)
+                        if (InputManager.I.heldItems.items[i] != null)
+                            InputManager.I.heldItems.removeItem(i, -1);
+                    return true;
+                case TaskType.addItemToContainer:
+                    {
+                        // "addItemToContainer,item[,container item],quantity,@X,@Y": into the first
+                        // container on the tile (of that type when one is named).
+                        if (!isItemType(s(0))) return false;
+                        TileCoord at = place(a);
+                        Item box = null;
+                        if (!zm.z.checkForZoneBounds(at))
+                            foreach (Item i in zm.getTile(at).items)
+                                if (i.container != null && (s(1) == "" || i.ID == s(1)))
+                                {
+                                    box = i;
+                                    break;
+                                }
+                        if (box == null)
+                        {
+                            Game1.debug_error("No container at " + at.X + "," + at.Y + ".");
+                            return false;
+                        }
+                        return box.container.addItem(new Item(s(0), (int)f(0, -1)));
+                    }
+                case TaskType.moveItems:
+                    {
+                        // "moveItems[,item],@X,@Y,@X,@Y": the items (of that type) on the first tile go to the second.
+                        TileCoord from = tc(0), to = tc(1);
+                        if (from == null || to == null || zm.z.checkForZoneBounds(from) || zm.z.checkForZoneBounds(to))
+                        {
+                            Game1.debug_error("moveItems needs two tiles of the zone.");
+                            return false;
+                        }
+                        List<Item> moved = s(0) == "" ? zm.removeItems(from) : zm.removeItems(from, s(0));
+                        zm.addItems(moved, to, true);
+                        return moved.Count > 0;
+                    }
+                case TaskType.moveItemsToActor:
+                    {
+                        // "moveItemsToActor[,actor][,item][,@X,@Y]": what can be picked up on the tile
+                        // (the actor's own without one) goes into the actor's inventory; what does not fit stays.
+                        target = strings.Count >= 2 ? mustExist(actorNamed(0, a), s(0)) : (a ?? zm.getPlayer(false, true));
+                        if (target == null) return false;
+                        string itemID = strings.Count >= 2 ? s(1) : s(0);
+                        TileCoord at = tc(0, target.positionTC);
+                        List<Item> taken = itemID == "" ? zm.removeItems(at, ItemType.specialProperty.none, ItemType.specialProperty.cannotBePickedUp) : zm.removeItems(at, itemID);
+                        foreach (Item i in taken)
+                            if (!target.inventory.addItem(i)) zm.addItem(i, at, true);
+                        return taken.Count > 0;
+                    }
+                case TaskType.replaceEquipment:
+                    {
+                        // "replaceEquipment,old item,new item[,actor]": the item the actor carries turns
+                        // into the new one in its slot (Item.changeID).
+                        target = mustExist(actorNamed(2, a ?? zm.getPlayer(false, true)), s(2));
+                        if (target == null || !isItemType(s(1))) return false;
+                        Item old = target.inventory.getItem(s(0));
+                        if (old == null)
+                        {
+                            Game1.debug_error(target.name + " carries no '" + s(0) + "'.");
+                            return false;
+                        }
+                        old.changeID(s(1), -1, -1, target.ID);
+                        return true;
+                    }
+                case TaskType.dropItem:
+                    target = mustExist(actorNamed(0, a), s(0));
+                    return target != null && target.dropItem();
+                case TaskType.buryAllItemsOfType:
+                case TaskType.buryGlobalVarItems:
+                    {
+                        // Every item of the type (named by the global variable) in the zone is buried, or with false dug up.
+                        string itemID = type == TaskType.buryGlobalVarItems ? gs.getGlobalVar_string(s(0)) : s(0);
+                        if (!isItemType(itemID)) return false;
+                        foreach (TileCoord t in zm.getAllItem_tc(itemID))
+                            foreach (Item i in zm.getTile(t).getItems(itemID))
+                                i.buried = b(0, true);
+                        return true;
+                    }
+                case TaskType.buryLocations:
+                    // The markers of the zone's places not found yet are buried, as they are put down
+                    // (GameState.addMissingLocations); discovering a place digs its marker up.
+                    if (!gs.locations.ContainsKey(zm.z.ID)) return false;
+                    foreach (Location loc in gs.locations[zm.z.ID].Values)
+                        if (!loc.discovered && !zm.z.checkForZoneBounds(loc.xy))
+                            foreach (Item marker in zm.getTile(loc.xy).getAllItemsWithProperty(ItemType.specialProperty.location))
+                                marker.buried = true;
+                    return true;
+                case TaskType.reactOnMatchingItems:
+                    {
+                        // "reactOnMatchingItems,item,element,magnitude": every tile holding the item reacts.
+                        if (!isItemType(s(0))) return false;
+                        Element e = parseElement(s(1));
+                        foreach (TileCoord t in zm.getAllItem_tc(s(0)))
+                            zm.reactTileWithElement(t, e, f(0));
+                        return true;
+                    }
                 #endregion
 
                 #region money
@@ -690,6 +905,39 @@ namespace Tactics
                 case TaskType.giveGlobalVarGP:
                     gs.money += (int)gs.getGlobalVar(s(0));
                     return true;
+                case TaskType.getBribeAmount:
+                case TaskType.subtractBribeAmount:
+                    {
+                        // What the one being talked to asks to be bought off (the bribeCost formula:
+                        // its group's power as money), kept in a global variable for the dialog's
+                        // text (<g=bribeAmount>), or paid.
+                        Actor talker = mustExist(zm.getActor(InputManager.I.currentActorTalkingTo), "talker");
+                        if (talker == null) return false;
+                        int bribe = (int)new Formula("m:bribeCost").calculate(zm.getPlayer(false, true), talker);
+                        if (type == TaskType.getBribeAmount)
+                        {
+                            gs.setGlobalVar(s(0, "bribeAmount"), bribe);
+                            return true;
+                        }
+                        return pay(bribe);
+                    }
+                case TaskType.stealloc:
+                case TaskType.dominateworld:
+                    {
+                        // The place (every place) is made ever loyal to the player's faction.
+                        string faction = gs.getGlobalVar_string("playerFaction");
+                        if (!Data.factions.ContainsKey(faction)) faction = "player";
+                        List<Location> taken = new List<Location>();
+                        if (type == TaskType.stealloc) taken.Add(locationNamed(0));
+                        else foreach (Dictionary<string, Location> inZone in gs.locations.Values) taken.AddRange(inZone.Values);
+                        if (taken.Contains(null)) return false;
+                        foreach (Location loc in taken)
+                        {
+                            loc.setEverloyal(faction);
+                            InputManager.I.refresh_minimapLocation(loc, false);
+                        }
+                        return true;
+                    }
                 #endregion
 
                 #region actors
@@ -1161,6 +1409,496 @@ namespace Tactics
                     // The title sets the bool when the window is to open maximized.
                     if (b(0)) Game1.maximizeWindowSet(true);
                     return true;
+                #endregion
+
+                #region buying, food and cargo
+                case TaskType.enterBuyMode_location:
+                case TaskType.enterBuyMode_locationItems:
+                case TaskType.enterBuyMode_fleet:
+                    {
+                        // The trade screen on the place's market (its goods, or its items) or on the
+                        // hold of the fleet being talked to: that container sells, under the dialog
+                        // window on the left, and the party's hold (stash for items) beside it.
+                        Container seller;
+                        if (type == TaskType.enterBuyMode_fleet)
+                        {
+                            Fleet fleet = FleetManager.I.getFleet(zm.getActor(InputManager.I.currentActorTalkingTo, true));
+                            if (fleet == null)
+                            {
+                                Game1.debug_error("No fleet is being talked to.");
+                                return false;
+                            }
+                            seller = fleet.cargo;
+                        }
+                        else
+                        {
+                            Location loc = locationNamed(0);
+                            if (loc == null) return false;
+                            seller = type == TaskType.enterBuyMode_locationItems ? loc.stash : loc.cargo;
+                        }
+                        Globals.tradeMode = true;
+                        UI.ContainerUI sellerUI = InputManager.I.containerUIs[InputManager.I.openContainerUI(seller, Vector2.Zero, true, false)];
+                        sellerUI.position.X -= sellerUI.size.X + 4;
+                        InputManager.I.openContainerUI(type == TaskType.enterBuyMode_locationItems ? gs.stashInventory : gs.cargoInventory, new Vector2(4, 0));
+                        return true;
+                    }
+                case TaskType.buyItem_confirmWindow:
+                case TaskType.buyGoods_confirmWindow:
+                    {
+                        // The trade screen's buy prompt (with its quantity slider) for an item the one
+                        // being talked to sells, else the place's market; for goods, the place's trade good.
+                        Location loc = type == TaskType.buyGoods_confirmWindow ? locationNamed(0) : gs.getCurrentLocation();
+                        if (type == TaskType.buyGoods_confirmWindow && loc == null) return false;
+                        string itemID = type == TaskType.buyGoods_confirmWindow ? loc.tradeGood_itemTypeID : s(0);
+                        if (!isItemType(itemID)) return false;
+                        Actor talker = type == TaskType.buyItem_confirmWindow ? zm.getActor(InputManager.I.currentActorTalkingTo) : null;
+                        Container seller = null;
+                        if (talker != null && talker.inventory.getSlotOfItem(itemID) >= 0) seller = talker.inventory;
+                        else if (loc != null) seller = loc.stash.getSlotOfItem(itemID) >= 0 ? loc.stash : loc.cargo;
+                        if (seller == null || seller.getSlotOfItem(itemID) < 0)
+                        {
+                            Game1.debug_error("No '" + itemID + "' for sale here.");
+                            return false;
+                        }
+                        bool fromTalker = talker != null && seller == talker.inventory;
+                        InputManager.I.tryToBuyAnItem(seller, seller.getSlotOfItem(itemID), fromTalker ? talker.ID : "", fromTalker);
+                        return true;
+                    }
+                case TaskType.buyFood:
+                case TaskType.buyFood_fillCargo:
+                case TaskType.buyGoods:
+                    {
+                        // Food (for _fillCargo as much as the money and the hold allow: the
+                        // maxFoodBuy formula), or the place's trade good, bought into the hold from
+                        // the place's market.
+                        Location loc = type == TaskType.buyGoods ? locationNamed(0) : gs.getCurrentLocation();
+                        if (type == TaskType.buyGoods && loc == null) return false;
+                        string itemID = type == TaskType.buyGoods ? loc.tradeGood_itemTypeID : "food";
+                        int quantity = type == TaskType.buyFood_fillCargo ? Math.Max(1, (int)new Formula("m:maxFoodBuy").calculate()) : (int)f(0, 1);
+                        Container seller = loc != null && (type == TaskType.buyGoods || loc.cargo.getSlotOfItem(itemID) >= 0) ? loc.cargo : null;
+                        return buyIntoCargo(itemID, quantity, seller);
+                    }
+                case TaskType.buyLocationFood:
+                    {
+                        // A meal of the place's cafe food for the crew, at the price the dialog shows
+                        // (locFoodPriceTotal): morale rises by the food's power and each one gets its effects.
+                        Location loc = locationNamed(0);
+                        if (loc == null || !isItemType(loc.cafeFood_itemTypeID)) return false;
+                        Fleet fleet = FleetManager.I.getPlayerFleet();
+                        List<Actor> crew = fleet != null ? fleet.getAllCrew() : partyAndCurrent();
+                        ItemType food = Data.itemTypes[loc.cafeFood_itemTypeID];
+                        if (!pay(food.getBuyPrice(crew.Count))) return false;
+                        gs.modCrewMorale(food.power);
+                        foreach (Actor c in crew)
+                            foreach (ActorValueEffect eff in food.effects)
+                                c.applyAVEffect(new ActorValueEffect(eff));
+                        return true;
+                    }
+                case TaskType.giveFood:
+                    gs.cargoInventory.addItem(new Item("food", (int)f(0, 1)));
+                    return true;
+                case TaskType.lose10Food:
+                    gs.cargoInventory.removeItem("food", 10);
+                    return true;
+                case TaskType.removeCargo:
+                case TaskType.removeCargo_g:
+                case TaskType.removeItem_g:
+                    {
+                        // "removeCargo,item,quantity" from the hold (every one without a quantity);
+                        // the _g forms read the item from the global variable named; removeItem_g
+                        // takes it from anywhere in the party.
+                        string itemID = type == TaskType.removeCargo ? s(0) : gs.getGlobalVar_string(s(0));
+                        if (!isItemType(itemID)) return false;
+                        if (type == TaskType.removeItem_g) return gs.takeItemFromParty(itemID, (int)f(0, 1));
+                        return gs.cargoInventory.removeItem(itemID, (int)f(0, -1)) != null;
+                    }
+                #endregion
+
+                #region quests
+                case TaskType.refreshLocQuests:
+                    {
+                        // The place's notice board is topped up, or with true drawn anew.
+                        Location loc = locationNamed(0);
+                        if (loc == null) return false;
+                        loc.refreshQuests(b(0));
+                        return true;
+                    }
+                case TaskType.jobDialogOptions:
+                    {
+                        // "jobDialogOptions": the jobs on the place's board (topped up) become options
+                        // of the dialog node. Picking one ("jobDialogOptions,n") takes job n off the
+                        // board as the quest: questType, questGoal, questDest (a letter's port, else
+                        // this place), questReward and questLog (the quest panel's text).
+                        Location loc = locationNamed(1);
+                        if (loc == null) return false;
+                        if (floats.Count == 0)
+                        {
+                            loc.refreshQuests(false);
+                            List<Dialog.DialogOption> jobs = new List<Dialog.DialogOption>();
+                            for (int i = 0; i < loc.questTypes.Count; i++)
+                            {
+                                Dialog.DialogOption job = new Dialog.DialogOption(describeJob(loc, i), currentDialogNodeID);
+                                job.specialEffect.Add("jobDialogOptions," + i);
+                                jobs.Add(job);
+                            }
+                            return setDialogOptions("jobDialogOptions,", jobs);
+                        }
+                        int n = (int)f(0);
+                        if (n < 0 || n >= loc.questTypes.Count)
+                        {
+                            Game1.debug_error("No job " + n + " on the board of " + loc.name + ".");
+                            return false;
+                        }
+                        gs.setGlobalVar("questType", loc.questTypes[n]);
+                        gs.setGlobalVar("questGoal", loc.questGoals[n]);
+                        gs.setGlobalVar("questDest", loc.questTypes[n] == "letter" ? loc.questGoals[n] : loc.ID);
+                        gs.setGlobalVar("questReward", loc.questRewards[n]);
+                        gs.setGlobalVar("questLog", describeJob(loc, n));
+                        loc.questTypes.RemoveAt(n);
+                        loc.questGoals.RemoveAt(n);
+                        loc.questRewards.RemoveAt(n);
+                        return true;
+                    }
+                case TaskType.cancelQuest:
+                case TaskType.cleanUpQuest:
+                    {
+                        // The quest is dropped, or done with: then the time it was completed (of any
+                        // kind and of its kind) is kept, which the boards read.
+                        string questType = gs.getGlobalVar_string("questType");
+                        if (type == TaskType.cleanUpQuest && questType != "0")
+                        {
+                            gs.setGlobalVar("questCompleted", 1f);
+                            gs.setGlobalVar("questComplete_" + questType, 1f);
+                        }
+                        foreach (string v in new string[] { "questType", "questGoal", "questDest", "questReward", "questLog", "questLogImage" })
+                            gs.g.Remove(v);
+                        return true;
+                    }
+                case TaskType.giveQuestItemReward:
+                    {
+                        // The quest's item (questGoal; ten of a cargo job's goods) is handed over for the quest's pay.
+                        string itemID = gs.getGlobalVar_string("questGoal");
+                        if (!Data.itemTypes.ContainsKey(itemID))
+                        {
+                            Game1.debug_error("The quest asks for no item.");
+                            return false;
+                        }
+                        int quantity = (int)f(0, gs.getGlobalVar_string("questType") == "cargo" ? 10 : 1);
+                        if (gs.numOfItemInParty(itemID) < quantity)
+                        {
+                            Game1.debug_error("The party carries fewer than " + quantity + " " + Data.itemTypes[itemID].name + ".");
+                            return false;
+                        }
+                        gs.takeItemFromParty(itemID, quantity);
+                        gs.money += (int)gs.getGlobalVar("questReward");
+                        return true;
+                    }
+                case TaskType.cancelRoyalQuest:
+                    gs.setGlobalVar("royalQuestType", "");
+                    gs.setGlobalVar("royalQuestGoal", "");
+                    gs.setGlobalVar("royalQuestFaction", "");
+                    return true;
+                case TaskType.refreshRoyalQuests:
+                    gs.refreshRoyalQuest(true);
+                    return true;
+                #endregion
+
+                #region locations
+                case TaskType.modLocFavor:
+                    {
+                        // "modLocFavor,amount[,place]": the player's favour with the place's faction (favorWithLoc).
+                        Location loc = locationNamed(0);
+                        if (loc == null) return false;
+                        if (loc.getFactionID() == "")
+                        {
+                            Game1.debug_error(loc.name + " belongs to no faction.");
+                            return false;
+                        }
+                        gs.modFavor(loc.getFactionID(), f(0));
+                        return true;
+                    }
+                case TaskType.modTalkerFavor:
+                    {
+                        Actor talker = mustExist(zm.getActor(InputManager.I.currentActorTalkingTo), "talker");
+                        if (talker == null) return false;
+                        gs.modFavor(talker.faction, f(0));
+                        return true;
+                    }
+                case TaskType.modLocWealthLevel:
+                    {
+                        // Kept within 0 to 100, as investing does.
+                        Location loc = locationNamed(0);
+                        if (loc == null) return false;
+                        loc.wealthLevel = Math.Max(0, Math.Min(loc.wealthLevel + f(0), 100));
+                        InputManager.I.refresh_minimapLocation(loc, false);
+                        return true;
+                    }
+                case TaskType.setLocDiscoverable:
+                    {
+                        Location loc = locationNamed(0);
+                        if (loc == null) return false;
+                        loc.discoverable = b(0, true);
+                        return true;
+                    }
+                case TaskType.createMonsterDenNearby:
+                    {
+                        // "createMonsterDenNearby[,level data]": a monster den (its zone made when it
+                        // is first entered) on the den site of this zone nearest the party.
+                        Actor p = zm.getPlayer(false, true);
+                        TileCoord site = p == null ? null : zm.getNearestItem_tc(p.positionTC, 999, "", ItemType.specialProperty.monsterden);
+                        if (site == null || site == TileCoord.NegativeOne)
+                        {
+                            Game1.debug_error("No monster den site in this zone.");
+                            return false;
+                        }
+                        int n = 0;
+                        while (gs.getLocation("den" + n) != null) n++;
+                        Location den = gs.createNewMonsterDen("den" + n, site, zm.z.ID, s(0, "den1"), false);
+                        if (!gs.locations.ContainsKey(zm.z.ID)) gs.locations.Add(zm.z.ID, new Dictionary<string, Location>());
+                        gs.locations[zm.z.ID].Add(den.ID, den);
+                        return true;
+                    }
+                #endregion
+
+                #region fleets and ships
+                case TaskType.openFleetWindow:
+                case TaskType.openFleetWindow_talker:
+                    {
+                        // The fleet window on the party's fleet, or on the fleet being talked to.
+                        Fleet fleet = type == TaskType.openFleetWindow ? FleetManager.I.getPlayerFleet() : FleetManager.I.getFleet(zm.getActor(InputManager.I.currentActorTalkingTo, true));
+                        if (fleet == null || fleet.boats.Count == 0)
+                        {
+                            Game1.debug_error("No fleet to show.");
+                            return false;
+                        }
+                        InputManager.I.refresh_fleetWindow(fleet);
+                        return true;
+                    }
+                case TaskType.openFleetWindow_delay:
+                    UI.UIManager.I.timer(f(0, 0.5f), new Task("openFleetWindow"));
+                    return true;
+                case TaskType.closeFleetWindow:
+                    InputManager.I.close_fleetWindow();
+                    return true;
+                case TaskType.showFleetInfo:
+                    {
+                        // The fleet being talked to (else the party's) in words: faction, kind and ships.
+                        Fleet fleet = FleetManager.I.getFleet(zm.getActor(InputManager.I.currentActorTalkingTo, true)) ?? FleetManager.I.getPlayerFleet();
+                        if (fleet == null)
+                        {
+                            Game1.debug_error("No fleet to show.");
+                            return false;
+                        }
+                        InputManager.I.askForConfirmation(fleet.getFleetDescription(), "", "", -1, "", true, false, "", "", true, null, null, true, false, 900);
+                        return true;
+                    }
+                case TaskType.repairFleet_pay:
+                case TaskType.repairFleet_free:
+                    {
+                        // Every boat of the party's fleet back to its whole hull, for the repair cost
+                        // (less with favour at the port: GameState.getRepairCost).
+                        Fleet fleet = FleetManager.I.getPlayerFleet();
+                        if (fleet == null)
+                        {
+                            Game1.debug_error("The party has no fleet.");
+                            return false;
+                        }
+                        if (type == TaskType.repairFleet_pay && !pay(gs.getRepairCost(true))) return false;
+                        foreach (Actor boat in fleet.getBoats())
+                            boat.applyAVEffect("HP", boat.getActorValue("HPMax") - boat.getActorValue("HP"));
+                        return true;
+                    }
+                case TaskType.recoverOverboardPartyActors:
+                    {
+                        // Those who went overboard climb back aboard the first boat afloat, as on fleeing a fight.
+                        Fleet fleet = FleetManager.I.getPlayerFleet();
+                        if (fleet == null || fleet.getFlagship(true) == null) return false;
+                        fleet.getFlagship(true).addActorsToCrew(gs.partyActors_overboard);
+                        gs.partyActors_overboard.Clear();
+                        return true;
+                    }
+                case TaskType.talkToFirstMate:
+                    {
+                        string mate = gs.getGlobalVar_string("firstmate");
+                        if (mustExist(zm.getActor(mate, true), "firstmate") == null) return false;
+                        return InputManager.I.talkToActor(mate, true, s(0));
+                    }
+                case TaskType.talkToFlagship:
+                    {
+                        // The flagship of the fleet being talked to (else the party's) takes up the dialog.
+                        Fleet fleet = FleetManager.I.getFleet(zm.getActor(InputManager.I.currentActorTalkingTo, true)) ?? FleetManager.I.getPlayerFleet();
+                        if (fleet == null || fleet.getFlagship(true) == null) return false;
+                        return InputManager.I.talkToActor(fleet.getFlagship(true).ID, true, s(0));
+                    }
+                case TaskType.setupFleetLooting:
+                    // After a won fleet battle the beaten fleet's hold opens beside the party's, to take from.
+                    if (zm.enemyFleet == null || !zm.defeatedEnemyFleet)
+                    {
+                        Game1.debug_error("No beaten fleet to loot.");
+                        return false;
+                    }
+                    InputManager.I.openContainerUI(zm.enemyFleet.cargo);
+                    InputManager.I.openContainerUI(gs.cargoInventory);
+                    return true;
+                case TaskType.lootFleet_afterCombat:
+                    // Everything in the beaten fleet's hold goes to the party (goods to the hold, the rest to the stash).
+                    if (zm.enemyFleet == null || !zm.defeatedEnemyFleet)
+                    {
+                        Game1.debug_error("No beaten fleet to loot.");
+                        return false;
+                    }
+                    foreach (Item i in zm.enemyFleet.cargo.getAllItems(true))
+                        gs.acquireItem(i);
+                    return true;
+                case TaskType.captureShips_afterCombat:
+                case TaskType.captureShipNum:
+                    {
+                        // The beaten fleet's ships (or its ship number n) join the party's fleet
+                        // without their crews, afloat again but weakened (CAPTURED_SHIPS_MAXHP_PENALTY).
+                        Fleet beaten = zm.enemyFleet;
+                        if (beaten == null || !zm.defeatedEnemyFleet)
+                        {
+                            Game1.debug_error("No beaten fleet to take ships from.");
+                            return false;
+                        }
+                        List<Actor> taken = new List<Actor>(beaten.getBoats());
+                        if (type == TaskType.captureShipNum)
+                        {
+                            int n = (int)f(0);
+                            if (n < 0 || n >= taken.Count)
+                            {
+                                Game1.debug_error("The beaten fleet has no ship " + n + ".");
+                                return false;
+                            }
+                            taken = new List<Actor>() { taken[n] };
+                        }
+                        foreach (Actor ship in taken)
+                        {
+                            beaten.removeBoat(ship);
+                            ship.crew.Clear();
+                            ship.heal(true, 0, 1);
+                            ship.applyAVEffect("captured", "HPMax", Globals.CAPTURED_SHIPS_MAXHP_PENALTY, -1);
+                            gs.addToParty(ship.ID, true, false);
+                        }
+                        return taken.Count > 0;
+                    }
+                case TaskType.setupBuyShipDialog:
+                    {
+                        // The place's shipwright's ships become options of the dialog node, each with
+                        // its price; picking one buys it.
+                        Location loc = locationNamed(0);
+                        if (loc == null) return false;
+                        List<Dialog.DialogOption> ships = new List<Dialog.DialogOption>();
+                        foreach (string boatType in loc.shipwright_boatTypes)
+                            if (Data.actorTypes.ContainsKey(boatType))
+                            {
+                                Dialog.DialogOption ship = new Dialog.DialogOption("Buy " + Data.actorTypes[boatType].name + " for $" + Data.actorTypes[boatType].value, currentDialogNodeID);
+                                ship.specialEffect.Add("buyShip," + boatType);
+                                ships.Add(ship);
+                            }
+                        return setDialogOptions("buyShip,", ships);
+                    }
+                case TaskType.buyShip:
+                case TaskType.giveShip:
+                    {
+                        // "buyShip,ship type[,name]": a new ship of the type joins the party's fleet,
+                        // bought at its value (given free with giveShip).
+                        if (!Data.actorTypes.ContainsKey(s(0)) || !Data.actorTypes[s(0)].iAmABoat)
+                        {
+                            Game1.debug_error("No ship type called '" + s(0) + "'.");
+                            return false;
+                        }
+                        if (type == TaskType.buyShip && !pay(Data.actorTypes[s(0)].value)) return false;
+                        Fleet fleet = FleetManager.I.getPlayerFleet();
+                        Actor ship = new Actor(zm.getUnusedActorID(s(0)), s(0), "none", 0, 0, 90, true);
+                        if (fleet != null && fleet.getFlagship() != null) ship.positionTC = new TileCoord(fleet.getFlagship().positionTC);
+                        ship.faction = "player";
+                        ship.combatTeam = "player";
+                        if (s(1) != "") ship.name = s(1);
+                        ship.refreshStatModifiers(true, true);
+                        if (fleet == null) gs.initPlayerFleet(ship);
+                        else fleet.addBoat(ship);
+                        return true;
+                    }
+                case TaskType.renameShip:
+                    {
+                        // "renameShip,name[,ship]": the ship (without one the flagship of the party's fleet) takes the name.
+                        Fleet fleet = FleetManager.I.getPlayerFleet();
+                        Actor ship = s(1) != "" ? FleetManager.I.getActor(s(1)) : (fleet != null ? fleet.getFlagship() : null);
+                        if (ship == null || !Data.actorTypes_array[ship.actorTypeIDnum].iAmABoat)
+                        {
+                            Game1.debug_error("No ship '" + s(1, "flagship") + "'.");
+                            return false;
+                        }
+                        if (s(0) == "")
+                        {
+                            Game1.debug_error("renameShip needs a name.");
+                            return false;
+                        }
+                        ship.name = s(0);
+                        return true;
+                    }
+                case TaskType.addToFleet:
+                    {
+                        // "addToFleet[,actor]": the actor (without one, the one being talked to) joins
+                        // the party's fleet: a ship as a boat, anyone else as crew of the flagship.
+                        target = mustExist(s(0) != "" ? actorNamed(0, a) : zm.getActor(InputManager.I.currentActorTalkingTo), s(0, "talker"));
+                        if (target == null) return false;
+                        if (FleetManager.I.getPlayerFleet() == null && !Data.actorTypes_array[target.actorTypeIDnum].iAmABoat)
+                        {
+                            Game1.debug_error("The party has no fleet.");
+                            return false;
+                        }
+                        gs.addToParty(target.ID, true, true, true);
+                        return true;
+                    }
+                case TaskType.removeFromParty_slot:
+                    {
+                        // "removeFromParty_slot,n[,to barracks]": the party member in slot n leaves.
+                        int n = (int)f(0);
+                        if (n < 0 || n >= gs.partyActors.Count)
+                        {
+                            Game1.debug_error("No party member in slot " + n + ".");
+                            return false;
+                        }
+                        gs.removeFromParty(gs.partyActors[n].ID, b(0));
+                        return true;
+                    }
+                case TaskType.removeFromFleet_slot:
+                    {
+                        // "removeFromFleet_slot,boat[,crew][,to barracks]": the crew member in that
+                        // cell of the fleet window leaves the party and the fleet; without one, the
+                        // boat leaves the fleet, if it has no crew and is not the last (as scrapping it).
+                        Fleet fleet = FleetManager.I.getPlayerFleet();
+                        int boatNum = (int)f(0), crewNum = (int)f(1, -1);
+                        if (fleet == null || boatNum < 0 || boatNum >= fleet.boats.Count)
+                        {
+                            Game1.debug_error("No boat in slot " + boatNum + " of the party's fleet.");
+                            return false;
+                        }
+                        Actor boat = fleet.boats[boatNum];
+                        if (crewNum >= 0)
+                        {
+                            if (crewNum >= boat.crew.Count)
+                            {
+                                Game1.debug_error("No crew in slot " + crewNum + " of " + boat.name + ".");
+                                return false;
+                            }
+                            gs.removeFromParty(boat.crew[crewNum].ID, b(0), true);
+                        }
+                        else
+                        {
+                            if (boat.crew.Count > 0 || fleet.boats.Count == 1)
+                            {
+                                Game1.debug_error(boat.name + " can't leave the fleet: it has crew or is the last boat.");
+                                return false;
+                            }
+                            fleet.removeBoat(boat);
+                            if (zm.z.actors.ContainsKey(boat.ID)) zm.removeActor(boat.ID, false, false);
+                        }
+                        if (InputManager.I.fleetWindow.visible) InputManager.I.refresh_fleetWindow(fleet);
+                        return true;
+                    }
                 #endregion
 
                 #region platform
