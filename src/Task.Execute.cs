@@ -88,6 +88,15 @@ namespace Tactics
             return false;
         }
 
+        /// <summary>The item type a global variable holds; null, with the game's error line, when it holds none.</summary>
+        private static string itemOfGlobalVar(string var)
+        {
+            string itemID = Game1.currentGameState.getGlobalVar_string(var);
+            if (Data.itemTypes.ContainsKey(itemID)) return itemID;
+            Game1.debug_error("The global variable '" + var + "' names no item.");
+            return null;
+        }
+
         /// <summary>
         /// The location the i-th string names, else the one the party is at; null, with the
         /// game's error line, when there is none.
@@ -150,6 +159,12 @@ namespace Tactics
             return loc.questTypes[n] + ": " + goal + " ($" + loc.questRewards[n] + ")";
         }
 
+        /// <summary>The dialog node the task is an effect of, else the one shown (for the console).</summary>
+        private string dialogNodeHere()
+        {
+            return currentDialogNodeID != "" ? currentDialogNodeID : InputManager.I.currentDialogNode;
+        }
+
         /// <summary>
         /// The current dialog node's options made by code (those whose first effect starts with
         /// effectPrefix) are replaced by the ones given, put before the node's own options.
@@ -157,7 +172,7 @@ namespace Tactics
         private bool setDialogOptions(string effectPrefix, List<Dialog.DialogOption> options)
         {
             Dialog.DialogNode node;
-            if (!Data.dialogNodes.TryGetValue(currentDialogNodeID, out node))
+            if (!Data.dialogNodes.TryGetValue(dialogNodeHere(), out node))
             {
                 Game1.debug_error("Task type '" + type + "' builds the options of a dialog node; there is none here.");
                 return false;
@@ -840,8 +855,8 @@ namespace Tactics
                 case TaskType.buryGlobalVarItems:
                     {
                         // Every item of the type (named by the global variable) in the zone is buried, or with false dug up.
-                        string itemID = type == TaskType.buryGlobalVarItems ? gs.getGlobalVar_string(s(0)) : s(0);
-                        if (!isItemType(itemID)) return false;
+                        string itemID = type == TaskType.buryGlobalVarItems ? itemOfGlobalVar(s(0)) : s(0);
+                        if (itemID == null || !isItemType(itemID)) return false;
                         foreach (TileCoord t in zm.getAllItem_tc(itemID))
                             foreach (Item i in zm.getTile(t).getItems(itemID))
                                 i.buried = b(0, true);
@@ -850,11 +865,11 @@ namespace Tactics
                 case TaskType.buryLocations:
                     // The markers of the zone's places not found yet are buried, as they are put down
                     // (GameState.addMissingLocations); discovering a place digs its marker up.
-                    if (!gs.locations.ContainsKey(zm.z.ID)) return false;
-                    foreach (Location loc in gs.locations[zm.z.ID].Values)
-                        if (!loc.discovered && !zm.z.checkForZoneBounds(loc.xy))
-                            foreach (Item marker in zm.getTile(loc.xy).getAllItemsWithProperty(ItemType.specialProperty.location))
-                                marker.buried = true;
+                    if (gs.locations.ContainsKey(zm.z.ID))
+                        foreach (Location loc in gs.locations[zm.z.ID].Values)
+                            if (!loc.discovered && !zm.z.checkForZoneBounds(loc.xy))
+                                foreach (Item marker in zm.getTile(loc.xy).getAllItemsWithProperty(ItemType.specialProperty.location))
+                                    marker.buried = true;
                     return true;
                 case TaskType.reactOnMatchingItems:
                     {
@@ -1507,8 +1522,8 @@ namespace Tactics
                         // "removeCargo,item,quantity" from the hold (every one without a quantity);
                         // the _g forms read the item from the global variable named; removeItem_g
                         // takes it from anywhere in the party.
-                        string itemID = type == TaskType.removeCargo ? s(0) : gs.getGlobalVar_string(s(0));
-                        if (!isItemType(itemID)) return false;
+                        string itemID = type == TaskType.removeCargo ? s(0) : itemOfGlobalVar(s(0));
+                        if (itemID == null || !isItemType(itemID)) return false;
                         if (type == TaskType.removeItem_g) return gs.takeItemFromParty(itemID, (int)f(0, 1));
                         return gs.cargoInventory.removeItem(itemID, (int)f(0, -1)) != null;
                     }
@@ -1529,7 +1544,7 @@ namespace Tactics
                         // of the dialog node. Picking one ("jobDialogOptions,n") takes job n off the
                         // board as the quest: questType, questGoal, questDest (a letter's port, else
                         // this place), questReward and questLog (the quest panel's text).
-                        Location loc = locationNamed(1);
+                        Location loc = locationNamed(0);
                         if (loc == null) return false;
                         if (floats.Count == 0)
                         {
@@ -1537,7 +1552,7 @@ namespace Tactics
                             List<Dialog.DialogOption> jobs = new List<Dialog.DialogOption>();
                             for (int i = 0; i < loc.questTypes.Count; i++)
                             {
-                                Dialog.DialogOption job = new Dialog.DialogOption(describeJob(loc, i), currentDialogNodeID);
+                                Dialog.DialogOption job = new Dialog.DialogOption(describeJob(loc, i), dialogNodeHere());
                                 job.specialEffect.Add("jobDialogOptions," + i);
                                 jobs.Add(job);
                             }
@@ -1646,7 +1661,7 @@ namespace Tactics
                         // is first entered) on the den site of this zone nearest the party.
                         Actor p = zm.getPlayer(false, true);
                         TileCoord site = p == null ? null : zm.getNearestItem_tc(p.positionTC, 999, "", ItemType.specialProperty.monsterden);
-                        if (site == null || site == TileCoord.NegativeOne)
+                        if (site == null || site.X < 0)
                         {
                             Game1.debug_error("No monster den site in this zone.");
                             return false;
@@ -1792,7 +1807,7 @@ namespace Tactics
                         foreach (string boatType in loc.shipwright_boatTypes)
                             if (Data.actorTypes.ContainsKey(boatType))
                             {
-                                Dialog.DialogOption ship = new Dialog.DialogOption("Buy " + Data.actorTypes[boatType].name + " for $" + Data.actorTypes[boatType].value, currentDialogNodeID);
+                                Dialog.DialogOption ship = new Dialog.DialogOption("Buy " + Data.actorTypes[boatType].name + " for $" + Data.actorTypes[boatType].value, dialogNodeHere());
                                 ship.specialEffect.Add("buyShip," + boatType);
                                 ships.Add(ship);
                             }
