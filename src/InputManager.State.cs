@@ -348,8 +348,8 @@ namespace Tactics
         public string playerTalker = "";
         public string overriddenDialogNode = "";
         public string overriddenDialogSpeaker = "";
-        bool nextDialogNode_hideWindow = false;
-        float talkerPreviousFacingRot = 0f;
+        public bool nextDialogNode_hideWindow = false;
+        public float talkerPreviousFacingRot = 0f;
 
         #endregion
 

@@ -148,6 +148,20 @@ namespace Tactics
                     return true;
                 case TaskType.consolecommand:
                     return InputManager.I.handleConsoleCommand(string.Join(" ", strings));
+                case TaskType.script:
+                    // "script,name[,function]": a function (update by default) of one of the Lua
+                    // scripts of the AI folder, run with the task's actor (else the player).
+                    target = a ?? zm.getPlayer(false, true);
+                    if (s(0) == "" || target == null)
+                    {
+                        Game1.debug_error("script needs a script name and an actor to run it with.");
+                        return false;
+                    }
+                    LuaManager.I.runFunction(target, target.ai_lua != null && target.ai_lua.script == s(0) ? target.ai_lua : new LuaRunner(s(0)), s(1, "update"));
+                    return true;
+                case TaskType.crash:
+                    // A debug task that stops the game on purpose, as its name says.
+                    throw new InvalidOperationException("The task 'crash' stops the game on purpose.");
                 case TaskType.togglePause:
                     Game1.paused = !Game1.paused;
                     return true;
@@ -335,6 +349,31 @@ namespace Tactics
                     // Zone and travel point are read from the global variables named.
                     gs.travelToZone(gs.getGlobalVar_string(s(0)), (int)gs.getGlobalVar(s(1)));
                     return true;
+                case TaskType.travel_gVars:
+                    {
+                        // "travel_gVars,zoneVar,xVar,yVar": the zone and tile kept in global
+                        // variables, as enterFleetBattle keeps playerPrevZone, playerX and playerY.
+                        string zoneID = gs.getGlobalVar_string(s(0, "playerPrevZone"));
+                        if (!DataManager.checkIfZoneExistsInZoneData(zoneID) && !DataManager.checkIfZoneExistsInCurrentData(zoneID))
+                        {
+                            Game1.debug_error("No zone called '" + zoneID + "' (global variable '" + s(0, "playerPrevZone") + "').");
+                            return false;
+                        }
+                        gs.travelToZone(zoneID, new TileCoord((int)gs.getGlobalVar(s(1, "playerX")), (int)gs.getGlobalVar(s(2, "playerY"))), true, f(0, -1));
+                        return true;
+                    }
+                case TaskType.travel_procedural:
+                case TaskType.travel_procedural_point:
+                    {
+                        // "travel_procedural,levelData[,endZone]": a new procedural world is made
+                        // and entered, its first zone leading back here; with _point the party
+                        // starts on the travel point given instead.
+                        Actor p = zm.getPlayer(false, true);
+                        string startZone = type == TaskType.travel_procedural
+                            ? zm.createProceduralWorld(s(0), s(1), true, true, p != null ? p.positionTC.X : -1, p != null ? p.positionTC.Y : -1)
+                            : zm.createProceduralWorld(s(0), s(1), true, false, -1, -1, "", "", "", (int)f(0));
+                        return startZone != "";
+                    }
                 case TaskType.travel_leaveLocation:
                     gs.leaveLocation(tc(0, TileCoord.Zero), !b(0));
                     return true;
@@ -363,6 +402,48 @@ namespace Tactics
                         else if (tc(0) != null) sz.position = sz.targetPosition = tc(0).ToVector2();
                         return true;
                     }
+                case TaskType.moveSpecialZone:
+                case TaskType.moveSpecialZone_precision:
+                case TaskType.scaleSpecialZone:
+                    {
+                        // "moveSpecialZone,zone,@X,@Y[,speed]" slides a loaded special zone to the
+                        // tile (to the exact point with _precision) at speed tiles a second;
+                        // "scaleSpecialZone,zone,scale[,speed]" grows or shrinks it.
+                        ZoneManager.SpecialZone sz = zm.getSpecialZone(s(0));
+                        if (sz == null)
+                        {
+                            Game1.debug_error("No special zone '" + s(0) + "' is loaded.");
+                            return false;
+                        }
+                        if (type == TaskType.scaleSpecialZone)
+                        {
+                            sz.targetScale = f(0, 1f);
+                            if (floats.Count > 1) sz.scaleSpeed = f(1);
+                            return true;
+                        }
+                        if (type == TaskType.moveSpecialZone_precision && v2s != null && v2s.Count > 0) sz.targetPosition = v2s[0];
+                        else if (tc(0) != null) sz.targetPosition = tc(0).ToVector2();
+                        else
+                        {
+                            Game1.debug_error(type + " needs a point (@X,@Y).");
+                            return false;
+                        }
+                        if (floats.Count > 0) sz.speed = f(0);
+                        return true;
+                    }
+                case TaskType.mergeSpecialZone:
+                    {
+                        // "mergeSpecialZone,zone[,destroyItems,includeTriggers]": the special zone
+                        // becomes part of this zone where it lies, and is dropped as a special zone.
+                        ZoneManager.SpecialZone sz = zm.getSpecialZone(s(0));
+                        if (sz == null)
+                        {
+                            Game1.debug_error("No special zone '" + s(0) + "' is loaded.");
+                            return false;
+                        }
+                        zm.mergeSpecialZone(sz, TileCoord.Zero, TileCoord.Zero, b(0), true, b(1));
+                        return true;
+                    }
                 case TaskType.setZonePeaceful:
                     zm.z.peaceful = b(0, true);
                     foreach (Actor other in zm.z.actors.Values) other.refreshPeacefulInvincible();
@@ -372,6 +453,65 @@ namespace Tactics
                     return true;
                 case TaskType.removeZoneFX:
                     zm.z.removeZoneFX(s(0), b(0, true));
+                    return true;
+                case TaskType.addZoneFX:
+                    // "addZoneFX,fx[,every seconds][,@X,@Y]": an effect the zone plays over and
+                    // over, at the tile given or following the camera; true adds it only once.
+                    if (!Data.FXs.ContainsKey(s(0)))
+                    {
+                        Game1.debug_error("No FX called '" + s(0) + "'.");
+                        return false;
+                    }
+                    zm.z.addZoneFX(s(0), f(0, Data.getFXDuration(s(0))), tc(0) != null ? tc(0).X : -1, tc(0) != null ? tc(0).Y : -1, !b(0));
+                    return true;
+                case TaskType.setZonePalettes:
+                    // "setZonePalettes,Grass,p82,Water,p69,...": zone palette slots (Dirt,
+                    // DirtDark, Rock, Grass, GrassDark, Stone, StoneDark, StoneLight, Water, Wood,
+                    // WoodDark, Misc1..Misc8) and the palettes they take; the camera applies them.
+                    for (int i = 0; i + 1 < strings.Count; i += 2)
+                    {
+                        FieldInfo slot = typeof(Zone).GetField("zone" + s(i) + "Palette");
+                        if (slot == null || !Data.palettes.ContainsKey(s(i + 1)))
+                        {
+                            Game1.debug_error("No zone palette slot '" + s(i) + "' or palette '" + s(i + 1) + "'.");
+                            return false;
+                        }
+                        slot.SetValue(zm.z, s(i + 1));
+                    }
+                    return true;
+                case TaskType.disableFog:
+                    zm.z.fogOfWar = false;
+                    zm.z.showFogOfWar = false;
+                    Game1.camera.drawFogOfWar = false;
+                    return true;
+                case TaskType.setZoneDarkColor:
+                case TaskType.changeZoneDarkColor:
+                    {
+                        // "R,G,B" (as tSetZoneDarkness is handed it) or three numbers; set at once,
+                        // or with change the view's darkness walks over to it.
+                        Color dark = floats.Count >= 3 ? new Color((int)f(0), (int)f(1), (int)f(2)) : Data.getColor(s(0));
+                        zm.z.darknessColor = dark;
+                        if (type == TaskType.setZoneDarkColor) Game1.camera.darknessColor = dark;
+                        return true;
+                    }
+                case TaskType.setZoneDarknessToWorldDarkness:
+                    {
+                        // The zone darkens with the time of day, as an outdoor place does.
+                        Location loc = gs.getCurrentLocation();
+                        zm.z.dark = true;
+                        zm.z.darknessColor = gs.getOutdoorZoneDarknessColor(loc, loc != null && loc.port);
+                        Game1.camera.darknessColor = zm.z.darknessColor;
+                        return true;
+                    }
+                case TaskType.setZoneBG:
+                    // "setZoneBG,terrainType[,scale]": the terrain drawn behind the zone ("" for none).
+                    if (s(0) != "" && !Data.terrainTypes.ContainsKey(s(0)))
+                    {
+                        Game1.debug_error("No terrain type '" + s(0) + "'.");
+                        return false;
+                    }
+                    zm.z.bgTerrainTypeID = s(0);
+                    if (floats.Count > 0) zm.z.bgScale = f(0);
                     return true;
                 case TaskType.disableTrigger:
                 case TaskType.enableTrigger:
@@ -392,6 +532,25 @@ namespace Tactics
                         List<int> done = gs.triggersFlaggedAsDone[zm.z.ID];
                         done.Remove(trig.numID);
                         if (type == TaskType.disableTrigger) done.Add(trig.numID);
+                        return true;
+                    }
+                case TaskType.addTrigger:
+                    {
+                        // "addTrigger,globalTrigger[,@X,@Y[,@X,@Y]]": a copy of a global trigger
+                        // joins the zone, over the tiles given (else where the global one lies).
+                        if (!Data.globalTriggers.ContainsKey(s(0)))
+                        {
+                            Game1.debug_error("No global trigger '" + s(0) + "'.");
+                            return false;
+                        }
+                        Trigger added = new Trigger(Data.globalTriggers[s(0)]);
+                        added.numID = zm.z.getUnusedTriggerNum();
+                        if (tc(0) != null)
+                        {
+                            added.topLeft = new List<TileCoord>() { tc(0) };
+                            added.btmRight = new List<TileCoord>() { tc(1, tc(0)) };
+                        }
+                        zm.z.triggers.Add(added);
                         return true;
                     }
                 #endregion
@@ -430,6 +589,42 @@ namespace Tactics
                 case TaskType.modGlobalVar:
                     gs.modGlobalVar(s(0), f(0, 1f));
                     return true;
+                case TaskType.modNodeIDGlobalVar_1:
+                case TaskType.modNodeIDGlobalVar_999:
+                case TaskType.setNodeIDGlobalVar_1:
+                    {
+                        // A dialog node's global variable is D_ and its ID, which counts the times
+                        // the node was shown (changeToDialogNode); the node is the one showing,
+                        // else the one named.
+                        string node = s(0, currentDialogNodeID);
+                        if (node == "")
+                        {
+                            Game1.debug_error(type + " needs a dialog node.");
+                            return false;
+                        }
+                        if (type == TaskType.setNodeIDGlobalVar_1) gs.setGlobalVar("D_" + node, 1f);
+                        else gs.modGlobalVar("D_" + node, type == TaskType.modNodeIDGlobalVar_1 ? 1f : 999f);
+                        return true;
+                    }
+                case TaskType.setGlobalVarToLocID:
+                case TaskType.setGlobalVarPlusLocID:
+                case TaskType.setGlobalVarPlusLocID_math:
+                    {
+                        // The place the party is at: its ID as the value, or (Plus) added to the
+                        // variable's name, e.g. "setGlobalVarPlusLocID,visited_,1".
+                        Location loc = gs.getCurrentLocation();
+                        if (loc == null)
+                        {
+                            Game1.debug_error("The party is at no location.");
+                            return false;
+                        }
+                        if (type == TaskType.setGlobalVarToLocID) gs.setGlobalVar(s(0), loc.ID);
+                        else if (type == TaskType.setGlobalVarPlusLocID_math) gs.setGlobalVar(s(0) + loc.ID, new Formula(s(1)).calculate(a, a));
+                        else if (floats.Count > 0) gs.setGlobalVar(s(0) + loc.ID, f(0));
+                        else if (strings.Count > 1) gs.setGlobalVar(s(0) + loc.ID, s(1));
+                        else gs.setGlobalVar(s(0) + loc.ID, 1f);
+                        return true;
+                    }
                 case TaskType.appendToGlobalVar:
                     gs.setGlobalVar(s(0), gs.getGlobalVar_string(s(0)) + s(1));
                     return true;
@@ -587,6 +782,56 @@ namespace Tactics
                 case TaskType.cameraAtTalker:
                     Game1.camera.pointCameraAt(InputManager.I.currentActorTalkingTo, b(0));
                     return true;
+                case TaskType.moveCamXY:
+                    {
+                        // The view slides by the tiles given and stays there.
+                        Vector2 at = Game1.camera.targetPosition - Game1.camera.tileOffset - new Vector2(0, .5f) + new Vector2(f(0), f(1));
+                        Game1.camera.pointCameraAt(at, at, true);
+                        return true;
+                    }
+                case TaskType.scaleCameraTo:
+                    // The zoom eases over to the scale given (at the speed given).
+                    Game1.camera.targetScale = f(0, 1f);
+                    if (floats.Count > 1) Game1.camera.scaleSpeed = f(1);
+                    return true;
+                case TaskType.setRoofDrawNoMatterWhat:
+                    Game1.camera.drawRoofsNoMatterWhat = b(0, true);
+                    return true;
+                case TaskType.screenWaveEffect:
+                    {
+                        // "screenWaveEffect,frequency,seconds[,amplitude,speed]": the screen wobbles
+                        // for a while, then takes the zone's own wave back.
+                        Screenwave wave = new Screenwave(f(0), f(1, 1f));
+                        wave.screenWaveAmp = f(2);
+                        wave.screenWaveSpeed = f(3);
+                        Game1.camera.addScreenwave(wave);
+                        return true;
+                    }
+                case TaskType.screenDarkWaveEffect:
+                    // The wobble of the darkened screen behind menus and message boxes, for this zone.
+                    zm.z.screenDarkWaveFreq = f(0);
+                    zm.z.screenDarkWaveAmp = f(1, zm.z.screenDarkWaveAmp);
+                    Game1.screenDarkShader.Parameters["waveSinFrequency"].SetValue(zm.z.screenDarkWaveFreq);
+                    Game1.screenDarkShader.Parameters["waveSinAmplitude"].SetValue(zm.z.screenDarkWaveAmp);
+                    return true;
+                case TaskType.playNearestLocationSong:
+                    {
+                        // The song of the nearest place that has one (within the tiles given).
+                        Actor p = zm.getPlayer(false, true);
+                        Location loc = p == null ? null : gs.getNearestLocation(zm.z.ID, false, p.positionTC, -1, (int)f(0, 9999), "", "", "", false, "", true);
+                        if (loc == null)
+                        {
+                            Game1.debug_error("No place with a song near the party.");
+                            return false;
+                        }
+                        SoundManager.I.playSong(loc.externalSong);
+                        return true;
+                    }
+                case TaskType.playerAnim:
+                    target = zm.getPlayer(false, true);
+                    if (target == null) return false;
+                    target.animator.Animate(target.getAnim(s(0)), f(0, 1f), 0, false, false);
+                    return true;
                 #endregion
 
                 #region facing
@@ -621,6 +866,25 @@ namespace Tactics
                         else talker.lookAt(player.position);
                         return true;
                     }
+                case TaskType.facingRotPrev:
+                case TaskType.setFacingRotToPrev:
+                    // Back to the facing kept when the dialog began (the one talked to turns back
+                    // to it as the dialog ends): the task's actor, or the one being talked to.
+                    target = type == TaskType.facingRotPrev ? actorNamed(0, a) : zm.getActor(InputManager.I.currentActorTalkingTo);
+                    if (target == null)
+                    {
+                        Game1.debug_error(type + ": no such actor '" + s(0, InputManager.I.currentActorTalkingTo) + "'.");
+                        return false;
+                    }
+                    target.facingRot = InputManager.I.talkerPreviousFacingRot;
+                    return true;
+                case TaskType.setPrevFacingRot:
+                    // The facing the dialog's end turns the talker back to: the one given, else
+                    // the talker's facing now.
+                    target = zm.getActor(InputManager.I.currentActorTalkingTo) ?? a;
+                    if (target == null && floats.Count == 0) return false;
+                    InputManager.I.talkerPreviousFacingRot = floats.Count > 0 ? f(0) : target.facingRot;
+                    return true;
                 #endregion
 
                 #region items
@@ -731,7 +995,9 @@ namespace Tactics
                     }
                 case TaskType.setActorDialogNodeID:
                 case TaskType.setMyNode:
+                case TaskType.setDefaultNode:
                 case TaskType.setAsMyNode:
+                case TaskType.setAsDialogNode:
                     if (type == TaskType.setActorDialogNodeID)
                     {
                         target = strings.Count >= 2 ? actorNamed(0, a) : a;
@@ -742,7 +1008,7 @@ namespace Tactics
                     {
                         target = zm.getActor(InputManager.I.currentActorTalkingTo);
                         if (target == null) return false;
-                        target.dialogNodeID = type == TaskType.setAsMyNode ? currentDialogNodeID : s(0);
+                        target.dialogNodeID = type == TaskType.setAsMyNode || type == TaskType.setAsDialogNode ? currentDialogNodeID : s(0);
                     }
                     return true;
                 case TaskType.clearDialogNode:
@@ -755,6 +1021,34 @@ namespace Tactics
                     if (target == null) return false;
                     target.idleAnimOverride = strings.Count >= 2 ? s(1) : s(0);
                     target.animateIdle();
+                    return true;
+                case TaskType.setActorPalettes:
+                    // "setActorPalettes,actor,skin,cloth,armor"; an empty one stays as it is.
+                    target = actorNamed(0, a);
+                    if (target == null)
+                    {
+                        Game1.debug_error("No actor '" + s(0) + "' here.");
+                        return false;
+                    }
+                    for (int i = 1; i <= 3; i++)
+                        if (s(i) != "" && !Data.palettes.ContainsKey(s(i)))
+                        {
+                            Game1.debug_error("No palette '" + s(i) + "'.");
+                            return false;
+                        }
+                    if (s(1) != "") target._skinPalette = s(1);
+                    if (s(2) != "") target._clothPalette = s(2);
+                    if (s(3) != "") target._armorPalette = s(3);
+                    return true;
+                case TaskType.setFaceSprite:
+                    // "setFaceSprite,actor,sprite" or, for the task's own actor, "setFaceSprite,sprite".
+                    target = strings.Count >= 2 ? actorNamed(0, a) : a;
+                    if (target == null || !target.bodyParts.ContainsKey("face"))
+                    {
+                        Game1.debug_error("No actor with a face '" + (strings.Count >= 2 ? s(0) : "") + "' here.");
+                        return false;
+                    }
+                    target.bodyParts["face"].sprite = strings.Count >= 2 ? s(1) : s(0);
                     return true;
                 case TaskType.giveActorsBaseXP:
                     foreach (Actor other in zm.z.actors.Values)
@@ -782,6 +1076,26 @@ namespace Tactics
                         Actor p = zm.getPlayer(false, true);
                         if (p == null) return false;
                         zm.moveParty(p.positionTC + new TileCoord((int)f(0), (int)f(1)));
+                        return true;
+                    }
+                case TaskType.moveXY:
+                case TaskType.moveX1:
+                case TaskType.moveY1:
+                case TaskType.moveXNeg1:
+                case TaskType.moveYNeg1:
+                    {
+                        // The task's actor (in a dialog the one talked to) steps by the tiles given,
+                        // or by one tile; "moveXY,actor,x,y" moves the one named.
+                        target = actorNamed(0, a);
+                        if (target == null)
+                        {
+                            Game1.debug_error(type + ": no actor '" + s(0) + "' here.");
+                            return false;
+                        }
+                        TileCoord by = type == TaskType.moveXY ? new TileCoord((int)f(0), (int)f(1))
+                            : type == TaskType.moveX1 ? new TileCoord(1, 0) : type == TaskType.moveXNeg1 ? new TileCoord(-1, 0)
+                            : type == TaskType.moveY1 ? new TileCoord(0, 1) : new TileCoord(0, -1);
+                        zm.repositionActor(target, target.positionTC + by);
                         return true;
                     }
                 case TaskType.moveAllActorsBy:
@@ -838,6 +1152,31 @@ namespace Tactics
                     if (target == null) return false;
                     InputManager.I.changePlayerActor(target.ID, b(0));
                     return true;
+                case TaskType.hideParty:
+                    // The party drops out of sight for the seconds given (for good without), or
+                    // comes back into sight with false.
+                    foreach (Actor p in gs.partyActors)
+                        p.invisibleTimer = b(0, true) ? f(0, 999999f) : 0f;
+                    return true;
+                case TaskType.barracksLineup:
+                    {
+                        // The ones left in the barracks stand in a row from the spot, two tiles
+                        // apart (room for the bed beside each, Globals.BED_OFFSET_FROM_DEFAULT_BARRACKS_POS),
+                        // to be taken back into the party by hand.
+                        TileCoord at = place(a);
+                        foreach (Actor kept in gs.partyActors_barracks)
+                        {
+                            if (zm.z.actors.ContainsKey(kept.ID)) continue;
+                            kept.positionTC = at;
+                            zm.addActor(kept, true);
+                            at = at + new TileCoord(2, 0);
+                        }
+                        return true;
+                    }
+                case TaskType.grantXPShare_5percent:
+                    // Every award shares 5% more with the rest (XPShare, up to 200%).
+                    gs.modGlobalVar(Globals.GLOBALVAR_NAME_XP_SHARE, 5f, 0f, 200f);
+                    return true;
                 #endregion
 
                 #region spawning
@@ -854,11 +1193,34 @@ namespace Tactics
                 case TaskType.spawn:
                 case TaskType.spawn_g:
                 case TaskType.spawn_g_nearPlayer:
+                case TaskType.spawn_location:
+                case TaskType.spawn_onItem:
                     {
-                        string spawnID = type == TaskType.spawn ? s(0) : gs.getGlobalVar_string(s(0));
+                        string spawnID = type == TaskType.spawn_g || type == TaskType.spawn_g_nearPlayer ? gs.getGlobalVar_string(s(0)) : s(0);
                         if (!Data.spawnData.ContainsKey(spawnID)) return false;
                         TileCoord at = place(a);
                         if (type == TaskType.spawn_g_nearPlayer && zm.getPlayer(false, true) != null) at = zm.getPlayer(false, true).positionTC;
+                        // "spawn_location,spawnID,location" at a place of this zone; "spawn_onItem,
+                        // spawnID,item" at the nearest such item.
+                        if (type == TaskType.spawn_location)
+                        {
+                            Location loc = gs.getLocation(s(1));
+                            if (loc == null || loc.zoneThisLocationIsIn != zm.z.ID)
+                            {
+                                Game1.debug_error("No location '" + s(1) + "' in this zone.");
+                                return false;
+                            }
+                            at = loc.xy;
+                        }
+                        if (type == TaskType.spawn_onItem)
+                        {
+                            at = zm.getNearestItem_tc(at, 999, s(1));
+                            if (at.X < 0)
+                            {
+                                Game1.debug_error("No item '" + s(1) + "' in this zone.");
+                                return false;
+                            }
+                        }
                         List<Actor> group = Data.spawnData[spawnID].createActors(zm.getUnusedActorID(spawnID), f(0, gs.getPartyPowerLevel()));
                         // Each one takes the nearest free tile around the spot, in growing squares.
                         List<TileCoord> taken = new List<TileCoord>();
@@ -901,6 +1263,36 @@ namespace Tactics
                     }
                 case TaskType.spawn_fleet:
                     return FleetManager.I.spawnFleet(s(0), b(0), b(1), s(1), s(2), s(3), f(0), place(a), true) != null;
+                case TaskType.spawn_seamonster:
+                case TaskType.spawn_sm:
+                    // A sea monster is a fleet of the "sm" side, the monsters the quests send the
+                    // party after: "spawn_sm,spawnID[,power]".
+                    return FleetManager.I.spawnFleet(s(0), false, false, "sm", "", "", f(0), place(a), true) != null;
+                case TaskType.specialSpawn:
+                    // "specialSpawn,specialSpawnID[,levelData]": the special spawn's pattern over the zone.
+                    if (!Data.specialSpawns.ContainsKey(s(0)))
+                    {
+                        Game1.debug_error("No special spawn '" + s(0) + "'.");
+                        return false;
+                    }
+                    zm.z.applySpecialSpawn(s(0), s(1));
+                    return true;
+                case TaskType.spawn_corpse:
+                    {
+                        // A body to loot: the prefab laid down dead on the spot, worth no XP.
+                        if (!Data.actorPrefabs.ContainsKey(s(0)))
+                        {
+                            Game1.debug_error("No actor prefab '" + s(0) + "'.");
+                            return false;
+                        }
+                        Actor spawned = Actor.cloneActor(Data.actorPrefabs[s(0)], zm.getUnusedActorID(s(0)), true);
+                        spawned.positionTC = place(a);
+                        spawned.givesXP = false;
+                        zm.addActor(spawned, true);
+                        spawned.modifyAV("HP", -spawned.getActorValue("HP"));
+                        spawned.becomeIncapped();
+                        return true;
+                    }
                 #endregion
 
                 #region dialog and interaction
@@ -981,9 +1373,80 @@ namespace Tactics
                     else return false;
                     return true;
                 case TaskType.setMyNodeIf:
+                case TaskType.setDefaultNodeIf:
                     target = zm.getActor(InputManager.I.currentActorTalkingTo) ?? a;
                     if (target == null || new Formula(s(0)).calculate(target, target) <= 0) return false;
                     target.dialogNodeID = s(1);
+                    return true;
+                case TaskType.gotoNodeDelay:
+                case TaskType.goToNodeID_plus_GlobalVar:
+                    {
+                        // "gotoNodeDelay,node,seconds": the dialog moves on to the node after a
+                        // while; "goToNodeID_plus_GlobalVar,quest_,stage" to the node whose ID is
+                        // the text and the variable's value ("quest_2").
+                        string node = type == TaskType.gotoNodeDelay ? s(0) : s(0) + gs.getGlobalVar_string(s(1));
+                        if (!Data.dialogNodes.ContainsKey(node))
+                        {
+                            Game1.debug_error("No dialog node '" + node + "'.");
+                            return false;
+                        }
+                        if (type == TaskType.gotoNodeDelay)
+                        {
+                            Task go = new Task("gotoNodeIf");
+                            go.strings.Add("1");
+                            go.strings.Add(node);
+                            UI.UIManager.I.timer(f(0, 1f), go);
+                        }
+                        else InputManager.I.changeToDialogNode(node);
+                        return true;
+                    }
+                case TaskType.delayDialog:
+                    // The dialog goes on by itself after the seconds given (as <advanceDialog=> does).
+                    UI.UIManager.I.timer(f(0, 1f), "advanceDialog");
+                    return true;
+                case TaskType.nextDialogNode_hideWindow:
+                    InputManager.I.nextDialogNode_hideWindow = true;
+                    return true;
+                case TaskType.incDefaultNode:
+                    {
+                        // The one talked to opens with its next node from now on: the number its
+                        // node ID ends in goes up by one ("guard_1" to "guard_2", "guard" to "guard2").
+                        target = zm.getActor(InputManager.I.currentActorTalkingTo) ?? a;
+                        if (target == null) return false;
+                        string id = target.dialogNodeID;
+                        int digits = id.Length;
+                        while (digits > 0 && char.IsDigit(id[digits - 1])) digits--;
+                        string next = id.Substring(0, digits) + (digits < id.Length ? int.Parse(id.Substring(digits)) + 1 : 2);
+                        if (!Data.dialogNodes.ContainsKey(next))
+                        {
+                            Game1.debug_error("No dialog node '" + next + "' after '" + id + "'.");
+                            return false;
+                        }
+                        target.dialogNodeID = next;
+                        return true;
+                    }
+                case TaskType.triggerEffect:
+                    {
+                        // "triggerEffect,effectID,sValue[,sValue2]" with its number and flags: one
+                        // trigger effect run on its own, as the game sends achievements.
+                        TaskType effect;
+                        if (!Data.taskTypeInfo.ContainsKey(s(0)) && (!Enum.TryParse(s(0), out effect) || effect == TaskType.none))
+                        {
+                            Game1.debug_error("No task type '" + s(0) + "' for a trigger effect.");
+                            return false;
+                        }
+                        new TriggerEffect(s(0), s(1), s(2), f(0), tc(0) != null ? tc(0).X : -1, tc(0) != null ? tc(0).Y : -1, b(0), b(1))
+                            .executeTriggerEffect(topLeftTC, btmRightTC, a);
+                        return true;
+                    }
+                case TaskType.dialogEffect:
+                    // A dialog node's special effect (a global or zone trigger, else a task) run now.
+                    if (s(0) == "") return false;
+                    Dialog.DialogNode.executeSpecialDialogEffect(s(0), InputManager.I.currentActorTalkingTo, InputManager.I.currentDialogNode);
+                    return true;
+                case TaskType.offerRest:
+                    // Asks first; yes runs the rest task.
+                    InputManager.I.askForConfirmation(s(0, "Rest here?"), "", "rest");
                     return true;
                 case TaskType.getResponse_combat:
                 case TaskType.getResponse_peace:
@@ -1077,6 +1540,48 @@ namespace Tactics
                 case TaskType.boardActor:
                     zm.moveToBoardingZone(s(0), s(1, gs.playerActorID), f(0, 80f), f(1, 9f));
                     return true;
+                case TaskType.endBoarding:
+                    // The boarding is over: back to the sea, the boarded ship's fate settled.
+                    if (!zm.boardingMode)
+                    {
+                        Game1.debug_error("The party is not boarding a ship.");
+                        return false;
+                    }
+                    zm.returnFromBoardingZone(s(0));
+                    return true;
+                case TaskType.refreshUndamagedShipZones:
+                    // Ships here without a scratch lose their saved boarding zones, so boarding one
+                    // lays its deck out afresh.
+                    foreach (Actor other in zm.z.actors.Values)
+                        if (Data.actorTypes_array[other.actorTypeIDnum].iAmABoat && !other.controllable && other.getActorValue("HP") >= other.getActorValue("HPMax"))
+                            DataManager.deleteSavedZoneData("current", "bz_" + other.ID);
+                    return true;
+                case TaskType.playerFlee:
+                    // The party runs from the fight, as the flee button does.
+                    if (!zm.combatMode) return false;
+                    zm.exitCombatMode(false, true);
+                    return true;
+                case TaskType.peaceXPrewardOnly:
+                    {
+                        // The XP a peace pays (a share of what the fight would have paid, for the
+                        // one talked to and its side nearby) without the peace; each pays it once.
+                        Actor talker = zm.getActor(InputManager.I.currentActorTalkingTo);
+                        if (talker == null)
+                        {
+                            Game1.debug_error("peaceXPrewardOnly: no one is being talked to.");
+                            return false;
+                        }
+                        int xp = 0;
+                        foreach (Actor other in zm.getActorsFromTileCoords(talker.positionTC, 14, talker.faction))
+                            if (other.givesXP && !other.controllable)
+                            {
+                                xp += other.getHowMuchXPIAmWorth();
+                                other.givesXP = false;
+                            }
+                        float delay = 0f;
+                        zm.party_awardXP((int)(xp * Globals.XP_MULTIPLIER_FOR_NEGOTIATING_PEACE), ref delay);
+                        return true;
+                    }
                 case TaskType.gameOver:
                     zm.gameOver();
                     return true;
@@ -1092,6 +1597,67 @@ namespace Tactics
                 case TaskType.playerMoraleUp:
                 case TaskType.crewMorale:
                     gs.modCrewMorale(f(0, 10));
+                    return true;
+                #endregion
+
+                #region interface
+                case TaskType.enableUI:
+                case TaskType.disableUI:
+                    // The party's windows (quickslots, char stats, travel commands) go or come back together.
+                    gs.hiddenUI = type == TaskType.disableUI;
+                    InputManager.I.hideQuickslots = gs.hiddenUI;
+                    InputManager.I.hideCharstats = gs.hiddenUI;
+                    if (!gs.hiddenUI && InputManager.I.currentMode == InputManager.gameMode.travel) InputManager.I.refreshTravelMode();
+                    return true;
+                case TaskType.hideQuickslots:
+                    InputManager.I.hideQuickslots = true;
+                    InputManager.I.combatCommandsWindow.visible = false;
+                    return true;
+                case TaskType.unlockHelpGem:
+                case TaskType.unlockGem:
+                case TaskType.enableHelpGem:
+                case TaskType.disableHelpGem:
+                    // The help gem beside the quickslots: unlocked it shows, disabled it dulls.
+                    if (type == TaskType.unlockHelpGem || type == TaskType.unlockGem) gs.helpGemUnlocked = true;
+                    else gs.helpGemEnabled = type == TaskType.enableHelpGem;
+                    InputManager.I.reassignQuickslotAbilities(gs.playerActorID);
+                    return true;
+                case TaskType.showEscFactionWindow:
+                    // The escape menu with its factions panel.
+                    if (InputManager.I.currentMode != InputManager.gameMode.menu) InputManager.I.handleUIPartInput("openEscMenu_lm");
+                    InputManager.I.setEscMenuVisibility(true, false, true);
+                    return true;
+                case TaskType.hideEscWindows:
+                    if (InputManager.I.currentMode == InputManager.gameMode.menu) InputManager.I.handleUIPartInput("openEscMenu_lm");
+                    else InputManager.I.setEscMenuVisibility(false, false, false);
+                    return true;
+                case TaskType.closeCharEdit:
+                    InputManager.I.charEditWindow.visible = false;
+                    return true;
+                case TaskType.setDialogSpeed:
+                    // 1 is the usual speed, 0 shows each line at once.
+                    Globals.dialogSpeedMult = f(0, 1f);
+                    return true;
+                case TaskType.unlockExtras:
+                    // The extras (more races at character creation, more options) stay unlocked
+                    // in the settings file.
+                    Globals.extraRacesUnlocked = true;
+                    Globals.extraOptionsUnlocked = true;
+                    Globals.unlockedExtrasThisSession = true;
+                    Data.refreshPlayerUsableTypes();
+                    DataManager.writeFile(Data.filepath_Ini + "config.ini", gs.ToGameSettingsString());
+                    return true;
+                #endregion
+
+                #region end of game
+                case TaskType.endGame:
+                    // The story is over: the screen goes black and the main menu comes back, as
+                    // after a game over but not counted as one.
+                    InputManager.I.delay_preventInteraction = 8;
+                    Camera.addFXtoQueue("blackenScreen", true, 0f);
+                    SoundManager.I.playSong("");
+                    Game1.loading_fadeSpeed = 0.3f;
+                    Game1.goToMainMenu();
                     return true;
                 #endregion
 
