@@ -177,6 +177,8 @@ namespace Tactics
             helpGemWindow.uiPartsDict["helpGem"].color = Color.White;
             (helpGemWindow.uiPartsDict["helpGem"] as Button).hoverColor = Color.Gold;
             (helpGemWindow.uiPartsDict["helpGem"] as Button).disabledColor = Color.White;
+            helpGemWindow.name = "helpGem";
+            UIManager.I.addWindow(helpGemWindow);
         }
 
         #endregion

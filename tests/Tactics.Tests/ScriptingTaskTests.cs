@@ -132,10 +132,11 @@ namespace Tactics.Tests
             Assert.True(Run("enableUI"));
             Assert.False(im.hideQuickslots || im.hideCharstats);
 
+            // The help gem shows beside the quickslots (a window the UI draws).
             Assert.True(Run("unlockHelpGem"));
-            Assert.True(GameFixture.Field<Tactics.UI.Window>(im, "helpGemWindow").visible);
+            Assert.True(Tactics.UI.UIManager.I.windowsDict["helpGem"].visible);
             Assert.True(Run("hideQuickslots"));
-            Assert.False(GameFixture.Field<Tactics.UI.Window>(im, "helpGemWindow").visible);
+            Assert.False(Tactics.UI.UIManager.I.windowsDict["helpGem"].visible);
         }
 
         [Fact]
