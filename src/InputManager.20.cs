@@ -554,7 +554,7 @@ namespace Tactics
                             // command string itself never has the bar in it.
                             t = t.Insert(consoleStringIndex, "|");
 
-                            Game1.debug_drawString("~", t);
+                            Game1.debugMessages["~"] = t;
 
                             break;
 

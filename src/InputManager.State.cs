@@ -134,7 +134,7 @@ namespace Tactics
         /// asks for them.
         /// </summary>
         public bool ACTUALLYHIDEQUICKSLOTSANDCHARSTATSFORGORRAMREAL = false;
-        bool HIDECOMBATUIALLATIME = false;
+        public bool HIDECOMBATUIALLATIME = false;
 
         Window travelInfoWindow, travelCommandsWindow;
         public Window combatCommandsWindow;

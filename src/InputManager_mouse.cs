@@ -282,7 +282,9 @@ namespace Tactics
         private void handleMouseInput_console()
         {
             tcMouse = Game1.camera.getTileCoordAtScreenPosition(ControlsManager.I.mousePos(),false);
-            Game1.debug_drawString("mouseTC",tcMouse);
+            // Redrawn every frame, so it is written without holding the shared 10 s timer: the
+            // console's answers still clear.
+            Game1.debugMessages["mouseTC"] = tcMouse.ToString();
             Actor actor= ZoneManager.I.getActor(Game1.currentGameState.playerActorID,false,false,false,false);
             if (ControlsManager.I.scrollWheelChange != 0)
             {

@@ -1217,6 +1217,78 @@ namespace Tactics
                 case TaskType.retro:
                 case TaskType.bighead:
                 case TaskType.loadtxt:
+                case TaskType.screenshot:
+                case TaskType.screenpic:
+                case TaskType.screenscale:
+                case TaskType.res:
+                case TaskType.toggleFrameLimit:
+                case TaskType.openroot:
+                case TaskType.saveAnimsAsTxt:
+                case TaskType.howmanyWorld:
+                case TaskType.world:
+                case TaskType.w:
+                case TaskType.loads:
+                case TaskType.z:
+                case TaskType.sp:
+                case TaskType.bz:
+                case TaskType.deleteZone:
+                case TaskType.forget:
+                case TaskType.getItemsFromZone:
+                case TaskType.kills:
+                case TaskType.setk:
+                case TaskType.killcrew:
+                case TaskType.cfog:
+                case TaskType.clearfog:
+                case TaskType.setFog:
+                case TaskType.hidemapicon:
+                case TaskType.hidemapicons:
+                case TaskType.clearroofs:
+                case TaskType.clearroof:
+                case TaskType.resize:
+                case TaskType.resetAllTileReactTimers:
+                case TaskType.relocateActors:
+                case TaskType.applyTerrainReplacersAndItemRemovers:
+                case TaskType.setTerrainType_spriteOffsetMult:
+                case TaskType.setTerrainType_spriteOffsetModulo:
+                case TaskType.setTerrainTypes_spriteOffsetModulo:
+                case TaskType.build:
+                case TaskType.b:
+                case TaskType.overseer:
+                case TaskType.toggleMenus:
+                case TaskType.toggleQuickslots:
+                case TaskType.toggleCombatUI:
+                case TaskType.toggleRefresh:
+                case TaskType.toggleWires:
+                case TaskType.rankstyle:
+                case TaskType.hideparty:
+                case TaskType.hidep:
+                case TaskType.abil:
+                case TaskType.crewxp:
+                case TaskType.xpcosts:
+                case TaskType.xpcost:
+                case TaskType.testskillcost:
+                case TaskType.setBP:
+                case TaskType.setBPC:
+                case TaskType.clearjournal:
+                case TaskType.clearj:
+                case TaskType.filljournal:
+                case TaskType.fillj:
+                case TaskType.moveJournal:
+                case TaskType.addJournalGoal:
+                case TaskType.completeJournalGoal:
+                case TaskType.wind:
+                case TaskType.formulas:
+                case TaskType.outputGlobalFormulaTable:
+                case TaskType.task_gvar:
+                case TaskType.removeExcessLandingPartyActors:
+                case TaskType.location_tryUnlockItems:
+                case TaskType.changeCafeFood:
+                case TaskType.addIconToCurrentLocation:
+                case TaskType.setupLocationAsPlayerPort:
+                case TaskType.convertPlayerPortsToFaction:
+                case TaskType.setPartyActorAsVendor:
+                case TaskType.readdVendorToParty:
+                case TaskType.giveMathXPToActorWithDialogNodeID:
                     return executeConsoleCommand(a);
                 #endregion
 
@@ -1285,6 +1357,59 @@ namespace Tactics
             return true;
         }
 
+        /// <summary>The actor the i-th string names, else the task's own (the player's from the console).</summary>
+        Actor consoleActor(int stringIndex, Actor a)
+        {
+            Actor found = actorNamed(stringIndex, a ?? ZoneManager.I.getPlayer(false, true));
+            if (found == null) Game1.debug_error("No actor called '" + s(stringIndex, "player") + "'.");
+            return found;
+        }
+
+        /// <summary>The location the i-th string names, else the one the party is in.</summary>
+        Location consoleLocation(int stringIndex)
+        {
+            Location loc = s(stringIndex) != "" ? Game1.currentGameState.getLocation(s(stringIndex)) : Game1.currentGameState.getCurrentLocation();
+            if (loc == null) Game1.debug_error(s(stringIndex) != "" ? "No location called '" + s(stringIndex) + "'." : "The party is in no location.");
+            return loc;
+        }
+
+        /// <summary>Travels to the zone (at the tile given) when the zone data or the game holds it.</summary>
+        static bool consoleTravel(string zone, TileCoord at)
+        {
+            if (!DataManager.checkIfZoneExistsInZoneData(zone) && !DataManager.checkIfZoneExistsInCurrentData(zone))
+            {
+                Game1.debug_error("No zone called '" + zone + "'.");
+                return false;
+            }
+            Game1.currentGameState.travelToZone(zone, at, false);
+            return true;
+        }
+
+        /// <summary>
+        /// The zone named: the one the party is in, else the game's copy read the way a boarded
+        /// ship's zone is read for its loot (as a special zone, dropped again at once).
+        /// </summary>
+        static Zone consoleZone(string zoneID)
+        {
+            ZoneManager zm = ZoneManager.I;
+            if (zoneID == zm.z.ID) return zm.z;
+            bool firstTime = zm.firstTimeEnteringThisZone;
+            ZoneManager.SpecialZone sz = zoneID != "" ? zm.loadSpecialZone(zoneID, false) : null;
+            zm.firstTimeEnteringThisZone = firstTime;
+            if (sz == null)
+            {
+                Game1.debug_error("No zone called '" + zoneID + "'.");
+                return null;
+            }
+            zm.specialZones.Remove(sz);
+            return sz.zone;
+        }
+
+        static void consoleJournalShown()
+        {
+            if (InputManager.I.journalWindow.visible) InputManager.I.refreshJournal(true, 0);
+        }
+
         private bool executeConsoleCommand(Actor a)
         {
             GameState gs = Game1.currentGameState;
@@ -1334,15 +1459,7 @@ namespace Tactics
                     // "go zone [x y]" loads the zone (at the tile given); "go x y" puts the party
                     // on that tile of this zone.
                     if (s(0) != "")
-                    {
-                        if (!DataManager.checkIfZoneExistsInZoneData(s(0)) && !DataManager.checkIfZoneExistsInCurrentData(s(0)))
-                        {
-                            Game1.debug_error("No zone called '" + s(0) + "'.");
-                            return false;
-                        }
-                        gs.travelToZone(s(0), floats.Count >= 2 ? new TileCoord((int)f(0), (int)f(1)) : TileCoord.NegativeOne, false);
-                        return true;
-                    }
+                        return consoleTravel(s(0), floats.Count >= 2 ? new TileCoord((int)f(0), (int)f(1)) : TileCoord.NegativeOne);
                     if (floats.Count < 2 || zm.getPlayer(false, true) == null) return false;
                     zm.moveParty(new TileCoord((int)f(0), (int)f(1)));
                     Game1.camera.pointCameraAt(gs.playerActorID, true);
@@ -1402,6 +1519,606 @@ namespace Tactics
                     if (DataManager.loadTextFile(s(0))) return true;
                     Game1.debug_error("No data file '" + s(0) + "'.");
                     return false;
+
+                case TaskType.screenshot:
+                case TaskType.screenpic:
+                    {
+                        // The view as it is, or at the width, height and camera scale given, into
+                        // the Screenshots folder beside the saves.
+                        string path = Data.filepath_Ini + "Screenshots/" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png";
+                        Microsoft.Xna.Framework.Graphics.Texture2D shot = Game1.getScreenshot(Game1.camera.position, "", (int)f(0, -1), (int)f(1, -1), f(2, -1f));
+                        DataManager.writeTexture(path, shot);
+                        shot.Dispose();
+                        Game1.debug_drawString(type.ToString(), path);
+                        return System.IO.File.Exists(path);
+                    }
+                case TaskType.screenscale:
+                    // A scale above 0 is kept (and saved with the options); none goes back to the
+                    // scale the window height picks. Game1 rebuilds the screen on the next frame.
+                    Globals.forcedScreenScale = f(0, -1f) > 0 ? f(0) : -1f;
+                    Globals.screenScale = Globals.forcedScreenScale > 0 ? Globals.forcedScreenScale : 1f;
+                    Game1.debug_drawString("screenscale", Globals.forcedScreenScale > 0 ? Globals.forcedScreenScale.ToString() : "auto");
+                    return true;
+                case TaskType.res:
+                    // "res width height [fullscreen]", as the options' resolution is applied.
+                    if (floats.Count < 2)
+                    {
+                        Game1.debug_error("res takes a width and a height.");
+                        return false;
+                    }
+                    InputManager.I.applyResolution(b(0, Game1.isFullscreen), (int)f(0), (int)f(1));
+                    return true;
+                case TaskType.toggleFrameLimit:
+                    Game1.toggleFPSLimitASAP = true;
+                    Game1.debug_drawString("toggleFrameLimit", "fixed time step and vsync switched");
+                    return true;
+                case TaskType.openroot:
+                    InputManager.I.handleUIPartInput("openFolder_lm", "", -1, Data.filepath_Ini);
+                    return true;
+                case TaskType.saveAnimsAsTxt:
+                    {
+                        System.Text.StringBuilder text = new System.Text.StringBuilder();
+                        foreach (KeyValuePair<string, Animation> anim in Data.animations)
+                            if (anim.Key != "") text.Append(anim.Value.ToString(anim.Key)).Append("\n");
+                        string path = Data.filepath_Ini + "animations.txt";
+                        if (!DataManager.writeFile(path, text.ToString())) return false;
+                        Game1.debug_drawString("saveAnimsAsTxt", (Data.animations.Count - 1) + " animations written to " + path);
+                        return true;
+                    }
+
+                case TaskType.howmanyWorld:
+                    {
+                        // Every zone of the zone data and of the game.
+                        if (!Data.itemTypes.ContainsKey(s(0)))
+                        {
+                            Game1.debug_error("No item called '" + s(0) + "'.");
+                            return false;
+                        }
+                        int total = 0;
+                        List<string> perZone = new List<string>();
+                        foreach (string zoneID in DataManager.getAllZoneIDs())
+                        {
+                            Zone zone = consoleZone(zoneID);
+                            int n = zone != null ? zone.numOfItems(s(0)) : 0;
+                            if (n > 0) perZone.Add(zoneID + ":" + n);
+                            total += n;
+                        }
+                        consoleAnswer("howmanyWorld", s(0) + ": " + total, perZone);
+                        return true;
+                    }
+                case TaskType.world:
+                case TaskType.w:
+                    {
+                        // Out of a location the way its exit leads, else straight to the world map.
+                        Location loc = gs.getLocation_byItsZone(zm.z.ID);
+                        if (loc != null && loc.zoneThisLocationIsIn == Globals.ZONE_NAME_OVERWORLD)
+                        {
+                            gs.leaveLocation(TileCoord.Zero, false);
+                            return true;
+                        }
+                        return consoleTravel(Globals.ZONE_NAME_OVERWORLD, TileCoord.NegativeOne);
+                    }
+                case TaskType.loads:
+                    {
+                        // "loads name": a number in the name comes in as a float ("Quicksave 1").
+                        string save = string.Join(" ", strings);
+                        foreach (float n in floats) save += " " + n;
+                        save = save.Trim();
+                        if (!DataManager.checkIfSaveExists(save))
+                        {
+                            Game1.debug_error("No save called '" + save + "'.");
+                            return false;
+                        }
+                        Game1.beginLoadingNewSave(save, false);
+                        return true;
+                    }
+                case TaskType.z:
+                case TaskType.sp:
+                case TaskType.bz:
+                    {
+                        // The zone families by their ID prefix: zones, set pieces, boarding zones.
+                        string prefix = type == TaskType.z ? "z" : type == TaskType.sp ? "sp" : "bz_";
+                        string zone = s(0).StartsWith(prefix) ? s(0) : prefix + s(0);
+                        return consoleTravel(zone, floats.Count >= 2 ? new TileCoord((int)f(0), (int)f(1)) : TileCoord.NegativeOne);
+                    }
+                case TaskType.deleteZone:
+                case TaskType.forget:
+                    // The game's copy of the zone goes, so it is built again when next entered;
+                    // forget also drops the party's memory of it (fog and last visit).
+                    if (!DataManager.checkIfZoneExistsInCurrentData(s(0)) && !(type == TaskType.forget && gs.zoneFogOfWar.ContainsKey(s(0))))
+                    {
+                        Game1.debug_error("The game holds no zone called '" + s(0) + "'.");
+                        return false;
+                    }
+                    DataManager.deleteSavedZoneData("current", s(0), true, type == TaskType.forget);
+                    if (type == TaskType.forget && s(0) == zm.z.ID) gs.initFogOfWar(zm.z.ID, zm.z.sizeX, zm.z.sizeY, true);
+                    return true;
+                case TaskType.getItemsFromZone:
+                    {
+                        // Everything that can be picked up there goes to the stash (what does not
+                        // fit, at the party's feet), and the zone is kept without it.
+                        Zone from = consoleZone(s(0));
+                        if (from == null) return false;
+                        List<Item> taken = from.removeAllItems(true);
+                        if (from != zm.z) zm.saveZone(ref from, "current", true);
+                        foreach (Item item in taken)
+                            if (!gs.stashInventory.addItem(item)) zm.addItem(item, place(a), true);
+                        Game1.debug_drawString("getItemsFromZone", taken.Count + " items from " + s(0) + " put in the stash.");
+                        return true;
+                    }
+
+                case TaskType.kills:
+                    {
+                        List<string> tally = new List<string>();
+                        foreach (KeyValuePair<string, float> kill in gs.killsOfActorType)
+                            if (s(0) == "" || kill.Key == s(0)) tally.Add(kill.Key + ":" + kill.Value);
+                        consoleAnswer("kills", tally.Count == 0 ? "none" : "", tally);
+                        return true;
+                    }
+                case TaskType.setk:
+                    if (!Data.actorTypes.ContainsKey(s(0)))
+                    {
+                        Game1.debug_error("No actor type called '" + s(0) + "'.");
+                        return false;
+                    }
+                    gs.killsOfActorType[s(0)] = f(0);
+                    Game1.debug_drawString("kills", s(0) + ":" + f(0));
+                    return true;
+                case TaskType.killcrew:
+                    {
+                        // The crew of the ship named (else the one under the cursor) falls, as when
+                        // every crew member is struck down, and a ship that needs crew is left crewless.
+                        Actor ship = strings.Count > 0 ? actorNamed(0, a) : zm.getActor(InputManager.I.highlightActorID);
+                        if (ship == null || ship.crew == null || ship.crew.Count == 0)
+                        {
+                            Game1.debug_error(ship == null ? "No actor called '" + s(0) + "'." : ship.ID + " has no crew.");
+                            return false;
+                        }
+                        foreach (Actor c in ship.crew)
+                        {
+                            c.modifyAV("HP", -c.getActorValue("HP"));
+                            c.becomeIncapped(false, false);
+                        }
+                        if (Data.actorTypes_array[ship.actorTypeIDnum].minimumCrew > 0 || Data.actorTypes_array[ship.actorTypeIDnum].dieWhenCrewless)
+                            if (ship.getHowManyCrew(true, true) <= 0)
+                                ship.applyAVEffect("crewMod", "crewless", 1, -1);
+                        return true;
+                    }
+
+                case TaskType.cfog:
+                case TaskType.clearfog:
+                    if (!gs.zoneFogOfWar.ContainsKey(zm.z.ID)) return false;
+                    foreach (GameState.TileMemory tile in gs.zoneFogOfWar[zm.z.ID]) tile.known = true;
+                    InputManager.I.newFogOfWarDiscovered = true;
+                    if (InputManager.I.minimapWindow.visible) InputManager.I.refreshMinimap();
+                    return true;
+                case TaskType.setFog:
+                    // The zone's fog of war on or off.
+                    zm.z.fogOfWar = zm.z.showFogOfWar = b(0, !zm.z.showFogOfWar);
+                    Game1.camera.drawFogOfWar = zm.z.showFogOfWar;
+                    Game1.debug_drawString("setFog", zm.z.showFogOfWar.ToString());
+                    return true;
+                case TaskType.hidemapicon:
+                case TaskType.hidemapicons:
+                    {
+                        // The map's icon layer.
+                        UI.UIPart icons = InputManager.I.minimapWindow.uiPartsDict["minimapIcons"];
+                        icons.visible = !b(0, icons.visible);
+                        Game1.debug_drawString(type.ToString(), (!icons.visible).ToString());
+                        return true;
+                    }
+                case TaskType.clearroofs:
+                case TaskType.clearroof:
+                    {
+                        int removed = 0;
+                        foreach (Tile tile in zm.z.tiles)
+                            foreach (Item item in new List<Item>(tile.items))
+                                if (Data.itemTypes_array[item.IDnum].roof)
+                                {
+                                    zm.removeItem(item, new TileCoord(tile.X, tile.Y));
+                                    removed++;
+                                }
+                        Game1.debug_drawString(type.ToString(), removed + " roof items removed.");
+                        return true;
+                    }
+                case TaskType.resize:
+                    // "resize width height [x y]": as build mode's size buttons, x y the old tile
+                    // that becomes 0,0.
+                    if (floats.Count < 2 || f(0) < 1 || f(1) < 1)
+                    {
+                        Game1.debug_error("resize takes a width and a height.");
+                        return false;
+                    }
+                    zm.z.setSize((int)f(0), (int)f(1), (int)f(2), (int)f(3));
+                    return true;
+                case TaskType.resetAllTileReactTimers:
+                    foreach (Tile tile in zm.z.tiles)
+                        foreach (Item item in tile.items) item.cantReactAgainTimer = 0;
+                    return true;
+                case TaskType.relocateActors:
+                    // Those standing where they can't stand are moved off, as a changed tile moves them.
+                    foreach (Actor other in new List<Actor>(zm.z.actors.Values))
+                        if (other.mountedOn == "" && !gs.partyActors.Contains(other) && !zm.isTileOccupiable(other, other.positionTC, true))
+                            zm.forceRelocateActor(other, false, true);
+                    return true;
+                case TaskType.applyTerrainReplacersAndItemRemovers:
+                    // Over the whole zone, with the level data (or terrain type) as the floor.
+                    if (s(0) == "")
+                    {
+                        Game1.debug_error("applyTerrainReplacersAndItemRemovers takes a level data or terrain type.");
+                        return false;
+                    }
+                    zm.z.applyTerrainReplacersAndItemRemovers(TileCoord.Zero, new TileCoord(zm.z.sizeX, zm.z.sizeY), s(0));
+                    zm.refreshAllZoneTileSpriteIDs(ref zm.z, true);
+                    return true;
+                case TaskType.setTerrainType_spriteOffsetMult:
+                case TaskType.setTerrainType_spriteOffsetModulo:
+                case TaskType.setTerrainTypes_spriteOffsetModulo:
+                    {
+                        // "... [terrain] x [y]": the terrain type's sprite offset values of that name.
+                        List<TerrainType> terrains = new List<TerrainType>();
+                        if (type == TaskType.setTerrainTypes_spriteOffsetModulo) terrains.AddRange(Data.terrainTypes.Values);
+                        else if (Data.terrainTypes.ContainsKey(s(0))) terrains.Add(Data.terrainTypes[s(0)]);
+                        if (terrains.Count == 0 || floats.Count == 0)
+                        {
+                            Game1.debug_error(floats.Count == 0 ? type + " takes an x (and a y) value." : "No terrain type called '" + s(0) + "'.");
+                            return false;
+                        }
+                        foreach (TerrainType t in terrains)
+                            if (type == TaskType.setTerrainType_spriteOffsetMult)
+                            {
+                                t.spriteXOffsetMult = f(0);
+                                t.spriteYOffsetMult = f(1, f(0));
+                            }
+                            else
+                            {
+                                t.spriteXOffsetModulo = (int)f(0);
+                                t.spriteYOffsetModulo = (int)f(1, f(0));
+                            }
+                        return true;
+                    }
+
+                case TaskType.build:
+                case TaskType.b:
+                    // Build mode, as its key opens it from travel; typed there again, back to travel.
+                    if (zm.getPlayer(false, true) == null)
+                    {
+                        Game1.debug_error("Build mode needs a game in play.");
+                        return false;
+                    }
+                    InputManager.I.changeMode(InputManager.I.previousMode == InputManager.gameMode.build ? InputManager.gameMode.travel : InputManager.gameMode.build);
+                    return true;
+                case TaskType.overseer:
+                    // The zone's overseer mode, which travel then leads to.
+                    zm.z.overseerMode = b(0, !zm.z.overseerMode);
+                    InputManager.I.changeMode(zm.z.overseerMode ? InputManager.gameMode.overseer : InputManager.gameMode.travel);
+                    return true;
+                case TaskType.toggleMenus:
+                    return consoleSwitch(ref Game1.hideMenus);
+                case TaskType.toggleQuickslots:
+                case TaskType.toggleCombatUI:
+                    if (type == TaskType.toggleQuickslots) consoleSwitch(ref InputManager.I.ACTUALLYHIDEQUICKSLOTSANDCHARSTATSFORGORRAMREAL);
+                    else consoleSwitch(ref InputManager.I.HIDECOMBATUIALLATIME);
+                    // Switched off, the block is lifted and the mode's own refresh shows them again.
+                    if (!InputManager.I.ACTUALLYHIDEQUICKSLOTSANDCHARSTATSFORGORRAMREAL && !InputManager.I.HIDECOMBATUIALLATIME)
+                    {
+                        InputManager.I.hideQuickslots = gs.hiddenUI;
+                        InputManager.I.hideCharstats = gs.hiddenUI;
+                        if (zm.combatMode) InputManager.I.setCombatUIVisible(true);
+                    }
+                    return true;
+                case TaskType.toggleRefresh:
+                    return consoleSwitch(ref Globals.refreshDataOnWindowFocus);
+                case TaskType.toggleWires:
+                    return consoleSwitch(ref Game1.camera.drawWires);
+                case TaskType.rankstyle:
+                    return consoleSwitch(ref Globals.USE_NOTCHES_FOR_RANKS);
+                case TaskType.hideparty:
+                case TaskType.hidep:
+                    {
+                        // The party is drawn no more (its invisibility timer held up), or again.
+                        bool hide = b(0, !(gs.partyActors.Count > 0 && gs.partyActors[0].invisibleTimer > 0));
+                        foreach (Actor p in gs.partyActors) p.invisibleTimer = hide ? 99999f : 0f;
+                        Game1.debug_drawString(type.ToString(), hide.ToString());
+                        return true;
+                    }
+
+                case TaskType.abil:
+                    {
+                        // "abil action [ranks] [actor]": ranks in the action (its actor value).
+                        if (!Data.actions.ContainsKey(s(0)))
+                        {
+                            Game1.debug_error("No action called '" + s(0) + "'.");
+                            return false;
+                        }
+                        Actor learner = consoleActor(1, a);
+                        if (learner == null) return false;
+                        learner.modifyAV(s(0), f(0, 1));
+                        gs.setup_actionsOfPartyActor(learner.ID, true);
+                        InputManager.I.reassignQuickslotAbilities(learner.ID);
+                        Game1.debug_drawString("abil", learner.ID + " " + s(0) + " rank " + learner.getActorValue(s(0)));
+                        return true;
+                    }
+                case TaskType.crewxp:
+                    {
+                        float delay = 0;
+                        zm.allCrew_awardXP((int)f(0, 100), ref delay);
+                        return true;
+                    }
+                case TaskType.xpcosts:
+                case TaskType.xpcost:
+                    {
+                        // The XP cost of an actor value's first ranks (every one with a cost, or the one named).
+                        List<string> costs = new List<string>();
+                        foreach (ActorValue av in Data.avs.Values)
+                            if (s(0) == "" ? av.XPCostBase > 0 : av.ID == s(0))
+                            {
+                                List<string> ranks = new List<string>();
+                                for (int r = 0; r < Math.Min(av.maximum, 5); r++) ranks.Add(av.getNextRankXPCost(r).ToString());
+                                costs.Add(av.ID + ":" + string.Join(",", ranks));
+                            }
+                        if (costs.Count == 0)
+                        {
+                            Game1.debug_error("No actor value called '" + s(0) + "'.");
+                            return false;
+                        }
+                        consoleAnswer(type.ToString(), "XP cost of ranks 0-4:", costs);
+                        return true;
+                    }
+                case TaskType.testskillcost:
+                    {
+                        // "testskillcost action [rank] [actor]": the XP each rank of it costs the player.
+                        Action skill;
+                        if (!Data.actions.TryGetValue(s(0), out skill))
+                        {
+                            Game1.debug_error("No action called '" + s(0) + "'.");
+                            return false;
+                        }
+                        Actor learner = consoleActor(1, a);
+                        if (learner == null) return false;
+                        List<string> costs = new List<string>();
+                        for (int r = floats.Count > 0 ? (int)f(0) : 0; r <= (floats.Count > 0 ? (int)f(0) : Math.Max(skill.maxRank, 1)); r++)
+                            costs.Add("rank " + r + ":" + skill.getNextRankXPCost(learner, r));
+                        consoleAnswer("testskillcost", s(0) + ":", costs);
+                        return true;
+                    }
+                case TaskType.setBP:
+                    {
+                        // "setBP part sprite [actor]": a body part's sprite.
+                        Actor who = consoleActor(2, a);
+                        if (who == null) return false;
+                        if ((s(0) != "sprite" && !who.bodyParts.ContainsKey(s(0))) || !Game1.textures.ContainsKey(s(1)))
+                        {
+                            Game1.debug_error(!Game1.textures.ContainsKey(s(1)) ? "No texture called '" + s(1) + "'." : who.ID + " has no body part '" + s(0) + "'.");
+                            return false;
+                        }
+                        who.setBodyPart(s(0), s(1));
+                        return true;
+                    }
+                case TaskType.setBPC:
+                    {
+                        // "setBPC class part sprite": the sprite a class gives that body part, put on
+                        // the party members of the class as a class change does.
+                        ActorClass c;
+                        if (!Data.actorClasses.TryGetValue(s(0), out c) || !Game1.textures.ContainsKey(s(2)))
+                        {
+                            Game1.debug_error(c == null ? "No class called '" + s(0) + "'." : "No texture called '" + s(2) + "'.");
+                            return false;
+                        }
+                        c.bodyPartSprites[s(1)] = s(2);
+                        foreach (Actor p in gs.partyActors)
+                            if (p.actorClass == s(0)) ActorClass.changeClass(p, p.actorClass);
+                        return true;
+                    }
+
+                case TaskType.clearjournal:
+                case TaskType.clearj:
+                    // Back to what every game knows.
+                    gs.kj.Clear();
+                    gs.journalEntries_sold.Clear();
+                    InputManager.I.newUnreadJournalEntries.Clear();
+                    foreach (string entry in Data.defaultkj) gs.tryLearnNewJournalEntry(entry, false);
+                    consoleJournalShown();
+                    Game1.debug_drawString(type.ToString(), gs.kj.Count + " entries known.");
+                    return true;
+                case TaskType.filljournal:
+                case TaskType.fillj:
+                    foreach (string entry in Data.journalEntries.Keys) gs.tryLearnNewJournalEntry(entry, false);
+                    consoleJournalShown();
+                    Game1.debug_drawString(type.ToString(), gs.kj.Count + " entries known.");
+                    return true;
+                case TaskType.moveJournal:
+                    {
+                        // "moveJournal entry [places]": as the journal's arrange buttons move a page.
+                        int from = gs.kj.IndexOf(s(0));
+                        if (from < 0)
+                        {
+                            Game1.debug_error("No journal entry '" + s(0) + "' is known.");
+                            return false;
+                        }
+                        int to = Math.Max(0, Math.Min(gs.kj.Count - 1, from + (int)f(0, 1)));
+                        gs.kj.RemoveAt(from);
+                        gs.kj.Insert(to, s(0));
+                        consoleJournalShown();
+                        return true;
+                    }
+                case TaskType.addJournalGoal:
+                case TaskType.completeJournalGoal:
+                    {
+                        // Goals are the global variables goal0..goal19 (the text) and goalNDone; a
+                        // completed one is worth its XP to the party.
+                        string goal = string.Join(" ", strings);
+                        for (int n = 0; n < 20; n++)
+                        {
+                            string held = gs.getGlobalVar_string("goal" + n);
+                            if (type == TaskType.addJournalGoal ? held == "0" : (goal != "" ? held == goal : n == (int)f(0, -1)) && held != "0" && gs.getGlobalVar_string("goal" + n + "Done") == "0")
+                            {
+                                if (type == TaskType.addJournalGoal)
+                                {
+                                    if (goal == "") break;
+                                    gs.setGlobalVar("goal" + n, goal);
+                                    gs.setGlobalVar("goal" + n + "Done", "0");
+                                }
+                                else
+                                {
+                                    float delay = 0;
+                                    gs.setGlobalVar("goal" + n + "Done", "1");
+                                    zm.party_awardXP(Globals.XP_AWARDED_FOR_COMPLETING_JOURNAL_GOAL, ref delay);
+                                }
+                                Game1.debug_drawString(type.ToString(), "goal" + n + ": " + gs.getGlobalVar_string("goal" + n));
+                                return true;
+                            }
+                        }
+                        Game1.debug_error(type == TaskType.addJournalGoal ? (goal == "" ? "addJournalGoal takes the goal's text." : "The journal holds 20 goals already.") : "No open journal goal '" + (goal != "" ? goal : f(0, -1).ToString()) + "'.");
+                        return false;
+                    }
+
+                case TaskType.wind:
+                    // "wind [direction]": the wind's direction in 45 degree steps (-360: none).
+                    if (floats.Count > 0) gs.windRot = Data.getNearestRot(f(0), 45, -360);
+                    Game1.debug_drawString("wind", gs.windRot == -360 ? "none" : gs.windRot.ToString());
+                    return true;
+                case TaskType.formulas:
+                    {
+                        List<string> found = new List<string>();
+                        foreach (KeyValuePair<string, Formula> formula in Data.formulaGlobals)
+                            if (formula.Key.StartsWith(s(0), StringComparison.OrdinalIgnoreCase)) found.Add(formula.Key + "=" + formula.Value.formulaString);
+                        consoleAnswer("formulas", found.Count + " global formulas", found);
+                        return true;
+                    }
+                case TaskType.outputGlobalFormulaTable:
+                    {
+                        // Each global formula, its text and its value for the player, a line each.
+                        Actor p = zm.getPlayer(false, true);
+                        System.Text.StringBuilder table = new System.Text.StringBuilder();
+                        foreach (KeyValuePair<string, Formula> formula in Data.formulaGlobals)
+                            table.Append(formula.Key + "\t" + formula.Value.formulaString + "\t" + formula.Value.calculate(p, p) + "\n");
+                        string path = Data.filepath_Ini + "globalFormulas.txt";
+                        if (!DataManager.writeFile(path, table.ToString())) return false;
+                        Game1.debug_drawString("outputGlobalFormulaTable", Data.formulaGlobals.Count + " formulas written to " + path);
+                        return true;
+                    }
+                case TaskType.task_gvar:
+                    {
+                        // Runs the task string a global variable holds.
+                        string task = gs.getGlobalVar_string(s(0));
+                        if (s(0) == "" || task == "0")
+                        {
+                            Game1.debug_error("Global variable '" + s(0) + "' holds no task.");
+                            return false;
+                        }
+                        return Tasker.executeTask(new Task(task, a), actorID);
+                    }
+                case TaskType.removeExcessLandingPartyActors:
+                    // The last to join leave the landing party until it is back within the party size.
+                    for (int i = gs.landingParty.Count - 1; i >= 0 && gs.landingParty.Count > gs.getMaxPartySize(); i--)
+                        if (gs.landingParty[i] != Globals.ALWAYS_ADD_THIS_ACTORID_TO_LANDING_PARTY && gs.landingParty[i] != gs.playerActorID)
+                            gs.removeActorFromLandingParty(gs.landingParty[i]);
+                    return true;
+
+                case TaskType.location_tryUnlockItems:
+                    {
+                        Location loc = consoleLocation(0);
+                        if (loc == null) return false;
+                        loc.tryUnlockItems();
+                        return true;
+                    }
+                case TaskType.changeCafeFood:
+                    {
+                        // "changeCafeFood item [location]".
+                        Location loc = consoleLocation(1);
+                        if (loc == null) return false;
+                        if (!Data.itemTypes.ContainsKey(s(0)))
+                        {
+                            Game1.debug_error("No item called '" + s(0) + "'.");
+                            return false;
+                        }
+                        loc.cafeFood_itemTypeID = s(0);
+                        return true;
+                    }
+                case TaskType.addIconToCurrentLocation:
+                    {
+                        // A sign icon (sign_icon_book...) on the location's map tooltip.
+                        Location loc = consoleLocation(1);
+                        if (loc == null) return false;
+                        if (!Game1.textures.ContainsKey(s(0)))
+                        {
+                            Game1.debug_error("No icon called '" + s(0) + "'.");
+                            return false;
+                        }
+                        if (!loc.tooltipIcons.Contains(s(0))) loc.tooltipIcons.Add(s(0));
+                        InputManager.I.refresh_minimapLocation(loc);
+                        return true;
+                    }
+                case TaskType.setupLocationAsPlayerPort:
+                case TaskType.convertPlayerPortsToFaction:
+                    {
+                        // A player port is a port ever loyal to the player's faction; converted, it
+                        // is ever loyal to the faction named.
+                        string faction = type == TaskType.setupLocationAsPlayerPort ? "player" : s(0);
+                        if (!Data.factions.ContainsKey(faction))
+                        {
+                            Game1.debug_error("No faction called '" + faction + "'.");
+                            return false;
+                        }
+                        List<Location> ports = new List<Location>();
+                        if (type == TaskType.setupLocationAsPlayerPort)
+                        {
+                            Location loc = consoleLocation(0);
+                            if (loc == null) return false;
+                            ports.Add(loc);
+                        }
+                        else
+                            foreach (Dictionary<string, Location> inZone in gs.locations.Values)
+                                foreach (Location loc in inZone.Values)
+                                    if (loc.port && loc.getFactionID() == "player") ports.Add(loc);
+                        foreach (Location loc in ports)
+                        {
+                            loc.port = true;
+                            loc.setEverloyal(faction);
+                            InputManager.I.refresh_minimapLocation(loc);
+                        }
+                        Game1.debug_drawString(type.ToString(), ports.Count + " ports now " + faction + ".");
+                        return true;
+                    }
+
+                case TaskType.setPartyActorAsVendor:
+                    {
+                        // "setPartyActorAsVendor actor node": the party member stays behind and
+                        // answers with that dialog node; getVendorTotalXP finds vendors by it.
+                        Actor vendor = actorNamed(0, null);
+                        if (vendor == null || !gs.partyActors.Contains(vendor) || !Data.dialogNodes.ContainsKey(s(1)))
+                        {
+                            Game1.debug_error(vendor == null || !gs.partyActors.Contains(vendor) ? "No party member called '" + s(0) + "'." : "No dialog node called '" + s(1) + "'.");
+                            return false;
+                        }
+                        gs.removeFromParty(vendor.ID);
+                        vendor.dialogNodeID = s(1);
+                        return true;
+                    }
+                case TaskType.readdVendorToParty:
+                case TaskType.giveMathXPToActorWithDialogNodeID:
+                    {
+                        // The actor answering with the dialog node named: back into the party, or
+                        // given the XP the formula works out for it.
+                        Actor vendor = null;
+                        foreach (Actor other in zm.z.actors.Values)
+                            if (s(0) != "" && other.dialogNodeID == s(0)) vendor = other;
+                        if (vendor == null)
+                        {
+                            Game1.debug_error("No actor here answers with dialog node '" + s(0) + "'.");
+                            return false;
+                        }
+                        if (type == TaskType.readdVendorToParty)
+                        {
+                            vendor.dialogNodeID = "";
+                            gs.addToParty(vendor.ID);
+                            return true;
+                        }
+                        string xpFormula = strings.Count > 1 ? string.Join(" ", strings.GetRange(1, strings.Count - 1)) : f(0).ToString();
+                        vendor.awardXP((int)new Formula(xpFormula).calculate(vendor, vendor), "", true, false, false, true, true);
+                        return true;
+                    }
             }
             return false;
         }
