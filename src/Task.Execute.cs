@@ -1780,14 +1780,18 @@ namespace Tactics
 
                 case TaskType.build:
                 case TaskType.b:
-                    // Build mode, as its key opens it from travel; typed there again, back to travel.
-                    if (zm.getPlayer(false, true) == null)
                     {
-                        Game1.debug_error("Build mode needs a game in play.");
-                        return false;
+                        // Build mode, as its key opens it from travel; typed in build mode (the
+                        // console's own mode left aside), back to travel.
+                        if (zm.getPlayer(false, true) == null)
+                        {
+                            Game1.debug_error("Build mode needs a game in play.");
+                            return false;
+                        }
+                        InputManager.gameMode from = InputManager.I.currentMode == InputManager.gameMode.console ? InputManager.I.previousMode : InputManager.I.currentMode;
+                        InputManager.I.changeMode(from == InputManager.gameMode.build ? InputManager.gameMode.travel : InputManager.gameMode.build);
+                        return true;
                     }
-                    InputManager.I.changeMode(InputManager.I.previousMode == InputManager.gameMode.build ? InputManager.gameMode.travel : InputManager.gameMode.build);
-                    return true;
                 case TaskType.overseer:
                     // The zone's overseer mode, which travel then leads to.
                     zm.z.overseerMode = b(0, !zm.z.overseerMode);
