@@ -374,6 +374,10 @@ namespace Tactics
             List<string> commands = new List<string>(commandDown.Keys);
             foreach (string command in down)
                 if (!commandDown.ContainsKey(command)) commands.Add(command);
+            // Bound commands are known before their first press, so one never pressed reads as
+            // released long ago (999), not as released this update.
+            foreach (string command in controllerMappings_keyboard.Keys)
+                if (!commandDown.ContainsKey(command) && !down.Contains(command)) commands.Add(command);
 
             foreach (string command in commands)
             {

@@ -486,7 +486,7 @@ namespace Tactics
 					{
 						// Items that can be used are used; only otherwise is the item taken into
 						// the hand for examination, and only when the hand is empty.
-						if (!tryUsingItem(actor.inventory.items[actionNum], actor.ID, actionNum))
+						if (!tryUsingItem(actor.inventory.items[actionNum], actor.ID, actionNum, true, true))
 							if (canActor(actor.ID, false, false, true)) if (heldItems.numOfItem() == 0)
 							{
 								heldItems.addItem(actor.unequipItem(actionNum));
