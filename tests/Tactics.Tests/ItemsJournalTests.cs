@@ -55,6 +55,9 @@ namespace Tactics.Tests
             ClickGround(new TileCoord(14, 4));
             Assert.Equal("seaChart", IM.heldItems.getItem(true)?.ID);
             Assert.Equal(0, gs.stashInventory.numOfItem("seaChart"));
+            ClickGround(new TileCoord(15, 4)); // and put down again
+            Assert.Equal(0, IM.heldItems.numOfItem());
+            Assert.Contains(ZoneManager.I.getTile(new TileCoord(15, 4)).items, i => i.ID == "seaChart");
         }
 
         // Fault: the item keys used a quickslot item as if it were not in the actor's inventory,
