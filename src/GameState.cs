@@ -2110,9 +2110,18 @@ namespace Tactics
                 if (FleetManager.I.getPlayerFleet() == null) return;
                 if (FleetManager.I.getPlayerFleet().getBoats().Count == 0) return;
 
+                // The fleet takes the zone's object of its flagship, where the zone holds one.
+                FleetManager.I.refreshActors_zonePriority();
+                Actor newPlayer = FleetManager.I.getPlayerFleet().getFlagship();
+                // The party on foot goes aboard: who is not yet in the fleet joins the flagship's crew.
+                foreach (Actor a in partyActors)
+                    if (!Data.actorTypes[a.actorTypeID].iAmABoat && FleetManager.I.getFleet(a) == null)
+                        newPlayer.addActorToCrew(a);
+
                 clearParty();
 
-                Actor newPlayer = FleetManager.I.getPlayerFleet().getFlagship();
+                if (ZoneManager.I.getActor(newPlayer.ID) == null)
+                    ZoneManager.I.addActor(newPlayer, true);
                 addToParty(newPlayer.ID, false, true);
                 playerActorID = newPlayer.ID;
             }
@@ -2131,7 +2140,13 @@ namespace Tactics
                     clearParty();
 
                     foreach (string g in landingParty)
+                    {
+                        // Each member comes ashore from the ship's crew into the zone.
+                        Actor member = FleetManager.I.getActor(g);
+                        if (member != null && ZoneManager.I.getActor(g) == null)
+                            ZoneManager.I.addActor(member, true);
                         addToParty(g, false, true);
+                    }
 
                     playerActorID = partyActors[0].ID;
                 }

@@ -363,6 +363,15 @@ namespace Tactics
                         else if (tc(0) != null) sz.position = sz.targetPosition = tc(0).ToVector2();
                         return true;
                     }
+                case TaskType.enterPort:
+                    {
+                        // The port named, else the one the ship is putting in at (ZoneManager keeps
+                        // it as tryEnterLoc for the entry dialog): the landing party goes ashore.
+                        Location loc = gs.getLocation(s(0, gs.getGlobalVar_string("tryEnterLoc")));
+                        if (loc == null) return false;
+                        zm.enterLocation(loc);
+                        return true;
+                    }
                 case TaskType.setZonePeaceful:
                     zm.z.peaceful = b(0, true);
                     foreach (Actor other in zm.z.actors.Values) other.refreshPeacefulInvincible();

@@ -340,6 +340,8 @@ namespace Tactics
                     handleWorldTimeChangesOnLeavingZone(z.ID);
                     saveZone(ref z, "current", true);
                 }
+                // The fleet's crew takes the party's objects, which may have changed ashore.
+                FleetManager.I.refreshActors_zonePriority();
                 // The old zone may stay in memory, so the party must not stay in it too.
                 foreach (Actor a in Game1.currentGameState.partyActors)
                     z.actors.Remove(a.ID);
@@ -376,10 +378,13 @@ namespace Tactics
                 if (!string.IsNullOrEmpty(at.actorID) && at.itemTimed == null && at.actionToBeExecuted == null)
                     loadedCombatActTimersWithZone = true;
 
-            // At sea the party is its ship: a party on foot (or none) takes the flagship.
+            // At sea the party is its ship: a party on foot (or none) takes the flagship. Ashore
+            // the ship's landing party is the party again.
             Actor partyLeader = getPlayer(false, true);
             if (z.boatZone && !loadingSave && (partyLeader == null || !Data.actorTypes_array[partyLeader.actorTypeIDnum].iAmABoat))
                 Game1.currentGameState.swapToBoatOrCrew(true);
+            else if (!z.boatZone && !loadingSave && partyLeader != null && Data.actorTypes_array[partyLeader.actorTypeIDnum].iAmABoat)
+                Game1.currentGameState.swapToBoatOrCrew(false);
 
             foreach (Actor a in Game1.currentGameState.partyActors)
                 if (!z.actors.ContainsKey(a.ID))
