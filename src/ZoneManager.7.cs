@@ -430,24 +430,23 @@ namespace Tactics
 
 
 
-                // Travel points fill knownTCs through getTravelPointSet and add nothing to rots.
-                // rots then stays only as long as getNearestItem made it, while knownTCs[c] and
-                // rots[c] are read together further down.
+                // Travel points take their tiles and facings, in point order, from getTravelPointSet;
+                // knownTCs[c] and rots[c] are read together further down.
                 if (special == ItemType.specialProperty.travel_pointA)
                 {
-                    knownTCs.AddRange(getTravelPointSet(special, z));
+                    knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in getTravelPointSet(special, z)) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
                 }
                 else if (special == ItemType.specialProperty.travel_pointB)
                 {
-                    knownTCs.AddRange(getTravelPointSet(special, z));
+                    knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in getTravelPointSet(special, z)) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
                 }
                 else if (special == ItemType.specialProperty.travel_pointC)
                 {
-                    knownTCs.AddRange(getTravelPointSet(special, z));
+                    knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in getTravelPointSet(special, z)) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
                 }
                 else if (special == ItemType.specialProperty.travel_pointD)
                 {
-                    knownTCs.AddRange(getTravelPointSet(special, z));
+                    knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in getTravelPointSet(special, z)) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
                 }
                 else
                 {

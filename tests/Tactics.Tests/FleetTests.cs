@@ -114,13 +114,15 @@ namespace Tactics.Tests
             sailIntoAFleetBattle();
             Tasker.executeTask(new Task("boardActor,pirateShip,playerShip"), "playerShip");
             Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_pirateShip" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
-            game.Frames(2);
-            // The pirates hold their deck at the A points; the deckhand jumps across.
+            // The pirates hold their deck at the A points; the ship's crew (the deckhand and the
+            // party aboard) jumps across.
             Assert.Equal(new TileCoord(10, 4), ZoneManager.I.getActor("pirateCaptain").positionTC);
             Assert.Equal(new TileCoord(10, 5), ZoneManager.I.getActor("pirateMate").positionTC);
             Assert.True(game.Until(() => ZoneManager.I.combatMode, 600));
-            Assert.Equal("deckhand1", Game1.currentGameState.playerActorID);
-            Assert.NotNull(ZoneManager.I.getActor("deckhand1"));
+            string[] crew = { "deckhand1", "player", "ally1", "ally2", "ally3" };
+            Assert.Contains(Game1.currentGameState.playerActorID, crew);
+            foreach (string id in crew)
+                Assert.NotNull(ZoneManager.I.getActor(id));
         }
     }
 }

@@ -20,6 +20,28 @@ namespace Tactics.Tests
         void Hold(Keys k, int n) { Held().Add(k); try { game.Frames(n); } finally { Held().Remove(k); } }
 
         [Fact]
+        public void Explore2()
+        {
+            game.NewGame();
+            ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
+            Actor pirate = ZoneManager.I.getActor("pirateShip");
+            pirate.positionTC = new TileCoord(10, 20);
+            Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.dialog, 600));
+            InputManager.I.handleUIPartInput("chooseDialogOption_lm", "dialogOption_0", 0, "");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "zFleetBattle" && ZoneManager.I.combatMode, 600));
+            Tasker.executeTask(new Task("boardActor,pirateShip,playerShip"), "playerShip");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_pirateShip" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
+            for (int f = 0; f < 8; f++)
+            {
+                o.WriteLine(f + ": " + string.Join(" ", ZoneManager.I.z.actors.Values.Select(a => a.ID + "@" + a.positionTC)) + " sz " + string.Join(" ", ZoneManager.I.specialZones.SelectMany(z => z.zone.actors.Values).Select(a => a.ID + "@" + a.positionTC)));
+                game.Frames(1);
+            }
+            game.Frames(120);
+            o.WriteLine("later: " + string.Join(" ", ZoneManager.I.z.actors.Values.Select(a => a.ID + "@" + a.positionTC)) + " player " + Game1.currentGameState.playerActorID + " combat " + ZoneManager.I.combatMode);
+        }
+
+        [Fact]
         public void Explore()
         {
             game.NewGame();
@@ -29,6 +51,9 @@ namespace Tactics.Tests
             game.Frames(30);
             P("sea");
             o.WriteLine("crew " + string.Join(",", ZoneManager.I.getPlayer().crew.Select(c => c.ID)));
+            foreach (Actor a in FleetManager.I.getAllActors()) o.WriteLine(a.ID + " power " + a.getPowerLevel(false) + " brav " + a.bravery);
+            Actor pf = ZoneManager.I.getActor("pirateShip");
+            o.WriteLine("fleets " + FleetManager.I.getFleet(pf).getPowerLevel() + " vs " + FleetManager.I.getPlayerFleet().getPowerLevel() + " brav " + pf.bravery);
             Hold(Keys.Up, 20);
             game.Frames(30);
             P("up");
