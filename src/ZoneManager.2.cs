@@ -235,12 +235,13 @@ namespace Tactics
             foreach (Actor b in getActor(boardActor_caster, true, false).crew) { if (i >= maxActorsBoarding) { break; } boardingCrew.Add(b); i += 1; }
             ListHelper.shuffleList(boardingCrew);
 
-            List<TileCoordAndRot> tcrs = getTravelPointSet(ItemType.specialProperty.travel_pointA, specialZones[0].zone);
+            List<TileCoordAndRot> tcrs = getTravelPointSet(ItemType.specialProperty.travel_pointB, z);
             i = 0; float totalBoardDelay = 1f; float boardTimePerActor = 0.2f;
             foreach (Actor a in boardingCrew)
             {
                 if (a.incapacitated) continue;
-                // tcrs is indexed by i, so the zone needs as many A travel points as crew that
+                // The boarders land on the boarded ship's B points, facing as each point does;
+                // tcrs is indexed by i, so the zone needs as many B travel points as crew that
                 // board; incapacitated crew skip without moving i forward.
                 a.positionTC = tcrs[i];
                 // Each boarder starts 0.2 seconds after the one before; with three boarders the

@@ -4,69 +4,93 @@ using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using Tactics;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tactics.Tests
 {
+    /// <summary>
+    /// Out to sea from zTown1's south pier, where the party is its ship, and back to land at the
+    /// town's harbour with the same party on foot.
+    /// </summary>
     [Collection("game")]
     public class SailingTests
     {
         readonly GameFixture game;
-        readonly ITestOutputHelper o;
-        public SailingTests(GameFixture game, ITestOutputHelper o) { this.game = game; this.o = o; }
+        public SailingTests(GameFixture game) { this.game = game; }
 
         static List<Keys> Held() => (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        void P(string s) { var gs = Game1.currentGameState; o.WriteLine(s + ": zone " + ZoneManager.I.z.ID + " player " + gs.playerActorID + " at " + ZoneManager.I.getPlayer().positionTC + " party " + string.Join(",", gs.partyActors.Select(a => a.ID + "@" + a.positionTC)) + " time " + gs.worldTime + " mode " + InputManager.I.currentMode + " tiles " + gs.getGlobalVar("tilesSailed")); }
-        void Hold(Keys k, int n) { Held().Add(k); try { game.Frames(n); } finally { Held().Remove(k); } }
 
-        [Fact]
-        public void Explore2()
+        bool Arrived(string zoneID) => game.Until(() => ZoneManager.I.z.ID == zoneID && !InputManager.I.loading
+            && Game1.currentGameMode == Game1.GameMode.Game && InputManager.I.currentMode == InputManager.gameMode.travel, 900);
+
+        /// <summary>The party on foot: each member with its items.</summary>
+        static List<string> describeParty() => Game1.currentGameState.partyActors
+            .Select(a => a.ID + ":" + string.Join(",", a.inventory.getAllItems(false).Select(i => i.ID + "x" + i.quantity))).ToList();
+
+        /// <summary>A tap of the key for one frame: the ship sails one tile, if it can.</summary>
+        TileCoord sail(Keys key)
+        {
+            Actor ship = ZoneManager.I.getPlayer();
+            Held().Add(key);
+            try { game.Frames(1); }
+            finally { Held().Remove(key); }
+            game.Until(() => ZoneManager.I.z.ID != "eral" || ship.movement == Microsoft.Xna.Framework.Vector2.Zero, 120);
+            game.Frames(2);
+            return ship.positionTC;
+        }
+
+        /// <summary>From the pier to sea as the pier's exit takes the party.</summary>
+        void goToSea()
         {
             game.NewGame();
             ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
-            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
-            Actor pirate = ZoneManager.I.getActor("pirateShip");
-            pirate.positionTC = new TileCoord(10, 20);
-            Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.dialog, 600));
-            InputManager.I.handleUIPartInput("chooseDialogOption_lm", "dialogOption_0", 0, "");
-            Assert.True(game.Until(() => ZoneManager.I.z.ID == "zFleetBattle" && ZoneManager.I.combatMode, 600));
-            Tasker.executeTask(new Task("boardActor,pirateShip,playerShip"), "playerShip");
-            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_pirateShip" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
-            for (int f = 0; f < 8; f++)
-            {
-                o.WriteLine(f + ": " + string.Join(" ", ZoneManager.I.z.actors.Values.Select(a => a.ID + "@" + a.positionTC)) + " sz " + string.Join(" ", ZoneManager.I.specialZones.SelectMany(z => z.zone.actors.Values).Select(a => a.ID + "@" + a.positionTC)));
-                game.Frames(1);
-            }
-            game.Frames(120);
-            o.WriteLine("later: " + string.Join(" ", ZoneManager.I.z.actors.Values.Select(a => a.ID + "@" + a.positionTC)) + " player " + Game1.currentGameState.playerActorID + " combat " + ZoneManager.I.combatMode);
+            Assert.True(Arrived("eral"));
         }
 
         [Fact]
-        public void Explore()
+        public void FromThePierThePartySailsAndLandsAtTheHarbourWithTheSamePartyOnFoot()
         {
             game.NewGame();
-            P("start");
-            ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
-            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
-            game.Frames(30);
-            P("sea");
-            o.WriteLine("crew " + string.Join(",", ZoneManager.I.getPlayer().crew.Select(c => c.ID)));
-            foreach (Actor a in FleetManager.I.getAllActors()) o.WriteLine(a.ID + " power " + a.getPowerLevel(false) + " brav " + a.bravery);
-            Actor pf = ZoneManager.I.getActor("pirateShip");
-            o.WriteLine("fleets " + FleetManager.I.getFleet(pf).getPowerLevel() + " vs " + FleetManager.I.getPlayerFleet().getPowerLevel() + " brav " + pf.bravery);
-            Hold(Keys.Up, 20);
-            game.Frames(30);
-            P("up");
-            game.Until(() => ZoneManager.I.z.ID == "zTown1" && !InputManager.I.loading && InputManager.I.currentMode == InputManager.gameMode.travel, 600);
-            game.Frames(30);
-            P("land");
-            o.WriteLine("inv " + string.Join(",", ZoneManager.I.getPlayer().inventory.getAllItems(false).Select(i => i.ID + "x" + i.quantity)));
-            // back to sea
-            ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
-            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
-            game.Frames(30);
-            P("sea2");
-            o.WriteLine("crew " + string.Join(",", ZoneManager.I.getPlayer().crew.Select(c => c.ID)));
+            Actor hero = ZoneManager.I.getActor("player");
+            hero.inventory.addItem(new Item("woodPlank", 2));
+            List<string> onFoot = describeParty();
+            ZoneManager.I.z.getTrigger("toSea").executeTrigger(hero);
+            Assert.True(Arrived("eral"));
+
+            // At sea the party is its ship; those on foot are aboard as the flagship's crew.
+            Actor ship = ZoneManager.I.getPlayer();
+            Assert.Equal("playerShip", ship.ID);
+            Assert.Equal(new[] { "deckhand1", "player", "ally1", "ally2", "ally3" }, ship.crew.Select(c => c.ID).ToArray());
+            Assert.Same(hero, ship.crew[1]);
+
+            // A step west: the ship moves, the overworld trigger counts the tile and time passes.
+            float time = Game1.currentGameState.worldTime;
+            Assert.Equal(new TileCoord(9, 13), sail(Keys.Left));
+            Assert.Equal(1, Game1.currentGameState.getGlobalVar("tilesSailed"));
+            Assert.True(Game1.currentGameState.worldTime > time);
+            // North is the island's beach: the ship can't sail onto it.
+            Assert.Equal(new TileCoord(9, 13), sail(Keys.Up));
+            Assert.Equal("eral", ZoneManager.I.z.ID);
+            // Back east and north against the harbour: the ship puts in and the party lands.
+            Assert.Equal(new TileCoord(10, 13), sail(Keys.Right));
+            sail(Keys.Up);
+            Assert.True(Arrived("zTown1"));
+            Assert.Equal(onFoot, describeParty());
+            Assert.Same(hero, ZoneManager.I.getPlayer());
+            Assert.Equal(new TileCoord(12, 14), hero.positionTC);
+            foreach (Actor a in Game1.currentGameState.partyActors)
+                Assert.Same(a, ZoneManager.I.getActor(a.ID));
+            Assert.Null(ZoneManager.I.getActor("playerShip"));
+        }
+
+        [Fact]
+        public void EnterPortPutsInAtThePortNamedOrTheOneBeingTried()
+        {
+            goToSea();
+            Assert.False(InputManager.I.handleConsoleCommand("enterPort nowhere"));
+            Game1.currentGameState.setGlobalVar("tryEnterLoc", "portTown");
+            Assert.True(InputManager.I.handleConsoleCommand("enterPort"));
+            Assert.True(Arrived("zTown1"));
+            Assert.Equal(new[] { "player", "ally1", "ally2", "ally3" }, Game1.currentGameState.partyActors.Select(a => a.ID).ToArray());
         }
     }
 }
