@@ -280,9 +280,9 @@ namespace Tactics
             bool setToCurrentRelativePartyPositions = true;
 
             // With getMainPlayer set, the main player is returned even if another party member is
-            // being controlled.
+            // being controlled; at sea the main player is aboard, among the fleet's crew.
             if (getMainPlayer)
-                return getActor(Game1.currentGameState.mainPlayerActorID);
+                return getActor(Game1.currentGameState.mainPlayerActorID, true);
 
 
             // Falls back to the first party actor, then to null or dummyActor, so callers normally

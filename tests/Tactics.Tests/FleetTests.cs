@@ -121,8 +121,9 @@ namespace Tactics.Tests
             Assert.True(game.Until(() => ZoneManager.I.combatMode, 600));
             string[] crew = { "deckhand1", "player", "ally1", "ally2", "ally3" };
             Assert.Contains(Game1.currentGameState.playerActorID, crew);
-            foreach (string id in crew)
-                Assert.NotNull(ZoneManager.I.getActor(id));
+            // They land on the boarded ship's B points, one each.
+            var landed = crew.Select(id => ZoneManager.I.getActor(id).positionTC.ToString()).OrderBy(t => t);
+            Assert.Equal(new[] { "3,4", "4,4", "4,5", "5,3", "5,6" }, landed);
         }
     }
 }

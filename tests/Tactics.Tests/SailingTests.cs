@@ -26,15 +26,15 @@ namespace Tactics.Tests
         static List<string> describeParty() => Game1.currentGameState.partyActors
             .Select(a => a.ID + ":" + string.Join(",", a.inventory.getAllItems(false).Select(i => i.ID + "x" + i.quantity))).ToList();
 
-        /// <summary>A tap of the key for one frame: the ship sails one tile, if it can.</summary>
+        /// <summary>Holds the key until the ship sets off (or for a while if it can't), then lets go: one tile.</summary>
         TileCoord sail(Keys key)
         {
             Actor ship = ZoneManager.I.getPlayer();
+            game.Until(() => InputManager.I.delay_preventInteraction <= 0 && ZoneManager.I.delayUntilNextAction <= 0, 120);
             Held().Add(key);
-            try { game.Frames(1); }
+            try { game.Until(() => ZoneManager.I.z.ID != "eral" || ship.movement != Microsoft.Xna.Framework.Vector2.Zero, 30); }
             finally { Held().Remove(key); }
             game.Until(() => ZoneManager.I.z.ID != "eral" || ship.movement == Microsoft.Xna.Framework.Vector2.Zero, 120);
-            game.Frames(2);
             return ship.positionTC;
         }
 
@@ -61,6 +61,7 @@ namespace Tactics.Tests
             Assert.Equal("playerShip", ship.ID);
             Assert.Equal(new[] { "deckhand1", "player", "ally1", "ally2", "ally3" }, ship.crew.Select(c => c.ID).ToArray());
             Assert.Same(hero, ship.crew[1]);
+            Assert.Same(hero, ZoneManager.I.getPlayer(true));
 
             // A step west: the ship moves, the overworld trigger counts the tile and time passes.
             float time = Game1.currentGameState.worldTime;
