@@ -114,8 +114,9 @@ namespace Tactics.Tests
             sailIntoAFleetBattle();
             Tasker.executeTask(new Task("boardActor,pirateShip,playerShip"), "playerShip");
             Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_pirateShip" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
-            // The pirates hold their deck at the A points; the ship's crew (the deckhand and the
-            // party aboard) jumps across.
+            game.Frames(1);
+            // The pirates hold their deck at the A points (from the next frames on, their idle AI
+            // may walk them off); the ship's crew (the deckhand and the party aboard) jumps across.
             Assert.Equal(new TileCoord(10, 4), ZoneManager.I.getActor("pirateCaptain").positionTC);
             Assert.Equal(new TileCoord(10, 5), ZoneManager.I.getActor("pirateMate").positionTC);
             Assert.True(game.Until(() => ZoneManager.I.combatMode, 600));
