@@ -2098,8 +2098,9 @@ namespace Tactics
         }
 
         /// <summary>
-        /// true switches control to the flagship. false lands the party: an empty landing party is
-        /// seeded with the boat's first crew member, and the first party member becomes the player.
+        /// true switches control to the flagship, with the party on foot aboard as its crew. false
+        /// lands the party: an empty landing party is seeded with the boat's first crew member, and
+        /// the first party member becomes the player.
         /// </summary>
         public void swapToBoatOrCrew(bool boat)
         {
