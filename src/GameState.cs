@@ -2098,8 +2098,9 @@ namespace Tactics
         }
 
         /// <summary>
-        /// true switches control to the flagship. false lands the party: an empty landing party is
-        /// seeded with the boat's first crew member, and the first party member becomes the player.
+        /// true switches control to the flagship, with the party on foot aboard as its crew. false
+        /// lands the party: an empty landing party is seeded with the boat's first crew member, and
+        /// the first party member becomes the player.
         /// </summary>
         public void swapToBoatOrCrew(bool boat)
         {
@@ -2110,9 +2111,18 @@ namespace Tactics
                 if (FleetManager.I.getPlayerFleet() == null) return;
                 if (FleetManager.I.getPlayerFleet().getBoats().Count == 0) return;
 
+                // The fleet takes the zone's object of its flagship, where the zone holds one.
+                FleetManager.I.refreshActors_zonePriority();
+                Actor newPlayer = FleetManager.I.getPlayerFleet().getFlagship();
+                // The party on foot goes aboard: who is not yet in the fleet joins the flagship's crew.
+                foreach (Actor a in partyActors)
+                    if (!Data.actorTypes[a.actorTypeID].iAmABoat && FleetManager.I.getFleet(a) == null)
+                        newPlayer.addActorToCrew(a);
+
                 clearParty();
 
-                Actor newPlayer = FleetManager.I.getPlayerFleet().getFlagship();
+                if (ZoneManager.I.getActor(newPlayer.ID) == null)
+                    ZoneManager.I.addActor(newPlayer, true);
                 addToParty(newPlayer.ID, false, true);
                 playerActorID = newPlayer.ID;
             }
@@ -2131,7 +2141,13 @@ namespace Tactics
                     clearParty();
 
                     foreach (string g in landingParty)
+                    {
+                        // Each member comes ashore from the ship's crew into the zone.
+                        Actor member = FleetManager.I.getActor(g);
+                        if (member != null && ZoneManager.I.getActor(g) == null)
+                            ZoneManager.I.addActor(member, true);
                         addToParty(g, false, true);
+                    }
 
                     playerActorID = partyActors[0].ID;
                 }

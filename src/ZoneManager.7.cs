@@ -280,9 +280,9 @@ namespace Tactics
             bool setToCurrentRelativePartyPositions = true;
 
             // With getMainPlayer set, the main player is returned even if another party member is
-            // being controlled.
+            // being controlled; at sea the main player is aboard, among the fleet's crew.
             if (getMainPlayer)
-                return getActor(Game1.currentGameState.mainPlayerActorID);
+                return getActor(Game1.currentGameState.mainPlayerActorID, true);
 
 
             // Falls back to the first party actor, then to null or dummyActor, so callers normally
@@ -430,24 +430,23 @@ namespace Tactics
 
 
 
-                // Travel points fill knownTCs through getTravelPointSet and add nothing to rots.
-                // rots then stays only as long as getNearestItem made it, while knownTCs[c] and
-                // rots[c] are read together further down.
+                // Travel points take their tiles and facings, in point order, from getTravelPointSet;
+                // knownTCs[c] and rots[c] are read together further down.
                 if (special == ItemType.specialProperty.travel_pointA)
                 {
-                    knownTCs.AddRange(getTravelPointSet(special, z));
+                    knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in getTravelPointSet(special, z)) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
                 }
                 else if (special == ItemType.specialProperty.travel_pointB)
                 {
-                    knownTCs.AddRange(getTravelPointSet(special, z));
+                    knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in getTravelPointSet(special, z)) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
                 }
                 else if (special == ItemType.specialProperty.travel_pointC)
                 {
-                    knownTCs.AddRange(getTravelPointSet(special, z));
+                    knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in getTravelPointSet(special, z)) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
                 }
                 else if (special == ItemType.specialProperty.travel_pointD)
                 {
-                    knownTCs.AddRange(getTravelPointSet(special, z));
+                    knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in getTravelPointSet(special, z)) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
                 }
                 else
                 {
