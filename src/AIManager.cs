@@ -617,6 +617,8 @@ namespace Tactics
         {
             ZoneManager zm = ZoneManager.I;
             if (actor.incapacitated || !actor.isAbleToMove()) return;
+            // The AI waits while a dialog is shown, so a hail is not started again every frame.
+            if (InputManager.I.currentMode == InputManager.gameMode.dialog) return;
             if (actor.movement != Vector2.Zero || actor.movementInputs != Vector2.Zero) return;
             if (actor.position == actor.destination) actor.destination = -Vector2.One;
 

@@ -134,7 +134,6 @@ namespace Tactics
                         if (this.selectingActionTile) clearPreparedAction(true, true, false); //when we can select an action's tile highlights and one is selected, use this key to cancel the selection
                         else
                         {
-                            this.clearPreparedAction(true, true, false);
                             if (this.facingArrowWindow.visible) //if the facing arrows are up, the command to end the actor's turn is set to the facing rotation that we have chosen with the mouse
                             {
                                 // The turn is ended only while no confirm window is up, so such a

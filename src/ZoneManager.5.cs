@@ -116,6 +116,8 @@ public sealed partial class ZoneManager
 			}
 		}
 
+		// The UI takes up the new turn (its member's stats, quickslots and commands).
+		InputManager.I.nextTurnStarted();
 		checkForGameOver();
 
 		return true;

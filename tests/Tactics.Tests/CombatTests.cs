@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Tactics;
 using Xunit;
 
@@ -19,8 +21,9 @@ namespace Tactics.Tests
         public CombatTests(GameFixture game) { this.game = game; }
 
         /// <summary>
-        /// New game, walk to the field (party two tiles west of bandit1), let the bandit speak and
-        /// answer "Never!", which starts the fight. With oneBandit, bandit2 is taken off first.
+        /// New game, walk to the field (party two tiles west of bandit1), let the bandit hail (its
+        /// line is shown) and answer "Never!", which starts the fight. With oneBandit, bandit2 is
+        /// taken off first.
         /// </summary>
         Actor startFight(bool oneBandit)
         {
@@ -31,6 +34,9 @@ namespace Tactics.Tests
                 ZoneManager.I.removeActor("bandit2");
             Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.dialog, 600));
             Assert.Equal("bandit1", InputManager.I.currentActorTalkingTo);
+            var line = (Tactics.UI.UIDynamicText)GameFixture.Field<Tactics.UI.Window>(InputManager.I, "dialogWindowNPC").uiPartsDict["dialog"];
+            Assert.True(game.Until(() => line.isRevealed(), 300));
+            Assert.Equal("Your coin or your life!", line.text);
             InputManager.I.handleUIPartInput("chooseDialogOption_lm", "", 0, "");
             Assert.True(game.Until(() => ZoneManager.I.combatMode && InputManager.I.currentMode == InputManager.gameMode.combat, 300));
             return ZoneManager.I.getActor("bandit1");
@@ -73,12 +79,24 @@ namespace Tactics.Tests
             finally { ControlsManager.I.commandPressed["use"] = false; }
         }
 
-        /// <summary>The command window's end-turn button, for the actor whose turn it still is.</summary>
+        /// <summary>
+        /// T pressed as the player does, for the actor whose turn it still is: the first press
+        /// puts up the facing arrows, the second ends the turn. Keys are not read while a falling
+        /// body plays out, so a press then is made again.
+        /// </summary>
         void endTurn(string actorID)
         {
-            if (ZoneManager.I.combatMode && ZoneManager.I.currentTurn == actorID)
-                InputManager.I.handleUIPartInput("endTurn_lm");
-            game.Frames(1);
+            FieldInfo f = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
+            if (f.GetValue(null) == null) f.SetValue(null, new List<Keys>());
+            List<Keys> held = (List<Keys>)f.GetValue(null);
+            for (int i = 0; i < 300 && ZoneManager.I.combatMode && ZoneManager.I.currentTurn == actorID; i++)
+            {
+                if (InputManager.I.delay_preventInteraction <= 0) held.Add(Keys.T);
+                game.Frames(1);
+                held.Remove(Keys.T);
+                game.Frames(1);
+            }
+            Assert.True(!ZoneManager.I.combatMode || ZoneManager.I.currentTurn != actorID);
         }
 
         [Fact]
@@ -96,12 +114,15 @@ namespace Tactics.Tests
                 if (!ZoneManager.I.combatMode) break;
                 Assert.True(GameFixture.Field<Tactics.UI.Window>(InputManager.I, "combatCommandsWindow").visible);
                 string actorID = ZoneManager.I.currentTurn;
+                // The quickslots hold the abilities of the member whose turn it is.
+                Assert.Equal(Game1.currentGameState.actionsOfPartyActors[actorID][0], ((Tactics.UI.ActionUI)GameFixture.Field<Tactics.UI.UIGrid>(InputManager.I, "abilities").uiParts[0]).action);
                 if (actorID == "player")
                 {
                     if (!ZoneManager.I.currentTurnMoved && player.positionTC.distanceInTiles(bandit.positionTC) > 1)
                     {
-                        // Move: the command window's move button, then a free tile beside the bandit.
-                        InputManager.I.handleUIPartInput("moveButton_lm");
+                        // Move: the move tiles (opened by the command window's move button, or
+                        // by themselves at the turn's start), then a free tile beside the bandit.
+                        if (!InputManager.I.selectingMoveTile) InputManager.I.handleUIPartInput("moveButton_lm");
                         TileCoord dest = Game1.camera.tileHighlightsBlue.FirstOrDefault(tc => tc.distanceInTiles(bandit.positionTC) == 1 && ZoneManager.I.getActorAt(tc) == null);
                         Assert.NotNull(dest);
                         useOnTile(dest);
