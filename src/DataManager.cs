@@ -521,7 +521,7 @@ namespace Tactics
                     define<AreaOfEffect>(Data.AoE, header, v, context.modData, d => new AreaOfEffect(d), (s, d) => new AreaOfEffect(d, s), null);
                     break;
                 case "supportability":
-                    define<SupportAbility>(Data.supportAbilities, header, v, context.modData, d => new SupportAbility(d), (s, d) => new SupportAbility(s, d), null);
+                    define<SupportAbility>(Data.supportAbilities, header, v, context.modData, d => new SupportAbility(d), (s, d) => new SupportAbility(s, d), registerSupportRank);
                     break;
                 case "journalentry":
                 case "journal":
@@ -1033,6 +1033,17 @@ namespace Tactics
             if (Data.avs.ContainsKey(action.ID))
                 return;
             Data.avs.Add(action.ID, new ActorValue(action.ID, action.name, action.icon, action.tooltip, 0));
+            Data.refreshAvIndices();
+        }
+
+        /// <summary>
+        /// An actor's rank in a support ability is likewise the actor value named after it.
+        /// </summary>
+        static void registerSupportRank(string id, SupportAbility support)
+        {
+            if (Data.avs.ContainsKey(support.ID))
+                return;
+            Data.avs.Add(support.ID, new ActorValue(support.ID, support.name, support.icon, support.tooltip, 0));
             Data.refreshAvIndices();
         }
 

@@ -54,10 +54,9 @@ namespace Tactics
                 }
                 else
                     actor = ZoneManager.I.getActor(this.classWindow_actorID, false, false, false, false);
-                // Both the requested class and the stored class must be keys of Data.actorClasses,
-                // or nothing is refreshed. An empty classID only passes this check if "" is itself
-                // a key.
-                if (!Data.actorClasses.ContainsKey(classID) || !Data.actorClasses.ContainsKey(this.classWindow_class))
+                // The requested class and the stored class must each be empty (none chosen yet)
+                // or a key of Data.actorClasses, or nothing is refreshed.
+                if (classID != "" && !Data.actorClasses.ContainsKey(classID) || this.classWindow_class != "" && !Data.actorClasses.ContainsKey(this.classWindow_class))
                     return;
                 if (classID != "")
                     this.classWindow_class = classID;
