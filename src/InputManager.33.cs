@@ -560,7 +560,8 @@ namespace Tactics
 			}
 			
 			// Ending the dialog restores the NPC's idle pose and its facing from before the talk,
-			// then returns to the mode that preceded dialog.
+			// then returns to the mode that preceded dialog. Dialog can't be returned to, so it is
+			// not left as that mode's previous mode (the console's close would re-enter it).
 			if (dialogNodeID == "" || !Data.dialogNodes.ContainsKey (dialogNodeID)) { // dialog has ended... leave dialog mode, incl. for pre-game dialog (START screen).
 				if (ZoneManager.I.getActor (currentActorTalkingTo, true) != null) {
 					ZoneManager.I.getActor (currentActorTalkingTo, true).animateIdle ();
@@ -571,6 +572,8 @@ namespace Tactics
 				previousDialogNode = "";
 				currentDialogLine = 0;
 				changeMode (previousMode);
+				if (previousMode == gameMode.dialog)
+					previousMode = ZoneManager.I.combatMode ? gameMode.combat : gameMode.travel;
 				// With a pad and use still held, the button cursor stays off until release, so the
 				// press that ended the dialog does not act again.
 				if (ControlsManager.I.padInsteadOfKeyboard && ControlsManager.I.commandHeld ["use"] > 0)

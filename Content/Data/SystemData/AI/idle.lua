@@ -15,6 +15,8 @@ function update(me, ai)
   end
 
   me:moveRandom(0.25, true, 4)
+  -- A look about now and then, not every frame.
+  ai:wait(1)
   if math.random() < 0.1 then
     me:faceRandom()
   end
