@@ -1772,6 +1772,9 @@ namespace Tactics
                         // around the player.
                         Actor p = zm.getPlayer(false, true);
                         if (p == null) return false;
+                        // The boarding lasts f(0) (ZoneManager.moveToBoardingZone): then its
+                        // endBoarding_act timer ends it. enterCombatMode keeps that timer.
+                        if (zm.boardingMode) zm.z.actTimers.Add(new ActTimer(new ActionExecution(p, "endBoarding_act", p.positionTC), f(0), zm.z.getUnusedActTimerIDNum()));
                         return zm.enterCombatMode(p.position, (int)f(1, 28), p.ID, true, true);
                     }
                 case TaskType.enemyInitiateCombat:

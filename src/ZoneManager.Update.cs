@@ -378,6 +378,10 @@ namespace Tactics
                 if (!string.IsNullOrEmpty(at.actorID) && at.itemTimed == null && at.actionToBeExecuted == null)
                     loadedCombatActTimersWithZone = true;
 
+            // The fleets hold their boats as they are now (a boarding may have left one crewless
+            // since this zone was saved): a boat zone takes the fleets' objects.
+            if (z.boatZone && !loadingSave) FleetManager.I.refreshActors_fleetPriority();
+
             // At sea the party is its ship: a party on foot (or none) takes the flagship. Ashore
             // the ship's landing party is the party again.
             Actor partyLeader = getPlayer(false, true);
@@ -401,8 +405,9 @@ namespace Tactics
             }
             mounts.Clear();
 
-            // A loaded save keeps everyone where they were saved.
-            if (!loadingSave)
+            // A loaded save keeps everyone where they were saved, and so does a fight that goes on
+            // (back from a boarding).
+            if (!loadingSave && !loadedCombatActTimersWithZone)
             {
                 TileCoord dest = newPlayerTC;
                 if (dest == null || dest == TileCoord.NegativeOne || dest.X == -99)

@@ -126,5 +126,33 @@ namespace Tactics.Tests
             var landed = crew.Select(id => ZoneManager.I.getActor(id).positionTC.ToString()).OrderBy(t => t);
             Assert.Equal(new[] { "3,4", "4,4", "4,5", "5,3", "5,6" }, landed);
         }
+
+        [Fact]
+        public void WinningABoardingBringsTheBoardersBackAndThePartySailsOnAsTheFlagship()
+        {
+            sailIntoAFleetBattle();
+            Tasker.executeTask(new Task("boardActor,pirateShip,playerShip"), "playerShip");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_pirateShip" && ZoneManager.I.combatMode, 900));
+            // The boarding's time (the board action's) is queued in the turn order as its end.
+            Assert.Contains(ZoneManager.I.z.actTimers, t => t.getID() == "endBoarding_act" && t.timeToAct == 80f);
+
+            // Every defender falls: the boarders go back to their ship, and the fleet battle goes
+            // on with the boarded ship crewless, which wins it.
+            foreach (string id in new[] { "pirateCaptain", "pirateMate" })
+            {
+                Actor pirate = ZoneManager.I.getActor(id);
+                pirate.applyAVEffect("HP", -9999f, -2f);
+                pirate.becomeIncapped(false, true);
+            }
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "zFleetBattle" && !InputManager.I.loading, 900));
+            Assert.False(ZoneManager.I.boardingMode);
+            Assert.Equal(new TileCoord(6, 8), ZoneManager.I.getActor("playerShip").positionTC);
+            Assert.True(FleetManager.I.getActor("pirateShip").getActorValue("crewless") > 0);
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && !ZoneManager.I.combatMode && !InputManager.I.loading, 900));
+            Assert.Equal(new[] { "playerShip" }, Game1.currentGameState.partyActors.Select(a => a.ID).ToArray());
+            Assert.Equal("playerShip", Game1.currentGameState.playerActorID);
+            Assert.Equal(new[] { "ally1", "ally2", "ally3", "deckhand1", "player" }, ZoneManager.I.getActor("playerShip").crew.Select(a => a.ID).OrderBy(id => id));
+            Assert.Null(FleetManager.I.getActor("pirateShip"));
+        }
     }
 }
