@@ -553,7 +553,9 @@ namespace Tactics.UI
 
         /// <summary>
         /// Moves the focus. The part losing it is told so first; a text field commits or drops its
-        /// edit there. When the focus goes straight from one text field to another, typing stays on.
+        /// edit there, so only one being typed in is told (one pressed but never typed in keeps the
+        /// text it shows, not the last one it was edited to). When the focus goes straight from one
+        /// text field to another, typing stays on.
         /// </summary>
         private void setFocus(UIPart part)
         {
@@ -561,7 +563,7 @@ namespace Tactics.UI
             bool wasTyping = ControlsManager.I.textInputMode;
             UIPart old = focusedUIPart;
             focusedUIPart = part;
-            if (old != null) old.handleInput_LoseFocus();
+            if (old != null && (wasTyping || !(old is UITextInput || old is UIDynamicTextInput))) old.handleInput_LoseFocus();
             if (wasTyping && (part is UITextInput || part is UIDynamicTextInput))
                 ControlsManager.I.textInputMode = true;
         }

@@ -65,5 +65,65 @@ namespace Tactics.Tests
             }
             Assert.True(moves <= 4, "Mira moved " + moves + " times in 3 s");
         }
+
+        /// <summary>One frame of the mouse's left button through the UI, as InputManager hands it on.</summary>
+        static void LeftButton(bool pressed, float held, bool released)
+        {
+            ControlsManager cm = ControlsManager.I;
+            if (pressed) cm.positionOnMousePressed = cm.mousePos();
+            cm.commandPressed["lm"] = pressed; cm.commandHeld["lm"] = held; cm.commandReleased["lm"] = released;
+            try { UIManager.I.handleInput(); }
+            finally { cm.commandPressed["lm"] = false; cm.commandHeld["lm"] = 0; cm.commandReleased["lm"] = false; }
+        }
+
+        // Fault: a press on a new trigger's task field held past the row-drag time handed the
+        // focus to the task grid, and the field, never typed in, went back to the text it was last
+        // edited to: the previous trigger's task text, which the new trigger then saved.
+        [Fact]
+        public void AHeldPressOnANewTriggersTaskFieldKeepsItsOwnText()
+        {
+            game.NewGame();
+            IM.changeMode(InputManager.gameMode.build);
+            Window triggerWindow = GameFixture.Field<Window>(IM, "buildTriggerWindow");
+            UIGrid tasks = GameFixture.Field<UIGrid>(IM, "buildTriggerTaskGrid");
+            try
+            {
+                triggerWindow.visible = true;
+                UIManager.I.bringWindowToFront(triggerWindow);
+                IM.handleUIPartInput("addNewTrigger_lm", "addNewTrigger");
+                IM.handleUIPartInput("addNewTriggerTask_lm", "addNewTriggerTask");
+                game.Frames(1);
+                UIPart data1 = ((UIGroup)tasks.uiParts[0]).uiPartsDict["data1"];
+                Microsoft.Xna.Framework.Input.Mouse.SetPosition((int)((data1.lastScreenPos.X + 30) * Globals.screenScale), (int)((data1.lastScreenPos.Y + 5) * Globals.screenScale));
+                game.Frames(1);
+
+                // the first trigger's task: a click, "aaa" typed, Enter
+                LeftButton(true, 0.01f, false);
+                LeftButton(false, 0, true);
+                Assert.True(ControlsManager.I.textInputMode);
+                ControlsManager.I.textInput = "aaa";
+                try { UIManager.I.handleInput(); } finally { ControlsManager.I.textInput = ""; }
+                ControlsManager.I.commandReleased["enter"] = true;
+                try { UIManager.I.handleInput(); } finally { ControlsManager.I.commandReleased["enter"] = false; }
+                Assert.Equal("aaa", GameFixture.Field<Trigger>(IM, "currentTrigger").triggerTasks[0].data1);
+
+                // a second trigger's empty task field, pressed and held
+                IM.handleUIPartInput("addNewTrigger_lm", "addNewTrigger");
+                IM.handleUIPartInput("addNewTriggerTask_lm", "addNewTriggerTask");
+                Assert.Equal("", data1.text);
+                LeftButton(true, 0.01f, false);
+                LeftButton(false, 0.3f, false);
+                LeftButton(false, 0, true);
+                Assert.Equal("", data1.text);
+                IM.saveTriggerChanges();
+                Assert.Equal("", GameFixture.Field<Trigger>(IM, "currentTrigger").triggerTasks[0].data1);
+            }
+            finally
+            {
+                ControlsManager.I.textInputMode = false;
+                triggerWindow.visible = false;
+                IM.changeMode(InputManager.gameMode.travel);
+            }
+        }
     }
 }
