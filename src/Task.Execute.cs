@@ -2696,14 +2696,6 @@ namespace Tactics
             return found;
         }
 
-        /// <summary>The location the i-th string names, else the one the party is in.</summary>
-        Location consoleLocation(int stringIndex)
-        {
-            Location loc = s(stringIndex) != "" ? Game1.currentGameState.getLocation(s(stringIndex)) : Game1.currentGameState.getCurrentLocation();
-            if (loc == null) Game1.debug_error(s(stringIndex) != "" ? "No location called '" + s(stringIndex) + "'." : "The party is in no location.");
-            return loc;
-        }
-
         /// <summary>Travels to the zone (at the tile given) when the zone data or the game holds it.</summary>
         static bool consoleTravel(string zone, TileCoord at)
         {
@@ -2900,11 +2892,7 @@ namespace Tactics
                 case TaskType.howmanyWorld:
                     {
                         // Every zone of the zone data and of the game.
-                        if (!Data.itemTypes.ContainsKey(s(0)))
-                        {
-                            Game1.debug_error("No item called '" + s(0) + "'.");
-                            return false;
-                        }
+                        if (!isItemType(s(0))) return false;
                         int total = 0;
                         List<string> perZone = new List<string>();
                         foreach (string zoneID in DataManager.getAllZoneIDs())
@@ -3353,7 +3341,7 @@ namespace Tactics
 
                 case TaskType.location_tryUnlockItems:
                     {
-                        Location loc = consoleLocation(0);
+                        Location loc = locationNamed(0);
                         if (loc == null) return false;
                         loc.tryUnlockItems();
                         return true;
@@ -3361,20 +3349,16 @@ namespace Tactics
                 case TaskType.changeCafeFood:
                     {
                         // "changeCafeFood item [location]".
-                        Location loc = consoleLocation(1);
+                        Location loc = locationNamed(1);
                         if (loc == null) return false;
-                        if (!Data.itemTypes.ContainsKey(s(0)))
-                        {
-                            Game1.debug_error("No item called '" + s(0) + "'.");
-                            return false;
-                        }
+                        if (!isItemType(s(0))) return false;
                         loc.cafeFood_itemTypeID = s(0);
                         return true;
                     }
                 case TaskType.addIconToCurrentLocation:
                     {
                         // A sign icon (sign_icon_book...) on the location's map tooltip.
-                        Location loc = consoleLocation(1);
+                        Location loc = locationNamed(1);
                         if (loc == null) return false;
                         if (!Game1.textures.ContainsKey(s(0)))
                         {
@@ -3399,7 +3383,7 @@ namespace Tactics
                         List<Location> ports = new List<Location>();
                         if (type == TaskType.setupLocationAsPlayerPort)
                         {
-                            Location loc = consoleLocation(0);
+                            Location loc = locationNamed(0);
                             if (loc == null) return false;
                             ports.Add(loc);
                         }
