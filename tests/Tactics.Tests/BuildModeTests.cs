@@ -26,14 +26,16 @@ namespace Tactics.Tests
                 .Invoke(im, new object[] { im.tcMouse, GameFixture.Field<string>(im, "buildModeID_lm") });
         }
 
-        /// <summary>A new game in build mode (the buildMode key in debug mode), the mouse over the middle of the screen.</summary>
+        /// <summary>A new game in build mode (the buildMode key in debug mode), the camera on the hero, the mouse over the middle of the screen.</summary>
         void enterBuildMode()
         {
             game.NewGame();
             Globals.debugMode = true;
             im.changeMode(InputManager.gameMode.build);
+            // the camera still scrolling from the zone's entry would move the tiles under the mouse
             Mouse.SetPosition(Game1.screenRectangle.Width / 2, Game1.screenRectangle.Height / 2);
             game.Frames(2);
+            game.Until(() => Vector2.Distance(Game1.camera.position, Game1.camera.targetPosition) < 0.01f);
             Assert.Equal(InputManager.gameMode.build, im.currentMode);
         }
 
@@ -68,7 +70,9 @@ namespace Tactics.Tests
                 game.Frames(1);
                 Assert.Equal("stamp", im.lastClickMode);
 
-                TileCoord tc = new TileCoord(8, 10);
+                // north of the hero (6,8), away from the party behind him, whose sprites can
+                // overlap a tile beside them, and from the build windows at the screen's sides
+                TileCoord tc = new TileCoord(5, 5);
                 Assert.Equal("c_grass1", ZoneManager.I.z.tiles[tc.X, tc.Y].terrainTypeID);
                 mouseInBuildMode(Game1.camera.getTileCoordScreenPosition(tc), "lm");
                 Assert.Equal("c_stone1", ZoneManager.I.z.tiles[tc.X, tc.Y].terrainTypeID);
@@ -90,7 +94,7 @@ namespace Tactics.Tests
             enterBuildMode();
             try
             {
-                mouseInBuildMode(Game1.camera.getTileCoordScreenPosition(new TileCoord(8, 10)), "mm");
+                mouseInBuildMode(Game1.camera.getTileCoordScreenPosition(new TileCoord(5, 6)), "mm");
                 ProceduralEditorUI editor = GameFixture.Field<ProceduralEditorUI>(im, "terrainTypeEditor");
                 Assert.True(editor.visible);
                 Assert.Equal("c_grass1", editor.IDToEdit);

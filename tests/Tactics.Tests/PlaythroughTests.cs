@@ -58,7 +58,9 @@ namespace Tactics.Tests
             Actor mira = ZoneManager.I.getActor("merchant1");
             TileCoord last = mira.positionTC;
             int moves = 0;
-            for (int i = 0; i < 180; i++)
+            // 3 s of game time: on a busy machine one frame can run several updates
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < 3)
             {
                 game.Frames(1);
                 if (mira.positionTC != last) { moves++; last = mira.positionTC; }
