@@ -77,7 +77,7 @@ namespace Tactics
                 a.positionTC = tcs[n];
                 a.facingRot = rots[n];
 
-                if (!I.z.actors.ContainsKey(a.ID)) I.addActor(a);
+                if (!I.z.actors.ContainsKey(a.ID)) I.addActor(a, true);
 
                 n += 1;
                 // Every defender turns toward the first boarding point, where the attackers land.

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework.Input;
 using Tactics;
 using Tactics.UI;
 using Xunit;
@@ -153,6 +155,37 @@ namespace Tactics.Tests
             Assert.Equal("playerShip", Game1.currentGameState.playerActorID);
             Assert.Equal(new[] { "ally1", "ally2", "ally3", "deckhand1", "player" }, ZoneManager.I.getActor("playerShip").crew.Select(a => a.ID).OrderBy(id => id));
             Assert.Null(FleetManager.I.getActor("pirateShip"));
+        }
+
+        [Fact]
+        public void TheBoardKeyUsedOnTheAdjacentPirateShipStartsTheBoarding()
+        {
+            sailIntoAFleetBattle();
+            ZoneManager.I.getActor("pirateShip").positionTC = new TileCoord(7, 8);
+            Assert.True(game.Until(() => ZoneManager.I.currentTurn == "playerShip" && ZoneManager.I.delayUntilNextAction <= 0 && InputManager.I.delay_preventInteraction <= 0, 900));
+            // Key 1 (the ship's first action, Board) picks the adjacent sea tiles; "use" on the
+            // pirate ship's tile, as the window does, lays alongside and the crew jumps across.
+            FieldInfo f = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
+            if (f.GetValue(null) == null) f.SetValue(null, new List<Keys>());
+            List<Keys> held = (List<Keys>)f.GetValue(null);
+            held.Add(Keys.D1); game.Frames(1); held.Remove(Keys.D1); game.Frames(1);
+            Assert.Equal("board", GameFixture.Field<string>(InputManager.I, "actionToCast"));
+            Assert.Contains(new TileCoord(7, 8), Game1.camera.tileHighlightsRed);
+            Game1.camera.tileSelectorPosition = new TileCoord(7, 8);
+            Game1.camera.tileSelectorVisible = true;
+            ControlsManager.I.commandPressed["use"] = true;
+            try { typeof(InputManager).GetMethod("handleTileSelection_executeButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(InputManager.I, new object[] { "playerShip" }); }
+            finally { ControlsManager.I.commandPressed["use"] = false; }
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_pirateShip" && ZoneManager.I.combatMode, 900));
+        }
+
+        [Fact]
+        public void WhenThePiratesBoardTheShipItsCrewDefendsItAsTheParty()
+        {
+            sailIntoAFleetBattle();
+            Tasker.executeTask(new Task("boardActor,playerShip,pirateShip"), "pirateShip");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_playerShip" && ZoneManager.I.combatMode, 900));
+            Assert.Equal(new[] { "ally1", "ally2", "ally3", "deckhand1", "player" }, Game1.currentGameState.partyActors.Select(a => a.ID).OrderBy(id => id));
         }
     }
 }
