@@ -19,9 +19,7 @@ namespace Tactics.Tests
         /// <summary>A key pressed and let go as the player does (MonoGame's list of held keys).</summary>
         void Press(Keys key)
         {
-            FieldInfo f = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
-            if (f.GetValue(null) == null) f.SetValue(null, new List<Keys>());
-            List<Keys> held = (List<Keys>)f.GetValue(null);
+            List<Keys> held = GameFixture.HeldKeys();
             held.Add(key);
             game.Frames(1);
             held.Remove(key);

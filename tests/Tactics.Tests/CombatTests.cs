@@ -86,9 +86,7 @@ namespace Tactics.Tests
         /// </summary>
         void endTurn(string actorID)
         {
-            FieldInfo f = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
-            if (f.GetValue(null) == null) f.SetValue(null, new List<Keys>());
-            List<Keys> held = (List<Keys>)f.GetValue(null);
+            List<Keys> held = GameFixture.HeldKeys();
             for (int i = 0; i < 300 && ZoneManager.I.combatMode && ZoneManager.I.currentTurn == actorID; i++)
             {
                 if (InputManager.I.delay_preventInteraction <= 0) held.Add(Keys.T);

@@ -23,17 +23,7 @@ namespace Tactics.Tests
         #region keyboard and menu
 
         /// <summary>The keys the game reads as held (MonoGame's keyboard list, which SDL fills).</summary>
-        static List<Keys> Held()
-        {
-            FieldInfo f = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
-            List<Keys> keys = (List<Keys>)f.GetValue(null);
-            if (keys == null)
-            {
-                keys = new List<Keys>();
-                f.SetValue(null, keys);
-            }
-            return keys;
-        }
+        static List<Keys> Held() => GameFixture.HeldKeys();
 
         void Press(params Keys[] keys)
         {

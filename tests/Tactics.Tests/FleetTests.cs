@@ -165,9 +165,7 @@ namespace Tactics.Tests
             Assert.True(game.Until(() => ZoneManager.I.currentTurn == "playerShip" && ZoneManager.I.delayUntilNextAction <= 0 && InputManager.I.delay_preventInteraction <= 0, 900));
             // Key 1 (the ship's first action, Board) picks the adjacent sea tiles; "use" on the
             // pirate ship's tile, as the window does, lays alongside and the crew jumps across.
-            FieldInfo f = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
-            if (f.GetValue(null) == null) f.SetValue(null, new List<Keys>());
-            List<Keys> held = (List<Keys>)f.GetValue(null);
+            List<Keys> held = GameFixture.HeldKeys();
             held.Add(Keys.D1); game.Frames(1); held.Remove(Keys.D1); game.Frames(1);
             Assert.Equal("board", GameFixture.Field<string>(InputManager.I, "actionToCast"));
             Assert.Contains(new TileCoord(7, 8), Game1.camera.tileHighlightsRed);

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework.Input;
 using Tactics;
 using Xunit;
 
@@ -68,6 +71,19 @@ namespace Tactics.Tests
             if (!Until(() => InputManager.I.currentMode == InputManager.gameMode.travel && !InputManager.I.loading
                 && ZoneManager.I.z != null && ZoneManager.I.z.ID == "zTown1", 600))
                 throw new InvalidOperationException("new game never reached zTown1 in travel mode");
+        }
+
+        /// <summary>The keys the game reads as held (MonoGame's keyboard list, which SDL fills).</summary>
+        public static List<Keys> HeldKeys()
+        {
+            FieldInfo f = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
+            List<Keys> keys = (List<Keys>)f.GetValue(null);
+            if (keys == null)
+            {
+                keys = new List<Keys>();
+                f.SetValue(null, keys);
+            }
+            return keys;
         }
 
         /// <summary>A private field of the game's own classes, for checks that need a window or part.</summary>

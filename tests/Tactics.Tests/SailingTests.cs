@@ -17,7 +17,7 @@ namespace Tactics.Tests
         readonly GameFixture game;
         public SailingTests(GameFixture game) { this.game = game; }
 
-        static List<Keys> Held() => (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        static List<Keys> Held() => GameFixture.HeldKeys();
 
         bool Arrived(string zoneID) => game.Until(() => ZoneManager.I.z.ID == zoneID && !InputManager.I.loading
             && Game1.currentGameMode == Game1.GameMode.Game && InputManager.I.currentMode == InputManager.gameMode.travel, 900);

@@ -36,7 +36,7 @@ namespace Tactics.Tests
                 new TriggerEffect("spawn_corpse", "banditPrefab", "", 0, body.X, body.Y), false) { numID = zm.z.getUnusedTriggerNum() });
 
             // The party walks east as while the Right key is held down.
-            var keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            List<Keys> keys = GameFixture.HeldKeys();
             keys.Add(Keys.Right);
             try { Assert.True(game.Until(() => zm.z.actors.Values.Any(a => a.ID.StartsWith("banditPrefab")), 300)); }
             finally { keys.Remove(Keys.Right); }

@@ -19,12 +19,7 @@ namespace Tactics.Tests
         readonly GameFixture game;
         public TextFieldSettingsTests(GameFixture game) { this.game = game; }
 
-        static List<Keys> Held()
-        {
-            FieldInfo f = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
-            if (f.GetValue(null) == null) f.SetValue(null, new List<Keys>());
-            return (List<Keys>)f.GetValue(null);
-        }
+        static List<Keys> Held() => GameFixture.HeldKeys();
 
         /// <summary>Each key held for a frame and let go for a frame, as a player types.</summary>
         void Press(params Keys[] keys)
