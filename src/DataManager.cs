@@ -567,6 +567,9 @@ namespace Tactics
                         list.Sort(new DialogNodeOverrideComparer());
                     }
                     break;
+                case "globalformula":
+                    define<Formula>(Data.formulaGlobals, header, v, context.modData, d => new Formula(d["formula"]), null, null);
+                    break;
                 case "actorprefab":
                     readActor(v, "ActorPrefab", context);
                     break;

@@ -756,7 +756,7 @@ namespace Tactics
                     return true;
                 case TaskType.calc:
                 case TaskType.math:
-                    Game1.debug_drawString("calc", new Formula(string.Join(" ", strings)).calculate(a, a).ToString());
+                    Game1.debug_drawString("calc", new Formula(string.Join(" ", floats) + string.Join(" ", strings)).calculate(a, a).ToString());
                     return true;
                 case TaskType.modFame:
                     gs.modFame(s(0), f(0));

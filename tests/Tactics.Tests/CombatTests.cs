@@ -155,6 +155,13 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void SlashDoesTheDamageOfTheGlobalFormulaItCalls()
+        {
+            // 01_actions.txt: [GlobalFormula] weaponHit is 2+c:rank*2, Slash's magnitude 0-d:weaponHit.
+            Assert.Equal(-8f, Data.actions["slash"].avAffecters[0].magnitude.calculate(null, null, 3));
+        }
+
+        [Fact]
         public void PartyMembersFightWithTheClassActionsTheyHaveRanksIn()
         {
             game.NewGame();

@@ -80,6 +80,15 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void CalcCountsANumberTypedAlone()
+        {
+            Assert.True(Run("calc 7"));
+            Assert.Equal("7", Game1.debug_getString("calc"));
+            Assert.True(Run("calc 2+3*4"));
+            Assert.Equal("14", Game1.debug_getString("calc"));
+        }
+
+        [Fact]
         public void KillTallyIsSetAndShownAndAWrongTypeIsAnswered()
         {
             game.NewGame();
