@@ -188,5 +188,26 @@ namespace Tactics.Tests
             endTurn(ZoneManager.I.currentTurn);
             Assert.True(game.Until(() => !ZoneManager.I.combatMode, 120));
         }
+
+        [Fact]
+        public void HoldingHighlightAllDrawsTheDyingCountdownOfAFallenEnemy()
+        {
+            startFight(false);
+            waitForPartyTurn();
+            Tasker.executeTask(new Task("kill", "bandit2"), "");
+            Actor fallen = ZoneManager.I.getActor("bandit2");
+            Assert.True(fallen.incapacitated && fallen.getActorValue("dying") > 0);
+
+            // Left Alt held: once input is open, each frame draws the dying countdown over the body.
+            List<Keys> held = GameFixture.HeldKeys();
+            held.Add(Keys.LeftAlt);
+            try
+            {
+                Assert.True(game.Until(() => ControlsManager.I.commandHeld["highlightAll"] > 0
+                    && InputManager.I.delay_preventInteraction <= 0 && ZoneManager.I.delayUntilNextAction <= 0, 300));
+                game.Frames(1);
+            }
+            finally { held.Remove(Keys.LeftAlt); }
+        }
     }
 }
