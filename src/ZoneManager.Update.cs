@@ -340,8 +340,9 @@ namespace Tactics
                     handleWorldTimeChangesOnLeavingZone(z.ID);
                     saveZone(ref z, "current", true);
                 }
-                // The fleet's crew takes the party's objects, which may have changed ashore.
-                FleetManager.I.refreshActors_zonePriority();
+                // The fleet's crew takes the party's objects, which may have changed ashore. A
+                // loaded save's fleets keep their own: the old zone is the previous game's.
+                if (!loadingSave) FleetManager.I.refreshActors_zonePriority();
                 // The old zone may stay in memory, so the party must not stay in it too.
                 foreach (Actor a in Game1.currentGameState.partyActors)
                     z.actors.Remove(a.ID);

@@ -63,13 +63,14 @@ namespace Tactics.Tests
         /// Out to sea by the town's pier, the party sails as its ship (its flagship is the player), a
         /// pirate fleet in sight gives chase and hails it, and "To arms!" starts the fleet battle.
         /// </summary>
-        void sailIntoAFleetBattle()
+        void sailIntoAFleetBattle(bool quicksaveAtSea = false)
         {
             game.NewGame();
             ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
             Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
             Assert.Equal("playerShip", Game1.currentGameState.playerActorID);
             Assert.Equal(new[] { "playerShip" }, Game1.currentGameState.partyActors.Select(a => a.ID).ToArray());
+            if (quicksaveAtSea) press(Keys.F5);
 
             Actor pirate = ZoneManager.I.getActor("pirateShip");
             pirate.positionTC = new TileCoord(10, 20);
@@ -80,6 +81,31 @@ namespace Tactics.Tests
 
             InputManager.I.handleUIPartInput("chooseDialogOption_lm", "dialogOption_0", 0, "");
             Assert.True(game.Until(() => ZoneManager.I.z.ID == "zFleetBattle" && ZoneManager.I.combatMode, 600));
+        }
+
+        void press(Keys key)
+        {
+            game.Until(() => InputManager.I.delay_preventInteraction <= 0 && ZoneManager.I.delayUntilNextAction <= 0, 900);
+            List<Keys> held = GameFixture.HeldKeys();
+            held.Add(key); game.Frames(1); held.Remove(key); game.Frames(1);
+        }
+
+        [Fact]
+        public void QuickloadDuringABoardingBringsBackTheCrewAsQuicksavedAtSea()
+        {
+            sailIntoAFleetBattle(true);
+            Tasker.executeTask(new Task("boardActor,playerShip,pirateShip"), "pirateShip");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_playerShip" && ZoneManager.I.combatMode, 900));
+            ZoneManager.I.getActor("player").modifyAV("HP", -4);
+            Assert.True(InputManager.I.handleConsoleCommand("godmode"));
+            Assert.True(ZoneManager.I.getActor("player").unkillable);
+
+            // F9 twice: the quicksave is loaded into the running game, the boarding's crew left behind.
+            press(Keys.F9); press(Keys.F9);
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && !InputManager.I.loading && Game1.currentGameMode == Game1.GameMode.Game, 900));
+            Actor hero = ZoneManager.I.getActor("playerShip").crew.Single(a => a.ID == "player");
+            Assert.Equal(10f, hero.getActorValue("HP"));
+            Assert.False(hero.unkillable);
         }
 
         [Fact]
