@@ -662,8 +662,8 @@ namespace Tactics
             }
 
             // The ID starts from the group ID plus the current count, and getUnusedActorID gets an
-            // unused ID from it.
-            Actor a = new Actor(ZoneManager.I.getUnusedActorID(groupID + actors.Count), type, cClass, 0, 0, 90, false);
+            // unused ID from it. An actor given no class (a boat) takes the class "none".
+            Actor a = new Actor(ZoneManager.I.getUnusedActorID(groupID + actors.Count), type, cClass == "" ? "none" : cClass, 0, 0, 90, false);
 
             foreach(String ability in Data.actorTypes_array[a.actorTypeIDnum].defaultSupportAbilities)
                 a.equipSupportAbility(ability, -1, false, true);

@@ -111,6 +111,28 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void ANewDayAtSeaWithTheBlackGullGoneSpawnsANewPirateBattleFleet()
+        {
+            game.NewGame();
+            ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
+            // The Black Gull's fleet is gone, as when beaten: the pirates are below their minimum.
+            FleetManager.I.removeFleet(FleetManager.I.getFleet(ZoneManager.I.getActor("pirateShip")), true);
+            Game1.debugMessages.Clear();
+            // A day passes (the "time" task); the faction tries its spawn 7 days in 10.
+            for (int day = 0; day < 10 && FleetManager.I.getFleets("pirates", false, true).Count == 0; day++)
+            {
+                Tasker.executeTask(new Task("time,24"), "playerShip");
+                game.Until(() => FleetManager.I.getFleets("pirates", false, true).Count > 0, 60);
+            }
+            Assert.DoesNotContain(Game1.debugMessages.Keys, k => k.StartsWith("Error"));
+            Actor flagship = Assert.Single(FleetManager.I.getFleets("pirates", false, true)).getFlagship();
+            Assert.Equal("skiff", flagship.actorTypeID);
+            Assert.Contains(flagship.crew, c => c.ID == "piratePrefab");
+            Assert.True(game.Until(() => ZoneManager.I.getActor(flagship.ID) == flagship, 10));
+        }
+
+        [Fact]
         public void BoardingTheEnemyFlagshipTakesTheCrewsAboard()
         {
             sailIntoAFleetBattle();
