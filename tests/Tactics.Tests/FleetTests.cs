@@ -59,15 +59,21 @@ namespace Tactics.Tests
             Assert.Contains("pirates/False: pirateShip(skiff) crew pirateCaptain,pirateMate cargo ", before);
         }
 
+        /// <summary>A new game, out to sea by the town's pier.</summary>
+        void sailOut()
+        {
+            game.NewGame();
+            ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
+        }
+
         /// <summary>
         /// Out to sea by the town's pier, the party sails as its ship (its flagship is the player), a
         /// pirate fleet in sight gives chase and hails it, and "To arms!" starts the fleet battle.
         /// </summary>
         void sailIntoAFleetBattle(bool quicksaveAtSea = false)
         {
-            game.NewGame();
-            ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
-            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
+            sailOut();
             Assert.Equal("playerShip", Game1.currentGameState.playerActorID);
             Assert.Equal(new[] { "playerShip" }, Game1.currentGameState.partyActors.Select(a => a.ID).ToArray());
             if (quicksaveAtSea) press(Keys.F5);
@@ -139,9 +145,7 @@ namespace Tactics.Tests
         [Fact]
         public void ANewDayAtSeaWithTheBlackGullGoneSpawnsANewPirateBattleFleet()
         {
-            game.NewGame();
-            ZoneManager.I.z.getTrigger("toSea").executeTrigger(ZoneManager.I.getPlayer());
-            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && Game1.currentGameMode == Game1.GameMode.Game && !InputManager.I.loading, 600));
+            sailOut();
             // The Black Gull's fleet is gone, as when beaten: the pirates are below their minimum.
             FleetManager.I.removeFleet(FleetManager.I.getFleet(ZoneManager.I.getActor("pirateShip")), true);
             Game1.debugMessages.Clear();
