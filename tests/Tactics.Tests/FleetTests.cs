@@ -92,8 +92,7 @@ namespace Tactics.Tests
         void press(Keys key)
         {
             game.Until(() => InputManager.I.delay_preventInteraction <= 0 && ZoneManager.I.delayUntilNextAction <= 0, 900);
-            List<Keys> held = GameFixture.HeldKeys();
-            held.Add(key); game.Frames(1); held.Remove(key); game.Frames(1);
+            game.Press(key);
         }
 
         [Fact]

@@ -86,6 +86,18 @@ namespace Tactics.Tests
             return keys;
         }
 
+        /// <summary>Each key held for a frame and let go for a frame, as a player presses it.</summary>
+        public void Press(params Keys[] keys)
+        {
+            foreach (Keys k in keys)
+            {
+                HeldKeys().Add(k);
+                Frames(1);
+                HeldKeys().Remove(k);
+                Frames(1);
+            }
+        }
+
         /// <summary>A private field of the game's own classes, for checks that need a window or part.</summary>
         public static T Field<T>(object owner, string name)
         {

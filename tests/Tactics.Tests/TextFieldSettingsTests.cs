@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -19,19 +18,7 @@ namespace Tactics.Tests
         readonly GameFixture game;
         public TextFieldSettingsTests(GameFixture game) { this.game = game; }
 
-        static List<Keys> Held() => GameFixture.HeldKeys();
-
-        /// <summary>Each key held for a frame and let go for a frame, as a player types.</summary>
-        void Press(params Keys[] keys)
-        {
-            foreach (Keys k in keys)
-            {
-                Held().Add(k);
-                game.Frames(1);
-                Held().Remove(k);
-                game.Frames(1);
-            }
-        }
+        void Press(params Keys[] keys) => game.Press(keys);
 
         bool SaveListFilled() => game.Until(() => !UIManager.I.doesTimerExist("finishSaveRefresh") && !UIManager.I.doesTimerExist("addNewSaveSlot"), 1200);
 
