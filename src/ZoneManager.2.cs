@@ -35,8 +35,8 @@ namespace Tactics
             z.travelSong = song; z.combatSong = song;
             exitCombatMode(false, false); 
 
-            foreach (Actor a in target.crew) if (getActor(a.ID, false) != null) removeActor(a.ID);
-            foreach (Actor a in caster.crew) if (getActor(a.ID, false) != null) removeActor(a.ID); //remove all actors that are already within the zone already
+            foreach (Actor a in target.crew) if (getActor(a.ID, false) != null) removeActor(a.ID, true);
+            foreach (Actor a in caster.crew) if (getActor(a.ID, false) != null) removeActor(a.ID, true); //remove all actors that are already within the zone already
             List<TileCoord> tcs = new List<TileCoord>();
             List<float> rots = new List<float>();
             // Travel points A1 to A10 are collected in order; a point that does not exist adds

@@ -148,17 +148,26 @@ namespace Tactics.Tests
             // The Black Gull's fleet is gone, as when beaten: the pirates are below their minimum.
             FleetManager.I.removeFleet(FleetManager.I.getFleet(ZoneManager.I.getActor("pirateShip")), true);
             Game1.debugMessages.Clear();
-            // A day passes (the "time" task); the faction tries its spawn 7 days in 10.
+            Actor flagship = aNewPirateFleetSpawns();
+            Assert.DoesNotContain(Game1.debugMessages.Keys, k => k.StartsWith("Error"));
+            Assert.Equal("skiff", flagship.actorTypeID);
+            Assert.Contains(flagship.crew, c => c.ID == "piratePrefab");
+        }
+
+        /// <summary>
+        /// Days pass (the "time" task) until the pirates, with no fleet at sea, spawn a new one; the
+        /// faction tries its spawn 7 days in 10. Its flagship, once at sea.
+        /// </summary>
+        Actor aNewPirateFleetSpawns()
+        {
             for (int day = 0; day < 10 && FleetManager.I.getFleets("pirates", false, true).Count == 0; day++)
             {
                 Tasker.executeTask(new Task("time,24"), "playerShip");
                 game.Until(() => FleetManager.I.getFleets("pirates", false, true).Count > 0, 60);
             }
-            Assert.DoesNotContain(Game1.debugMessages.Keys, k => k.StartsWith("Error"));
             Actor flagship = Assert.Single(FleetManager.I.getFleets("pirates", false, true)).getFlagship();
-            Assert.Equal("skiff", flagship.actorTypeID);
-            Assert.Contains(flagship.crew, c => c.ID == "piratePrefab");
             Assert.True(game.Until(() => ZoneManager.I.getActor(flagship.ID) == flagship, 10));
+            return flagship;
         }
 
         [Fact]
@@ -235,6 +244,49 @@ namespace Tactics.Tests
             Tasker.executeTask(new Task("boardActor,playerShip,pirateShip"), "pirateShip");
             Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_playerShip" && ZoneManager.I.combatMode, 900));
             Assert.Equal(new[] { "ally1", "ally2", "ally3", "deckhand1", "player" }, Game1.currentGameState.partyActors.Select(a => a.ID).OrderBy(id => id));
+        }
+
+        /// <summary>The pirates' crew on the deck of the party's ship falls.</summary>
+        void winTheDefence()
+        {
+            foreach (Actor pirate in ZoneManager.I.z.actors.Values.Where(a => a.hostile).ToList())
+            {
+                pirate.applyAVEffect("HP", -9999f, -2f);
+                pirate.becomeIncapped(false, true);
+            }
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && !ZoneManager.I.combatMode && !InputManager.I.loading, 1500));
+        }
+
+        /// <summary>A new pirate fleet spawns; its skiff hails the ship and "To arms!".</summary>
+        Actor meetANewPirateFleet()
+        {
+            Actor skiff = aNewPirateFleetSpawns();
+            skiff.positionTC = ZoneManager.I.getActor("playerShip").positionTC + new TileCoord(1, 0);
+            Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.dialog, 600));
+            InputManager.I.handleUIPartInput("chooseDialogOption_lm", "dialogOption_0", 0, "");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "zFleetBattle" && ZoneManager.I.combatMode, 600));
+            return skiff;
+        }
+
+        [Fact]
+        public void ASecondPirateFleetBoardingThePartysShipMeetsItsCrewOnDeck()
+        {
+            sailIntoAFleetBattle();
+            Tasker.executeTask(new Task("boardActor,playerShip,pirateShip"), "pirateShip");
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_playerShip" && ZoneManager.I.combatMode, 900));
+            winTheDefence();
+
+            // The deck kept from the first boarding holds the crew's old copies; the crew at sea
+            // takes their place, on the A points.
+            Actor skiff = meetANewPirateFleet();
+            Tasker.executeTask(new Task("boardActor,playerShip," + skiff.ID), skiff.ID);
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_playerShip" && ZoneManager.I.combatMode, 900));
+            foreach (Actor a in FleetManager.I.getActor("playerShip").crew)
+                Assert.Same(a, ZoneManager.I.getActor(a.ID, false));
+            Assert.Equal(new TileCoord(10, 4), ZoneManager.I.getActor("deckhand1").positionTC);
+            Assert.Contains(ZoneManager.I.getActor(Game1.currentGameState.playerActorID, false), FleetManager.I.getActor("playerShip").crew);
+            game.Frames(2);
+            winTheDefence();
         }
     }
 }
