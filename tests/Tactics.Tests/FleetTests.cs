@@ -77,11 +77,18 @@ namespace Tactics.Tests
             Assert.Equal("playerShip", Game1.currentGameState.playerActorID);
             Assert.Equal(new[] { "playerShip" }, Game1.currentGameState.partyActors.Select(a => a.ID).ToArray());
             if (quicksaveAtSea) press(Keys.F5);
+            hailedToArms(ZoneManager.I.getActor("pirateShip"), new TileCoord(10, 20));
+        }
 
-            Actor pirate = ZoneManager.I.getActor("pirateShip");
-            pirate.positionTC = new TileCoord(10, 20);
+        /// <summary>
+        /// The pirate ship, put in sight at a tile, chases the party's ship and hails it, and "To
+        /// arms!" starts the fleet battle.
+        /// </summary>
+        void hailedToArms(Actor pirate, TileCoord at)
+        {
+            pirate.positionTC = at;
             Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.dialog, 600));
-            Assert.Equal("pirateShip", InputManager.I.currentActorTalkingTo);
+            Assert.Equal(pirate.ID, InputManager.I.currentActorTalkingTo);
             Assert.Equal("dialog_fleet_aggressive_attack", InputManager.I.currentDialogNode);
             Assert.True(pirate.positionTC.distanceInTiles(ZoneManager.I.getActor("playerShip").positionTC) <= 1);
 
@@ -257,17 +264,6 @@ namespace Tactics.Tests
             Assert.True(game.Until(() => ZoneManager.I.z.ID == "eral" && !ZoneManager.I.combatMode && !InputManager.I.loading, 1500));
         }
 
-        /// <summary>A new pirate fleet spawns; its skiff hails the ship and "To arms!".</summary>
-        Actor meetANewPirateFleet()
-        {
-            Actor skiff = aNewPirateFleetSpawns();
-            skiff.positionTC = ZoneManager.I.getActor("playerShip").positionTC + new TileCoord(1, 0);
-            Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.dialog, 600));
-            InputManager.I.handleUIPartInput("chooseDialogOption_lm", "dialogOption_0", 0, "");
-            Assert.True(game.Until(() => ZoneManager.I.z.ID == "zFleetBattle" && ZoneManager.I.combatMode, 600));
-            return skiff;
-        }
-
         [Fact]
         public void ASecondPirateFleetBoardingThePartysShipMeetsItsCrewOnDeck()
         {
@@ -278,7 +274,8 @@ namespace Tactics.Tests
 
             // The deck kept from the first boarding holds the crew's old copies; the crew at sea
             // takes their place, on the A points.
-            Actor skiff = meetANewPirateFleet();
+            Actor skiff = aNewPirateFleetSpawns();
+            hailedToArms(skiff, ZoneManager.I.getActor("playerShip").positionTC + new TileCoord(1, 0));
             Tasker.executeTask(new Task("boardActor,playerShip," + skiff.ID), skiff.ID);
             Assert.True(game.Until(() => ZoneManager.I.z.ID == "bz_playerShip" && ZoneManager.I.combatMode, 900));
             foreach (Actor a in FleetManager.I.getActor("playerShip").crew)
