@@ -777,7 +777,8 @@ namespace Tactics
             action = cloneFrom.action;
             // The clone rebuilds its caster through assignCaster, so a live caster may become a
             // snapshot, and a snapshot is cloned again.
-            assignCaster(cloneFrom.caster);
+            if (cloneFrom.caster != null)
+                assignCaster(cloneFrom.caster);
             target = new List<TileCoord>(cloneFrom.target);
             assignItemToUse(cloneFrom.itemToUse);
             applyVisuals = cloneFrom.applyVisuals;
