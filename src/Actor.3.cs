@@ -233,7 +233,11 @@ namespace Tactics
                     {
                         animator.Animate(getAnim("walk"), 1f, 0, false, false, -1, true);
                         if (mountedOn != "")
-                            facingRot = ZoneManager.I.getActor(mountedOn).facingRot;
+                        {
+                            Actor mountedOnActor = ZoneManager.I.getActor(mountedOn);
+                            if (mountedOnActor != null)
+                                facingRot = mountedOnActor.facingRot;
+                        }
                         else if (!Data.actorTypes_array[actorTypeIDnum].restrictedTurningInCombat || !ZoneManager.I.combatMode)
                         {
                             if (!Data.actorTypes_array[actorTypeIDnum].iAmABoat || movement.LengthSquared() > 0.2f) // Experimental attempt to fix camera reveal issue w/ up angles.
