@@ -849,7 +849,7 @@ namespace Tactics
             for (int c = 0; c < inventory.items.Length; c++)
             {
                 Item item = unequipItem(c, -1, false, false, cancelZoneActTimersAsNeeded);
-                equipItem(item, c, false, false, true, false, false, cancelZoneActTimersAsNeeded);
+                equipItem(item, c, false, true, true, false, false, cancelZoneActTimersAsNeeded);
             }
         }
 
