@@ -546,7 +546,7 @@ namespace Tactics
             }
 
             // No need to search inventory reactions if none present!
-            if (inventory.items[0] != null)
+            if (inventory.items.Length > 0 && inventory.items[0] != null)
             {
                 if (inventory.items[0].isOfCategory(ItemType.ItemCategory.weapon))
                 {
