@@ -23,8 +23,9 @@ namespace Tactics
 
             // Check for slots that will be replaced by this. (E.g. unleash will replace ambition)
             bool doneFirst = false;
-            // Indexes the table directly, so an abil missing from Data.supportAbilities throws
-            // here, before the ContainsKey check further down is ever reached.
+            // Only an abil present in Data.supportAbilities can replace others; an unknown one is
+            // left to the ContainsKey check further down.
+            if (Data.supportAbilities.ContainsKey(abil))
             foreach (string toReplace in Data.supportAbilities[abil].supportAbilsToReplace)
             {
                 if (supportAbilities.Contains(toReplace))
@@ -47,8 +48,8 @@ namespace Tactics
                 supportAbilities.Remove(abil);
                 // The removed entry shifts later slots left, so a slot index computed before the
                 // removal can now point one past where it meant; Insert also lengthens the list if
-                // slot equals Count, and throws if slot is beyond Count.
-                supportAbilities.Insert(slot, abil);
+                // slot equals Count, and throws if slot is beyond Count, so slot is capped at Count.
+                supportAbilities.Insert(Math.Min(slot, supportAbilities.Count), abil);
 
                 return false;
             }
@@ -974,7 +975,7 @@ namespace Tactics
                 if (realtime && !Globals.realtimeAIEngageStartsCombatMode)
                 {
                     // Make sure the target is a valid target
-                    if (ZoneManager.I.getActor(aiTarget) != null && ZoneManager.I.getActor(aiTarget).incapacitated)
+                    if (ZoneManager.I.getActor(aiTarget) == null || ZoneManager.I.getActor(aiTarget).incapacitated)
                     {
                         aiTarget = "";
                         return false;
@@ -995,7 +996,7 @@ namespace Tactics
 
                         if (!string.IsNullOrEmpty(weaponName))
                         {
-                            // The target looked up here must exist; only an incapacitated target
+                            // The target looked up here exists; a missing or incapacitated target
                             // was ruled out above.
                             if ( canWeaponActionReachTC(ZoneManager.I.getActor(aiTarget).positionTC, Element.none, false) )
                             {
