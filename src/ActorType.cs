@@ -355,10 +355,11 @@ namespace Tactics
         {
             this.randomNames = new List<string>(cloneFrom.randomNames);
             this.defaultBodyPartSprites = new Dictionary<string, string>(cloneFrom.defaultBodyPartSprites);
-            // This copies only the outer dictionary: each body part's sprite list is still the
-            // clonee's list object, so the loop after createObjectFromDict that adds default
-            // sprites also adds them to the clonee's lists.
-            this.bodyPartSprites = new Dictionary<string, List<string>>(cloneFrom.bodyPartSprites);
+            // Each body part's sprite list is copied too, so the loop after createObjectFromDict
+            // that adds default sprites only changes this type's lists.
+            this.bodyPartSprites = new Dictionary<string, List<string>>();
+            foreach (KeyValuePair<string, List<string>> bp in cloneFrom.bodyPartSprites)
+                this.bodyPartSprites[bp.Key] = new List<string>(bp.Value);
             this.valuesDictOverrides = new Dictionary<string, string>(cloneFrom.valuesDictOverrides);
             this.partSpritesThatTakePriorityOverClass = new List<string>(cloneFrom.partSpritesThatTakePriorityOverClass);
             this.extraBodyHurtboxes = new List<Vector2>(cloneFrom.extraBodyHurtboxes);
