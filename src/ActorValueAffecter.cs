@@ -425,7 +425,8 @@ namespace Tactics
                 originRot = rotOverride;
             // Rotation after the caster, override and modifier have been applied, wrapped into one
             // turn. For example, a facing of 350 with rotMod 20 gives 10.
-            originRot = (originRot + rotMod) % 360;
+            if (originRot != -360)
+                originRot = (originRot + rotMod) % 360;
             
             if (applyVisuals)
             {
