@@ -226,13 +226,19 @@ namespace Tactics
             bool morale_scared = confidence <= 0.5f;
 
             //add dialog to dialog nodes, if dialog doesn't exist already //"anims1", "anims2" are anims1 is facial expression, anims2 is gesture.
-            if (Data.dialogNodes.ContainsKey(result))
+            foreach (string key in new string[] { "enemyInitiateCombat_moraleUp", "enemyInitiateCombat_moraleUnchanged",
+                "enemyInitiateCombat_moraleDown", "enemyOfferPeace", "enemyAcceptPeace", "enemyFlee", "enemyAcceptBribe" })
+            if (Data.dialogNodes.ContainsKey(key))
             {
-                if (Data.dialogNodes[result].animations.Count <= 0)
-                    Data.dialogNodes[result].animations.Add("");
+                if (Data.dialogNodes[key].animations.Count <= 0)
+                    Data.dialogNodes[key].animations.Add("");
             }
             else
-                Data.dialogNodes.Add(result, new DialogNode(result, ""));
+            {
+                Data.dialogNodes.Add(key, new DialogNode(key, ""));
+                Data.dialogNodes[key].statements.Add("");
+                Data.dialogNodes[key].animations.Add("");
+            }
 
             // Each branch writes into the shared dialog node for its key, so the node's text and
             // animation reflect the last actor that answered with that key.
