@@ -40,9 +40,9 @@ namespace Tactics
 						else
 							ZoneManager.I.castAction(this, a, positionTC, true, true,"", (Item)null);
 					}
-					if (Data.avs[activeEffects[i].actorValue].executeActionOnDurationEnd != "")
+					if (Data.avs[effect.actorValue].executeActionOnDurationEnd != "")
 					{
-						string a = Data.avs[activeEffects[i].actorValue].executeActionOnDurationEnd;
+						string a = Data.avs[effect.actorValue].executeActionOnDurationEnd;
 						reacting = true;
 						if (Data.actions[a].checkForWeaponAvAffecter(true, false))
 							ZoneManager.I.executeAction(this, a, positionTC, true, getWeapon(Data.actions[a].requiredWeaponElement, false), false, 0f);
@@ -106,9 +106,9 @@ namespace Tactics
 							else
 								ZoneManager.I.castAction(this, a, positionTC, true, true, "", (Item)null);
 						}
-						if (Data.avs[activeEffects[i].actorValue].executeActionOnDurationEnd != "")
+						if (Data.avs[effect.actorValue].executeActionOnDurationEnd != "")
 						{
-							string a = Data.avs[activeEffects[i].actorValue].executeActionOnDurationEnd;
+							string a = Data.avs[effect.actorValue].executeActionOnDurationEnd;
 							reacting = true;
 							if (Data.actions[a].checkForWeaponAvAffecter(true, false))
 								ZoneManager.I.executeAction(this, a, positionTC, true, getWeapon(Data.actions[a].requiredWeaponElement, false),false,amount);
