@@ -78,7 +78,7 @@ namespace Tactics
             // of 1.0 into 0.5. A speedMult of 0 gives an infinite duration.
             duration = cloneFrom.duration / speedMult;
             // Assigned after keyframes is created, so the setter can read keyframes.Count; the
-            // endTime it caches is from the empty list and is not recomputed after scaling.
+            // endTime it caches is from the empty list, so it is assigned again after scaling.
             attackKeyframe = cloneFrom.attackKeyframe;
             applyFrameToAllParts = cloneFrom.applyFrameToAllParts;
             flicker = cloneFrom.flicker;
@@ -161,6 +161,7 @@ namespace Tactics
                         kf.endTime /= speedMult;
                 }
             }
+            attackKeyframe = cloneFrom.attackKeyframe;
         }
 
         /// <summary>
@@ -271,6 +272,8 @@ namespace Tactics
                         kf.endTime /= speedMult;
                 }
             }
+
+            attackKeyframe = cloneFrom.attackKeyframe;
 
             //finally, set the new properties
             DataManager.createObjectFromDict<Animation>(this, v);
