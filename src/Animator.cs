@@ -379,7 +379,7 @@ namespace Tactics
                                 }
                         }
                     }
-                    else if (0 >= bodyPartKeyframeNums[partName] - 1)
+                    else if (bodyPartKeyframeNums[partName] - 1 >= 0)
                         bodyPartKeyframeNums[partName]--;
                 }
             }
