@@ -125,7 +125,10 @@ namespace Tactics {
 			maxTurningRadius = cloneFrom.maxTurningRadius; turnPerMove = cloneFrom.turnPerMove;
 			ignoreCannotTarget = cloneFrom.ignoreCannotTarget;
 			ignoreMovementCost = cloneFrom.ignoreMovementCost;
+			ignoreBlind = cloneFrom.ignoreBlind;
 			reverseTileOrder = cloneFrom.reverseTileOrder;
+			faction = cloneFrom.faction;
+			originOffset = new TileCoord(cloneFrom.originOffset);
 			if (cloneFrom.fReq != null) fReq = new Formula(cloneFrom.fReq.formulaString);
 			
 			int shapeInt = 0;
