@@ -132,6 +132,7 @@ namespace Tactics
             protectedFromAvs = cloneFrom.protectedFromAvs;
 
             spriteSizeMod = cloneFrom.spriteSizeMod;
+            useFacingRotRows = cloneFrom.useFacingRotRows;
             paletteOverride = cloneFrom.paletteOverride;
 
             dT = new drawOrderTexture("", Vector2.Zero, Color.White, 0, 0, "", "", "", false);
