@@ -42,10 +42,10 @@ namespace Tactics
         {
             sourcePart = cloneFrom.sourcePart;
             connectedTo = cloneFrom.connectedTo;
-            connectionOffsets = new List<Dictionary<float, Vector2>>(cloneFrom.connectionOffsets);
-            connectionFacingRotOffsets = new List<Dictionary<float, float>>(cloneFrom.connectionFacingRotOffsets);
-            connectionDepthMod = new List<Dictionary<float, float>>(cloneFrom.connectionDepthMod);
-            connectionFlips = new List<Dictionary<float, SpriteEffects>>(cloneFrom.connectionFlips);
+            connectionOffsets = cloneFrom.connectionOffsets.ConvertAll(d => new Dictionary<float, Vector2>(d));
+            connectionFacingRotOffsets = cloneFrom.connectionFacingRotOffsets.ConvertAll(d => new Dictionary<float, float>(d));
+            connectionDepthMod = cloneFrom.connectionDepthMod.ConvertAll(d => new Dictionary<float, float>(d));
+            connectionFlips = cloneFrom.connectionFlips.ConvertAll(d => new Dictionary<float, SpriteEffects>(d));
         }
 
         /// <summary>
@@ -114,8 +114,8 @@ namespace Tactics
                 if (connectionOffsets[frameOfConnectedTo].ContainsKey(nearestFacingRot))
                     return nearestFacingRot;
 
-                // This returns 0 without checking whether a key of 0 was actually stored.
-                return 0;
+                // This returns 0 only when a key of 0 was actually stored, and -1 otherwise.
+                return connectionOffsets[frameOfConnectedTo].ContainsKey(0) ? 0 : -1;
             }
 
             return -1;
