@@ -223,7 +223,7 @@ namespace Tactics
                     // first row was shorter.
                     if (!(slotcounter + slotOffsetOnFirstRow < itemsPerRow))
                     {
-                        slotcounter -= itemsPerRow;
+                        slotcounter -= itemsPerRow - slotOffsetOnFirstRow;
                         slotOffsetOnFirstRow = 0;
                         screenPt.X = drawPt.X;
                         screenPt.Y += (Game1.tileVector2.Y * scale + spacing.Y);
@@ -537,9 +537,9 @@ namespace Tactics
                         else
                         if (i.quantity == -2) num += 999;
                         else num += i.quantity;
-                        // The nested count uses this container's own ID, not the property, so
-                        // nested contents are matched by ID.
-                        if (i.container != null) num += i.container.numOfItem(ID, searchInContainers, add1PerSlotInsteadOfAddingQuantity);
+                        // The nested count uses the same property, so nested contents are matched
+                        // by property.
+                        if (i.container != null) num += i.container.numOfItem(property, searchInContainers, add1PerSlotInsteadOfAddingQuantity);
                     }
             return num;
         }
@@ -637,6 +637,7 @@ namespace Tactics
                         {
                             //remove half
                             int negativeQuantityHalves = (int)Math.Ceiling((float)(items[i].quantity / 2f));
+                            if (items[i].quantity == negativeQuantityHalves) { itemReturned = items[i]; items[i] = null; return itemReturned; }
                             items[i].quantity -= negativeQuantityHalves;
                             return new Item(items[i].ID, negativeQuantityHalves, -1, null);
                         }
@@ -645,6 +646,7 @@ namespace Tactics
                         if (items[i].quantity > quantity && quantity > 0)
                         {
                             items[i].quantity -= quantity;
+                            if (itemReturned != null) { itemReturned.quantity += quantity; return itemReturned; }
                             return new Item(items[i].ID, quantity, -1, null);
                         }
 
