@@ -127,6 +127,7 @@ namespace Tactics {
 			foreach(Element el in element) returnString += "element=" + el.ToString() + "; ";
 			returnString += "delayUntilCanReactAgain=" + delayUntilCanReactAgain.ToString() + ";";
 			returnString += "aiRatingMod=" + aiRatingMod.ToString() + ";";
+			if (aiRatingModForHostilesOnly) returnString += "aiRatingModForHostilesOnly=" + aiRatingModForHostilesOnly.ToString() + "; ";
 			// quantityMod 0 and quantitySetTo -1 mean unused and are left out of the saved text.
 			if (quantityMod != 0) returnString += "quantityMod=" + quantityMod.ToString() + "; ";
 			if (quantitySetTo != -1) returnString += "quantitySetTo=" + quantitySetTo.ToString() + "; ";
