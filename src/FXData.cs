@@ -332,9 +332,8 @@ namespace Tactics
                                     fx3.sprEffect = SpriteEffects.FlipHorizontally;
                         fx3.offsetFromActorPosition = posOffset;
                             fx3.offsetFromActorPosition += posOffsetPerParticle * (float)i;
-                            // Unlike the body parts, posAdjust is added without conversion to tile
-                            // units.
-                            fx3.offsetFromActorPosition += posAdjust;
+                            // As for the body parts, posAdjust is converted to tile units.
+                            fx3.offsetFromActorPosition += posAdjust / (Game1.tileSize * Game1.camera.scale);
 
                             float randPosX = (float)Game1.random.NextDouble();
                             float randPosY = (float)Game1.random.NextDouble();
