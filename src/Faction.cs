@@ -239,7 +239,7 @@ namespace Tactics
 				{
 					// A prefab is dropped if an existing fleet of this kind is led by a commodore
 					// with the same ID or name, so one commodore never leads two fleets at once.
-					if (comm.ID == availableCommodores[a].ID || comm.name == availableCommodores[a].name || comm.ID == lastKilled)
+					if (comm.ID == availableCommodores[a].ID || comm.name == availableCommodores[a].name || availableCommodores[a].ID == lastKilled)
 					{
 						availableCommodores.RemoveAt(a);
 						// Step back after RemoveAt so the element shifted into this index is still
