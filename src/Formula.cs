@@ -110,11 +110,12 @@ namespace Tactics
                 string o = operands[i];
                 float f = 0;
 
-                // A bare x is replaced everywhere at once, since every copy takes the same value.
+                // A bare x replaces only its own copy, the same way as every other term below.
                 if (o == "x") //Handles the "x" operators specifically 
                 {
                     f = x; //Replaces the x operator with whatever was passed as x into this calculate method
-                    outputString = outputString.Replace(operands[i], f.ToString()); //Edits the outputString to reflect the changed value
+                    int xNum = outputString.LastIndexOf(operands[i]);
+                    outputString = outputString.Remove(xNum, operands[i].Length).Insert(xNum, f.ToString()); //Edits the outputString to reflect the changed value
                 }
                 else //If this is not an "x" operator then 
                 {
@@ -144,7 +145,7 @@ namespace Tactics
                         case "min":
                         case "max":
                             float y = float.Parse(things[1]);
-                            Formula z = new Formula(o.Remove(0, things[0].Length + things[1].Length + 2));
+                            Formula z = new Formula(o.Remove(0, things[0].Length + o.Split(':')[1].Length + 2));
                             bool floorZ = false;
                             float zz = z.calculate(caster, target, rank, floorZ, x, targetTC);
                             // Rounding to 4 places removes float noise before the exact
@@ -188,7 +189,7 @@ namespace Tactics
                         case "between": 
                             float hi = float.Parse(things[1]);
                             float lo = float.Parse(things[2]);
-                            Formula tz = new Formula(o.Remove(0, things[0].Length + things[1].Length + things[2].Length + 3));
+                            Formula tz = new Formula(o.Remove(0, things[0].Length + o.Split(':')[1].Length + o.Split(':')[2].Length + 3));
                             bool floorTZ = false;
                             float tzz = tz.calculate(caster, target, rank, floorTZ, x, targetTC);
 
@@ -253,7 +254,7 @@ namespace Tactics
                         // aimed at tile (X, Y).
                         case "targetXY":
                             targetTC = new TileCoord(int.Parse(things[1]), int.Parse(things[2]));
-                            Formula tc1 = new Formula(o.Remove(0, things[0].Length + things[1].Length + things[2].Length + 3));
+                            Formula tc1 = new Formula(o.Remove(0, things[0].Length + o.Split(':')[1].Length + o.Split(':')[2].Length + 3));
                             f = tc1.calculate(caster, target, rank, false, x, targetTC);
                             break;
                         // The inner term runs with the actor whose turn it is as the caster. When
@@ -509,9 +510,9 @@ namespace Tactics
                         case "randIDIs":
                             if (target != null)
                             {
-                                Game1.random = new Random(target.GetHashCode());
+                                Random idRandom = new Random(target.GetHashCode());
                                 x = Math.Max( int.Parse(things[1]), 1);
-                                int intResult = Game1.random.Next(0, (int)x+1);
+                                int intResult = idRandom.Next(0, (int)x+1);
                                 if (intResult == int.Parse(things[2]))
                                     f = 1;
                             }
@@ -1357,7 +1358,7 @@ namespace Tactics
                                             if (things.Length <= 1 || aT.actionToBeExecuted.action == things[1] || !Data.actions.ContainsKey(things[1]))
                                                 f += 1;
                                 }
-                                f += ZoneManager.I.getNumOf_actionsToBeExecuted("", things[1]);
+                                f += ZoneManager.I.getNumOf_actionsToBeExecuted("", things.Length > 1 ? things[1] : "");
                             }
                             break;
                         case "numActionsAndTimersTargetingTile":
@@ -1370,8 +1371,8 @@ namespace Tactics
                                             if (things.Length <= 1 || aT.actionToBeExecuted.action == things[1] || !Data.actions.ContainsKey(things[1]))
                                                 f += 1;
                                 }
-                                f += ZoneManager.I.getNumOf_actionsToBeExecuted("", things[1]);
-                                f += ZoneManager.I.getNumOf_tileAffecterTimers(things[1], targetTC);
+                                f += ZoneManager.I.getNumOf_actionsToBeExecuted("", things.Length > 1 ? things[1] : "");
+                                f += ZoneManager.I.getNumOf_tileAffecterTimers(things.Length > 1 ? things[1] : "", targetTC);
                             }
                             break;
                         case "numAlliesExceptCasterNearTargetWithinAV":
@@ -1912,10 +1913,10 @@ namespace Tactics
                         else
                             retVarFloat = target.state.positionBeforeMoving.distanceInTiles(target.positionTC);
                     else if (targetTC != null)
-                        if (target.state.positionBeforeMoving == TileCoord.NegativeOne)
+                        if (caster.state == null || caster.state.positionBeforeMoving == TileCoord.NegativeOne)
                             retVarFloat = caster.positionTC.distanceInTiles(targetTC);
                         else
-                            retVarFloat = target.state.positionBeforeMoving.distanceInTiles(targetTC);
+                            retVarFloat = caster.state.positionBeforeMoving.distanceInTiles(targetTC);
                     break;
                 //Actor Effects: Behavior
                 case "targetExists":
