@@ -829,7 +829,7 @@ namespace Tactics
         /// </summary>
         protected override void Update(GameTime gameTime)
         {
-            totalGameTime = (float)gameTime.TotalGameTime.Seconds;
+            totalGameTime = (float)gameTime.TotalGameTime.TotalSeconds;
             float baseTimeSpeed = timeSpeed + timeSpeedMod;
             // The clamp keeps a zero or negative time speed from freezing or reversing the game.
             // The floor is 0.02, so the slowest speed is 1/50 of real time.
@@ -902,7 +902,7 @@ namespace Tactics
                 // The window's physical size, divided by screenScale and floored, must equal the
                 // logical screen. Example: at scale 1.5, a 1366-wide window needs a logical width
                 // of 910.
-                if ((Math.Floor((double)(base.Window.ClientBounds.Width / Globals.screenScale)) != screenRectangle.Width || Math.Floor((double)(base.Window.ClientBounds.Height / Globals.screenScale)) != screenRectangle.Height))
+                if ((Math.Floor((double)(Math.Max(base.Window.ClientBounds.Width, 300) / Globals.screenScale)) != screenRectangle.Width || Math.Floor((double)(Math.Max(base.Window.ClientBounds.Height, 300) / Globals.screenScale)) != screenRectangle.Height))
                 {
                     changeScreenResolution(Window.ClientBounds.Width, Window.ClientBounds.Height);
                 }
@@ -2172,7 +2172,8 @@ namespace Tactics
             }
         }
         /// <summary>
-        /// Clears the slot and both lookups, and lowers texturesAdded by one.
+        /// Clears the slot and both lookups, and lowers texturesAdded by one when the removed ID
+        /// was the last one added.
         /// </summary>
         public static void removeTexture(string ID)
         {
@@ -2183,7 +2184,7 @@ namespace Tactics
                 textures_IDs.Remove(ID);
                 textures_IDs_reverse.Remove(key);
                 textures_array[key] = null;
-                texturesAdded--;
+                if (key == texturesAdded - 1) texturesAdded--;
             }
         }
         /// <summary>
