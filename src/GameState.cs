@@ -236,6 +236,8 @@ namespace Tactics
             cargoInventory.style = "ui_cargoCBorder";
             cargoInventory.bgColor = "45,30,10";
             cargoInventory.canOnlyContainItemsWithThisProperty = ItemType.specialProperty.cargo;
+            cargoInventory.maxVolume = 100000000000000;
+            cargoInventory.maxWeight = 100000000000000;
 
             recentlyUsedRandomNames = new List<string>();
             reservedActorIDs = new List<string>();
@@ -3385,6 +3387,7 @@ namespace Tactics
                         else if (gossip == 2) //random cafe food try it out
                         {
                             Location randomLoc = getRandomLocation("eral", true, Globals.overworldCenterTC, -1, 300, zoneID, "sign_icon_cup", "", false, excludeList);
+                            if (randomLoc == null) break;
                             result = "Have you tried the <color=DarkRed><itemBig=" + randomLoc.cafeFood_itemTypeID + "> " + Data.itemTypes[randomLoc.cafeFood_itemTypeID].name + "<color=> at <color=DarkRed>" + randomLoc.name + "<color=>?";
                             // Only the item's first effect is described. A food with no effects
                             // makes effects[0] throw.
@@ -3401,6 +3404,7 @@ namespace Tactics
                         else if (gossip == 3) //random shipwright boats advertising
                         {
                             Location randomLoc = getRandomLocation("eral", true, Globals.overworldCenterTC, -1, 400, zoneID, "sign_icon_boat", "", false, excludeList);
+                            if (randomLoc == null) break;
 
                             string actorWithHighestValue = "";
                             float highestValue = 0;
