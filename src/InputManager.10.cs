@@ -61,7 +61,7 @@ namespace Tactics
             (this.minimapWindow.uiPartsDict["mapZoomIn"] as UI.Button).upColor = Color.White;
             (this.minimapWindow.uiPartsDict["mapZoomIn"] as UI.Button).hoverColor = Color.Gold;
             (this.minimapWindow.uiPartsDict["mapZoomIn"] as UI.Button).disabledColor = Color.Gray;
-            this.minimapWindow.addUIPart(new UI.Button("ui_mapZoomOut", null, new Vector2(treatAsDragItemLengthSquared_ground, 4f), minimapZoomButtonSize, "minimap_zoomOut", "mapZoomOut"));
+            this.minimapWindow.addUIPart(new UI.Button("ui_mapZoomOut", null, new Vector2(20f, 4f), minimapZoomButtonSize, "minimap_zoomOut", "mapZoomOut"));
             (this.minimapWindow.uiPartsDict["mapZoomOut"] as UI.Button).upColor = Color.White;
             (this.minimapWindow.uiPartsDict["mapZoomOut"] as UI.Button).hoverColor = Color.Gold;
             (this.minimapWindow.uiPartsDict["mapZoomOut"] as UI.Button).disabledColor = Color.Gray;
