@@ -540,8 +540,8 @@ namespace Tactics
 
                         turnOrderWindow.uiPartsDict["pointer_action"].texture = Data.actions[action].icon;
                         turnOrderWindow.uiPartsDict["pointer_action"].pR = Data.actions[action].icon_pR;
-                        turnOrderWindow.uiPartsDict["pointer_action"].pR = Data.actions[action].icon_pG;
-                        turnOrderWindow.uiPartsDict["pointer_action"].pR = Data.actions[action].icon_pB;
+                        turnOrderWindow.uiPartsDict["pointer_action"].pG = Data.actions[action].icon_pG;
+                        turnOrderWindow.uiPartsDict["pointer_action"].pB = Data.actions[action].icon_pB;
                     }
                 }
             }
