@@ -108,7 +108,7 @@ namespace Tactics
           // This is recreateFogTexture of zone itself
           if (partialFogUpdate)
           {
-            Game1.addTexture(textureName_fog, Game1.currentGameState.updateTex2DFromFogOfWar("eral", Game1.textures[textureName_fog], Globals.UI_minimapFog, partialFogUpdate_topLeft, partialFogUpdate_bottomRight));
+            Game1.addTexture(textureName_fog, Game1.currentGameState.updateTex2DFromFogOfWar(Game1.currentGameState.currentZoneName, Game1.textures[textureName_fog], Globals.UI_minimapFog, partialFogUpdate_topLeft, partialFogUpdate_bottomRight));
           }
           else
           {
