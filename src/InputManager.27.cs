@@ -116,6 +116,7 @@ namespace Tactics {
 					journalWindow.position.Y = 100;
 
 				journalWindow.uiPartsDict["closeX"].visible = false;
+				if( Game1.currentGameState.kj.Count > currentJournalEntryNum ) {
 				bool foundLegitTryDialogs = anyLegitTryDialogs( Data.journalEntries[ Game1.currentGameState.kj[currentJournalEntryNum] ].ID, true );
 				// The ask mark shows when the call with true finds a dialog. The asked mark also
 				// needs the call with false to find none, so it never shows without the ask mark.
@@ -132,6 +133,7 @@ namespace Tactics {
 					journalWindow.uiPartsDict["journal_ask2"].visible = foundLegitTryDialogs2;
 					((UI.Button)journalWindow.uiPartsDict["journal_ask2"]).value = Data.journalEntries[ Game1.currentGameState.kj[currentJournalEntryNum+1] ].ID;
 					journalWindow.uiPartsDict["journal_asked2"].visible = foundLegitTryDialogsAnsweredAlready2;
+				}
 				}
 
 				if( !hideAllBtns )
