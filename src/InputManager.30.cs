@@ -186,6 +186,11 @@ namespace Tactics
                 if (parts.ContainsKey(pair.Key))
                     saveSelectGrid.addUIPart(parts[pair.Key], -1);
             }
+            foreach (KeyValuePair<string, UI.UIPart> part in parts)
+            {
+                if (!saveSelectGrid.uiPartsDict.ContainsKey(part.Key))
+                    saveSelectGrid.addUIPart(part.Value, -1);
+            }
         }
         private void sortAllSavesByTime()
         {
