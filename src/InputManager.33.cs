@@ -39,10 +39,10 @@ namespace Tactics
 			
 			buildItem_quantitySelectWindow.visible = true;
 			buildItem_quantitySelectWindow.position = ControlsManager.I.mousePos () - new Vector2 (6, 6);
-			// The grid is at most 10 buttons wide, 33 px each, and uses integer division for rows.
-			// 20 buttons give 330×66, 8 give 264×33, and 15 give 330×33, so with 15 only the first
-			// row of ten fits the window height.
-			buildItem_quantitySelectWindow.size = new Vector2 (Math.Min (10, quantityMax) * 33, Math.Max (1, quantityMax / 10) * 33);
+			// The grid is at most 10 buttons wide, 33 px each, and rounds rows up.
+			// 20 buttons give 330×66, 8 give 264×33, and 15 give 330×66, so a partial last row
+			// still fits the window height.
+			buildItem_quantitySelectWindow.size = new Vector2 (Math.Min (10, quantityMax) * 33, Math.Max (1, (quantityMax + 9) / 10) * 33);
 			
 			UIManager.I.bringWindowToFront (buildItem_quantitySelectWindow.name);
 			buildItem_quantitySelectWindow_selectGrid.clearUIParts ();
@@ -215,9 +215,11 @@ namespace Tactics
 							if (!dNO.overrideSpecialEffects)
 								Data.dialogNodes [dNO.ID].useSpecialEffects (Data.dialogNodes [overriddenDialogNode]);
 							if (dNO.specialEffect.Count > 0) {
-								// The override's effects are appended to the shared node, so each
-								// call adds them to that node again.
-								Data.dialogNodes [dNO.ID].specialEffect.AddRange (dNO.specialEffect);
+								// The override's effects are appended to the shared node, skipping
+								// any the node already holds.
+								foreach (string effect in dNO.specialEffect)
+									if (!Data.dialogNodes [dNO.ID].specialEffect.Contains (effect))
+										Data.dialogNodes [dNO.ID].specialEffect.Add (effect);
 								// When the override replaces special effects, its own effects run
 								// here. The caller then skips the node's list.
 								if (dNO.overrideSpecialEffects) {
