@@ -270,7 +270,7 @@ namespace Tactics {
 			                if( currentMode == InputManager.gameMode.chargen) {
 								pointButtonCursorAt(charEdit1, "head_prev", false);
 							}
-							else if( currentMode == InputManager.gameMode.book || currentMode == InputManager.gameMode.menu ){
+							else if( currentMode == InputManager.gameMode.book || currentMode == InputManager.gameMode.menu || currentMode == InputManager.gameMode.mainMenu ){
 								if(optionsWindow.visible )
 									pointButtonCursorAt(optionsWindow, "showSettings");
 								else if(saveMenuWindow.visible )
@@ -398,7 +398,7 @@ namespace Tactics {
 					Vector2 button_arrowPoint_dir = Vector2.Zero;
 					buttonCursor_restrictToWindow = null;
 					buttonCursor_restrictToWindow_prev = null;
-					Vector2 selectedContainer_topLeft = Vector2.Zero;
+					Vector2 selectedContainer_topLeft = buttonCursorAt;
 					if(ControlsManager.I.commandPressed["left"] || ControlsManager.I.commandHeld["left"] > delay + delayAdd ){
 						highlightAnItem();
 						ControlsManager.I.commandHeld["left"] -= delay;
