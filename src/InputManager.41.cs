@@ -481,8 +481,8 @@ namespace Tactics
 			else a.state.path = ZoneManager.I.findPath(a.positionTC, selected, ref a.movementAoE, -1, actorID);
 
 			facingRotAfterMoving = a.state.facingRotAfterFinishedMoving;
-			// The distance is measured along selectedPath, not a recomputed path.
-			tilesMovedThisTurn = getTileDistanceOfPath(a.state.positionBeforeMoving, selectedPath);
+			// The distance is measured along the path the actor will actually take.
+			tilesMovedThisTurn = getTileDistanceOfPath(a.state.positionBeforeMoving, a.state.path);
 			a.state.tilesMovedThisTurn = tilesMovedThisTurn;
 			selectingMoveTile = false;
 			combat_justMoved = true;
