@@ -424,7 +424,7 @@ namespace Tactics
                                             else
                                             {
                                                 heldItems.addItem(pickedUpItem);
-                                                assignPreviousItemLocation(true, c, slot);
+                                                assignPreviousItemLocation(containerIsActorInventory, c, slot);
                                                 if (toCargoMode)
                                                     trySendingHeldItemToStashCargo(pickedUpItem);
                                                 SoundManager.I.playSound("sfx_step_rand");
