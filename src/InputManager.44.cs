@@ -376,8 +376,8 @@ namespace Tactics
             string id = i.ID;
             ItemType iType = Data.itemTypes[id];
             if (currentMode == gameMode.overseer) return false;
-            // Throws if no actor has this ID, since the actor's type is read straight away.
-            bool actorMustBeOnBoatToManipulateInventory = Data.actorTypes_array[ZoneManager.I.getActor(actor,false,false,false,false).actorTypeIDnum].iAmABoat;
+            // With no actor for this ID, the actor is not treated as a boat.
+            bool actorMustBeOnBoatToManipulateInventory = ZoneManager.I.getActor(actor,false,false,false,false) != null && Data.actorTypes_array[ZoneManager.I.getActor(actor,false,false,false,false).actorTypeIDnum].iAmABoat;
             if (isInActorInventory)
             {
                     if (actorMustBeOnBoatToManipulateInventory && !ZoneManager.I.z.boatZone) return false;
