@@ -123,7 +123,7 @@ namespace Tactics
                     }
                 }
                 bool isRealTimeMode = Game1.currentGameState.isItRealtimeMode();
-                if (!isRealTimeMode && !changeCamera)
+                if (!isRealTimeMode && changeCamera)
                     Game1.camera.pointCameraAt(casterID);
                 actionToCast = actionID;
                 itemToUse = item;
