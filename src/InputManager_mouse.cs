@@ -213,7 +213,13 @@ namespace Tactics
             {
                 if (!buttonCursorMode || actuallyDoITRegardlessOfButtonCursorMode)
                 {
+                    Vector2 prevButtonCursorAt = buttonCursorAt;
                     pointButtonCursorAt(cont, cont.name + "_0", true);
+                    // Without pointAtSlot1 the cursor goes on to the slot nearest where it was.
+                    if (!pointAtSlot1)
+                        foreach (UI.UIPart p in cont.uiParts)
+                            if (p is UI.UIPointer && p.visible && Vector2.Distance(p.lastScreenPos, prevButtonCursorAt) < Vector2.Distance(buttonCursorAt, prevButtonCursorAt))
+                                pointButtonCursorAt(cont, p, true);
                     // If use is still held when the cursor jumps here, the cursor is kept from
                     // acting until use is released, so the same press does not trigger the first
                     // slot.
