@@ -101,6 +101,7 @@ namespace Tactics
             quantity = cloneFrom.quantity;
             specialInfoTC = cloneFrom.specialInfoTC;
             buried = cloneFrom.buried;
+            broken = cloneFrom.broken;
             offset = cloneFrom.offset;
             handleSpawnAdjustments();
             // This reads this.rot, which handleSpawnAdjustments just set, not the clone source's
@@ -761,6 +762,7 @@ namespace Tactics
                                 if (!ZoneManager.I.isTileOccupiable(a, tC, false))
                                     if (!ZoneManager.I.forceRelocateActor(a))
                                     {
+                                        ID = oldID;
                                         reacted = false;
                                         break;
                                     }
