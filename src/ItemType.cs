@@ -219,6 +219,9 @@ namespace Tactics
             // dontCloneReactions, which is checked below.
             this.special = new HashSet<specialProperty>(cloneFrom.special);            
             this.action = cloneFrom.action;
+            this.effects = new List<ActorValueEffect>();
+            this.effects_inWeapon = new List<ActorValueEffect>();
+            this.effects_inArmor = new List<ActorValueEffect>();
             
             DataManager.createObjectFromDict<ItemType>(this, v);
 
@@ -233,11 +236,11 @@ namespace Tactics
                 this.reactions_inWeapon = new List<ElementReaction>();
                 this.reactions_inArmor = new List<ElementReaction>();
             }
-            // These lists are always copied from cloneFrom after v is applied, which replaces any
-            // effects that v set.
-            this.effects = new List<ActorValueEffect>(cloneFrom.effects);
-            this.effects_inWeapon = new List<ActorValueEffect>(cloneFrom.effects_inWeapon);
-            this.effects_inArmor = new List<ActorValueEffect>(cloneFrom.effects_inArmor);
+            // These lists are copied from cloneFrom after v is applied, only where v left them
+            // empty, so effects that v set are kept.
+            if (this.effects.Count == 0) this.effects = new List<ActorValueEffect>(cloneFrom.effects);
+            if (this.effects_inWeapon.Count == 0) this.effects_inWeapon = new List<ActorValueEffect>(cloneFrom.effects_inWeapon);
+            if (this.effects_inArmor.Count == 0) this.effects_inArmor = new List<ActorValueEffect>(cloneFrom.effects_inArmor);
 
             if (this.pR != "" || this.pG != "" || this.pB != "") {
                 if (this.pR == "") this.pR = "pR";
