@@ -88,6 +88,7 @@ namespace Tactics
             auto_spawnDataID = new List<string>();
             shipwright_boatTypes = new List<string>();
             faction_favor = new Dictionary<string, float>();
+            tags = new List<string>();
 
             // Cargo has 16 slots and the stash 36.
             cargo = new Container("", 16, 100000, false, false, false);
@@ -254,17 +255,19 @@ namespace Tactics
 
             int minAmt = (int)(timeSinceLastVisit / 24);
 
-            quantity += (int)(5 * (timeSinceLastVisit * (wealthLevel / 100) / Data.itemTypes[tradeGood_itemTypeID].value));
-            quantity = Math.Max(quantity, minAmt); //the amount of rations people buy is constant regardless of wealth.
-            if (wealthLevel > 99)
-                quantity = Math.Max(quantity, minAmt * 2);
-            // Same cap as the first-visit stock. Restocking is skipped once the port already holds
-            // that much, but a single restock can still push the total past the cap.
-            int maxAmt = (int)(5500 * (wealthLevel / 100) / Data.itemTypes[tradeGood_itemTypeID].value);
-            quantity = Math.Min(quantity, maxAmt);
             if (tradeGood_itemTypeID != "")
+            {
+                quantity += (int)(5 * (timeSinceLastVisit * (wealthLevel / 100) / Data.itemTypes[tradeGood_itemTypeID].value));
+                quantity = Math.Max(quantity, minAmt); //the amount of rations people buy is constant regardless of wealth.
+                if (wealthLevel > 99)
+                    quantity = Math.Max(quantity, minAmt * 2);
+                // Same cap as the first-visit stock. Restocking is skipped once the port already holds
+                // that much, but a single restock can still push the total past the cap.
+                int maxAmt = (int)(5500 * (wealthLevel / 100) / Data.itemTypes[tradeGood_itemTypeID].value);
+                quantity = Math.Min(quantity, maxAmt);
                 if (cargo.numOfItem(tradeGood_itemTypeID) < maxAmt)
                     cargo.addItem(new Item(tradeGood_itemTypeID, quantity), -1, true);
+            }
 
             tryUnlockItems();
 
