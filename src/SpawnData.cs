@@ -300,7 +300,8 @@ namespace Tactics
                 averagePowerLevel += actorPowerLevel; 
                 powerLevel += actorPowerLevel;
             }
-            averagePowerLevel /= actors.Count;
+            if (actors.Count > 0)
+                averagePowerLevel /= actors.Count;
             // Group power scales up by 10% per actor. Four actors summing 400 give 400 × 1.4 =
             // 560. addMorePower uses the same formula when it recomputes.
             powerLevel *= (1 + (actors.Count * 0.1f));
@@ -403,8 +404,10 @@ namespace Tactics
             {
                 if (actors.Count < this.maxActors)
                 {
+                    int countBefore = actors.Count;
                     this.createActor(ref actors, groupID);
-                    powerLevel += actors[actors.Count - 1].getPowerLevel(true);
+                    if (actors.Count > countBefore)
+                        powerLevel += actors[actors.Count - 1].getPowerLevel(true);
                     return true;
                 }
                 else
@@ -430,7 +433,7 @@ namespace Tactics
                 {
                     // Buffs are tried in order: a support ability (unless noPassives is set), then
                     // an action rank, then a class stat. Only a successful buff lowers the target.
-                    bool ret = true;
+                    bool ret = false;
                     if (!this.noPassives)
                         if (a.supportAbilities.Count == 0 || a.supportAbilities[0] == "")
                             ret = this.equipRandomSupportAbility(a);
@@ -638,8 +641,10 @@ namespace Tactics
                 // Each eligible class becomes the candidate in turn, and a random check may stop
                 // at it. With a single class the check always passes. The class reroll chance can
                 // clear the choice and start another round.
-                while (cClass == "")
+                int classRollTries = 0;
+                while (cClass == "" && classRollTries < 999)
                 {
+                    ++classRollTries;
                     foreach (String aClass in this.actorClassesMaxes.Keys)
                     {
                         int curCount = 0;
@@ -649,7 +654,7 @@ namespace Tactics
                         if (curCount < this.actorClassesMaxes[aClass])
                         {
                             cClass = aClass;
-                            if (Game1.random.Next(0, this.actorClassesMaxes.Count - 1) < 1)
+                            if (Game1.random.Next(0, this.actorClassesMaxes.Count) < 1)
                             {
                                 break;
                             }
