@@ -860,7 +860,8 @@ namespace Tactics
                     result += "flip=True;\n";
                 result += "pR=" + pR.ToString() + "; pG=" + pG.ToString() + "; pB=" + pB.ToString() + "; \n";
                 result += "R=" + color.R.ToString() + "; G=" + color.G.ToString() + "; B=" + color.B.ToString() + "; ";
-                result += "R_checkerboard=" + checkerboardColor.R.ToString() + "; G_checkerboard=" + checkerboardColor.G.ToString() + "; B_checkerboard=" + checkerboardColor.B.ToString() + "; ";
+                if (checkerboardColor != XnaColor.Transparent)
+                    result += "R_checkerboard=" + checkerboardColor.R.ToString() + "; G_checkerboard=" + checkerboardColor.G.ToString() + "; B_checkerboard=" + checkerboardColor.B.ToString() + "; ";
                 foreach (ElementReaction reac in reactions)
                     result += "\n" + reac.ToString("[TerrainReaction]", ID);
                 result += "\n\n";
