@@ -59,12 +59,12 @@ namespace Tactics.UI {
 			titleSize.X += titlePosition.X * 2;
 			width = Math.Max(width, titleSize.X);
 
-            if (this.text.Length > 1000)
+            if (descriptionText.Length > 1000)
                 width *= 2;
 
-            if (text.StartsWith("<adjMaxWidth="))
+            if (descriptionText.StartsWith("<adjMaxWidth="))
             {
-                string[] split = Game1.regexCarets.Split(text);
+                string[] split = Game1.regexCarets.Split(descriptionText);
                 width += float.Parse(split[1].Replace("adjMaxWidth=",""));
             }
 
