@@ -308,7 +308,7 @@ namespace Tactics.UI
                 if (text != "") textMod.X += Game1.fonts[font].MeasureString(text).X;
                 if (accessesActorEveryDraw) value_actor = ZoneManager.I.getActor(value);
                 // Stop here if no actor and these aren't special cases
-                if (value_actor == null && !stat.Contains("portrait") && !stat.Contains("Portrait") && stat != "playerCargo" && stat != "playerCargoMax") return;
+                if (value_actor == null && !stat.Contains("portrait") && !stat.Contains("Portrait") && stat != "playerCargo" && stat != "playerCargoMax" && stat != "inventoryButton") return;
                 switch (stat)
                 {
                     case "inventory":
@@ -502,7 +502,7 @@ namespace Tactics.UI
                             else {
                                 Vector2 scaledOffset = new Vector2(62, 80);
                                 // This branch passes the raw depth, not finalDepth.
-                                drawPreviewSprite(parentPosition, position + scaledOffset, faceScale * 2, depth, facePortraitActor);
+                                drawPreviewSprite(parentPosition, scaledOffset, faceScale * 2, depth, facePortraitActor);
                             }
                             facePortraitActor.highlight = lh;
                             facePortraitActor.highlightTimer = lhT;
@@ -1100,8 +1100,8 @@ namespace Tactics.UI
                     if (indexOfGrid >= actorWeGotInventoryFrom.inventory.items.Length) break;
                     string stateToSend = stat;
                     if (bValue1) stateToSend += "_cont";
-                    // Only the first nine slots react here. Slots from 9 on return false.
-                    if (indexOfGrid < 9) {
+                    // Only slots within the item limit react here. Later slots return false.
+                    if (indexOfGrid < IDnum + (int)fValue2) {
                         // A held left button only counts on the slot where it was pressed; any
                         // other key counts on whatever slot it is over. A release always counts.
                         if (ControlsManager.I.commandHeld[inputKey] > 0 && (indexOfPressedGrid == indexOfGrid || inputKey != "lm") || ControlsManager.I.commandReleased[inputKey]) {
@@ -1330,7 +1330,7 @@ namespace Tactics.UI
                     break;
                 case "primarySkillset":
                 case "secondarySkillset":
-                        if (UIManager.tryTooltip()) UIManager.doTooltip(Vector2.Zero, "", text + " - " + Data.actorClasses[ZoneManager.I.getActor(value).actorClass].description);
+                        if (UIManager.tryTooltip()) UIManager.doTooltip(Vector2.Zero, "", text + " - " + Data.actorClasses[stat == "primarySkillset" ? ZoneManager.I.getActor(value).actorClass : ZoneManager.I.getActor(value).secondaryClass].description);
                     break;
                 case "skillsets":
                     if (value_actor.isControllable()) {
@@ -1637,7 +1637,7 @@ namespace Tactics.UI
             }
             statPopIn += base_ourStat.ToString();
             foreach (ActorValueEffect u in actorGiven.activeEffects)
-                statPopIn += getAVText(u);
+                statPopIn += getAVText(u, stat);
             if (Data.actions.ContainsKey(stat)) statPopIn = "";
             return statPopIn;
         }
@@ -1647,7 +1647,7 @@ namespace Tactics.UI
         /// amounts add nothing. The source icon is tried as item, status texture, morale level,
         /// class, action, support, another AV, shield, and then the stat's own icon.
         /// </summary>
-        string getAVText(ActorValueEffect u) {
+        string getAVText(ActorValueEffect u, string stat) {
             string statPopIn = "";
             if (u.actorValue == stat && !u.hideAllEffects) {
                 Actor actorGiven = ZoneManager.I.getActor(value);
