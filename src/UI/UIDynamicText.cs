@@ -1294,8 +1294,8 @@ namespace Tactics.UI
                                     text2 += " ";
                                 }
                                 else text2 = "";
-                                texts.Add(text2);
                                 textColors.Add(Data.getColor(splitByEqual[2]));
+                                texts.Add(text2);
                                 textSpeedMults.Add(currentTextSpeedMult);
                                 fonts.Add(font);
                                 // The shadow copy is placed 1 px left and 1 px down from the pen.
@@ -1420,8 +1420,8 @@ namespace Tactics.UI
                                 text2 = "";
                                 break;
                             case "dropShadow":
-                                texts.Add(splitByEqual[1]);
                                 textColors.Add(Data.getColor(splitByEqual[2]));
+                                texts.Add(splitByEqual[1]);
                                 textSpeedMults.Add(currentTextSpeedMult);
                                 fonts.Add(font);
                                 // The shadow run is added first, 2 px down-right, in the given
@@ -2011,6 +2011,7 @@ namespace Tactics.UI
                                 if (escortTime>0) text2 = " (" + escortTime + "d)";
                                 break;
                             case "specialZone":
+                                var specialZoneSize = new Vector2(float.Parse(splitByEqual[2]), float.Parse(splitByEqual[3]));
                                 var specialZoneNew = ZoneManager.I.loadSpecialZone(splitByEqual[1], true);
                                 specialZoneNew.draw = false;
                                 // Embedded special zones are loaded undrawn at one-third scale.
@@ -2020,7 +2021,7 @@ namespace Tactics.UI
                                 specialZoneNew.targetScale = 0.333334f;
                                 specialZones.Add(specialZoneNew);
                                 specialZonePositions.Add(posOfNewline - new Vector2(224, 126));
-                                specialZoneSizes.Add(new Vector2(float.Parse(splitByEqual[2]), float.Parse(splitByEqual[3])));
+                                specialZoneSizes.Add(specialZoneSize);
                                 text2 = "";
                                 break;
                             case "XPbreakdown":
@@ -2076,6 +2077,7 @@ namespace Tactics.UI
                             case "palette":
                             case "paletteBig":
                                 text2 = "";
+                                int paletteColumn = Data.palettes[splitByEqual[1]] % 32;
                                 float paletteMult = 1;
                                 if (splitByEqual[0] == "paletteBig") paletteMult = 2;
                                 Vector2 backPos = new Vector2(-316, 22);
@@ -2097,7 +2099,6 @@ namespace Tactics.UI
                                 texturespR.Add("pR");
                                 texturespG.Add("pG");
                                 texturespB.Add("pB");
-                                int paletteColumn = Data.palettes[splitByEqual[1]] % 32;
                                 // Palettes sit in a sheet 32 columns wide, each palette a column 4
                                 // pixels tall. For example, index 70 reads column 6, row 8.
                                 int paletteRow = (Data.palettes[splitByEqual[1]] / 32) * 4;
