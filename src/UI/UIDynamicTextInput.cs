@@ -140,7 +140,7 @@ namespace Tactics.UI
 					{
 						// Adds the sign of the wheel change, so each step is -1, 0 or +1 however
 						// far the wheel moved; the result is not clamped until the next sanitize.
-						storedText = (float.Parse(storedText) + Math.Sign(ControlsManager.I.scrollWheelChange)).ToString();
+						storedText = (parseOrZero(storedText) + Math.Sign(ControlsManager.I.scrollWheelChange)).ToString();
 						return true;
 					}
 
@@ -178,7 +178,7 @@ namespace Tactics.UI
 							ControlsManager.I.commandPressed["up"] || 
 							(ControlsManager.I.commandHeld["up"] > 0.3f))
 						{
-							storedText = (float.Parse(storedText) + Math.Sign(1)).ToString();
+							storedText = (parseOrZero(storedText) + Math.Sign(1)).ToString();
 							return true;
 						}
 
@@ -186,7 +186,7 @@ namespace Tactics.UI
 							ControlsManager.I.commandPressed["down"] ||
 							(ControlsManager.I.commandHeld["down"] > 0.3f))
 						{
-							storedText = (float.Parse(storedText) - Math.Sign(1)).ToString();
+							storedText = (parseOrZero(storedText) - Math.Sign(1)).ToString();
 							return true;
 						}
 					}
@@ -293,6 +293,12 @@ namespace Tactics.UI
 			// passing straight to another input keeps its text mode.
 			if (ControlsManager.I.UIPartMouseDown == null || ControlsManager.I.UIPartMouseDown == this)
 				ControlsManager.I.textInputMode = false;
+		}
+
+		private static float parseOrZero(string textIn)
+		{
+			float value;
+			return float.TryParse(textIn, out value) ? value : 0;
 		}
 
 		/// <summary>
