@@ -262,7 +262,7 @@ namespace Tactics.UI
 			foreach (UIPart uiPart in uiParts)
 			{
 				bool shouldMask = true;
-				newPos = position + parentPosition + getPartPosition(uiPart.name, ref shouldMask);
+				newPos = position + parentPosition + getPartPosition(uiPart.name, ref shouldMask) - uiPart.position;
 
 				if (applyMask & shouldMask)
 					uiPart.Draw(newPos, currentDepth, drawMask);
