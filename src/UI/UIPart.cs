@@ -225,7 +225,7 @@ namespace Tactics.UI
             {
                 return false;
             }
-            else if (!loopAnimation && sourceRect.Y + sourceRect.Height >= tempTexture.Height)
+            else if (!loopAnimation && sourceRect.Y + sourceRect.Height >= tempTexture.Height && sourceRect.X + sourceRect.Width >= tempTexture.Width)
             {
                 return false;
             }
