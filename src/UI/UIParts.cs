@@ -351,7 +351,7 @@ namespace Tactics.UI
             Actor ownerActor = ZoneManager.I.getActor(_actorID);
             // This must give the same learned result as Draw, or a button could look usable while
             // ignoring clicks.
-            if (ownerActor != null && action != "") playerKnowsAction = (ownerActor.getActorValue(_action, false, false) > 0 || Data.actorTypes_array[ownerActor.actorTypeIDnum].innateActions.Contains(_action)) || Data.actorTypes_array[ownerActor.actorTypeIDnum].iAmABoat;
+            if (ownerActor != null && action != "") playerKnowsAction = (ownerActor.getActorValue(_action, false, false) > 0 || a.maxRank == 0 || Data.actorTypes_array[ownerActor.actorTypeIDnum].innateActions.Contains(_action)) || Data.actorTypes_array[ownerActor.actorTypeIDnum].iAmABoat;
 
             if (ControlsManager.I.commandReleased["lm"])
             {
@@ -430,7 +430,7 @@ namespace Tactics.UI
             if (hiddenByMask) return false;
             Actor ownerActor = ZoneManager.I.getActor(_actorID);
             bool playerKnowsAction = false;
-            if (ownerActor != null && action != "") playerKnowsAction = (ownerActor.getActorValue(_action, false, false) > 0 || Data.actorTypes_array[ownerActor.actorTypeIDnum].innateActions.Contains(_action)) || Data.actorTypes_array[ownerActor.actorTypeIDnum].iAmABoat;
+            if (ownerActor != null && action != "") playerKnowsAction = (ownerActor.getActorValue(_action, false, false) > 0 || (Data.actions.ContainsKey(_action) && Data.actions[_action].maxRank == 0) || Data.actorTypes_array[ownerActor.actorTypeIDnum].innateActions.Contains(_action)) || Data.actorTypes_array[ownerActor.actorTypeIDnum].iAmABoat;
 
             // A release of the given key acts like a click; any other case falls through to the
             // normal mouse handling.
