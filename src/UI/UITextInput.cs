@@ -215,7 +215,9 @@ namespace Tactics.UI
                         if (numbersOnly)
                         {
                             //if it's a number, right clicking
-                            text = (float.Parse(text) + Math.Sign(ControlsManager.I.scrollWheelChange)).ToString();
+                            float wheelVal = 0;
+                            float.TryParse(text, out wheelVal);
+                            text = (wheelVal + Math.Sign(ControlsManager.I.scrollWheelChange)).ToString();
 
                             // With Shift held the step lands on top of the single step just
                             // applied, so one wheel notch moves the value 32 in total, not 31.
@@ -286,12 +288,16 @@ namespace Tactics.UI
                     // press, and again every frame once held past .3 s.
                     if (ControlsManager.I.commandPressed["up"] || ControlsManager.I.commandHeld["up"] > 0.3f)
                     {
-                        text = (float.Parse(text) + Math.Sign(1)).ToString();//increase by one
+                        float upVal = 0;
+                        float.TryParse(text, out upVal);
+                        text = (upVal + Math.Sign(1)).ToString();//increase by one
                         return true;
                     }
                     if (ControlsManager.I.commandPressed["down"] || ControlsManager.I.commandHeld["down"] > 0.3f)
                     {
-                        text = (float.Parse(text) - Math.Sign(1)).ToString();//decrease by one
+                        float downVal = 0;
+                        float.TryParse(text, out downVal);
+                        text = (downVal - Math.Sign(1)).ToString();//decrease by one
                         return true;
                     }
                 }
