@@ -60,6 +60,9 @@ namespace Tactics.UI
             {
                 prevPos = part.position;
                 prevSize = part.size;
+                if (part.GetType() == typeof(Window))
+                    prevMask = new Vector2(((Window)part).mask.Width, ((Window)part).mask.Height);
+                maskDest = prevMask;
             }
         }
 
@@ -76,11 +79,10 @@ namespace Tactics.UI
             this.easing = easing;
             if (sizeDest.HasValue)
                 this.sizeDest = sizeDest.Value;
-            // Without a mask target, sizeDest is reset to the part's current size, which overrides
-            // any sizeDest passed in.
+            // Without a mask target or a size target, sizeDest is set to the part's current size.
             if (maskDest.HasValue)
                 this.maskDest = maskDest.Value;
-            else
+            else if (!sizeDest.HasValue)
             {
                 if (part != null)
                     this.sizeDest = part.size;
@@ -91,6 +93,10 @@ namespace Tactics.UI
             {
                 prevPos = part.position;
                 prevSize = part.size;
+                if (part.GetType() == typeof(Window))
+                    prevMask = new Vector2(((Window)part).mask.Width, ((Window)part).mask.Height);
+                if (!maskDest.HasValue)
+                    this.maskDest = prevMask;
             }
         }
 
@@ -120,11 +126,11 @@ namespace Tactics.UI
                 if (part.GetType() == typeof(Window))
                 {
                     Vector2 v = new Vector2(((Window)part).mask.Width, ((Window)part).mask.Height);
-                    // Mask dimensions are integers, so each step is truncated back to int; slow
-                    // steps below one pixel per frame can stall here.
+                    // Mask dimensions are integers, so each step is rounded toward the target,
+                    // moving at least one pixel per frame.
                     b3 = updateVector2(elapsedTime, ref v, prevMask, sizeSpeed);
-                    ((Window)part).mask.Width = (int)v.X;
-                    ((Window)part).mask.Height = (int)v.Y;
+                    ((Window)part).mask.Width = (int)(v.X < prevMask.X ? Math.Ceiling(v.X) : Math.Floor(v.X));
+                    ((Window)part).mask.Height = (int)(v.Y < prevMask.Y ? Math.Ceiling(v.Y) : Math.Floor(v.Y));
                 }
                 if (b1 && b2 && b3)
                     remove = true;
@@ -138,8 +144,8 @@ namespace Tactics.UI
                 {
                     Vector2 v = new Vector2(((Window)part).mask.Width, ((Window)part).mask.Height);
                     b3 = updateVector2(elapsedTime, ref v, maskDest, sizeSpeed);
-                    ((Window)part).mask.Width = (int)v.X;
-                    ((Window)part).mask.Height = (int)v.Y;
+                    ((Window)part).mask.Width = (int)(v.X < maskDest.X ? Math.Ceiling(v.X) : Math.Floor(v.X));
+                    ((Window)part).mask.Height = (int)(v.Y < maskDest.Y ? Math.Ceiling(v.Y) : Math.Floor(v.Y));
                 }
                 if (b1 && b2 && b3)
                     remove = true;
