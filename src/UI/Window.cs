@@ -283,6 +283,8 @@ namespace Tactics.UI
         {
             uiParts.Remove(uiPart);
             uiPartsDict.Remove(uiPart.name);
+            partsToMoveFront.Remove(uiPart.name);
+            partsToMoveBack.Remove(uiPart.name);
             uiPart = null;
         }
 
@@ -428,7 +430,7 @@ namespace Tactics.UI
             Vector2 screenMousePos = ControlsManager.I.mousePos();
             // Child positions are local to this window, so the mouse is made local before the hit
             // test.
-            Vector2 localMousePos = ControlsManager.I.mousePos() - position;
+            Vector2 localMousePos = ControlsManager.I.mousePos() - (parentPosition + position);
             //Go in reverse order, so the topmost part gets the input first
             for (int i = uiParts.Count - 1; i >= 0; i--)
             {
@@ -437,7 +439,7 @@ namespace Tactics.UI
                     ControlsManager.I.UIPartMouseHover = uiParts[i];
                     // The first child that handles the input stops the search, so parts behind it
                     // get nothing.
-                    if (uiParts[i].handleInput(position))
+                    if (uiParts[i].handleInput(parentPosition + position))
                     {
                         return true;
                     }
