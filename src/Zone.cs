@@ -806,7 +806,7 @@ namespace Tactics
                 }
 
                 actTimers.Remove(timer);
-                actTimers.Insert(atmTurn, timer);
+                actTimers.Insert(Math.Min(atmTurn, actTimers.Count), timer);
             }
 
         }
@@ -1956,7 +1956,7 @@ namespace Tactics
         
         /// <summary>
         /// Transposes the map (swaps X and Y) rather than turning it, and moves actors, trigger
-        /// boxes and FX positions to match. sizeX and sizeY are not swapped here.
+        /// boxes and FX positions to match. sizeX and sizeY are swapped to match.
         /// </summary>
         public void rotateZone()
         {
@@ -1970,6 +1970,9 @@ namespace Tactics
                 }
             }
             tiles = newTiles;//we need to make sure we are replacing the original memory, not just changing local stuff.
+            int oldSizeX = sizeX;
+            sizeX = sizeY;
+            sizeY = oldSizeX;
 
             foreach (Actor a in actors.Values)
             {
@@ -2545,7 +2548,7 @@ namespace Tactics
                 if (!found)
                 {
                     if (specialSpawn.itemTypeSpecialPropertyToCheckFor.Count > i) if (specialSpawn.itemTypeSpecialPropertyToCheckFor[i] != ItemType.specialProperty.none)
-                            if(getTileAt(tc).hasAnyItemsWithProperty(specialSpawn.itemTypeSpecialPropertyToCheckFor[i])) found = true;
+                            if(getTileAt(possibilityTC).hasAnyItemsWithProperty(specialSpawn.itemTypeSpecialPropertyToCheckFor[i])) found = true;
                 }
                 if (!found)
                 {
