@@ -262,17 +262,17 @@ namespace Tactics {
 			return false;
 		}
 		/// <summary>
-		/// Scans a square that is clipped to the zone; maxX and maxY are exclusive, so the last row
-		/// and column are never scanned. Returns TileCoord.Negative999 when nothing is found, and
+		/// Scans a square that is clipped to the zone; maxX and maxY are exclusive bounds one past
+		/// the square, so its last row and column are scanned. Returns TileCoord.Negative999 when nothing is found, and
 		/// callers test X &gt;= 0. On a tie, the first tile in scan order (lowest X, then Y) wins.
 		/// </summary>
 		public TileCoord getNearestItem_tc(TileCoord origin, int maxDist = 999, string itemID = "", ItemType.specialProperty special = ItemType.specialProperty.none, int onlyOfThisSpecificQuantity = -1){
 			TileCoord nearestTC = TileCoord.Negative999;
 			float distToNearest = 999;
 			int minX = System.Math.Max(0, origin.X-maxDist);
-			int maxX = System.Math.Min(z.sizeX, origin.X+maxDist);
+			int maxX = System.Math.Min(z.sizeX, origin.X+maxDist+1);
 			int minY = System.Math.Max(0, origin.Y-maxDist);
-			int maxY = System.Math.Min(z.sizeY, origin.Y+maxDist);
+			int maxY = System.Math.Min(z.sizeY, origin.Y+maxDist+1);
 			
 			for(int i = minX; i < maxX; i++){
 				for(int j = minY; j < maxY; j++){
@@ -297,9 +297,9 @@ namespace Tactics {
 			TileCoord nearestTC = TileCoord.Negative999;
 			float distToNearest = 999;
 			int minX = System.Math.Max(0, searchOrigin.X-maxDist);
-			int maxX = System.Math.Min(z.sizeX, searchOrigin.X+maxDist);
+			int maxX = System.Math.Min(z.sizeX, searchOrigin.X+maxDist+1);
 			int minY = System.Math.Max(0, searchOrigin.Y-maxDist);
-			int maxY = System.Math.Min(z.sizeY, searchOrigin.Y+maxDist);
+			int maxY = System.Math.Min(z.sizeY, searchOrigin.Y+maxDist+1);
 			
 			for(int i = minX; i < maxX; i++){
 				for(int j = minY; j < maxY; j++){
@@ -323,9 +323,9 @@ namespace Tactics {
 			TileCoord nearestTC = TileCoord.Negative999;
 			float distToNearest = 999;
 			int minX = System.Math.Max(0, searchOrigin.X-maxDist);
-			int maxX = System.Math.Min(z.sizeX, searchOrigin.X+maxDist);
+			int maxX = System.Math.Min(z.sizeX, searchOrigin.X+maxDist+1);
 			int minY = System.Math.Max(0, searchOrigin.Y-maxDist);
-			int maxY = System.Math.Min(z.sizeY, searchOrigin.Y+maxDist);
+			int maxY = System.Math.Min(z.sizeY, searchOrigin.Y+maxDist+1);
 			
 			for(int i = minX; i < maxX; i++){
 				for(int j = minY; j < maxY; j++){
@@ -369,9 +369,9 @@ namespace Tactics {
 			// taken.
 			float distToNearest = 99;
 			int minX = System.Math.Max(0, origin.X-maxDist);
-			int maxX = System.Math.Min(zone.sizeX, origin.X+maxDist);
+			int maxX = System.Math.Min(zone.sizeX, origin.X+maxDist+1);
 			int minY = System.Math.Max(0, origin.Y-maxDist);
-			int maxY = System.Math.Min(zone.sizeY, origin.Y+maxDist);
+			int maxY = System.Math.Min(zone.sizeY, origin.Y+maxDist+1);
 			
 			for(int i = minX; i < maxX; i++){
 				for(int j = minY; j < maxY; j++){
