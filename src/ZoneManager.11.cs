@@ -520,6 +520,8 @@ namespace Tactics
                     float dist = a.positionTC.distanceInTiles(origin);
                     Globals.tilesDistanceFromCaster = dist * mult;
 
+                    if (maxRangeOverride == -1)
+                        maxRangeOverride = aoe.maxRange;
                     maxRangeOverride += dist * mult;
                 }
 
