@@ -814,9 +814,9 @@ namespace Tactics
                         }
                         else
                         {
-                            // Reads the chance formula with no null check, although the top of the
-                            // method allows it to be null.
-                            float chance = tileAffecterTimers[i].avAffecter.chance.calculate(tileAffecterTimers[i].caster,
+                            // A null chance formula always succeeds, as at the top of the method.
+                            float chance = tileAffecterTimers[i].avAffecter.chance == null ? 100 :
+                                tileAffecterTimers[i].avAffecter.chance.calculate(tileAffecterTimers[i].caster,
                                 null, 0, false, 0, null, null, false);
 
                             TriggerEffect tE = new TriggerEffect(tileAffecterTimers[i].avAffecter.magnitude.formulaString,
