@@ -25,6 +25,9 @@ namespace Tactics
             // use the mode as it was when the action started, even if applying effects changes it.
             bool realtimeBefore = Game1.currentGameState.isItRealtimeMode();
 
+            if (actionID == "")
+                return;
+
             Action action = Data.actions[actionID];
 
             if (caster == null || getActor(caster.ID) == null)
@@ -967,7 +970,7 @@ namespace Tactics
                     if (!a.stillNeedsToBeCast)
                         return true;
 
-            if (checkAoE)
+            if (checkAoE && a.caster != null)
             {
                 Actor q = getActor(a.caster.ID);
 
