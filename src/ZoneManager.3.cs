@@ -148,10 +148,10 @@ namespace Tactics {
 									centerPieceOverride = zoneIDPrefix + k.ToString() + "," + (l + 1).ToString();
 								} else if (l == sizeY - 1) {
 									// A separate final zone is built only when level data exists
-									// under the prefixed key "<baseID><levelData>_final". The zone
+									// under the key "<levelData>_final". The zone
 									// itself is built from levelData + "_final", and its back link
 									// points to this last-row cell.
-									if (Data.levelData.ContainsKey(zoneIDPrefix + "final")) {
+									if (Data.levelData.ContainsKey(levelData + "_final")) {
 										centerPieceOverride = zoneIDPrefix + "final";
 										DataManager.deleteSavedZoneData("current", centerPieceOverride, true, true);
 										createProceduralZone(centerPieceOverride, levelData + "_final", endDestinationZone, id, "", "", false, "", "", false, locIDOverride);
