@@ -953,7 +953,7 @@ namespace Tactics
 
                 // If the reaction replaced the timer's item, the timer is made non-recurring and
                 // is removed below.
-                if (z.actTimers[timerIndex].itemTimed.ID != oldItemID) //timer couldve been deleted/replaced/shifted
+                if (timerIndex < z.actTimers.Count && z.actTimers[timerIndex].itemTimed.ID != oldItemID) //timer couldve been deleted/replaced/shifted
                     z.actTimers[timerIndex].recurring = false;
             }
             else if (!String.IsNullOrEmpty(z.actTimers[timerIndex].actorID)) //is actor's turn
