@@ -158,10 +158,10 @@ namespace Tactics
 
 
             if (Data.actorTypes_array[actor.actorTypeIDnum].weight >= 10f)
-            if (ZoneManager.I.z.tiles[actor.positionTC.X, actor.positionTC.Y].hasAnyItemsWithProperty(ItemType.specialProperty.reactsToPressure, (Item)null, false))
-            if (!isTileOccupied(actor.positionTC, actor.ID, false))
-            if (ZoneManager.I.z.tiles[actor.positionTC.X, actor.positionTC.Y].getTotalItemWeight() < 10f)
-            if (ZoneManager.I.z.tiles[actor.positionTC.X, actor.positionTC.Y].react(Element.pressurePlateUp, false))
+            if (ZoneManager.I.z.tiles[tcThatActorJustLeft.X, tcThatActorJustLeft.Y].hasAnyItemsWithProperty(ItemType.specialProperty.reactsToPressure, (Item)null, false))
+            if (!isTileOccupied(tcThatActorJustLeft, actor.ID, false))
+            if (ZoneManager.I.z.tiles[tcThatActorJustLeft.X, tcThatActorJustLeft.Y].getTotalItemWeight() < 10f)
+            if (ZoneManager.I.z.tiles[tcThatActorJustLeft.X, tcThatActorJustLeft.Y].react(Element.pressurePlateUp, false))
             {
                 InputManager.I.combat_justMoved = false;
                 AIManager.I.somethingHappenedDuringMovement = true;
@@ -453,6 +453,7 @@ namespace Tactics
                     // Every tile holding the special item is scanned, and each one records the
                     // rotation of its first matching item.
                     knownTCs.Clear();
+                    rots.Clear();
                     Tile[,] temptileset = z.tiles;
 
                     for (int x = temptileset.GetLowerBound(0), xm = temptileset.GetUpperBound(0); x <= xm; x++)
@@ -471,7 +472,14 @@ namespace Tactics
             }
 
 
-            if (randomizeTC) ListHelper.shuffleList(knownTCs);
+            if (randomizeTC)
+            {
+                // Tiles and their rotations are shuffled together so each pair stays matched.
+                List<TileCoordAndRot> pairs = new List<TileCoordAndRot>();
+                for (int i = 0; i < knownTCs.Count; i++) pairs.Add(new TileCoordAndRot(knownTCs[i], rots[i]));
+                ListHelper.shuffleList(pairs);
+                knownTCs.Clear(); rots.Clear(); foreach (TileCoordAndRot tcr in pairs) { knownTCs.Add(tcr); rots.Add(tcr.rot); }
+            }
 
 
             c = 0;
@@ -484,6 +492,7 @@ namespace Tactics
                    if (isTileOccupied(knownTCs[i], false))
                    {
                        knownTCs.RemoveAt(i);
+                       rots.RemoveAt(i);
                        i--;
                    }
             }
@@ -604,7 +613,7 @@ namespace Tactics
                 // timer is taken out of the list. The index drops by one when the removed timer
                 // sits at or before it.
                 int pos = z.actTimers.IndexOf(z.getActTimerWithID(actorID));
-                if (!(actTimerAdvanceIndex < pos))
+                if (pos >= 0 && !(actTimerAdvanceIndex < pos))
                     actTimerAdvanceIndex--;
 
                 z.actTimers.Remove(z.getActTimerWithID(actorID));
@@ -680,7 +689,7 @@ namespace Tactics
             a.positionTC = newPos;
 
             // positionTC is set before actor_leaveTile because it uses the new tile to work out
-            // the offset for delayed actions. That tile is also the one actor_leaveTile tests for
+            // the offset for delayed actions. The tile left is the one actor_leaveTile tests for
             // pressurePlateUp.
             actor_leaveTile(a, oldPos);
             actor_onTile(a);
