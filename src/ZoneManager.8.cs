@@ -965,7 +965,7 @@ namespace Tactics
                 if (item.hasSpecialProperty(ItemType.specialProperty.canAlwaysFitInTile_build) && InputManager.I.currentMode == InputManager.gameMode.build)
                     return true;
 
-                if (!canItemFit(item, tc))
+                if (!canItemFit(item, tc, ignoreActors))
                     return false;
 
                 // Outside build mode, a huge item must go alone onto an empty tile. No list may go
