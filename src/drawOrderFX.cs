@@ -378,7 +378,7 @@ namespace Tactics
                                 // A negative speed plays the sheet backwards, while addTime still
                                 // uses the absolute value so timers always move forward.
                                 if (sourceRect.X > 0) { sourceRect.X -= sourceRect.Width; }
-                                else if (sourceRect.Y > 0) { sourceRect.X = 0; sourceRect.Y -= sourceRect.Height; }
+                                else if (sourceRect.Y > 0) { sourceRect.X = tex.Width - sourceRect.Width; sourceRect.Y -= sourceRect.Height; }
                                 else if (loop) { sourceRect.X = tex.Width - sourceRect.Width; sourceRect.Y = tex.Height - sourceRect.Height; }
                             }
                         }
