@@ -41,18 +41,18 @@ namespace Tactics
                 // keeps its place. Kerning between characters is not accounted for.
                 while (this.position.X < m.X && this.text.Length > 0)
                 {
-                    this.position.X += Game1.fonts[font].MeasureString(this.text[0].ToString()).X;
+                    this.position.X += Game1.fonts[font].MeasureString(this.text[0].ToString()).X * this.scale;
                     this.text = this.text.Remove(0, 1);
                 }
                 // Drops trailing characters until the remaining text's measured width fits the
                 // mask's right edge. An empty string ends the loop.
-                while (this.position.X + Game1.fonts[font].MeasureString(this.text).X > m.X + m.Width && this.text.Length > 0)
+                while (this.position.X + Game1.fonts[font].MeasureString(this.text).X * this.scale > m.X + m.Width && this.text.Length > 0)
                 {
                     this.text = this.text.Remove(this.text.Length - 1);
                 }
                 // Vertical clipping is all-or-nothing: a line that pokes above the mask, or more
                 // than 2 pixels below it, is cleared entirely.
-                if (this.position.Y < m.Y || this.position.Y + Game1.fonts[font].MeasureString(this.text).Y > m.Y + m.Height + 2) this.text = "";
+                if (this.position.Y < m.Y || this.position.Y + Game1.fonts[font].MeasureString(this.text).Y * this.scale > m.Y + m.Height + 2) this.text = "";
             }
         }
         /// <summary>
