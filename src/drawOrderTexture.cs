@@ -14,10 +14,10 @@ namespace Tactics {
         public string texture
         {
             // Texture names and IDs are mapped through two Game1 lookups, which must stay inverse
-            // to each other. A name missing from textures_IDs throws here, before the
-            // constructor's ContainsKey check runs.
+            // to each other. A name missing from textures_IDs maps to ID 0, and the
+            // constructor's ContainsKey check reports it.
             get { return Game1.textures_IDs_reverse[textureIDnum]; }
-            set { textureIDnum = Game1.textures_IDs[value]; }
+            set { textureIDnum = Game1.textures_IDs.ContainsKey(value) ? Game1.textures_IDs[value] : 0; }
         }
         /// <summary>
         /// Warning: this is case-sensitive, so you have to be careful with palettes to capitalize the letter correctly.
