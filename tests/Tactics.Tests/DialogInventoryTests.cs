@@ -205,6 +205,17 @@ namespace Tactics.Tests
             Assert.Equal("", IM.currentDialogNode);
         }
 
+        // Fault: asking the one talked to for peace threw, as the answer's dialog node was never
+        // made (it was made for the empty key instead).
+        [Fact]
+        public void AskingForPeaceMovesToTheAnswer()
+        {
+            TalkToMerchant();
+            Assert.True(Tasker.executeTask(new Task("getResponse_peace")));
+            game.Frames(2);
+            Assert.StartsWith("enemy", IM.currentDialogNode);
+        }
+
         // Faults: an item dropped on the ground stayed in the hand as well (getAllItems without
         // removing), every container window was named "" so a close button closed another window,
         // and the gold on the ground went into the stash as an item instead of becoming money.
