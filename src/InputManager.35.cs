@@ -746,7 +746,7 @@ namespace Tactics
 
                             if (playerActor.mountedOn != "")
                                if(playerActor.movementInputs != Vector2.Zero)
-                                    if (!ZoneManager.I.getActor(playerActor.mountedOn).isHostile() && ZoneManager.I.getActor(playerActor.mountedOn).canMove(playerActor.movementInputs))
+                                    if (ZoneManager.I.getActor(playerActor.mountedOn) != null && !ZoneManager.I.getActor(playerActor.mountedOn).isHostile() && ZoneManager.I.getActor(playerActor.mountedOn).canMove(playerActor.movementInputs))
                                     {
                                         playerActor.facingRot = ZoneManager.I.getActor(playerActor.mountedOn).facingRot;
                                         ZoneManager.I.getActor(playerActor.mountedOn).movementInputs = playerActor.movementInputs;
