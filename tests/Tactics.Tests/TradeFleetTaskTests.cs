@@ -54,6 +54,17 @@ namespace Tactics.Tests
             Assert.False(gold.buried);
             Assert.True(run("removeItemOfValue,1,@X17,@Y4"));
             Assert.Equal(14, zm.getTile(new TileCoord(17, 4)).numOfItem("gp"));
+
+            // Three potions taken from the party come out of the stash's stacks of 2 and 5 alone.
+            GameState gs = Game1.currentGameState;
+            gs.stashInventory.removeItem("potion");
+            gs.stashInventory.items[System.Array.IndexOf(gs.stashInventory.items, null)] = new Item("potion", 2, -1, null);
+            gs.stashInventory.items[System.Array.IndexOf(gs.stashInventory.items, null)] = new Item("potion", 5, -1, null);
+            int potions = gs.numOfItemInParty("potion");
+            gs.setGlobalVar("wanted", "potion");
+            Assert.True(run("removeItem_g,wanted,3"));
+            Assert.Equal(4, gs.stashInventory.numOfItem("potion"));
+            Assert.Equal(potions - 3, gs.numOfItemInParty("potion"));
         }
 
         [Fact]
