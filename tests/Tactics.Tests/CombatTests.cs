@@ -162,6 +162,14 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void FormulasUseTheXTheyAreGiven()
+        {
+            // A bare x beside a term whose name holds the letter x, and an x threshold of 10.
+            Assert.Equal(5f, new Formula("max:9:3+x").calculate(null, null, 0, false, 2));
+            Assert.Equal(1f, new Formula("lessThan:x:5").calculate(null, null, 0, false, 10));
+        }
+
+        [Fact]
         public void PartyMembersFightWithTheClassActionsTheyHaveRanksIn()
         {
             game.NewGame();
