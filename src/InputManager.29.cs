@@ -410,6 +410,11 @@ namespace Tactics
             {
                 saveSelectGrid.addUIPart(oldDict[pair.Key]);
             }
+            foreach (var pair in oldDict)
+            {
+                if (!saveSelectGrid.uiPartsDict.ContainsKey(pair.Key))
+                    saveSelectGrid.addUIPart(pair.Value);
+            }
 
             saveMenuWindow.uiPartsDict["scrollSaveUp"].visible = false;
             saveMenuWindow.uiPartsDict["scrollSaveDown"].visible = false;
