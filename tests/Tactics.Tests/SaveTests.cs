@@ -113,6 +113,20 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void ASaveWithoutPreviewDataIsStillListedToLoad()
+        {
+            game.NewGame();
+            string name = SaveInEmptySlot();
+            CloseSaveMenuAndResume();
+            File.Delete(Data.filepath_SaveData + name + "/savePreviewData.txt");
+
+            OpenSaveMenu();
+            Assert.True(Grid.uiPartsDict.ContainsKey(name));
+            Assert.True(((UIGroup)Grid.uiPartsDict[name]).uiPartsDict["loadButton"].visible);
+            CloseSaveMenuAndResume();
+        }
+
+        [Fact]
         public void LoadingASaveThatDoesNotExistLeavesTheGameInProgress()
         {
             game.NewGame();
