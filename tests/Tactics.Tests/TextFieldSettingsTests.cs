@@ -66,6 +66,31 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void UpOnANumberFieldWhoseDigitsWereAllDeletedCountsFromZero()
+        {
+            // the options' master volume field, typed in with the button cursor on
+            UIPart volume = GameFixture.Field<UIGroup>(InputManager.I, "options_settings").uiPartsDict["masterVolume"];
+            string before = volume.text;
+            bool cursorBefore = Globals.enableButtonCursor;
+            try
+            {
+                Globals.enableButtonCursor = true;
+                ControlsManager.I.textInputMode = true;
+                volume.text = "";
+                ControlsManager.I.commandPressed["up"] = true;
+                Assert.True(volume.handleInput_MouselessFocus());
+                Assert.Equal("1", volume.text);
+            }
+            finally
+            {
+                ControlsManager.I.commandPressed["up"] = false;
+                ControlsManager.I.textInputMode = false;
+                Globals.enableButtonCursor = cursorBefore;
+                volume.text = before;
+            }
+        }
+
+        [Fact]
         public void DebugModeWrittenUnderTheGamesOwnCommentLinesIsReadBack()
         {
             bool before = Globals.debugMode;
