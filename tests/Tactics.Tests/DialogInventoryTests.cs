@@ -41,7 +41,7 @@ namespace Tactics.Tests
             game.Frames(2);
         }
 
-        /// <summary>New game, then a click on Mira (InputManager.40: talkToActor) and through her lines.</summary>
+        /// <summary>New game, then a click on Mira (InputManager.ActorDragAndSwap: talkToActor) and through her lines.</summary>
         void TalkToMerchant()
         {
             game.NewGame();
