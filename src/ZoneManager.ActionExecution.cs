@@ -44,9 +44,6 @@ namespace Tactics
                 action.special.Contains(Action.specialProperty.requiresCharging) && action.special.Contains(Action.specialProperty.requiresCasting)))
                 return;
 
-            if (actionID == "")
-                return;
-
             // Uses target[0] unguarded, so every caller must pass at least one target tile; an
             // empty list throws here.
             if (action.fReq.calculate(caster, caster, rank, false, 0, target[0], null, false) <= 0)
