@@ -263,15 +263,15 @@ namespace Tactics
                             Actor cast = ZoneManager.I.getCurrentActor();
                             if (cast == null)
                                 break;
-                            Formula ist = new Formula(o.Remove(0, things[0].Length + 1));
-                            f = ist.calculate(cast, target, rank, floorResult, x, targetTC);
+                            Formula casterAsCurrentFormula = new Formula(o.Remove(0, things[0].Length + 1));
+                            f = casterAsCurrentFormula.calculate(cast, target, rank, floorResult, x, targetTC);
                             break;
                         case "targetAsCurrent":
                             Actor tar = ZoneManager.I.getCurrentActor();
                             if (tar == null)
                                 break;
-                            Formula ech = new Formula(o.Remove(0, things[0].Length + 1));
-                            f = ech.calculate(caster, tar, rank, floorResult, x, targetTC);
+                            Formula targetAsCurrentFormula = new Formula(o.Remove(0, things[0].Length + 1));
+                            f = targetAsCurrentFormula.calculate(caster, tar, rank, floorResult, x, targetTC);
                             break;
                         // The inner term runs with caster and target exchanged, so terms written
                         // from the caster's side can read the target.
@@ -1799,10 +1799,10 @@ namespace Tactics
                         break;
                     if (Data.actorTypes_array[target.actorTypeIDnum].directionless)
                         break;
-                    float rotazn = ZoneManager.I.getFacingDifferenceBetweenActors(caster, target);
+                    float frontFacingDiff = ZoneManager.I.getFacingDifferenceBetweenActors(caster, target);
                     // Front means within 45 degrees of 0, wrapping through 360, so 315 to 45
                     // inclusive.
-                    if (rotazn >= 315 || rotazn <= 45)
+                    if (frontFacingDiff >= 315 || frontFacingDiff <= 45)
                         retVarFloat = 1;
                     break;
                 case "backFacing":
@@ -1810,9 +1810,9 @@ namespace Tactics
                         break;
                     if (Data.actorTypes_array[target.actorTypeIDnum].directionless)
                         break;
-                    float rotazt = ZoneManager.I.getFacingDifferenceBetweenActors(caster, target);
+                    float backFacingDiff = ZoneManager.I.getFacingDifferenceBetweenActors(caster, target);
                     // Back means 135 to 225 inclusive.
-                    if (rotazt >= 135 && rotazt <= 225)
+                    if (backFacingDiff >= 135 && backFacingDiff <= 225)
                         retVarFloat = 1;
                     break;
                 case "tileDistance":
@@ -2378,58 +2378,58 @@ namespace Tactics
                     // Starts from the caster's own actTime as the limit. The result is the timer
                     // value of the ally, other than the caster, with the least time left. If no
                     // ally has less time left, the caster's actTime is returned.
-                    float soonestondoTimer = caster.getActorValue("actTime", true);
-                    float soonestondo = soonestondoTimer;
+                    float soonestTimeLeft = caster.getActorValue("actTime", true);
+                    float soonestTimer = soonestTimeLeft;
                     foreach (ActTimer iterator in ZoneManager.I.z.actTimers)
                     {
                         if (iterator.isAnActorTimer())
                         {
-                            Actor soonestonderinoForBiggestTymeOneForDiedEarly = ZoneManager.I.getActor(iterator.actorID);
-                            if (soonestonderinoForBiggestTymeOneForDiedEarly != null)
+                            Actor ally = ZoneManager.I.getActor(iterator.actorID);
+                            if (ally != null)
                             {
-                                if (soonestonderinoForBiggestTymeOneForDiedEarly.ID == caster.ID)
+                                if (ally.ID == caster.ID)
                                     continue; // because i don't wanna put it into an else
-                                if (soonestonderinoForBiggestTymeOneForDiedEarly.hostile == caster.hostile)
+                                if (ally.hostile == caster.hostile)
                                 {
-                                    float soonestondoTimer2 = iterator.getTimeLeft();
-                                    if (soonestondoTimer > soonestondoTimer2)
+                                    float timeLeft = iterator.getTimeLeft();
+                                    if (soonestTimeLeft > timeLeft)
                                     {
-                                        soonestondoTimer = soonestondoTimer2;
-                                        soonestondo = iterator.timer;
+                                        soonestTimeLeft = timeLeft;
+                                        soonestTimer = iterator.timer;
                                     }
                                 }
                             }
                         }
                     }
-                    retVarFloat = soonestondo;
+                    retVarFloat = soonestTimer;
                     break;
                 case "soonestAllyNextActTimer":
-                    float soonestondoTimer3 = caster.getActorValue("actTime", true);
-                    float soonestondo2 = soonestondoTimer3;
+                    float soonestNextTimeLeft = caster.getActorValue("actTime", true);
+                    float soonestNextTimer = soonestNextTimeLeft;
                     foreach (ActTimer iterator in ZoneManager.I.z.actTimers)
                     {
                         if (iterator.isAnActorTimer())
                         {
-                            Actor soonestonderinoForBiggestTymeOneForDiedEarly = ZoneManager.I.getActor(iterator.actorID);
-                            if (soonestonderinoForBiggestTymeOneForDiedEarly != null)
+                            Actor ally = ZoneManager.I.getActor(iterator.actorID);
+                            if (ally != null)
                             {
-                                if (soonestonderinoForBiggestTymeOneForDiedEarly.ID == caster.ID)
+                                if (ally.ID == caster.ID)
                                     continue; // because i don't wanna put it into an else
-                                if (soonestonderinoForBiggestTymeOneForDiedEarly.hostile == caster.hostile)
+                                if (ally.hostile == caster.hostile)
                                 {
-                                    float soonestondoTimer2 = iterator.getTimeLeft();
+                                    float timeLeft = iterator.getTimeLeft();
                                     // This variant ignores allies with 1 or less time left.
-                                    if (soonestondoTimer2 > 1)
-                                        if (soonestondoTimer3 > soonestondoTimer2)
+                                    if (timeLeft > 1)
+                                        if (soonestNextTimeLeft > timeLeft)
                                         {
-                                            soonestondoTimer3 = soonestondoTimer2;
-                                            soonestondo2 = iterator.timer;
+                                            soonestNextTimeLeft = timeLeft;
+                                            soonestNextTimer = iterator.timer;
                                         }
                                 }
                             }
                         }
                     }
-                    retVarFloat = soonestondo2;
+                    retVarFloat = soonestNextTimer;
                     break;
                 case "tmoney": //Target Money
                     if (target == null)
