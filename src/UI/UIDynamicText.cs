@@ -1357,17 +1357,17 @@ namespace Tactics.UI
                                 // shifted, so the tag belongs at the end.
                                 float adjustZeroing = ((maxWidth - textWidth) / 2);
                                 if (splitByEqual.Length > 1 && splitByEqual[1] != "") adjustZeroing = Data.getNearest(adjustZeroing, float.Parse(splitByEqual[1]));
-                                for (int ujn = 0; ujn < textPositions.Count; ujn++)
+                                for (int i = 0; i < textPositions.Count; i++)
                                 {
-                                    textPositions[ujn] = new Vector2(textPositions[ujn].X + adjustZeroing, textPositions[ujn].Y);
+                                    textPositions[i] = new Vector2(textPositions[i].X + adjustZeroing, textPositions[i].Y);
                                 }
-                                for (int ujn = 0; ujn < texturePositions.Count; ujn++)
+                                for (int i = 0; i < texturePositions.Count; i++)
                                 {
-                                    texturePositions[ujn] = new Vector2(texturePositions[ujn].X + adjustZeroing, texturePositions[ujn].Y);
+                                    texturePositions[i] = new Vector2(texturePositions[i].X + adjustZeroing, texturePositions[i].Y);
                                 }
-                                for (int ujn = 0; ujn < commandPositions.Count; ujn++)
+                                for (int i = 0; i < commandPositions.Count; i++)
                                 {
-                                    commandPositions[ujn] = new Vector2(commandPositions[ujn].X + adjustZeroing, commandPositions[ujn].Y);
+                                    commandPositions[i] = new Vector2(commandPositions[i].X + adjustZeroing, commandPositions[i].Y);
                                 }
 
                                 break;
@@ -1379,9 +1379,9 @@ namespace Tactics.UI
                                 // All runs move by that amount.
                                 texts[0] = Game1.regexSpace.Replace(texts[0], "");
                                 if (texts[0].Length > 1) adjustZeroing2 = -(Game1.fonts[this.font].MeasureString(texts[0]).X / 4) + 2;
-                                for (int ujn = 0; ujn < textPositions.Count; ujn++)
+                                for (int i = 0; i < textPositions.Count; i++)
                                 {
-                                    textPositions[ujn] = new Vector2(textPositions[ujn].X + adjustZeroing2, textPositions[ujn].Y);
+                                    textPositions[i] = new Vector2(textPositions[i].X + adjustZeroing2, textPositions[i].Y);
                                 }
                                 break;
                             case "rightAdjusted":
@@ -1391,9 +1391,9 @@ namespace Tactics.UI
                                 // right-alignment shift lands on whole pixels after halving
                                 // elsewhere.
                                 rightEdge -= rightEdge % 2;
-                                for (int ujn = 0; ujn < textPositions.Count; ujn++)
+                                for (int i = 0; i < textPositions.Count; i++)
                                 {
-                                    textPositions[ujn] = new Vector2(textPositions[ujn].X - rightEdge + this.size.X, textPositions[ujn].Y);
+                                    textPositions[i] = new Vector2(textPositions[i].X - rightEdge + this.size.X, textPositions[i].Y);
                                 }
                                 break;
                             case "adjXScaled":
@@ -1550,12 +1550,12 @@ namespace Tactics.UI
                                 }
                                 break;
                             case "prankIcon":
-                                Vector2 iconPosPrank = new Vector2(posOfNewline.X, posOfNewline.Y);
-                                if (splitByEqual.Length > 2) { int bx = int.Parse(splitByEqual[1]); int by = int.Parse(splitByEqual[2]); iconPosPrank = new Vector2(posOfNewline.X + bx, posOfNewline.Y + by); }
+                                Vector2 rankIconPos = new Vector2(posOfNewline.X, posOfNewline.Y);
+                                if (splitByEqual.Length > 2) { int bx = int.Parse(splitByEqual[1]); int by = int.Parse(splitByEqual[2]); rankIconPos = new Vector2(posOfNewline.X + bx, posOfNewline.Y + by); }
                                 if (Data.factions.ContainsKey(Game1.currentGameState.getGlobalVar_string("playerFaction")))
                                     if(Game1.currentGameState.getGlobalVar("playerRank") != 0) 
                                         addIcon(Data.factions[Game1.currentGameState.getGlobalVar_string("playerFaction")].rankIcons[(int)Game1.currentGameState.getGlobalVar("playerRank")],
-                                            ref iconPosPrank, 16, 16, 2, "", "", "", false);
+                                            ref rankIconPos, 16, 16, 2, "", "", "", false);
                                 text2 = "";
                                 break;
                             case "prank":
@@ -1861,10 +1861,10 @@ namespace Tactics.UI
                                     text2 += '\n';
                                 }
 
-                                float srred = Game1.currentGameState.getGlobalVar("rocksBlasted");
-                                if (srred > 25)
+                                float rocksBlasted = Game1.currentGameState.getGlobalVar("rocksBlasted");
+                                if (rocksBlasted > 25)
                                 {
-                                    text2 += "Rocks Blasted: " + srred;
+                                    text2 += "Rocks Blasted: " + rocksBlasted;
                                     text2 += '\n';
                                 }
                                 startOfLine = false;
@@ -2109,8 +2109,8 @@ namespace Tactics.UI
                             case "wispBG":
                                 int wispLevel = int.Parse(splitByEqual[1]);
                                 Vector2 pos2 = posOfNewline;
-                                string luxStr = "abcdefghijklkmnopqrstuvwxyzabcdefghijklkmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
-                                StringBuilder luxx = new StringBuilder();
+                                string noiseChars = "abcdefghijklkmnopqrstuvwxyzabcdefghijklkmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
+                                StringBuilder noiseRow = new StringBuilder();
                                 float spaceWidth = Game1.fonts["wisp2"].MeasureString("A").X + 3;
                                 // wispLevel / 40 is integer division, so the speed only rises at
                                 // levels of 40 or more.
@@ -2124,27 +2124,27 @@ namespace Tactics.UI
                                 Game1.random = new Random(InputManager.I.currentDialogNode.GetHashCode());
                                 for (int j = 0; j < wispLevel; j++)
                                 {
-                                    char rndChar = luxStr[Game1.random.Next(luxStr.Length)];
-                                    if (luxx.Length > 0 && rndChar == luxx[luxx.Length - 1])
-                                        rndChar = luxStr[Game1.random.Next(luxStr.Length)];
-                                    luxx.Append(rndChar);
+                                    char rndChar = noiseChars[Game1.random.Next(noiseChars.Length)];
+                                    if (noiseRow.Length > 0 && rndChar == noiseRow[noiseRow.Length - 1])
+                                        rndChar = noiseChars[Game1.random.Next(noiseChars.Length)];
+                                    noiseRow.Append(rndChar);
                                     // Noise is broken into rows whenever a row reaches maxWidth,
                                     // using an estimate of one "A" width plus 3 per character.
-                                    if (luxx.Length * spaceWidth >= maxWidth)
+                                    if (noiseRow.Length * spaceWidth >= maxWidth)
                                     {
-                                        texts.Add(luxx.ToString());
+                                        texts.Add(noiseRow.ToString());
                                         textColors.Add(wispFadeColor);
                                         textSpeedMults.Add(wispTextSpeed);
                                         fonts.Add("wisp2");
                                         textPositions.Add(posOfNewline + popoutPos);
                                         posOfNewline.Y += lineHeight;
                                         posOfNewline.X = 0;
-                                        luxx.Clear();
+                                        noiseRow.Clear();
                                     }
                                 }
-                                if(luxx.ToString() !="")
+                                if(noiseRow.ToString() !="")
                                 {
-                                    texts.Add(luxx.ToString());
+                                    texts.Add(noiseRow.ToString());
                                     textColors.Add(wispFadeColor);
                                     textSpeedMults.Add(wispTextSpeed);
                                     fonts.Add("wisp2");
