@@ -38,12 +38,12 @@ namespace Tactics
                 charStatsWindow.position.Y = Game1.screenRectangle.Height;
             }
             
-            foreach(UIPart wiggy in charSelectGrid.uiParts)
+            foreach(UIPart part in charSelectGrid.uiParts)
             {
                 // Actor-bound parts are emptied rather than hidden, and every other part is
                 // hidden, so slots from a larger previous party don't keep an old actor ID.
-                if(wiggy.GetType() == typeof(UIActorContent)) (wiggy as UIActorContent).value = "";
-                else wiggy.visible = false; 
+                if(part.GetType() == typeof(UIActorContent)) (part as UIActorContent).value = "";
+                else part.visible = false; 
                 
             }
             
@@ -236,11 +236,11 @@ namespace Tactics
                 {
                     // Every part in targetStatsContent is cast to UIActorContent, so a part of any
                     // other type here would throw InvalidCastException.
-                    foreach(UIActorContent wiggy in targetStatsContent.uiParts)
+                    foreach(UIActorContent statContent in targetStatsContent.uiParts)
                     {
-                        wiggy.value = newActorID;
-                        if(wiggy.stat == "upgrades")
-                            wiggy.canBePointedAtByButtonCursor = upgradeIcons.Count > wiggy.IDnum;
+                        statContent.value = newActorID;
+                        if(statContent.stat == "upgrades")
+                            statContent.canBePointedAtByButtonCursor = upgradeIcons.Count > statContent.IDnum;
                     }
                 }
 
@@ -259,9 +259,9 @@ namespace Tactics
                 
                 if((targetStatsContent_boat.uiPartsDict["name"] as UIActorContent).value != newActorID)
                 {
-                    foreach(UIActorContent wiggy in targetStatsContent_boat.uiParts)
+                    foreach(UIActorContent statContent in targetStatsContent_boat.uiParts)
                     {
-                        wiggy.value = newActorID;
+                        statContent.value = newActorID;
                     }
                 }
                 
