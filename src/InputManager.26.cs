@@ -194,9 +194,9 @@ namespace Tactics
         // is recoloured to the window colour.
         if (!Game1.textures.ContainsKey("minimap_fog2") ||Game1.textures["minimap_fog2"] == null)
         {
-          Texture2D bonbovid = DataManager.loadTexture2D("Content/SystemSaves/current/eral_fog.png", true);
-          DataManager.replaceColorTexture2D(ref bonbovid, Color.Black, Globals.UI_windowColor);
-          Game1.addTexture("minimap_fog2", bonbovid);
+          Texture2D worldFogTexture = DataManager.loadTexture2D("Content/SystemSaves/current/eral_fog.png", true);
+          DataManager.replaceColorTexture2D(ref worldFogTexture, Color.Black, Globals.UI_windowColor);
+          Game1.addTexture("minimap_fog2", worldFogTexture);
         }
 
         minimap2.size = new Vector2(Game1.textures["minimap2"].Width * minimapScaleToUse, Game1.textures["minimap2"].Height * minimapScaleToUse);
