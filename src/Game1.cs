@@ -2194,7 +2194,7 @@ namespace Tactics
         public static void loadFont(string fontID, string fontFilename)
         {
             Texture2D tex;
-            string fontConent;
+            string fontContent;
 
             using (var stream = TitleContainer.OpenStream(@"Content/Fonts/" + fontFilename + ".png"))
             {
@@ -2204,11 +2204,11 @@ namespace Tactics
             using (var stream = TitleContainer.OpenStream(@"Content/Fonts/" + fontFilename + ".fnt"))
             using (var streamreader = new System.IO.StreamReader(stream))
             {
-                fontConent = streamreader.ReadToEnd();
+                fontContent = streamreader.ReadToEnd();
             }
             SpriteFontPlus.TextureWithOffset tWithO = new SpriteFontPlus.TextureWithOffset(tex);
 
-            SpriteFont font = SpriteFontPlus.BMFontLoader.LoadXml(fontConent, name => tWithO);
+            SpriteFont font = SpriteFontPlus.BMFontLoader.LoadXml(fontContent, name => tWithO);
             fonts[fontID] = font;
         }
 
@@ -2317,8 +2317,8 @@ namespace Tactics
                     // square of the extra tiles across. Example: 3840 wide, tile 16, camera scale
                     // 3, screen scale 2 gives 3840/96 = 40, minus 30 = 10, so the range is 900 +
                     // 100 = 1000.
-                    int legitrangeodyssey = ((int)((double)monitorRectangle.Width / (Game1.tileSize * camera.scale * Globals.screenScale))) - 30;
-                    Globals.maxRangeActorUpdate = 900 + (legitrangeodyssey * legitrangeodyssey);
+                    int extraTilesAcross = ((int)((double)monitorRectangle.Width / (Game1.tileSize * camera.scale * Globals.screenScale))) - 30;
+                    Globals.maxRangeActorUpdate = 900 + (extraTilesAcross * extraTilesAcross);
                 }
 
                 //save screen settings
