@@ -931,7 +931,7 @@ namespace Tactics
 
             float eachTileScale = adjustedScale;
             Vector2 drawPos = Vector2.Zero;
-            int inUsetileWidthAndHeightProper = Game1.textures_IDs[zone.darkenedTileTexture];
+            int darkenedTileTextureID = Game1.textures_IDs[zone.darkenedTileTexture];
             Vector2 drawPtHalfTileSizes = (Game1.tileVector2 + Vector2.One * 2) * adjustedScale / 2;
             Game1.currentGameState.zoneFogOfWar.TryGetValue(Game1.currentGameState.currentZoneName, out fog);
             bool isNoAITest = string.IsNullOrEmpty(actorThatMapsZone),
@@ -1064,7 +1064,7 @@ namespace Tactics
                                     if (blackenTilesRowY + minOnscreenY > tY)
                                         if (!tilesToNotBlacken.Contains(world_tc))
                                         {
-                                            Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture(inUsetileWidthAndHeightProper, drawPos - drawPtHalfTileSizes, Color.White, adjustedScale / 2,
+                                            Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture(darkenedTileTextureID, drawPos - drawPtHalfTileSizes, Color.White, adjustedScale / 2,
                                           depth - .001f + .00000006f, "", "", "", false));
                                             tileNotBlackened = true;
                                         }
@@ -1073,7 +1073,7 @@ namespace Tactics
                                     if (!tileNotBlackened)
                                         if (!world_tc.isWithin(zoneTileLimit_topLeft, zoneTileLimit_btmRight, true))
                                         {
-                                            Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture(inUsetileWidthAndHeightProper, drawPos - drawPtHalfTileSizes, Color.White, adjustedScale / 2,
+                                            Game1.drawQueueIgnoreDarkness.Add(new drawOrderTexture(darkenedTileTextureID, drawPos - drawPtHalfTileSizes, Color.White, adjustedScale / 2,
                       depth - .001f + .00000006f, "", "", "", false));
                                             tileNotBlackened = true;
                                         }
@@ -2482,28 +2482,28 @@ namespace Tactics
                 tileScreenOffset2 += tileOffset;
                 // A pixel counts as a hit if it or either horizontal neighbour is not transparent.
                 // Index 0 is never tested.
-                int wherein2xT2Array = ((int)tileScreenOffset2.X + ((int)tileScreenOffset2.Y * sizeX));
-                if (wherein2xT2Array < colorDataOfTexture.Length
-                    && wherein2xT2Array > 0
-                    && colorDataOfTexture[wherein2xT2Array] != Color.Transparent)
+                int pixelIndex = ((int)tileScreenOffset2.X + ((int)tileScreenOffset2.Y * sizeX));
+                if (pixelIndex < colorDataOfTexture.Length
+                    && pixelIndex > 0
+                    && colorDataOfTexture[pixelIndex] != Color.Transparent)
                 {
                     returnItem = item;
                 }
                 else
                 {
-                    wherein2xT2Array++;
-                    if (wherein2xT2Array < colorDataOfTexture.Length
-                    && wherein2xT2Array > 0
-                    && colorDataOfTexture[wherein2xT2Array] != Color.Transparent)
+                    pixelIndex++;
+                    if (pixelIndex < colorDataOfTexture.Length
+                    && pixelIndex > 0
+                    && colorDataOfTexture[pixelIndex] != Color.Transparent)
                     {
                         returnItem = item;
                     }
                     else
                     {
-                        wherein2xT2Array-= 2;
-                        if (wherein2xT2Array < colorDataOfTexture.Length
-                            && wherein2xT2Array > 0
-                            && colorDataOfTexture[wherein2xT2Array] != Color.Transparent)
+                        pixelIndex-= 2;
+                        if (pixelIndex < colorDataOfTexture.Length
+                            && pixelIndex > 0
+                            && colorDataOfTexture[pixelIndex] != Color.Transparent)
                         {
                             returnItem = item;
                         }
