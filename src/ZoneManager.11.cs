@@ -158,9 +158,9 @@ namespace Tactics
 
                             //add plus aoe at each point
                             List<TileCoord> plusaoe = getTilesInPlusAoE(ref regularPlusAoE, tc, -1, validTC);
-                            foreach (TileCoord detcot in plusaoe)
-                                if (detcot != origin && detcot.distanceInTilesAoEStyle(origin) <= Math.Floor(maxRange) + .5)
-                                    validTC.Add(detcot);
+                            foreach (TileCoord plusTC in plusaoe)
+                                if (plusTC != origin && plusTC.distanceInTilesAoEStyle(origin) <= Math.Floor(maxRange) + .5)
+                                    validTC.Add(plusTC);
                         }
                     }
                     break;
@@ -570,26 +570,26 @@ namespace Tactics
                         // it and recurse with the weapon AoE.
                         if (aoe.shape == AoEShapeType.useWeaponAoE)
                         {
-                            AreaOfEffect caoe = a.getWeaponAoE(Data.actions[action].requiredWeaponElement);
+                            AreaOfEffect weaponAoE = a.getWeaponAoE(Data.actions[action].requiredWeaponElement);
 
-                            caoe.cloneOverNonDefaultProperties(aoe);
+                            weaponAoE.cloneOverNonDefaultProperties(aoe);
 
-                            if (caoe.aoeCasterAsOrigin)
+                            if (weaponAoE.aoeCasterAsOrigin)
                                 origin = a.positionTC;
 
-                            List<TileCoord> outt = getTilesInAoE(ref caoe, origin, originRotation, maxRangeOverride, null, a.ID);
+                            List<TileCoord> outt = getTilesInAoE(ref weaponAoE, origin, originRotation, maxRangeOverride, null, a.ID);
 
                             return outt;
                         }
                         else if (aoe.shape == AoEShapeType.useWeaponAVAoE)
                         {
-                            AreaOfEffect caoe = a.getWeaponAVAoE(Data.actions[action].requiredWeaponElement);
+                            AreaOfEffect weaponAoE = a.getWeaponAVAoE(Data.actions[action].requiredWeaponElement);
 
-                            caoe.cloneOverNonDefaultProperties(aoe);
+                            weaponAoE.cloneOverNonDefaultProperties(aoe);
 
-                            if (caoe.aoeCasterAsOrigin)
+                            if (weaponAoE.aoeCasterAsOrigin)
                                 origin = a.positionTC;
-                            return getTilesInAoE(ref caoe, origin, originRotation, maxRangeOverride, null, a.ID);
+                            return getTilesInAoE(ref weaponAoE, origin, originRotation, maxRangeOverride, null, a.ID);
                         }
                     }
 
