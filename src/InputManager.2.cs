@@ -103,7 +103,7 @@ namespace Tactics {
             buildTerrain_selectGrid.canDragCells             = true;
             buildTerrain_selectGrid.scrollAction = true;
             buildTerrain_selectWindow.addUIPart(buildTerrain_selectGrid);
-            var xxx = 0;
+            var terrainIndex = 0;
             // There is one paint button per terrain type. The sprite, rotation, flip and pR/pG/pB
             // values are copied from the type so the button previews the terrain as it will be
             // drawn.
@@ -111,7 +111,7 @@ namespace Tactics {
                 if (obj != null) {
                     // The terrain ID serves as the button's action argument and also as the key
                     // that the highlight lookups below rely on.
-                    var b = new Button("terrain", TerrainType.getSourceRect(obj.buildSelectSprite, 0, 0, 0, TerrainType.SpriteType.single, false), Vector2.Zero, Game1.tileVector2, "assignBuild", obj.ID, xxx, null, false, obj.ID, obj.ToString(true), "");
+                    var b = new Button("terrain", TerrainType.getSourceRect(obj.buildSelectSprite, 0, 0, 0, TerrainType.SpriteType.single, false), Vector2.Zero, Game1.tileVector2, "assignBuild", obj.ID, terrainIndex, null, false, obj.ID, obj.ToString(true), "");
                     buildTerrain_selectGrid.addUIPart (b);
                     b.texture = obj.texture;
                     b.text = obj.buildMarkerText;
@@ -130,7 +130,7 @@ namespace Tactics {
                 // The counter advances even for null entries, so each button's index is its
                 // position in Data.terrainTypes.Values, not a count of the buttons created. With
                 // values [A, null, B], B gets index 2.
-                xxx++;
+                terrainIndex++;
             }
 
             // The window starts hidden and is shown elsewhere. The outline lookups below index the
