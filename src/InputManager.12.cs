@@ -39,7 +39,7 @@ namespace Tactics
             Vector2 l_baseOffset = new Vector2(0, 0);
             // The portrait is drawn 4 px left of and 12 px above the cell origin, so it sits above
             // the banners.
-            Vector2 l_binsOffs = l_baseOffset + new Vector2(-4, -12);
+            Vector2 l_portraitOffset = l_baseOffset + new Vector2(-4, -12);
 
             Vector2 l_portraitNumOffset = l_baseOffset + new Vector2(-2, -6);
             Vector2 l_HPBarOffset = l_baseOffset + new Vector2(0, -2);
@@ -54,54 +54,54 @@ namespace Tactics
             // 1
             charSelectGrid.addUIPart(new UI.UIActorContent("HPBar1", "", "HPBanner", l_HPBarOffset, Color.White, null, 10, 10));
             charSelectGrid.addUIPart(new UI.UIActorContent("MPBar1", "", "MPBanner", l_MPBarOffset, Color.White, null, 10, 10));
-            charSelectGrid.addUIPart(new UI.UIActorContent("p1", "", l_portraitTexture, l_binsOffs, null, null, 10, 10, l_portraitDepth));
+            charSelectGrid.addUIPart(new UI.UIActorContent("p1", "", l_portraitTexture, l_portraitOffset, null, null, 10, 10, l_portraitDepth));
             charSelectGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "F1", "thickIcons", l_portraitNumOffset, Color.White, null, "F1", Color.Black, "", "", "", ""));
 
             //2
             charSelectGrid.addUIPart(new UI.UIActorContent("HPBar2", "", "HPBanner", l_HPBarOffset, Color.White, null, 10, 10));
             charSelectGrid.addUIPart(new UI.UIActorContent("MPBar2", "", "MPBanner", l_MPBarOffset, Color.White, null, 10, 10));
-            charSelectGrid.addUIPart(new UI.UIActorContent("p2", "", l_portraitTexture, l_binsOffs, null, null, 10, 10, l_portraitDepth));
+            charSelectGrid.addUIPart(new UI.UIActorContent("p2", "", l_portraitTexture, l_portraitOffset, null, null, 10, 10, l_portraitDepth));
             charSelectGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "F2", "thickIcons", l_portraitNumOffset, Color.White, null, "F2", Color.Black, "", "", "", ""));
 
 
             //3
             charSelectGrid.addUIPart(new UI.UIActorContent("HPBar3", "", "HPBanner", l_HPBarOffset, Color.White, null, 10, 10));
             charSelectGrid.addUIPart(new UI.UIActorContent("MPBar3", "", "MPBanner", l_MPBarOffset, Color.White, null, 10, 10));
-            charSelectGrid.addUIPart(new UI.UIActorContent("p3", "", l_portraitTexture, l_binsOffs, null, null, 10, 10, l_portraitDepth));
+            charSelectGrid.addUIPart(new UI.UIActorContent("p3", "", l_portraitTexture, l_portraitOffset, null, null, 10, 10, l_portraitDepth));
             charSelectGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "F3", "thickIcons", l_portraitNumOffset, Color.White, null, "F3", Color.Black, "", "", "", ""));
 
             //4
             charSelectGrid.addUIPart(new UI.UIActorContent("HPBar4", "", "HPBanner", l_HPBarOffset, Color.White, null, 10, 10));
             charSelectGrid.addUIPart(new UI.UIActorContent("MPBar4", "", "MPBanner", l_MPBarOffset, Color.White, null, 10, 10));
-            charSelectGrid.addUIPart(new UI.UIActorContent("p4", "", l_portraitTexture, l_binsOffs, null, null, 10, 10, l_portraitDepth));
+            charSelectGrid.addUIPart(new UI.UIActorContent("p4", "", l_portraitTexture, l_portraitOffset, null, null, 10, 10, l_portraitDepth));
             charSelectGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "F4", "thickIcons", l_portraitNumOffset, Color.White, null, "F4", Color.Black, "", "", "", ""));
 
 
             //5
             charSelectGrid.addUIPart(new UI.UIActorContent("HPBar5", "", "HPBanner", l_HPBarOffset, Color.White, null, 10, 10));
             charSelectGrid.addUIPart(new UI.UIActorContent("MPBar5", "", "MPBanner", l_MPBarOffset, Color.White, null, 10, 10));
-            charSelectGrid.addUIPart(new UI.UIActorContent("p5", "", l_portraitTexture, l_binsOffs, null, null, 10, 10, l_portraitDepth));
+            charSelectGrid.addUIPart(new UI.UIActorContent("p5", "", l_portraitTexture, l_portraitOffset, null, null, 10, 10, l_portraitDepth));
             charSelectGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "F5", "thickIcons", l_portraitNumOffset, Color.White, null, "F5", Color.Black, "", "", "", ""));
 
 
             //6
             charSelectGrid.addUIPart(new UI.UIActorContent("HPBar6", "", "HPBanner", l_HPBarOffset, Color.White, null, 10, 10));
             charSelectGrid.addUIPart(new UI.UIActorContent("MPBar6", "", "MPBanner", l_MPBarOffset, Color.White, null, 10, 10));
-            charSelectGrid.addUIPart(new UI.UIActorContent("p6", "", l_portraitTexture, l_binsOffs, null, null, 10, 10, l_portraitDepth));
+            charSelectGrid.addUIPart(new UI.UIActorContent("p6", "", l_portraitTexture, l_portraitOffset, null, null, 10, 10, l_portraitDepth));
             charSelectGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "", "thickIcons", l_portraitNumOffset, Color.White, null, "F6", Color.Black, "", "", "", ""));
 
 
             //7
             charSelectGrid.addUIPart(new UI.UIActorContent("HPBar7", "", "HPBanner", l_HPBarOffset, Color.White, null, 10, 10));
             charSelectGrid.addUIPart(new UI.UIActorContent("MPBar7", "", "MPBanner", l_MPBarOffset, Color.White, null, 10, 10));
-            charSelectGrid.addUIPart(new UI.UIActorContent("p7", "", l_portraitTexture, l_binsOffs, null, null, 10, 10, l_portraitDepth));
+            charSelectGrid.addUIPart(new UI.UIActorContent("p7", "", l_portraitTexture, l_portraitOffset, null, null, 10, 10, l_portraitDepth));
             charSelectGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "", "thickIcons", l_portraitNumOffset, Color.White, null, "F7", Color.Black, "", "", "", ""));
 
 
             //8
             charSelectGrid.addUIPart(new UI.UIActorContent("HPBar8", "", "HPBanner", l_HPBarOffset, Color.White, null, 10, 10));
             charSelectGrid.addUIPart(new UI.UIActorContent("MPBar8", "", "MPBanner", l_MPBarOffset, Color.White, null, 10, 10));
-            charSelectGrid.addUIPart(new UI.UIActorContent("p8", "", l_portraitTexture, l_binsOffs, null, null, 10, 10, l_portraitDepth));
+            charSelectGrid.addUIPart(new UI.UIActorContent("p8", "", l_portraitTexture, l_portraitOffset, null, null, 10, 10, l_portraitDepth));
             charSelectGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "", "thickIcons", l_portraitNumOffset, Color.White, null, "F8", Color.Black, "", "", "", ""));
 
 
