@@ -72,8 +72,8 @@ namespace Tactics {
 
 
 
-				bool journalForcedOpenbookForCharbookEmblem = journalWindow.visible && journalWindow.uiPartsDict["nextBtn"].visible;
-				bool shouldUseDialogWindowAsInventory = currentMode == InputManager.gameMode.dialog && (Globals.tradeMode || dialogUseItemModeButtonCursor) && !journalForcedOpenbookForCharbookEmblem;
+				bool journalOpenWithNextPage = journalWindow.visible && journalWindow.uiPartsDict["nextBtn"].visible;
+				bool shouldUseDialogWindowAsInventory = currentMode == InputManager.gameMode.dialog && (Globals.tradeMode || dialogUseItemModeButtonCursor) && !journalOpenWithNextPage;
 				if(buttonCursorMode && buttonCursor_button != null && (buttonCursor_button.GetType() != typeof(UIActorContent) ||  ((UIActorContent)buttonCursor_button).stat != "inventory") )
 					highlightAnItem(null,null ); //highlighting is made for the inventory window. If you have a button cursor on it, clear that highlight
 				hideSmallTabWindows();
@@ -287,7 +287,7 @@ namespace Tactics {
 									pointButtonCursorAt(escMenuWindow, "openSaveMenu");
 							}
 			                else if( currentMode == InputManager.gameMode.dialog ){
-				                if(journalForcedOpenbookForCharbookEmblem)
+				                if(journalOpenWithNextPage)
 						            if(journalWindow.uiPartsDict["grid_journal"].visible ){
 										pointButtonCursorAt(journalWindow, ((UIGrid)journalWindow.uiPartsDict["grid_journal"]).uiParts[0] );
 										return;
