@@ -353,7 +353,7 @@ namespace Tactics
         private void closeContainerUI(Container container)
         {
             ContainerUI buttonCursorCUI = getButtonCursorContainerUI();
-            bool playSoundAndmaybeTakeAwayCargoInventoryFromTCC = false;
+            bool wasVisible = false;
 
             int i = getContainerUIIndex(container);
             if (i != -100)
@@ -364,13 +364,13 @@ namespace Tactics
                     ZoneManager.I.z.getTileAt(containerUIs[i].tcToEncircle).react(Element.closeContainer);
                 // The item-mode cursor check below only runs if the window really was visible
                 // before this close.
-                playSoundAndmaybeTakeAwayCargoInventoryFromTCC = containerUIs[i].visible;
+                wasVisible = containerUIs[i].visible;
                 containerUIs[i].visible = false;
                 containerUIs[i].stopEncirclingActor();
             }
             checkCurrentPlayerContainerOpen();
 
-            if (playSoundAndmaybeTakeAwayCargoInventoryFromTCC)
+            if (wasVisible)
                 if (buttonCursor_itemMode)
                     if (i == -100 || (containerUIs[i] == buttonCursorCUI && !anyContainerUIsOpen()))
                     {
@@ -549,10 +549,10 @@ namespace Tactics
             Vector2 gridOrigin = onContainer.position + Globals.POSITION_CONTAINERUI_ITEMS_GRID_OFFSET;
             Vector2 snapTo = Game1.tileVector2 * 2 + Vector2.One;
             if (onContainer.listMode) snapTo.Y += 1;
-            Vector2 offsetFromGridOringX = v - gridOrigin;
-            Vector2 someShit = new Vector2((float)Math.Floor(offsetFromGridOringX.X / snapTo.X), (float)Math.Floor(offsetFromGridOringX.Y / snapTo.Y));
-            v.X = gridOrigin.X + (someShit.X * snapTo.X);
-            v.Y = gridOrigin.Y + (someShit.Y * snapTo.Y);
+            Vector2 offsetFromGridOrigin = v - gridOrigin;
+            Vector2 cell = new Vector2((float)Math.Floor(offsetFromGridOrigin.X / snapTo.X), (float)Math.Floor(offsetFromGridOrigin.Y / snapTo.Y));
+            v.X = gridOrigin.X + (cell.X * snapTo.X);
+            v.Y = gridOrigin.Y + (cell.Y * snapTo.Y);
             v += new Vector2(snapTo.X/2, snapTo.Y/2);
             return v;
         }
