@@ -3431,17 +3431,17 @@ namespace Tactics
 
                     if (getGlobalVar("fame_explore") < 200) break;
                     
-                    Location train = getRandomLocation("eral", true, Globals.overworldCenterTC, -1, 300, zoneID, "sign_icon_book", "", false, excludeList);
-                    if (train == null)
-                        train = getRandomLocation("eral", true, Globals.overworldCenterTC, -1, 9999, zoneID, "sign_icon_book", "", false, null);
+                    Location trainerLoc = getRandomLocation("eral", true, Globals.overworldCenterTC, -1, 300, zoneID, "sign_icon_book", "", false, excludeList);
+                    if (trainerLoc == null)
+                        trainerLoc = getRandomLocation("eral", true, Globals.overworldCenterTC, -1, 9999, zoneID, "sign_icon_book", "", false, null);
 
-                    if (train != null)
+                    if (trainerLoc != null)
                     {
-                        string directionStr = getLatLongOverworldPos(train.xy, 1);
+                        string directionStr = getLatLongOverworldPos(trainerLoc.xy, 1);
                         string firstPart = "";
                         // Reveals only one half of "lat, long", chosen at random.
                         firstPart = directionStr.Split(',')[Game1.random.Next(0,2)];
-                        result = "You looking for training?<p=1.5> I think there's a trainer in <color=DarkRed>" + train.name + "<color=>...<p=2> where was that...?<p> " + firstPart + ", but I can't remember the other coordinate.";
+                        result = "You looking for training?<p=1.5> I think there's a trainer in <color=DarkRed>" + trainerLoc.name + "<color=>...<p=2> where was that...?<p> " + firstPart + ", but I can't remember the other coordinate.";
                     }
                     
 
@@ -3455,22 +3455,22 @@ namespace Tactics
 
                     // Undiscovered places 20 to 300 tiles from the talker. The coordinates given
                     // are blurred by 2 to 5 tiles depending on the kind of place.
-                    List<Location> randomPlanet = getLocations("eral", false, talkerLoc, 20, 300, "", "sign_icon_balance", "", false, "", "", false, true);
-                    if (randomPlanet.Count == 0) break; // whatever
+                    List<Location> undiscoveredLocs = getLocations("eral", false, talkerLoc, 20, 300, "", "sign_icon_balance", "", false, "", "", false, true);
+                    if (undiscoveredLocs.Count == 0) break; // whatever
 
-                    Location randomPlanet2 = randomPlanet[Game1.random.Next(0, randomPlanet.Count)];
+                    Location hintedLoc = undiscoveredLocs[Game1.random.Next(0, undiscoveredLocs.Count)];
 
-                    if(randomPlanet2.port)
+                    if(hintedLoc.port)
                     {
-                        if (randomPlanet2.wealthLevel > 50)
-                            result = "You know, you should visit <color=DarkRed>" + randomPlanet2.name + "<color=> sometime if you haven't.<p=> I think it's at <color=DarkRed>" + getLatLongOverworldPos(randomPlanet2.xy, 2) + "<color=>.";
+                        if (hintedLoc.wealthLevel > 50)
+                            result = "You know, you should visit <color=DarkRed>" + hintedLoc.name + "<color=> sometime if you haven't.<p=> I think it's at <color=DarkRed>" + getLatLongOverworldPos(hintedLoc.xy, 2) + "<color=>.";
                         else
-                            result = "I heard <color=DarkRed>" + randomPlanet2.name + "<color=> was around <color=DarkRed>" + getLatLongOverworldPos(randomPlanet2.xy, 2) + "<color=>...<p> not sure it's worth visiting, though.";
+                            result = "I heard <color=DarkRed>" + hintedLoc.name + "<color=> was around <color=DarkRed>" + getLatLongOverworldPos(hintedLoc.xy, 2) + "<color=>...<p> not sure it's worth visiting, though.";
                     }
-                    else if (randomPlanet2.tags.Contains("grove"))
-                        result = "Someone told me there was a hidden grove at <color=DarkRed>" + getLatLongOverworldPos(randomPlanet2.xy, 5) + "<color=>, but I'm not sure I believe that.";
+                    else if (hintedLoc.tags.Contains("grove"))
+                        result = "Someone told me there was a hidden grove at <color=DarkRed>" + getLatLongOverworldPos(hintedLoc.xy, 5) + "<color=>, but I'm not sure I believe that.";
                     else
-                        result = "I heard there was something interesting at <color=DarkRed>" + getLatLongOverworldPos(randomPlanet2.xy, 3) + "<color=>. Might be worth checking out.";
+                        result = "I heard there was something interesting at <color=DarkRed>" + getLatLongOverworldPos(hintedLoc.xy, 3) + "<color=>. Might be worth checking out.";
 
                     break;
 
@@ -3508,17 +3508,17 @@ namespace Tactics
                     // to 40 means far, more than that means hopeless.
                     float diff = targetWealth - thisLoc.wealthLevel;
 
-                    bool lengthy = false;
+                    bool isItem = false;
 
                     if (Data.itemTypes.ContainsKey(randomItemTypeID))
                     {
                         randomItemTypeID = "<color=DarkRed><itemBig_low=" + randomItemTypeID + "> " + Data.stripCodeFromString(Data.itemTypes[randomItemTypeID].name) + "<color=>";
-                        lengthy = true;
+                        isItem = true;
                     }
                     else randomItemTypeID = "<color=DarkRed><actorBig_low=" + randomItemTypeID + "> " + Data.stripCodeFromString(Data.actorTypes[randomItemTypeID].name) + "<color=>";
 
 
-                    if (lengthy)
+                    if (isItem)
                     {
                         if (diff <= 20)
                             result = "I hear they've been working on selling " + randomItemTypeID + " here.<p> Just a bit more investment until they can.";
