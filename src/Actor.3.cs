@@ -641,15 +641,15 @@ namespace Tactics
             for (int i = 0; i < trailPartKeys.Count; i++) // trail index 0-end
             {
                 string key = trailPartKeys[i];
-                Vector2 youveBeenTailed = Vector2.Zero;
+                Vector2 leaderOffset = Vector2.Zero;
                 if (i != 0)
-                    youveBeenTailed = bodyParts[trailPartKeys[i - 1]].offset;
-                Vector2 diffBetweenTailedAndMe = youveBeenTailed - bodyParts[key].offset;
-                Vector2 moveTowardsVector = diffBetweenTailedAndMe;
+                    leaderOffset = bodyParts[trailPartKeys[i - 1]].offset;
+                Vector2 toLeader = leaderOffset - bodyParts[key].offset;
+                Vector2 moveTowardsVector = toLeader;
                 if (moveTowardsVector != Vector2.Zero) moveTowardsVector.Normalize();
                 moveTowardsVector *= distToTravel;
-                if (moveTowardsVector.Length() > diffBetweenTailedAndMe.Length()) moveTowardsVector = diffBetweenTailedAndMe;
-                if (moveTowardsVector == Vector2.Zero && diffBetweenTailedAndMe != Vector2.Zero || moveTowardsVector == diffBetweenTailedAndMe)
+                if (moveTowardsVector.Length() > toLeader.Length()) moveTowardsVector = toLeader;
+                if (moveTowardsVector == Vector2.Zero && toLeader != Vector2.Zero || moveTowardsVector == toLeader)
                 {
                     // reached end or unmovieResult (0), so force exact same position for last loose segment since it will pop in and out like a loose corn start
                     bodyParts[key].offset = Vector2.Zero;
