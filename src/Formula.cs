@@ -191,19 +191,19 @@ namespace Tactics
                             float lo = float.Parse(things[2]);
                             Formula tz = new Formula(o.Remove(0, things[0].Length + o.Split(':')[1].Length + o.Split(':')[2].Length + 3));
                             bool floorTZ = false;
-                            float tzz = tz.calculate(caster, target, rank, floorTZ, x, targetTC);
+                            float betweenValue = tz.calculate(caster, target, rank, floorTZ, x, targetTC);
 
                             switch (things[0])
                             {
                                 case "between":
                                     if (lo < hi)
                                     {
-                                        if (tzz > lo && tzz < hi)
+                                        if (betweenValue > lo && betweenValue < hi)
                                             f = 1;
                                     }
                                     else //swapped so highest limit is first
                                     {
-                                        if (tzz > hi && tzz < lo)
+                                        if (betweenValue > hi && betweenValue < lo)
                                             f = 1;
                                     }
                                     break;
