@@ -46,7 +46,7 @@ namespace Tactics
 
         private void setup_minimapWindow()
         {
-            this.minimapWindow = new UI.Window(new Vector2(treatAsDragItemLengthSquared_ground, treatAsDragItemLengthSquared_ground), new Vector2(100f, 100f), Globals.UI_stoneLight, Color.White, 2, true, true);
+            this.minimapWindow = new UI.Window(new Vector2(50f, 50f), new Vector2(100f, 100f), Globals.UI_stoneLight, Color.White, 2, true, true);
             minimapWindow.borderSetTexture = "ui_stoneBorder";
             minimapWindow.outlineThickness = 2;
             minimapWindow.backgroundTexture = "ui_stoneFill";
@@ -57,7 +57,7 @@ namespace Tactics
             // afterwards.
             this.minimapWindow.visible = false;
             Vector2 minimapZoomButtonSize = new Vector2(16f, 16f);
-            this.minimapWindow.addUIPart(new UI.Button("ui_mapZoomIn", null, new Vector2(treatAsDragItemLengthSquared_ground, 4f), minimapZoomButtonSize, "minimap_zoomIn", "mapZoomIn"));
+            this.minimapWindow.addUIPart(new UI.Button("ui_mapZoomIn", null, new Vector2(50f, 4f), minimapZoomButtonSize, "minimap_zoomIn", "mapZoomIn"));
             (this.minimapWindow.uiPartsDict["mapZoomIn"] as UI.Button).upColor = Color.White;
             (this.minimapWindow.uiPartsDict["mapZoomIn"] as UI.Button).hoverColor = Color.Gold;
             (this.minimapWindow.uiPartsDict["mapZoomIn"] as UI.Button).disabledColor = Color.Gray;

@@ -131,13 +131,13 @@ namespace Tactics {
 			float row3 = 117;
 
 			content.addUIPart(new UIActorContent("PhysAtk", Game1.currentGameState.playerActorID, "PhysAtk", new Vector2(col1, row1), Color.Black));
-			content.addUIPart(new UIActorContent("MagAtk", Game1.currentGameState.playerActorID, "MagAtk", new Vector2(treatAsDragItemLengthSquared_ground, row1), Color.Black));
+			content.addUIPart(new UIActorContent("MagAtk", Game1.currentGameState.playerActorID, "MagAtk", new Vector2(50, row1), Color.Black));
 
 			content.addUIPart(new UIActorContent("PhysDef", Game1.currentGameState.playerActorID, "PhysDef", new Vector2(col1, row2), Color.Black));
-			content.addUIPart(new UIActorContent("MagDef", Game1.currentGameState.playerActorID, "MagDef", new Vector2(treatAsDragItemLengthSquared_ground, row2), Color.Black));
+			content.addUIPart(new UIActorContent("MagDef", Game1.currentGameState.playerActorID, "MagDef", new Vector2(50, row2), Color.Black));
 
 			content.addUIPart(new UIActorContent("PhysEva", Game1.currentGameState.playerActorID, "PhysEva", new Vector2(col1, row3), Color.Black));
-			content.addUIPart(new UIActorContent("MagEva", Game1.currentGameState.playerActorID, "MagEva", new Vector2(treatAsDragItemLengthSquared_ground, row3), Color.Black));
+			content.addUIPart(new UIActorContent("MagEva", Game1.currentGameState.playerActorID, "MagEva", new Vector2(50, row3), Color.Black));
 
 			content.addUIPart(new UIActorContent("moveDistance", Game1.currentGameState.playerActorID, "moveDistance", new Vector2(col4 - 18, 93), Color.Black));
 			content.addUIPart(new UIActorContent("jumpDistance", Game1.currentGameState.playerActorID, "jumpDistance", new Vector2(col4 - 18, 111), Color.Black));

@@ -145,7 +145,7 @@ namespace Tactics
                     else if(targetStats_worldPos_x >= 0 && targetStats_worldPos_x <= 2)
                         targetStatsWindow.position.X -= 150;
                     else if(targetStats_worldPos_x >= 3 && targetStats_worldPos_x <= 5)
-                        targetStatsWindow.position.X -= treatAsDragItemLengthSquared_ground;    
+                        targetStatsWindow.position.X -= 50;    
                 }
             }
             

@@ -132,7 +132,7 @@ namespace Tactics
                                 // containerCount already includes this window, so the first actor
                                 // window gets X 0 with six or more members and X 10 with five. The
                                 // second gets 135 or 170.
-                                containerUIs[index].position.X = Math.Max(containerUIs[index].position.X, treatAsDragItemLengthSquared_ground);
+                                containerUIs[index].position.X = Math.Max(containerUIs[index].position.X, 50f);
                                 if (Game1.currentGameState.partyActors.Count > 4)
                                 {
                                     // these position Xs are custom tailored

@@ -85,7 +85,7 @@ void setup_optionsWindow(){
 	optionsWindow.addUIPart(settings);
 	optionsWindow.addUIPart(keybinds);
 	
-	options_settings = new UI.UIGroup(new Vector2(10, treatAsDragItemLengthSquared_ground), new Vector2(570,440), "settings", null, yellow, 2);
+	options_settings = new UI.UIGroup(new Vector2(10, 50), new Vector2(570,440), "settings", null, yellow, 2);
 	optionsWindow.addUIPart(options_settings);
 	options_settings.addUIPart(saveOptions);
 	options_settings.addUIPart(closeOptions);
@@ -435,7 +435,7 @@ void setup_optionsWindow(){
 
 	// The keybinds group uses the same position and size as the settings group so the tabs overlay
 	// each other. It starts hidden.
-	options_keybinds = new UI.UIGroup(new Vector2(10, treatAsDragItemLengthSquared_ground), new Vector2(570, 440), "keybinds", Color.Black, Color.White, 2, "pixel");
+	options_keybinds = new UI.UIGroup(new Vector2(10, 50), new Vector2(570, 440), "keybinds", Color.Black, Color.White, 2, "pixel");
 	// Draws only a one-pixel source rectangle of "pixel", stretched to fill the black background.
 	options_keybinds.sourceRect = new Rectangle(0,0,1,1);
 	options_keybinds.borderSetTexture = "ui_pipeBorder";
