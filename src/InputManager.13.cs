@@ -93,9 +93,9 @@ namespace Tactics {
 			content.uiPartsDict["MPBar"].size = new Vector2(74, 6);
 			content.addUIPart(new UIActorContent("TimeBar", Game1.currentGameState.playerActorID, "TimeBar", new Vector2(48, 48 + yOffset), Color.White));
 			content.addUIPart(new UIActorContent("TrueHPMax", Game1.currentGameState.playerActorID, "HiddenTrueHPMax", new Vector2(100, 16 + yOffset2), Color.Black));
-			content.addUIPart(new UIActorContent("TrueMPMax", Game1.currentGameState.playerActorID, "HiddenTrueMPMax", new Vector2(100, treatAsDragItemLengthSquared_container + yOffset2), Color.Black));
-			content.addUIPart(new UIActorContent("MP", Game1.currentGameState.playerActorID, "MP", new Vector2(40, treatAsDragItemLengthSquared_container + yOffset2), Color.Black));
-			content.addUIPart(new UIActorContent("MPMax", Game1.currentGameState.playerActorID, "MPMax", new Vector2(79, treatAsDragItemLengthSquared_container + yOffset2), Color.Black));
+			content.addUIPart(new UIActorContent("TrueMPMax", Game1.currentGameState.playerActorID, "HiddenTrueMPMax", new Vector2(100, 30 + yOffset2), Color.Black));
+			content.addUIPart(new UIActorContent("MP", Game1.currentGameState.playerActorID, "MP", new Vector2(40, 30 + yOffset2), Color.Black));
+			content.addUIPart(new UIActorContent("MPMax", Game1.currentGameState.playerActorID, "MPMax", new Vector2(79, 30 + yOffset2), Color.Black));
 			content.addUIPart(new UIActorContent("HP", Game1.currentGameState.playerActorID, "HP", new Vector2(40, 16 + yOffset2), Color.Black));
 			content.addUIPart(new UIActorContent("HPMax", Game1.currentGameState.playerActorID, "HPMax", new Vector2(79, 16 + yOffset2), Color.Black));
 			content.addUIPart(new UIActorContent("time", Game1.currentGameState.playerActorID, "time", new Vector2(40, 44 + yOffset2), Color.Black));
@@ -286,8 +286,8 @@ namespace Tactics {
 			content_boat.addUIPart(new UIActorContent("HPMax", Game1.currentGameState.playerActorID, "HPMax", new Vector2(79, 16), Color.Black));
 			// Crew numbers share the Y used by the hero's MP numbers, so they sit beside the crew
 			// bar.
-			content_boat.addUIPart(new UIActorContent("CrewHP", Game1.currentGameState.playerActorID, "CrewHP", new Vector2(40, treatAsDragItemLengthSquared_container), Color.Black));
-			content_boat.addUIPart(new UIActorContent("CrewHPMax", Game1.currentGameState.playerActorID, "CrewHPMax", new Vector2(79, treatAsDragItemLengthSquared_container), Color.Black));
+			content_boat.addUIPart(new UIActorContent("CrewHP", Game1.currentGameState.playerActorID, "CrewHP", new Vector2(40, 30), Color.Black));
+			content_boat.addUIPart(new UIActorContent("CrewHPMax", Game1.currentGameState.playerActorID, "CrewHPMax", new Vector2(79, 30), Color.Black));
 			content_boat.addUIPart(new UIActorContent("moveDistance", Game1.currentGameState.playerActorID, "moveDistance", new Vector2(2, 62), Color.Black));
 			content_boat.addUIPart(new UIActorContent("downwind", Game1.currentGameState.playerActorID, "downwind", new Vector2(33, 62), Color.Black));
 			content_boat.addUIPart(new UIActorContent("upwind", Game1.currentGameState.playerActorID, "upwind", new Vector2(64, 62), Color.Black));

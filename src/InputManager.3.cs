@@ -124,9 +124,7 @@ namespace Tactics
             buildItem_selectWindow.addUIPart(gridHazard);
             buildItem_selectWindow.addUIPart(gridTool);
             buildItem_selectWindow.addUIPart(gridActor);
-            // The actor grid's Y offset reuses the container drag threshold constant (30), so
-            // changing that threshold also moves this grid down or up.
-            gridActor.position.Y = treatAsDragItemLengthSquared_container;
+            gridActor.position.Y = 30;
 
 
 

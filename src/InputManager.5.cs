@@ -610,7 +610,7 @@ namespace Tactics
             //  Drag Slider
 			Tactics.UI.UISlider saveScroll = new Tactics.UI.UISlider(
 				"saveScrollbar",
-				new Vector2( saveMenuWindow.size.X - 22.0f, treatAsDragItemLengthSquared_container ),
+				new Vector2( saveMenuWindow.size.X - 22.0f, 30.0f ),
 				false,
 				saveMenuWindow.size.Y - build_CamSpeed_fast,
 				0.0f,

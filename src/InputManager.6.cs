@@ -47,7 +47,7 @@ void setup_optionsWindow(){
 	keybinds.textDropShadowOffset = new Vector2(2,2);
 	keybinds.textDropShadowColor = yellow_dark;
 
-	UI.Button closeOptions = new UI.Button(new Vector2(treatAsDragItemLengthSquared_container, 400), "Cancel",
+	UI.Button closeOptions = new UI.Button(new Vector2(30, 400), "Cancel",
 		"flagstaff2", FXcolor, "closeOptions", "", -1, false, Color.Gold, Color.Orange);
 	closeOptions.color = yellow_dark;
 	closeOptions.upColor = yellow;
@@ -147,7 +147,7 @@ void setup_optionsWindow(){
 
 	// Every pos.Y step moves down one settings row. Parts on a row are placed by x offsets from
 	// pos.
-	pos.Y += treatAsDragItemLengthSquared_container;
+	pos.Y += 30;
 	
 	options_settings.addUIPart(new UI.UICheckbox("intenseVisuals", pos + new Vector2(0,0), false, "Intense Visuals", fontSet, yellow, yellow_dark, "options_UI"));
 	options_settings.uiPartsDict["intenseVisuals"].tooltipTitle = "Intense Visuals";
@@ -264,7 +264,7 @@ void setup_optionsWindow(){
 	options_settings.uiPartsDict["hardestMode2"].tooltipIcons = "<br=>Enemy Stats <icon=HP><icon=MP> +40%<n>Enemy Stats <icon=PhysAtk><icon=MagAtk> +80%<n=>Stronger enemy abilities";
 	options_settings.uiPartsDict["hardestMode2"].textColor = yellow;
 
-	pos.Y += treatAsDragItemLengthSquared_container;
+	pos.Y += 30;
 
 	options_settings.addUIPart(new UI.UIPart(pos, "Combat AI Speed/Skill", fontSet, Color.White, null, "AItitle"));
 	options_settings.uiPartsDict["AItitle"].tooltip = "Set how quick and/or intelligent you want the enemy AI to be.";
@@ -294,7 +294,7 @@ void setup_optionsWindow(){
 	options_settings.uiPartsDict["hardestAI"].tooltip = "Ponderous AI is willing to take twice as long as normal so it can analyze every option.";
 	options_settings.uiPartsDict["hardestAI"].textColor = yellow;
 
-	pos.Y += treatAsDragItemLengthSquared_container;
+	pos.Y += 30;
 
 	options_settings.addUIPart(new UI.UIPart(pos, "Exploration Difficulty", fontSet, Color.White, null, "difficultyTitleS"));
 	options_settings.uiPartsDict["difficultyTitleS"].tooltip = "Set how difficult you want travel and real-time elements to be.";
@@ -330,7 +330,7 @@ void setup_optionsWindow(){
 
 	// The exploration section is still built and still takes its row, even though it is hidden
 	// below. Its parts stay reachable by name, and turning it back on needs no layout change.
-	pos.Y += treatAsDragItemLengthSquared_container;
+	pos.Y += 30;
 
 	// Hidden at build time. Any code that shows these parts again must set visible on all six.
 	options_settings.uiPartsDict["difficultyTitleS"].visible = false;
@@ -431,7 +431,7 @@ void setup_optionsWindow(){
 	options_settings.uiPartsDict["DoubleCursorSize"].tooltip = "Doubles the size of the mouse cursor.";
 	options_settings.uiPartsDict["DoubleCursorSize"].textColor = yellow;
 
-	pos.Y += treatAsDragItemLengthSquared_container;
+	pos.Y += 30;
 
 	// The keybinds group uses the same position and size as the settings group so the tabs overlay
 	// each other. It starts hidden.
@@ -446,7 +446,7 @@ void setup_optionsWindow(){
 
 	// A single column of fixed 540x16 cells in a 540x357 viewport. The clear buttons are placed at
 	// x 420, inside the cell width.
-	keybindsGrid = new UI.UIGrid(new Vector2(treatAsDragItemLengthSquared_container, treatAsDragItemLengthSquared_container), new Vector2(540,16), new Vector2(1,1), 3, 1, true, new Vector2(540,357), "keybindsGrid", Color.White, Color.White);
+	keybindsGrid = new UI.UIGrid(new Vector2(30, 30), new Vector2(540,16), new Vector2(1,1), 3, 1, true, new Vector2(540,357), "keybindsGrid", Color.White, Color.White);
 	// Scrolls one 17-pixel row per step, the 16-pixel cell plus 1 of spacing. This keeps rows
 	// aligned to the top edge.
 	keybindsGrid.scrollSpeed = 17;
@@ -547,7 +547,7 @@ void setup_optionsWindow(){
 	// of spacing, so each takes 17. For example, 357 / 17 gives 21 visible rows, so with 40
 	// bindings the maximum is 19. Changing the row height, spacing or grid height means changing
 	// this 17 as well.
-	UI.UISlider keybindScrollbar = new UI.UISlider("keybindScrollbar", new Vector2(options_keybinds.size.X - 32, treatAsDragItemLengthSquared_container), false, keybindsGrid.size.Y, 0, 0, Data.keybindingNames.Count - keybindsGrid.size.Y/17,
+	UI.UISlider keybindScrollbar = new UI.UISlider("keybindScrollbar", new Vector2(options_keybinds.size.X - 32, 30), false, keybindsGrid.size.Y, 0, 0, Data.keybindingNames.Count - keybindsGrid.size.Y/17,
 		"smallStats", "sliderAdjusted");
 	keybindScrollbar.scrollThisGrid = keybindsGrid;
 	keybindScrollbar.texture_sliderBar = "ui_sliderBarBig_vert";
