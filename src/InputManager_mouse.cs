@@ -401,7 +401,7 @@ namespace Tactics
                         // pushed 30 degrees away from that axis toward a diagonal, so the walk
                         // slides around the obstacle. Angles within 10 degrees of the axis are
                         // left alone.
-                        int treatAsDragItemLengthSquared = 30;
+                        int obstacleSlideDegrees = 30;
                         // Each of these quadrant tests overlaps its neighbours by 30 degrees
                         // (30..60, 120..150 and so on), so diagonal angles set both axes below.
                         if (rot >= 300 || rot <= 60)
@@ -412,34 +412,34 @@ namespace Tactics
                                 // and is pushed further south. 300..350 is pushed further north.
                                 // 350..10 stays on the axis.
                                 if (rot > 10 && rot <= 60)
-                                    rot += treatAsDragItemLengthSquared;
+                                    rot += obstacleSlideDegrees;
                                 else if (rot < 350)
-                                    rot -= treatAsDragItemLengthSquared;
+                                    rot -= obstacleSlideDegrees;
                             }
                         }
                         else if (rot >= 120 && rot <= 240)
                         {
                             if (!ZoneManager.I.isTileOccupiable(playerActor, playerActor.positionTC - TileCoord.XOne))
                                 if (rot > 190)
-                                    rot += treatAsDragItemLengthSquared;
+                                    rot += obstacleSlideDegrees;
                                 else if (rot < 170)
-                                    rot -= treatAsDragItemLengthSquared;
+                                    rot -= obstacleSlideDegrees;
                         }
                         else if (rot >= 30 && rot <= 150)
                         {
                             if (!ZoneManager.I.isTileOccupiable(playerActor, playerActor.positionTC + TileCoord.YOne))
                                 if (rot > 100)
-                                    rot += treatAsDragItemLengthSquared;
+                                    rot += obstacleSlideDegrees;
                                 else if (rot < 80)
-                                    rot -= treatAsDragItemLengthSquared;
+                                    rot -= obstacleSlideDegrees;
                         }
                         else if (rot >= 210 && rot <= 330)
                         {
                             if (!ZoneManager.I.isTileOccupiable(playerActor, playerActor.positionTC - TileCoord.YOne))
                                 if (rot > 280)
-                                    rot += treatAsDragItemLengthSquared;
+                                    rot += obstacleSlideDegrees;
                                 else if (rot < 260)
-                                    rot -= treatAsDragItemLengthSquared;
+                                    rot -= obstacleSlideDegrees;
                         }
                     // Both X and Y can be set here. With the overlapping ranges, for example 45
                     // gives X=1 and Y=1, which is a diagonal step. The cursor name is built from
