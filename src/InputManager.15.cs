@@ -256,9 +256,9 @@ namespace Tactics {
                                              "", word_icons, new Vector2(17,0),
                                              null, new Vector2(90,20),
                                              "showClassStats", "statsBtn"));
-                ((Button)classWindow.uiPartsDict["actionsBtn"]).upColor = new Color(maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew);
-                ((Button)classWindow.uiPartsDict["passivesBtn"]).upColor = new Color(maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew);
-                ((Button)classWindow.uiPartsDict["statsBtn"]).upColor = new Color(maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew, maxTimeInvViewButtonCanOpenStashCargoCrew);
+                ((Button)classWindow.uiPartsDict["actionsBtn"]).upColor = new Color(0.7f, 0.7f, 0.7f, 0.7f);
+                ((Button)classWindow.uiPartsDict["passivesBtn"]).upColor = new Color(0.7f, 0.7f, 0.7f, 0.7f);
+                ((Button)classWindow.uiPartsDict["statsBtn"]).upColor = new Color(0.7f, 0.7f, 0.7f, 0.7f);
                 ((Button)classWindow.uiPartsDict["actionsBtn"]).hoverColor = Color.White;
                 ((Button)classWindow.uiPartsDict["passivesBtn"]).hoverColor = Color.White;
                 ((Button)classWindow.uiPartsDict["statsBtn"]).hoverColor = Color.White;

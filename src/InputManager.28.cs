@@ -321,7 +321,7 @@ namespace Tactics
 			SoundManager.I.changeSongVolume(float.Parse(options_settings.uiPartsDict["musicVolume"].text) / 200, float.Parse(options_settings.uiPartsDict["masterVolume"].text) / 100);
 
 			((UICheckbox)options_settings.uiPartsDict["easiestMode"]).check = Globals.enemyStatsMultiplier == 0.4f;
-			((UICheckbox)options_settings.uiPartsDict["easyMode"]).check = Globals.enemyStatsMultiplier == maxTimeInvViewButtonCanOpenStashCargoCrew;
+			((UICheckbox)options_settings.uiPartsDict["easyMode"]).check = Globals.enemyStatsMultiplier == 0.7f;
 			((UICheckbox)options_settings.uiPartsDict["normalMode"]).check = Globals.enemyStatsMultiplier == 1;
 			((UICheckbox)options_settings.uiPartsDict["hardMode"]).check = Globals.enemyStatsMultiplier == 1.2f;
 			((UICheckbox)options_settings.uiPartsDict["hardestMode"]).check = Globals.enemyStatsMultiplier == 1.6f;
@@ -406,7 +406,7 @@ namespace Tactics
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["easyMode"]).check)
 			{
-				Globals.enemyStatsMultiplier = maxTimeInvViewButtonCanOpenStashCargoCrew;
+				Globals.enemyStatsMultiplier = 0.7f;
 				Globals.enemySpawnPowerMod = 10;
 				Globals.playerBonusMove = 0;
 				Globals.ruinModeOn = false;

@@ -423,7 +423,7 @@ namespace Tactics {
 			if (currentMode == gameMode.dialog && !Globals.tradeMode) if (prevMoney != -1) {
 				if (Math.Abs(prevMoney - Game1.currentGameState.money) > 100) {
 					int numDings = Math.Abs(prevMoney - Game1.currentGameState.money) / 100;
-					float initTime = maxTimeInvViewButtonCanOpenStashCargoCrew;
+					float initTime = 0.7f;
 					for (int i = 0; i < numDings; i++) {
 						float actualInitTime = 0.06f * i;
 						initTime = initTime - 0.02f;

@@ -424,7 +424,7 @@ namespace Tactics
 				// count as acting.
 				if (currentMode == gameMode.combat && ZoneManager.I.currentTurnActed) if (!itemMode || !currentActionIsItemManipulation)
 				{
-					if (ZoneManager.I.currentTurn != "") Tactics.UI.UIManager.I.addDamageNumber("ALREADY ACTED", ZoneManager.I.z.actors[ZoneManager.I.currentTurn].position + new Vector2(0, maxTimeInvViewButtonCanOpenStashCargoCrew));
+					if (ZoneManager.I.currentTurn != "") Tactics.UI.UIManager.I.addDamageNumber("ALREADY ACTED", ZoneManager.I.z.actors[ZoneManager.I.currentTurn].position + new Vector2(0, 0.7f));
 					return;
 				} //if we've already *acted* this turn (Moving doesn't count), we can only interact with our items (e.g. equip, swap items)
 

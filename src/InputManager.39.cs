@@ -158,7 +158,7 @@ namespace Tactics {
 					specialY = drawExamineGlassAt.Y - 56f;
 				if (currentMode == gameMode.build || !itemUnderCursor.hasSpecialProperty(ItemType.specialProperty.noTooltip))
 					Tactics.UI.UIManager.doTooltip(Vector2.Zero, itemUnderCursor.getNameString(true), itemUnderCursor.getDescription(false), itemUnderCursor.getIconsString(true), itemUnderCursor.getTopRightTooltipString(),
-												   maxTimeInvViewButtonCanOpenStashCargoCrew, -1f, "", itemUnderCursor.quantity, -1f, specialY, false, true);
+												   0.7f, -1f, "", itemUnderCursor.quantity, -1f, specialY, false, true);
 			}
 			if (!examineMode)
 				if (!(!tooltipsOnly && !selectingActionTile) || selectingMoveTile)

@@ -55,7 +55,7 @@ namespace Tactics
                     if (!canActor(ZoneManager.I.currentTurn, false, false, true, true))
                         if (!Data.actorTypes_array[ZoneManager.I.z.actors[ZoneManager.I.currentTurn].actorTypeIDnum].iAmABoat && !examineMode)
                         {
-                            UIManager.I.addDamageNumber("ALREADY ACTED", ZoneManager.I.z.actors[ZoneManager.I.currentTurn].position + new Vector2(0f, maxTimeInvViewButtonCanOpenStashCargoCrew), false, false, true, -1);
+                            UIManager.I.addDamageNumber("ALREADY ACTED", ZoneManager.I.z.actors[ZoneManager.I.currentTurn].position + new Vector2(0f, 0.7f), false, false, true, -1);
                             return false;
                         }
                 // checkCharID is the actor whose permission gates drops and pickups: the turn

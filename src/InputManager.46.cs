@@ -82,7 +82,7 @@ namespace Tactics
                     }
                     else
                     {
-                        UI.UIManager.I.addDamageNumber("ALREADY ACTED", caster.position + new Vector2(0, maxTimeInvViewButtonCanOpenStashCargoCrew));
+                        UI.UIManager.I.addDamageNumber("ALREADY ACTED", caster.position + new Vector2(0, 0.7f));
                     }
                     return;
                 }

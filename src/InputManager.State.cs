@@ -267,7 +267,6 @@ namespace Tactics
         float treatAsDragItemTime_ZX = 0.3f;
         float timeAfterReleasingInvViewButtonThatItemsCanStillBeSent = 0.15f;
         float timeAfterReleasingInvViewButtonToOpenStashCargoCrew = 0.2f;
-        // Also the enemy stats multiplier of easy mode and the dim tab colour of the class window.
         float maxTimeInvViewButtonCanOpenStashCargoCrew = 0.7f;
         float controlRepeatTimePerAction = 0.15f;
 
