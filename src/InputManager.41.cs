@@ -672,7 +672,7 @@ namespace Tactics
 			tilesMovedThisTurn = 0;
 			clearMovementTiles();
 			a.react(undoMove, "", a);
-			UIManager.I.timer(timeAfterReleasingInvViewButtonThatItemsCanStillBeSent, "moveButton_lm");
+			UIManager.I.timer(0.15f, "moveButton_lm");
 			combatCommandsWindow.uiPartsDict["undoMoveButton"].visible = false;
 		}
 		/// <summary>
@@ -750,7 +750,7 @@ namespace Tactics
 			refreshTravelUI_everyFrame();
 			refreshMiscUI_everyFrame();
 
-			UIManager.I.timer(timeAfterReleasingInvViewButtonThatItemsCanStillBeSent, "refreshTravelMode");
+			UIManager.I.timer(0.15f, "refreshTravelMode");
 			UIManager.I.timer(0.16f, "reassign_charStatsWindow", "", -1, currentGameState.playerActorID);
 
 			buildTerrain_selectWindow.uiPartsDict["sizeX"].text = ZoneManager.I.z.sizeX.ToString();

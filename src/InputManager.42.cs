@@ -260,7 +260,7 @@ namespace Tactics
                     // readable.
                     if (!ZoneManager.I.currentTurnMoved)
                         if (!confirmWindow.visible)
-                            Tactics.UI.UIManager.I.timer(timeAfterReleasingInvViewButtonThatItemsCanStillBeSent, "moveButton_auto");
+                            Tactics.UI.UIManager.I.timer(0.15f, "moveButton_auto");
 
                     
                     combatCommands_moveButton.disabled = ZoneManager.I.currentTurnMoved;

@@ -64,10 +64,7 @@ namespace Tactics
             // holds frames 16 pixels wide, drawn at 32 by 32; a texture of a different layout
             // needs this width changed to match.
             travelCommandsWindow.uiPartsDict["openStashBtn"].sourceRect.Width = 16;
-            // The stash, map and menu buttons share one frame time with the item-sending delay, so
-            // changing that delay also changes their animation speed; look and journal use fixed
-            // times instead.
-            travelCommandsWindow.uiPartsDict["openStashBtn"].setAnimation(1, timeAfterReleasingInvViewButtonThatItemsCanStillBeSent);
+            travelCommandsWindow.uiPartsDict["openStashBtn"].setAnimation(1, 0.15f);
             sidePadding += padding;
 
             // This black strip is added after the stash button and before the others, so it sits
@@ -87,7 +84,7 @@ namespace Tactics
             travelCommandsWindow.uiPartsDict["mapBtn"].pG = "";
             travelCommandsWindow.uiPartsDict["mapBtn"].pB = "";
             travelCommandsWindow.uiPartsDict["mapBtn"].sourceRect.Width = 16;
-            travelCommandsWindow.uiPartsDict["mapBtn"].setAnimation(1, timeAfterReleasingInvViewButtonThatItemsCanStillBeSent);
+            travelCommandsWindow.uiPartsDict["mapBtn"].setAnimation(1, 0.15f);
             sidePadding += padding;
 
             // No padding step follows this button because the journal button below occupies the
@@ -145,7 +142,7 @@ namespace Tactics
             travelCommandsWindow.uiPartsDict["menuBtn"].pG = "";
             travelCommandsWindow.uiPartsDict["menuBtn"].pB = "";
             travelCommandsWindow.uiPartsDict["menuBtn"].sourceRect.Width = 16;
-            travelCommandsWindow.uiPartsDict["menuBtn"].setAnimation(1, timeAfterReleasingInvViewButtonThatItemsCanStillBeSent);
+            travelCommandsWindow.uiPartsDict["menuBtn"].setAnimation(1, 0.15f);
             sidePadding += padding;
 
             // The stash, look and journal buttons get no tooltip text here; only these three carry
