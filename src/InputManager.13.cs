@@ -23,7 +23,7 @@ namespace Tactics {
 			window.borderSetTexture = "ui_stoneBorder";
 			window.backgroundTexture = "ui_stoneFill";
 			window.backgroundScale = 3;
-			window.defaultResizePosY = build_maxItemGrabRange;
+			window.defaultResizePosY = 999f;
 			UIManager.I.addWindow(window);
 
 			// Both groups start at the origin of the window, so they overlap.
