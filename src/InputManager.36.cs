@@ -676,9 +676,7 @@ namespace Tactics
             // A zero speed without Shift means no panning.
             if (ControlsManager.I.commandHeld["Shift"] > 0f) camSpeed = shiftCamSpeed; else if (camSpeed == 0f) return false; //false
             Vector2 cameraMaxPos = Game1.camera.position;
-            // Build mode reuses the carry weight value as camera reach around the current
-            // position.
-            float cameraReach = this.build_maxItemCarryWeight;
+            float cameraReach = 99999f;
             if (this.currentMode == gameMode.combat)
             {
                 if (this.facingArrowWindow.visible) this.showFacingArrows(true);
