@@ -655,8 +655,7 @@ namespace Tactics
             Vector2 boundaryPos = Game1.camera.position;
             // camDragFactor is the half-width, in world units, of the box the camera may move
             // within around boundaryPos.
-            float camDragFactor = build_maxItemCarryWeight;
-            camDragFactor = 10;
+            float camDragFactor = 10;
             if (currentMode == gameMode.action)
                 boundaryPos = initiatedActionModeAt;
             else
