@@ -291,9 +291,9 @@ namespace Tactics {
 
             // All three selected tabs share one depthMod so they draw consistently over the tab
             // row.
-            classWindow.uiPartsDict["actionsBtn_selected"].depthMod = other_maxItemCarryWeight;
-            classWindow.uiPartsDict["passivesBtn_selected"].depthMod = other_maxItemCarryWeight;
-            classWindow.uiPartsDict["statsBtn_selected"].depthMod = other_maxItemCarryWeight;
+            classWindow.uiPartsDict["actionsBtn_selected"].depthMod = 50f;
+            classWindow.uiPartsDict["passivesBtn_selected"].depthMod = 50f;
+            classWindow.uiPartsDict["statsBtn_selected"].depthMod = 50f;
             
             // Transparent rectangle that only draws a stone outline around the right-hand class
             // area. It is sent to the back so it never covers icons or grids.

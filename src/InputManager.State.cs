@@ -270,8 +270,7 @@ namespace Tactics
         float maxTimeInvViewButtonCanOpenStashCargoCrew = 0.7f;
         float controlRepeatTimePerAction = 0.15f;
 
-        // Grab ranges in tiles and carry weights; the values are also reused as sizes and depths
-        // by the window setups.
+        // Grab ranges in tiles and carry weights.
         int travel_maxItemGrabRange = 8;
         float build_maxItemGrabRange = 999f;
         public float build_maxItemCarryWeight = 99999f;
