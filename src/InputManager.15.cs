@@ -74,7 +74,7 @@ namespace Tactics {
             // The extra hitboxes widen the clickable area beyond the masked region, so the fold
             // and expand tabs that stick out past the border still receive clicks.
             classWindow.setExtraHitbox(new Vector2(-9,-9), null);
-            classWindow.addUIPart(new Button("ui_foldedParchment", null, new Vector2(136, -18), new Vector2(build_CamSpeed_slow, 428), "expandClassWindow", "foldedParchment"));
+            classWindow.addUIPart(new Button("ui_foldedParchment", null, new Vector2(136, -18), new Vector2(24, 428), "expandClassWindow", "foldedParchment"));
                 ((Button)classWindow.uiPartsDict["foldedParchment"]).playFX = false;
                 classWindow.uiPartsDict["foldedParchment"].canBeMasked = false;
                 classWindow.uiPartsDict["foldedParchment"].canBePointedAtByButtonCursor = false;
@@ -269,17 +269,17 @@ namespace Tactics {
             // versions have none.
             classWindow.addUIPart(new Button("ui_selectedTab_actions", null, new Vector2(10, 118) + shiftRightForIcon + byAmount,
                                              "", word_icons, new Vector2(20,4),
-                                             null, new Vector2(90, build_CamSpeed_slow),
+                                             null, new Vector2(90, 24),
                                              "showClassAbilities", "actionsBtn_selected",
                                              -1, null, false, "", "<font=boldGeneric>ABILITIES<font=><adjX=2> that can be used while the class is equipped."));
             classWindow.addUIPart(new Button("ui_selectedTab_passives", null, new Vector2(100, 118) + shiftRightForIcon + byAmount,
                                              "", word_icons, new Vector2(20,4),
-                                             null, new Vector2(90, build_CamSpeed_slow),
+                                             null, new Vector2(90, 24),
                                              "showClassSupports", "passivesBtn_selected",
                                              -1, null, false, "", "<font=boldGeneric>PASSIVES<font=><adjX=2> that can be equipped regardless of class."));
             classWindow.addUIPart(new Button("ui_selectedTab_upgrades", null, new Vector2(190, 118) + shiftRightForIcon + byAmount,
                                              "", word_icons, new Vector2(17,4),
-                                             null, new Vector2(90, build_CamSpeed_slow),
+                                             null, new Vector2(90, 24),
                                              "showClassStats", "statsBtn_selected",
                                              -1, null, false, "", "<font=boldGeneric>UPGRADES<font=><adjX=2> that apply regardless of class."));
             // The starting state must agree with the grids above: the abilities tab is shown
@@ -310,7 +310,7 @@ namespace Tactics {
                 classWindow.uiPartsDict["gridBorder"].borderSetTexture = "ui_stoneBorder";
                 classWindow.uiPartsDict["gridBorder"].color = Color.Transparent;
                 
-            classWindow.addUIPart(new Button("ui_closeWindow_big", null, new Vector2(classWindow.size.X - build_CamSpeed_slow, -2), null, "closeClassWindow", "closeClassWindow"));
+            classWindow.addUIPart(new Button("ui_closeWindow_big", null, new Vector2(classWindow.size.X - 24, -2), null, "closeClassWindow", "closeClassWindow"));
                 ((Button)classWindow.uiPartsDict["closeClassWindow"]).hoverColor = Color.Gold;
                 classWindow.uiPartsDict["closeClassWindow"].canBeMasked = false;
             
@@ -462,7 +462,7 @@ namespace Tactics {
                                              "XP", word_font,
                                              Vector2.Zero, Globals.UI_textColor, null,
                                              "actorXP", Color.Transparent));
-            classWindow.addUIPart(new UIPart("", null, new Vector2(46, build_CamSpeed_slow) + shiftRightForIcon,
+            classWindow.addUIPart(new UIPart("", null, new Vector2(46, 24) + shiftRightForIcon,
                                              "XP", word_font,
                                              Vector2.Zero, Globals.UI_textColor, null,
                                              "actorTotalXP", Color.Transparent));

@@ -448,9 +448,7 @@ namespace Tactics
             
             // Bottom Position: Location From, Travel Time
             int isMulti = 1;
-            // The bottom panel's y position and height both come from build_CamSpeed_slow times
-            // isMulti. Changing that field resizes this panel.
-            float unitH = build_CamSpeed_slow;
+            float unitH = 24.0f;
             // The location text is nudged up 6 pixels inside the bottom panel.
             float h_modify = -6.0f;
             Tactics.UI.UIGroup info_bottom = new Tactics.UI.UIGroup(
