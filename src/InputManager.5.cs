@@ -610,7 +610,7 @@ namespace Tactics
 				"saveScrollbar",
 				new Vector2( saveMenuWindow.size.X - 22.0f, 30.0f ),
 				false,
-				saveMenuWindow.size.Y - build_CamSpeed_fast,
+				saveMenuWindow.size.Y - 60.0f,
 				0.0f,
 				0.0f,
 				0.0f,

@@ -383,7 +383,7 @@ namespace Tactics
         public string build_specialZone_setPieceID = "";
         public bool carryingGrabSpecialZone = false;
         TileCoord tc_grabDrag;
-        // Camera speeds of build mode, plain and with Shift; the setups also reuse them as sizes.
+        // Camera speeds of build mode, plain and with Shift.
         public float build_CamSpeed_slow = 24f;
         public float build_CamSpeed_fast = 60f;
         List<TileCoord> recentlyChangedTiles = new List<TileCoord>();
