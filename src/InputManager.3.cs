@@ -76,22 +76,22 @@ namespace Tactics
             ((UI.Button)buildItem_selectWindow.uiPartsDict["buildItem_actor"]).hoverOutlineThicknessMod = 1;
 
             Vector2 gridPos = new Vector2(6, 20);
-            int debugMode_spawnGridX = 11;
+            int spawnGridColumns = 11;
             float spawnGridY = 700;
             // All item grids share one origin and size, so they overlap and only one should be
             // visible at a time. The width is one tile wider than the 11 columns, e.g. tileSize *
             // 12.
-            UI.UIGrid gridItem = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridItem");
-            UI.UIGrid gridWeapon = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridWeapon");
-            UI.UIGrid gridArmor = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridArmor");
-            UI.UIGrid gridFurn = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridFurn");
-            UI.UIGrid gridBuild = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridBuild");
-            UI.UIGrid gridLand = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridLand");
-            UI.UIGrid gridPlant = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridPlant");
-            UI.UIGrid gridMech = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridMech");
-            UI.UIGrid gridOverworld = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridOverworld");
-            UI.UIGrid gridHazard = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridHazard");
-            UI.UIGrid gridTool = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridTool");
+            UI.UIGrid gridItem = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridItem");
+            UI.UIGrid gridWeapon = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridWeapon");
+            UI.UIGrid gridArmor = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridArmor");
+            UI.UIGrid gridFurn = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridFurn");
+            UI.UIGrid gridBuild = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridBuild");
+            UI.UIGrid gridLand = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridLand");
+            UI.UIGrid gridPlant = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridPlant");
+            UI.UIGrid gridMech = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridMech");
+            UI.UIGrid gridOverworld = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridOverworld");
+            UI.UIGrid gridHazard = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridHazard");
+            UI.UIGrid gridTool = new UI.UIGrid(gridPos, Game1.tileVector2, Vector2.One, 1, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridTool");
             // Only the misc grid starts visible, to match the Misc tab being the default.
             gridWeapon.visible = false;
             gridArmor.visible = false;
@@ -106,7 +106,7 @@ namespace Tactics
 
             // The actor grid uses a 1x6 spacing and two parts per row step, and scrolls by wheel
             // at 44 per step.
-            UI.UIGrid gridActor = new UI.UIGrid(new Vector2(4, 0), Game1.tileVector2, new Vector2(1, 6), 2, debugMode_spawnGridX, true, new Vector2((Game1.tileSize * (debugMode_spawnGridX + 1)), spawnGridY), "gridActor",null, Color.White);
+            UI.UIGrid gridActor = new UI.UIGrid(new Vector2(4, 0), Game1.tileVector2, new Vector2(1, 6), 2, spawnGridColumns, true, new Vector2((Game1.tileSize * (spawnGridColumns + 1)), spawnGridY), "gridActor",null, Color.White);
             gridActor.scrollSpeed = 44;
             gridActor.canScrollWithScrollWheel = true;
             gridActor.visible = false;
