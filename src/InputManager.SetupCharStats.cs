@@ -23,7 +23,7 @@ namespace Tactics {
 			window.borderSetTexture = "ui_stoneBorder";
 			window.backgroundTexture = "ui_stoneFill";
 			window.backgroundScale = 3;
-			window.defaultResizePosY = build_maxItemGrabRange;
+			window.defaultResizePosY = 999f;
 			UIManager.I.addWindow(window);
 
 			// Both groups start at the origin of the window, so they overlap.
@@ -93,9 +93,9 @@ namespace Tactics {
 			content.uiPartsDict["MPBar"].size = new Vector2(74, 6);
 			content.addUIPart(new UIActorContent("TimeBar", Game1.currentGameState.playerActorID, "TimeBar", new Vector2(48, 48 + yOffset), Color.White));
 			content.addUIPart(new UIActorContent("TrueHPMax", Game1.currentGameState.playerActorID, "HiddenTrueHPMax", new Vector2(100, 16 + yOffset2), Color.Black));
-			content.addUIPart(new UIActorContent("TrueMPMax", Game1.currentGameState.playerActorID, "HiddenTrueMPMax", new Vector2(100, treatAsDragItemLengthSquared_container + yOffset2), Color.Black));
-			content.addUIPart(new UIActorContent("MP", Game1.currentGameState.playerActorID, "MP", new Vector2(40, treatAsDragItemLengthSquared_container + yOffset2), Color.Black));
-			content.addUIPart(new UIActorContent("MPMax", Game1.currentGameState.playerActorID, "MPMax", new Vector2(79, treatAsDragItemLengthSquared_container + yOffset2), Color.Black));
+			content.addUIPart(new UIActorContent("TrueMPMax", Game1.currentGameState.playerActorID, "HiddenTrueMPMax", new Vector2(100, 30 + yOffset2), Color.Black));
+			content.addUIPart(new UIActorContent("MP", Game1.currentGameState.playerActorID, "MP", new Vector2(40, 30 + yOffset2), Color.Black));
+			content.addUIPart(new UIActorContent("MPMax", Game1.currentGameState.playerActorID, "MPMax", new Vector2(79, 30 + yOffset2), Color.Black));
 			content.addUIPart(new UIActorContent("HP", Game1.currentGameState.playerActorID, "HP", new Vector2(40, 16 + yOffset2), Color.Black));
 			content.addUIPart(new UIActorContent("HPMax", Game1.currentGameState.playerActorID, "HPMax", new Vector2(79, 16 + yOffset2), Color.Black));
 			content.addUIPart(new UIActorContent("time", Game1.currentGameState.playerActorID, "time", new Vector2(40, 44 + yOffset2), Color.Black));
@@ -131,13 +131,13 @@ namespace Tactics {
 			float row3 = 117;
 
 			content.addUIPart(new UIActorContent("PhysAtk", Game1.currentGameState.playerActorID, "PhysAtk", new Vector2(col1, row1), Color.Black));
-			content.addUIPart(new UIActorContent("MagAtk", Game1.currentGameState.playerActorID, "MagAtk", new Vector2(treatAsDragItemLengthSquared_ground, row1), Color.Black));
+			content.addUIPart(new UIActorContent("MagAtk", Game1.currentGameState.playerActorID, "MagAtk", new Vector2(50, row1), Color.Black));
 
 			content.addUIPart(new UIActorContent("PhysDef", Game1.currentGameState.playerActorID, "PhysDef", new Vector2(col1, row2), Color.Black));
-			content.addUIPart(new UIActorContent("MagDef", Game1.currentGameState.playerActorID, "MagDef", new Vector2(treatAsDragItemLengthSquared_ground, row2), Color.Black));
+			content.addUIPart(new UIActorContent("MagDef", Game1.currentGameState.playerActorID, "MagDef", new Vector2(50, row2), Color.Black));
 
 			content.addUIPart(new UIActorContent("PhysEva", Game1.currentGameState.playerActorID, "PhysEva", new Vector2(col1, row3), Color.Black));
-			content.addUIPart(new UIActorContent("MagEva", Game1.currentGameState.playerActorID, "MagEva", new Vector2(treatAsDragItemLengthSquared_ground, row3), Color.Black));
+			content.addUIPart(new UIActorContent("MagEva", Game1.currentGameState.playerActorID, "MagEva", new Vector2(50, row3), Color.Black));
 
 			content.addUIPart(new UIActorContent("moveDistance", Game1.currentGameState.playerActorID, "moveDistance", new Vector2(col4 - 18, 93), Color.Black));
 			content.addUIPart(new UIActorContent("jumpDistance", Game1.currentGameState.playerActorID, "jumpDistance", new Vector2(col4 - 18, 111), Color.Black));
@@ -286,8 +286,8 @@ namespace Tactics {
 			content_boat.addUIPart(new UIActorContent("HPMax", Game1.currentGameState.playerActorID, "HPMax", new Vector2(79, 16), Color.Black));
 			// Crew numbers share the Y used by the hero's MP numbers, so they sit beside the crew
 			// bar.
-			content_boat.addUIPart(new UIActorContent("CrewHP", Game1.currentGameState.playerActorID, "CrewHP", new Vector2(40, treatAsDragItemLengthSquared_container), Color.Black));
-			content_boat.addUIPart(new UIActorContent("CrewHPMax", Game1.currentGameState.playerActorID, "CrewHPMax", new Vector2(79, treatAsDragItemLengthSquared_container), Color.Black));
+			content_boat.addUIPart(new UIActorContent("CrewHP", Game1.currentGameState.playerActorID, "CrewHP", new Vector2(40, 30), Color.Black));
+			content_boat.addUIPart(new UIActorContent("CrewHPMax", Game1.currentGameState.playerActorID, "CrewHPMax", new Vector2(79, 30), Color.Black));
 			content_boat.addUIPart(new UIActorContent("moveDistance", Game1.currentGameState.playerActorID, "moveDistance", new Vector2(2, 62), Color.Black));
 			content_boat.addUIPart(new UIActorContent("downwind", Game1.currentGameState.playerActorID, "downwind", new Vector2(33, 62), Color.Black));
 			content_boat.addUIPart(new UIActorContent("upwind", Game1.currentGameState.playerActorID, "upwind", new Vector2(64, 62), Color.Black));

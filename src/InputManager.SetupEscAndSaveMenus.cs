@@ -448,9 +448,7 @@ namespace Tactics
             
             // Bottom Position: Location From, Travel Time
             int isMulti = 1;
-            // The bottom panel's y position and height both come from build_CamSpeed_slow times
-            // isMulti. Changing that field resizes this panel.
-            float unitH = build_CamSpeed_slow;
+            float unitH = 24.0f;
             // The location text is nudged up 6 pixels inside the bottom panel.
             float h_modify = -6.0f;
             Tactics.UI.UIGroup info_bottom = new Tactics.UI.UIGroup(
@@ -610,9 +608,9 @@ namespace Tactics
             //  Drag Slider
 			Tactics.UI.UISlider saveScroll = new Tactics.UI.UISlider(
 				"saveScrollbar",
-				new Vector2( saveMenuWindow.size.X - 22.0f, treatAsDragItemLengthSquared_container ),
+				new Vector2( saveMenuWindow.size.X - 22.0f, 30.0f ),
 				false,
-				saveMenuWindow.size.Y - build_CamSpeed_fast,
+				saveMenuWindow.size.Y - 60.0f,
 				0.0f,
 				0.0f,
 				0.0f,

@@ -267,12 +267,10 @@ namespace Tactics
         float treatAsDragItemTime_ZX = 0.3f;
         float timeAfterReleasingInvViewButtonThatItemsCanStillBeSent = 0.15f;
         float timeAfterReleasingInvViewButtonToOpenStashCargoCrew = 0.2f;
-        // Also the enemy stats multiplier of easy mode and the dim tab colour of the class window.
         float maxTimeInvViewButtonCanOpenStashCargoCrew = 0.7f;
         float controlRepeatTimePerAction = 0.15f;
 
-        // Grab ranges in tiles and carry weights; the values are also reused as sizes and depths
-        // by the window setups.
+        // Grab ranges in tiles and carry weights.
         int travel_maxItemGrabRange = 8;
         float build_maxItemGrabRange = 999f;
         public float build_maxItemCarryWeight = 99999f;
@@ -385,7 +383,7 @@ namespace Tactics
         public string build_specialZone_setPieceID = "";
         public bool carryingGrabSpecialZone = false;
         TileCoord tc_grabDrag;
-        // Camera speeds of build mode, plain and with Shift; the setups also reuse them as sizes.
+        // Camera speeds of build mode, plain and with Shift.
         public float build_CamSpeed_slow = 24f;
         public float build_CamSpeed_fast = 60f;
         List<TileCoord> recentlyChangedTiles = new List<TileCoord>();
