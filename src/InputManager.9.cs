@@ -9,7 +9,7 @@ namespace Tactics {
             // The window is 72 by 198, but the background added below is 138 by 216 and starts at
             // x = -54. Most parts are therefore placed outside the window's own rectangle and rely
             // on the offset bx.
-            travelInfoWindow = new Tactics.UI.Window(new Microsoft.Xna.Framework.Vector2((float)0, (float)(20)), new Microsoft.Xna.Framework.Vector2((float)(72), (float)(198)), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
+            travelInfoWindow = new Tactics.UI.Window(new Microsoft.Xna.Framework.Vector2(0, 20), new Microsoft.Xna.Framework.Vector2(72, 198), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
             // minX and maxX are both -24, which pins the horizontal position. Together with
             // alignRight, the panel cannot be moved sideways. Changing only one of them opens a
             // range instead.
@@ -19,30 +19,30 @@ namespace Tactics {
             travelInfoWindow.interactive = true;
             // This adds a second clickable region, 28 by 26 at (6, 182), beside the main one. It
             // covers the lower area near the food and speed readouts.
-            travelInfoWindow.setExtraHitbox(new Microsoft.Xna.Framework.Vector2((float)(6), (float)(182)), new Microsoft.Xna.Framework.Vector2((float)(28), (float)(26)), 0);
+            travelInfoWindow.setExtraHitbox(new Microsoft.Xna.Framework.Vector2(6, 182), new Microsoft.Xna.Framework.Vector2(28, 26), 0);
             travelInfoWindow.name = "travelInfo";
             travelInfoWindow.canButtonCursorOntoFromOtherWindows = false;
 
             // Shared update interval for the month, day and morale texts, so they change at the
             // same pace. The clock hand uses 0.1, the speed uses 0.05 and the food uses 1.
-            float briefChangeIntervals = (float)(0.25);
+            float briefChangeIntervals = 0.25f;
             // Every part in this panel is placed relative to bx and by. Shifting bx moves the
             // whole layout together. For example, the background lands at bx - 4 = -54.
-            float bx = (float)(-(50));
-            float by = (float)(0);
+            float bx = -50;
+            float by = 0;
 
-            Tactics.UI.UIPart uipart0 = new Tactics.UI.UIPart("ui_travelInfo", null, new Microsoft.Xna.Framework.Vector2((float)(bx - 4), (float)(by - 2)), new Microsoft.Xna.Framework.Vector2((float)(138), (float)(216)), "");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(uipart0));
+            Tactics.UI.UIPart uipart0 = new Tactics.UI.UIPart("ui_travelInfo", null, new Microsoft.Xna.Framework.Vector2(bx - 4, by - 2), new Microsoft.Xna.Framework.Vector2(138, 216), "");
+            travelInfoWindow.addUIPart(uipart0);
             // The speed backdrop sits at y = by + 194. The speed text below is placed at by + 193,
             // one pixel higher, so it sits on top of this backdrop.
-            Tactics.UI.UIPart uipart1 = new Tactics.UI.UIPart("ui_speedIndicator", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 90), (float)(by + 160 + 34)), new Microsoft.Xna.Framework.Vector2((float)(30), (float)(18)), "");
+            Tactics.UI.UIPart uipart1 = new Tactics.UI.UIPart("ui_speedIndicator", null, new Microsoft.Xna.Framework.Vector2(bx + 90, by + 160 + 34), new Microsoft.Xna.Framework.Vector2(30, 18), "");
             uipart1.name = "bg_speed";
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(uipart1));
+            travelInfoWindow.addUIPart(uipart1);
 
             Microsoft.Xna.Framework.Color theHoverOnColor = Microsoft.Xna.Framework.Color.Yellow;
             Microsoft.Xna.Framework.Color theDownColor = Microsoft.Xna.Framework.Color.Gold;
 
-            Tactics.UI.Button timeButton = new Tactics.UI.Button(Data.days[0].icon_big, null, new Microsoft.Xna.Framework.Vector2((float)(bx + 62), (float)(by + 10)), new Microsoft.Xna.Framework.Vector2((float)(50), (float)(50)), "wait", "dayIcon");
+            Tactics.UI.Button timeButton = new Tactics.UI.Button(Data.days[0].icon_big, null, new Microsoft.Xna.Framework.Vector2(bx + 62, by + 10), new Microsoft.Xna.Framework.Vector2(50, 50), "wait", "dayIcon");
             timeButton.tooltip = "<icon=" + Data.days[0].icon_small + ">" + Data.days[0].name;
             timeButton.hoverColor = theHoverOnColor;
             timeButton.downColor = theDownColor;
@@ -50,127 +50,127 @@ namespace Tactics {
             timeButton.action = "wait";
             // While held, "wait" first repeats after 0.3, then every 0.1 after that.
             timeButton.heldAction = true;
-            timeButton.heldActionInitialInterval = (float)(0.3);
-            timeButton.heldActionInterval = (float)(0.1);
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(timeButton));
+            timeButton.heldActionInitialInterval = 0.3f;
+            timeButton.heldActionInterval = 0.1f;
+            travelInfoWindow.addUIPart(timeButton);
             timeButton.textColor = Microsoft.Xna.Framework.Color.White;
             timeButton.upColor_text = Microsoft.Xna.Framework.Color.White;
             timeButton.hoverColor_text = Microsoft.Xna.Framework.Color.Black;
-            timeButton.textPosition = new Microsoft.Xna.Framework.Vector2((float)(40), (float)(0));
+            timeButton.textPosition = new Microsoft.Xna.Framework.Vector2(40, 0);
             // This layer draws the clock hand over the day icon. It is added after the time button
             // so it comes later in the part list.
-            Tactics.UI.UIDynamicText uidt0 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2((float)(bx + 54), (float)(by + 2)), "day", "smallpix3x5", new Microsoft.Xna.Framework.Vector2((float)(66), (float)(64)), false);
-            uidt0.assignText("<clockhand=>", (float)(0), "", 1, 0.1f);
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)uidt0);
-            Tactics.UI.UIPart uipart3 = new Tactics.UI.UIPart("ui_bg_date", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 70), (float)(by + 52)), new Microsoft.Xna.Framework.Vector2((float)(34), (float)(14)), "");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(uipart3));
+            Tactics.UI.UIDynamicText uidt0 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 54, by + 2), "day", "smallpix3x5", new Microsoft.Xna.Framework.Vector2(66, 64), false);
+            uidt0.assignText("<clockhand=>", 0, "", 1, 0.1f);
+            travelInfoWindow.addUIPart(uidt0);
+            Tactics.UI.UIPart uipart3 = new Tactics.UI.UIPart("ui_bg_date", null, new Microsoft.Xna.Framework.Vector2(bx + 70, by + 52), new Microsoft.Xna.Framework.Vector2(34, 14), "");
+            travelInfoWindow.addUIPart(uipart3);
 
             // The month text sits 16 to the right of the day text at the same y. Both are drawn in
             // black onto the date backdrop added just above.
-            Tactics.UI.UIDynamicText dayText0 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2((float)(bx + 74), (float)(by + 43)), "month", "smallpix3x5", new Microsoft.Xna.Framework.Vector2((float)(20), (float)(24)), false);
+            Tactics.UI.UIDynamicText dayText0 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 74, by + 43), "month", "smallpix3x5", new Microsoft.Xna.Framework.Vector2(20, 24), false);
             dayText0.textColor = Color.Black;
             dayText0.upColor_text = Color.Black;
-            dayText0.assignText("<math=m:time_month>", (float)(0), "", 1, briefChangeIntervals);
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)dayText0);
-            Tactics.UI.UIDynamicText dayText1 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2((float)(bx + 58), (float)(by + 43)), "day", "smallpix3x5", new Microsoft.Xna.Framework.Vector2((float)(60), (float)(24)), false);
+            dayText0.assignText("<math=m:time_month>", 0, "", 1, briefChangeIntervals);
+            travelInfoWindow.addUIPart(dayText0);
+            Tactics.UI.UIDynamicText dayText1 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 58, by + 43), "day", "smallpix3x5", new Microsoft.Xna.Framework.Vector2(60, 24), false);
             dayText1.drawBGFillFontIfPossible = false;
             dayText1.textColor = Color.Black;
             dayText1.upColor_text = Color.Black;
-            dayText1.assignText("<math=m:time_days><rightAdjusted=>", (float)(0), "", 1, briefChangeIntervals);
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)dayText1);
+            dayText1.assignText("<math=m:time_days><rightAdjusted=>", 0, "", 1, briefChangeIntervals);
+            travelInfoWindow.addUIPart(dayText1);
 
-            Tactics.UI.UIDynamicText foodDynamicText = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2((float)(bx + 56), (float)(by + 160 + 34)), "food", "thickIcons", new Microsoft.Xna.Framework.Vector2((float)(28), (float)(12)), false);
+            Tactics.UI.UIDynamicText foodDynamicText = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 56, by + 160 + 34), "food", "thickIcons", new Microsoft.Xna.Framework.Vector2(28, 12), false);
             foodDynamicText.color = Microsoft.Xna.Framework.Color.Black;
             foodDynamicText.textColor = Microsoft.Xna.Framework.Color.White;
             foodDynamicText.tooltipTitle = "Total Food: <math=cargoItem:food><icon=food>";
             // Days left is the food total divided by foodPerDay, so it depends on foodPerDay never
             // being zero.
             foodDynamicText.tooltip = "Eaten per day: <math=m:foodPerDay><n=>Days left: <math=cargoItem:food/m:foodPerDay>";
-            foodDynamicText.assignText("<adjX=5><adjY=2><food=>", (float)(0), "", 1, 1f);
+            foodDynamicText.assignText("<adjX=5><adjY=2><food=>", 0, "", 1, 1f);
             foodDynamicText.canBePointedAtByButtonCursor = true;
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)foodDynamicText);
+            travelInfoWindow.addUIPart(foodDynamicText);
 
             // y is 159 + 34 = 193, one pixel above the speed backdrop's 194. It is not
             // interactive, so pointing lands on the food readout instead.
-            Tactics.UI.UIDynamicText speedIndicator = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2((float)(bx + 92), (float)(159 + by + 34)), "speed", "smallpix3x4", new Microsoft.Xna.Framework.Vector2((float)(26), (float)(16)), false);
+            Tactics.UI.UIDynamicText speedIndicator = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 92, 159 + by + 34), "speed", "smallpix3x4", new Microsoft.Xna.Framework.Vector2(26, 16), false);
             speedIndicator.textColor = Color.Black;
             speedIndicator.upColor_text = Color.Black;
             speedIndicator.interactive = false;
-            speedIndicator.assignText("<adjX=10><adjY=-8><math=m:player_speed><center2Digit=>", (float)(0), "", 1, 0.05f);
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)speedIndicator);
+            speedIndicator.assignText("<adjX=10><adjY=-8><math=m:player_speed><center2Digit=>", 0, "", 1, 0.05f);
+            travelInfoWindow.addUIPart(speedIndicator);
 
-            Tactics.UI.UIDynamicText moralePart = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2((float)(bx + 50), (float)(by - 2)), "morale", "thickIcons", new Microsoft.Xna.Framework.Vector2((float)(24), (float)(24)), false);
+            Tactics.UI.UIDynamicText moralePart = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 50, by - 2), "morale", "thickIcons", new Microsoft.Xna.Framework.Vector2(24, 24), false);
             moralePart.tooltip = "Morale: <math=m:player_crewMorale>%";
-            moralePart.assignText("<adjX=7><adjY=4><crewmorale=>", (float)(0), "", 1, briefChangeIntervals);
+            moralePart.assignText("<adjX=7><adjY=4><crewmorale=>", 0, "", 1, briefChangeIntervals);
             moralePart.canBePointedAtByButtonCursor = true;
             // Moves the controller cursor's drawn marker 10 down from the part. The hit area
             // itself is left unchanged.
-            moralePart.buttonCursorOffset_visual = new Vector2((float)(0), (float)(10));
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)moralePart);
+            moralePart.buttonCursorOffset_visual = new Vector2(0, 10);
+            travelInfoWindow.addUIPart(moralePart);
             // This has to come after addUIPart, because it finds the part by its name within this
             // window.
             travelInfoWindow.bringUIPartToFront(moralePart.name);
 
             // map button
-            Tactics.UI.Button mapButton = new Tactics.UI.Button("ui_mapBtn", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 54), (float)(by + 68)), new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "toggleMap", "mapBtn");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(mapButton));
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["mapBtn"])).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["mapBtn"])).downColor = theDownColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["mapBtn"])).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["mapBtn"])).hoverAction = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["mapBtn"])).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["mapBtn"])).hoverTexture = "ui_mapBtn_hover";
+            Tactics.UI.Button mapButton = new Tactics.UI.Button("ui_mapBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 54, by + 68), new Microsoft.Xna.Framework.Vector2(32, 32), "toggleMap", "mapBtn");
+            travelInfoWindow.addUIPart(mapButton);
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverColor = theHoverOnColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).downColor = theDownColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverAction = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).animateOnlyOnHover = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverTexture = "ui_mapBtn_hover";
             travelInfoWindow.uiPartsDict["mapBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["mapBtn"])).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["mapBtn"])).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
             // Each button is drawn 32 by 32 from a 16-wide source frame. With setAnimation, the
             // sheet is stepped through one frame at a time. The rate differs per button: 0.14,
             // 0.12, 0.04, 0.1 and 0.34.
             travelInfoWindow.uiPartsDict["mapBtn"].sourceRect.Width = 16;
-            travelInfoWindow.uiPartsDict["mapBtn"].setAnimation((float)1, 0.14f);
+            travelInfoWindow.uiPartsDict["mapBtn"].setAnimation(1, 0.14f);
 
             // escape menu button
-            Tactics.UI.Button escMenuButton = new Tactics.UI.Button("ui_menuBtn", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 88), (float)(by + 68)), new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "openEscMenu", "menuBtn");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(escMenuButton));
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["menuBtn"])).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["menuBtn"])).downColor = theDownColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["menuBtn"])).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["menuBtn"])).hoverAction = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["menuBtn"])).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["menuBtn"])).hoverTexture = "ui_menuBtn_hover";
+            Tactics.UI.Button escMenuButton = new Tactics.UI.Button("ui_menuBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 88, by + 68), new Microsoft.Xna.Framework.Vector2(32, 32), "openEscMenu", "menuBtn");
+            travelInfoWindow.addUIPart(escMenuButton);
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverColor = theHoverOnColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).downColor = theDownColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverAction = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).animateOnlyOnHover = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverTexture = "ui_menuBtn_hover";
             travelInfoWindow.uiPartsDict["menuBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["menuBtn"])).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["menuBtn"])).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
             travelInfoWindow.uiPartsDict["menuBtn"].sourceRect.Width = 16;
-            travelInfoWindow.uiPartsDict["menuBtn"].setAnimation((float)1, 0.12f);
+            travelInfoWindow.uiPartsDict["menuBtn"].setAnimation(1, 0.12f);
 
             // look mode button
-            Tactics.UI.Button lookButton = new Tactics.UI.Button("ui_lookBtn", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 54), (float)(by + 68 + 34)), new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "examineMode", "lookBtn");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(lookButton));
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["lookBtn"])).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["lookBtn"])).downColor = theDownColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["lookBtn"])).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["lookBtn"])).hoverAction = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["lookBtn"])).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["lookBtn"])).hoverTexture = "ui_lookBtn_hover";
+            Tactics.UI.Button lookButton = new Tactics.UI.Button("ui_lookBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 54, by + 68 + 34), new Microsoft.Xna.Framework.Vector2(32, 32), "examineMode", "lookBtn");
+            travelInfoWindow.addUIPart(lookButton);
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverColor = theHoverOnColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).downColor = theDownColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverAction = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).animateOnlyOnHover = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverTexture = "ui_lookBtn_hover";
             travelInfoWindow.uiPartsDict["lookBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["lookBtn"])).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["lookBtn"])).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
             travelInfoWindow.uiPartsDict["lookBtn"].sourceRect.Width = 16;
-            travelInfoWindow.uiPartsDict["lookBtn"].setAnimation((float)1, 0.04f);
+            travelInfoWindow.uiPartsDict["lookBtn"].setAnimation(1, 0.04f);
 
             // toggle combat journal button
-            Tactics.UI.Button journalBtn = new Tactics.UI.Button("ui_journalBtn", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 88), (float)(by + 68 + 34)), new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "toggleJournal", "journalBtn");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(journalBtn));
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["journalBtn"])).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["journalBtn"])).downColor = theDownColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["journalBtn"])).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["journalBtn"])).hoverAction = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["journalBtn"])).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["journalBtn"])).hoverTexture = "ui_journalBtn_hover";
+            Tactics.UI.Button journalBtn = new Tactics.UI.Button("ui_journalBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 88, by + 68 + 34), new Microsoft.Xna.Framework.Vector2(32, 32), "toggleJournal", "journalBtn");
+            travelInfoWindow.addUIPart(journalBtn);
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverColor = theHoverOnColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).downColor = theDownColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverAction = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).animateOnlyOnHover = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverTexture = "ui_journalBtn_hover";
             travelInfoWindow.uiPartsDict["journalBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["journalBtn"])).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["journalBtn"])).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
             // Clearing pR, pG and pB empties the palette settings for the journal button. The
             // stash and fleet buttons do the same, while map, menu and look keep whatever the
             // constructor set.
@@ -178,97 +178,97 @@ namespace Tactics {
             travelInfoWindow.uiPartsDict["journalBtn"].pG = "";
             travelInfoWindow.uiPartsDict["journalBtn"].pB = "";
             travelInfoWindow.uiPartsDict["journalBtn"].sourceRect.Width = 16;
-            travelInfoWindow.uiPartsDict["journalBtn"].setAnimation((float)1, 0.1f);
+            travelInfoWindow.uiPartsDict["journalBtn"].setAnimation(1, 0.1f);
             // The alert shares the journal button's top-left corner and is added after it, so it
             // overlays the button's corner. It is kept in a field so it can be shown or hidden
             // later.
-            this.journalAlert = new Tactics.UI.UIPart("ui_newJournalEntry", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 88), (float)(by + 68 + 34)), new Microsoft.Xna.Framework.Vector2((float)(14), (float)(14)), "journalAlert");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(this.journalAlert));
+            this.journalAlert = new Tactics.UI.UIPart("ui_newJournalEntry", null, new Microsoft.Xna.Framework.Vector2(bx + 88, by + 68 + 34), new Microsoft.Xna.Framework.Vector2(14, 14), "journalAlert");
+            travelInfoWindow.addUIPart(this.journalAlert);
 
             // open stash button
-            Tactics.UI.Button stashBtn = new Tactics.UI.Button("ui_stashBtn", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 54), (float)(by + 102 + 34)), new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "stashContainerButton", "stashBtn");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(stashBtn));
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["stashBtn"])).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["stashBtn"])).downColor = theDownColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["stashBtn"])).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["stashBtn"])).hoverAction = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["stashBtn"])).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["stashBtn"])).hoverTexture = "ui_stashBtn_hover";
+            Tactics.UI.Button stashBtn = new Tactics.UI.Button("ui_stashBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 54, by + 102 + 34), new Microsoft.Xna.Framework.Vector2(32, 32), "stashContainerButton", "stashBtn");
+            travelInfoWindow.addUIPart(stashBtn);
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverColor = theHoverOnColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).downColor = theDownColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverAction = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).animateOnlyOnHover = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverTexture = "ui_stashBtn_hover";
             travelInfoWindow.uiPartsDict["stashBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["stashBtn"])).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["stashBtn"])).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
             travelInfoWindow.uiPartsDict["stashBtn"].pR = "";
             travelInfoWindow.uiPartsDict["stashBtn"].pG = "";
             travelInfoWindow.uiPartsDict["stashBtn"].pB = "";
             travelInfoWindow.uiPartsDict["stashBtn"].sourceRect.Width = 16;
-            travelInfoWindow.uiPartsDict["stashBtn"].setAnimation((float)1, 0.34f);
+            travelInfoWindow.uiPartsDict["stashBtn"].setAnimation(1, 0.34f);
 
             // open/close fleet menu button
-            Tactics.UI.Button fleetWindowButton = new Tactics.UI.Button("ui_fleetBtn", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 88), (float)(by + 102 + 34)), new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "toggleFleetWindow", "fleetBtn");
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(fleetWindowButton));
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["fleetBtn"])).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["fleetBtn"])).downColor = theDownColor;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["fleetBtn"])).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["fleetBtn"])).hoverAction = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["fleetBtn"])).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["fleetBtn"])).hoverTexture = "ui_fleetBtn_hover";
+            Tactics.UI.Button fleetWindowButton = new Tactics.UI.Button("ui_fleetBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 88, by + 102 + 34), new Microsoft.Xna.Framework.Vector2(32, 32), "toggleFleetWindow", "fleetBtn");
+            travelInfoWindow.addUIPart(fleetWindowButton);
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverColor = theHoverOnColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).downColor = theDownColor;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverAction = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).animateOnlyOnHover = true;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverTexture = "ui_fleetBtn_hover";
             travelInfoWindow.uiPartsDict["fleetBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["fleetBtn"])).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)(travelInfoWindow.uiPartsDict["fleetBtn"])).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
+            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
             travelInfoWindow.uiPartsDict["fleetBtn"].pR = "";
             travelInfoWindow.uiPartsDict["fleetBtn"].pG = "";
             travelInfoWindow.uiPartsDict["fleetBtn"].pB = "";
             travelInfoWindow.uiPartsDict["fleetBtn"].sourceRect.Width = 16;
-            travelInfoWindow.uiPartsDict["fleetBtn"].setAnimation((float)1, 0.34f);
+            travelInfoWindow.uiPartsDict["fleetBtn"].setAnimation(1, 0.34f);
 
             // Starts showing "100" until it is updated. Its text sits at by + 165, between the
             // button grid and the food row.
-            this.gpIndicator = new Tactics.UI.UIPart("", null, new Microsoft.Xna.Framework.Vector2((float)(bx + 114), (float)(by + 131 + 34)), "100", "smallpix3x5Wide", new Microsoft.Xna.Framework.Vector2((float)(0), (float)(0)), Microsoft.Xna.Framework.Color.Black, new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "gp", Microsoft.Xna.Framework.Color.White, "", "");
+            this.gpIndicator = new Tactics.UI.UIPart("", null, new Microsoft.Xna.Framework.Vector2(bx + 114, by + 131 + 34), "100", "smallpix3x5Wide", new Microsoft.Xna.Framework.Vector2(0, 0), Microsoft.Xna.Framework.Color.Black, new Microsoft.Xna.Framework.Vector2(32, 32), "gp", Microsoft.Xna.Framework.Color.White, "", "");
             this.gpIndicator.canBePointedAtByButtonCursor = true;
-            travelInfoWindow.addUIPart((Tactics.UI.UIPart)(this.gpIndicator));
+            travelInfoWindow.addUIPart(this.gpIndicator);
             // Saved after the part is added, so later code can return the indicator to this spot
             // after moving it.
-            this.gpIndicatorOrigPos = (Microsoft.Xna.Framework.Vector2)(this.gpIndicator.position);
+            this.gpIndicatorOrigPos = this.gpIndicator.position;
             this.gpIndicator.tooltip = "Daily costs: $<math=min:0:m:pCrewNum - 2>";
             // The hitbox is much wider than the text, 220 by 22. Combined with the -60 x offset,
             // it extends left across the readouts beside it.
-            this.gpIndicator.hitbox = new Microsoft.Xna.Framework.Vector2((float)(220), (float)(22));
-            this.gpIndicator.hitboxOffset = new Microsoft.Xna.Framework.Vector2((float)(-(60)), (float)(6));
+            this.gpIndicator.hitbox = new Microsoft.Xna.Framework.Vector2(220, 22);
+            this.gpIndicator.hitboxOffset = new Microsoft.Xna.Framework.Vector2(-60, 6);
 
             // The panel starts hidden and must be shown by other code before any of these buttons
             // can be used.
             travelInfoWindow.visible = false;
 
             // This is the controller command prompt glyph, placed above the panel at (34, -10).
-            travelInfoWindow.addUIPart(new Tactics.UI.UIPart(new Microsoft.Xna.Framework.Vector2((float)(34), (float)(-(10))), "", "thickIcons", Microsoft.Xna.Framework.Color.White, Microsoft.Xna.Framework.Color.Black, "pad_commandSelect"));
+            travelInfoWindow.addUIPart(new Tactics.UI.UIPart(new Microsoft.Xna.Framework.Vector2(34, -10), "", "thickIcons", Microsoft.Xna.Framework.Color.White, Microsoft.Xna.Framework.Color.Black, "pad_commandSelect"));
             Tactics.UI.UIManager.I.addWindow(travelInfoWindow);
         }
 
         private void setup_turnOrderWindow() {
             // The bar is 945 wide and starts at x = -278, partly off to the side. The player drags
             // it within the minX/maxX range set below.
-            this.turnOrderWindow = new Tactics.UI.Window(new Microsoft.Xna.Framework.Vector2(-(278), (float)(10)), new Microsoft.Xna.Framework.Vector2((float)(945), (float)(45)), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
+            this.turnOrderWindow = new Tactics.UI.Window(new Microsoft.Xna.Framework.Vector2(-278, 10), new Microsoft.Xna.Framework.Vector2(945, 45), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
             Tactics.UI.UIManager.I.addWindow(this.turnOrderWindow);
             this.turnOrderWindow.visible = false;
             this.turnOrderWindow.draggableX = true;
             // The drag range runs from -850 to -8, so the bar can never be pulled fully off either
             // edge.
-            this.turnOrderWindow.minX = -(850);
-            this.turnOrderWindow.maxX = -(8);
+            this.turnOrderWindow.minX = -850;
+            this.turnOrderWindow.maxX = -8;
 
             int portraitSize = 38;
             int spacing = 2;
             // A single row of 35 cells, each 38 wide with 2 spacing, so one portrait every 40
             // pixels. Its x comes from a field so the three grids can be lined up elsewhere.
-            this.turnOrder_selectGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2((float)(this.turnOrder_select_Xpos), (float)(-(6))), new Microsoft.Xna.Framework.Vector2((float)(portraitSize), (float)(portraitSize)), new Microsoft.Xna.Framework.Vector2((float)(spacing), (float)(0)), 1, 35, true, new Microsoft.Xna.Framework.Vector2((float)(950), (float)(45)), "gridTurns");
+            this.turnOrder_selectGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2(this.turnOrder_select_Xpos, -6), new Microsoft.Xna.Framework.Vector2(portraitSize, portraitSize), new Microsoft.Xna.Framework.Vector2(spacing, 0), 1, 35, true, new Microsoft.Xna.Framework.Vector2(950, 45), "gridTurns");
             this.turnOrder_selectGrid.applyMask = false; 
             // The time labels use the same column step as the portraits (38 + 2), so each label
             // stays under its own portrait. They are only 8 high, at y = 32.
-            this.turnOrder_timeGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2((float)(this.turnOrder_time_Xpos), (float)(32)), new Microsoft.Xna.Framework.Vector2((float)(portraitSize), 8), new Microsoft.Xna.Framework.Vector2((float)(spacing), (float)(0)), 1, 35, true, new Microsoft.Xna.Framework.Vector2((float)(950), (float)(10)), "gridTimes");
+            this.turnOrder_timeGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2(this.turnOrder_time_Xpos, 32), new Microsoft.Xna.Framework.Vector2(portraitSize, 8), new Microsoft.Xna.Framework.Vector2(spacing, 0), 1, 35, true, new Microsoft.Xna.Framework.Vector2(950, 10), "gridTimes");
             this.turnOrder_timeGrid.applyMask = false; 
             // The backgrounds use 40-wide cells with no spacing, which matches the portrait step
             // of 38 + 2. This keeps each background aligned with its portrait.
-            this.turnOrder_bgGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2((float)(this.turnOrder_bg_Xpos), (float)(-(2))), new Microsoft.Xna.Framework.Vector2((float)(portraitSize + spacing), (float)(50)), new Microsoft.Xna.Framework.Vector2((float)(0), (float)(0)), 1, 35, true, new Microsoft.Xna.Framework.Vector2((float)(960), (float)(50)), "gridBgs");
+            this.turnOrder_bgGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2(this.turnOrder_bg_Xpos, -2), new Microsoft.Xna.Framework.Vector2(portraitSize + spacing, 50), new Microsoft.Xna.Framework.Vector2(0, 0), 1, 35, true, new Microsoft.Xna.Framework.Vector2(960, 50), "gridBgs");
             this.turnOrder_bgGrid.applyMask = false; 
 
             // The add order is background, then portraits, then times, so each layer comes after
@@ -277,13 +277,13 @@ namespace Tactics {
             this.turnOrderWindow.addUIPart(this.turnOrder_selectGrid);
             this.turnOrderWindow.addUIPart(this.turnOrder_timeGrid);
 
-            this.turnOrderWindow.addUIPart(new Tactics.UI.UIPart("ui_timePointer", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "pointer"));
+            this.turnOrderWindow.addUIPart(new Tactics.UI.UIPart("ui_timePointer", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(32, 32), "pointer"));
             // The pointer parts start hidden and are positioned and shown while a turn is being
             // shown.
-            this.turnOrderWindow.uiPartsDict["pointer"].visible = (false);
+            this.turnOrderWindow.uiPartsDict["pointer"].visible = false;
 
-            this.turnOrderWindow.addUIPart(new Tactics.UI.UIPart("icon_default", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2((float)(32), (float)(32)), "pointer_action"));
-            this.turnOrderWindow.uiPartsDict["pointer_action"].visible = (false);
+            this.turnOrderWindow.addUIPart(new Tactics.UI.UIPart("icon_default", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(32, 32), "pointer_action"));
+            this.turnOrderWindow.uiPartsDict["pointer_action"].visible = false;
 
             // Only 23 of the 35 cells get content. Each grid gets one part per loop pass, so index
             // i refers to the same actor slot in all three grids.
@@ -296,33 +296,33 @@ namespace Tactics {
                 // This is an empty text slot with placeholder glyphs. The actual time text is
                 // written in later.
                 this.turnOrder_timeGrid.addUIPart(new Tactics.UI.UIPart("", null, Microsoft.Xna.Framework.Vector2.Zero, "@@@@", "thickIcons", Vector2.Zero, Microsoft.Xna.Framework.Color.White, null, "", Microsoft.Xna.Framework.Color.Transparent, "", ""));
-                this.turnOrder_bgGrid.addUIPart(new Tactics.UI.UIPart("ui_turnOrderWhite", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2((float)(64), (float)(50)), ""));
+                this.turnOrder_bgGrid.addUIPart(new Tactics.UI.UIPart("ui_turnOrderWhite", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(64, 50), ""));
             }
         }
         private void setup_startCombatAndVictoryWindow() {
-            this.combatAndVictoryWindow = new Tactics.UI.Window(Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2((float)(200), (float)(200)), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
+            this.combatAndVictoryWindow = new Tactics.UI.Window(Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(200, 200), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
             // The 200 by 200 window is scaled to the screen, so the centring below is done in this
             // 200-unit space.
-            this.combatAndVictoryWindow.scaleToScreenSize = (true);
-            this.combatAndVictoryWindow.visible = (false);
+            this.combatAndVictoryWindow.scaleToScreenSize = true;
+            this.combatAndVictoryWindow.visible = false;
             // Not interactive, so the banners never take clicks away from the game underneath.
-            this.combatAndVictoryWindow.interactive = (false);
+            this.combatAndVictoryWindow.interactive = false;
             this.combatAndVictoryWindow.name = "combatAndVictoryWindow";
 
-            this.combatAndVictoryWindow.addUIPart(new Tactics.UI.UIPart("ui_COMBAT", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2((float)(360), (float)(90)), "COMBAT"));
+            this.combatAndVictoryWindow.addUIPart(new Tactics.UI.UIPart("ui_COMBAT", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(360, 90), "COMBAT"));
             // A 120 by 30 source drawn at 360 by 90 gives a 3x scale.
-            this.combatAndVictoryWindow.uiPartsDict["COMBAT"].sourceRect = new Microsoft.Xna.Framework.Rectangle((int)(0), (int)(0), (int)(120), (int)(30));
+            this.combatAndVictoryWindow.uiPartsDict["COMBAT"].sourceRect = new Microsoft.Xna.Framework.Rectangle(0, 0, 120, 30);
             // This centres the banner: (200 - 360) / 2 = -80 and (200 - 90) / 2 = 55. The next
             // line then lifts it one unit to 54.
-            this.combatAndVictoryWindow.uiPartsDict["COMBAT"].position = (Microsoft.Xna.Framework.Vector2)(this.combatAndVictoryWindow.size / 2 - this.combatAndVictoryWindow.uiPartsDict["COMBAT"].size / 2);
+            this.combatAndVictoryWindow.uiPartsDict["COMBAT"].position = this.combatAndVictoryWindow.size / 2 - this.combatAndVictoryWindow.uiPartsDict["COMBAT"].size / 2;
             this.combatAndVictoryWindow.uiPartsDict["COMBAT"].position.Y--;
 
-            this.combatAndVictoryWindow.addUIPart(new Tactics.UI.UIPart("ui_VICTORY", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2((float)(160), (float)(40)), "VICTORY"));
+            this.combatAndVictoryWindow.addUIPart(new Tactics.UI.UIPart("ui_VICTORY", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(160, 40), "VICTORY"));
             this.combatAndVictoryWindow.uiPartsDict["VICTORY"].pR = "pGold";
             // Centred the same way: (200 - 160) / 2 = 20 and (200 - 40) / 2 = 80. It starts
             // hidden, while COMBAT is left at its default.
-            this.combatAndVictoryWindow.uiPartsDict["VICTORY"].position = (Microsoft.Xna.Framework.Vector2)(this.combatAndVictoryWindow.size / 2 - this.combatAndVictoryWindow.uiPartsDict["VICTORY"].size / 2);
-            this.combatAndVictoryWindow.uiPartsDict["VICTORY"].visible = (false);
+            this.combatAndVictoryWindow.uiPartsDict["VICTORY"].position = this.combatAndVictoryWindow.size / 2 - this.combatAndVictoryWindow.uiPartsDict["VICTORY"].size / 2;
+            this.combatAndVictoryWindow.uiPartsDict["VICTORY"].visible = false;
 
             UI.UIManager.I.addWindow(this.combatAndVictoryWindow);
         }
