@@ -9,7 +9,7 @@ namespace Tactics {
             // The window is 72 by 198, but the background added below is 138 by 216 and starts at
             // x = -54. Most parts are therefore placed outside the window's own rectangle and rely
             // on the offset bx.
-            travelInfoWindow = new Tactics.UI.Window(new Microsoft.Xna.Framework.Vector2(0, 20), new Microsoft.Xna.Framework.Vector2(72, 198), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
+            travelInfoWindow = new UI.Window(new Vector2(0, 20), new Vector2(72, 198), Color.Transparent, false, false, false);
             // minX and maxX are both -24, which pins the horizontal position. Together with
             // alignRight, the panel cannot be moved sideways. Changing only one of them opens a
             // range instead.
@@ -19,7 +19,7 @@ namespace Tactics {
             travelInfoWindow.interactive = true;
             // This adds a second clickable region, 28 by 26 at (6, 182), beside the main one. It
             // covers the lower area near the food and speed readouts.
-            travelInfoWindow.setExtraHitbox(new Microsoft.Xna.Framework.Vector2(6, 182), new Microsoft.Xna.Framework.Vector2(28, 26), 0);
+            travelInfoWindow.setExtraHitbox(new Vector2(6, 182), new Vector2(28, 26), 0);
             travelInfoWindow.name = "travelInfo";
             travelInfoWindow.canButtonCursorOntoFromOtherWindows = false;
 
@@ -31,57 +31,57 @@ namespace Tactics {
             float bx = -50;
             float by = 0;
 
-            Tactics.UI.UIPart uipart0 = new Tactics.UI.UIPart("ui_travelInfo", null, new Microsoft.Xna.Framework.Vector2(bx - 4, by - 2), new Microsoft.Xna.Framework.Vector2(138, 216), "");
+            UI.UIPart uipart0 = new UI.UIPart("ui_travelInfo", null, new Vector2(bx - 4, by - 2), new Vector2(138, 216), "");
             travelInfoWindow.addUIPart(uipart0);
             // The speed backdrop sits at y = by + 194. The speed text below is placed at by + 193,
             // one pixel higher, so it sits on top of this backdrop.
-            Tactics.UI.UIPart uipart1 = new Tactics.UI.UIPart("ui_speedIndicator", null, new Microsoft.Xna.Framework.Vector2(bx + 90, by + 160 + 34), new Microsoft.Xna.Framework.Vector2(30, 18), "");
+            UI.UIPart uipart1 = new UI.UIPart("ui_speedIndicator", null, new Vector2(bx + 90, by + 160 + 34), new Vector2(30, 18), "");
             uipart1.name = "bg_speed";
             travelInfoWindow.addUIPart(uipart1);
 
-            Microsoft.Xna.Framework.Color theHoverOnColor = Microsoft.Xna.Framework.Color.Yellow;
-            Microsoft.Xna.Framework.Color theDownColor = Microsoft.Xna.Framework.Color.Gold;
+            Color theHoverOnColor = Color.Yellow;
+            Color theDownColor = Color.Gold;
 
-            Tactics.UI.Button timeButton = new Tactics.UI.Button(Data.days[0].icon_big, null, new Microsoft.Xna.Framework.Vector2(bx + 62, by + 10), new Microsoft.Xna.Framework.Vector2(50, 50), "wait", "dayIcon");
+            UI.Button timeButton = new UI.Button(Data.days[0].icon_big, null, new Vector2(bx + 62, by + 10), new Vector2(50, 50), "wait", "dayIcon");
             timeButton.tooltip = "<icon=" + Data.days[0].icon_small + ">" + Data.days[0].name;
             timeButton.hoverColor = theHoverOnColor;
             timeButton.downColor = theDownColor;
-            timeButton.disabledColor = Microsoft.Xna.Framework.Color.Gray;
+            timeButton.disabledColor = Color.Gray;
             timeButton.action = "wait";
             // While held, "wait" first repeats after 0.3, then every 0.1 after that.
             timeButton.heldAction = true;
             timeButton.heldActionInitialInterval = 0.3f;
             timeButton.heldActionInterval = 0.1f;
             travelInfoWindow.addUIPart(timeButton);
-            timeButton.textColor = Microsoft.Xna.Framework.Color.White;
-            timeButton.upColor_text = Microsoft.Xna.Framework.Color.White;
-            timeButton.hoverColor_text = Microsoft.Xna.Framework.Color.Black;
-            timeButton.textPosition = new Microsoft.Xna.Framework.Vector2(40, 0);
+            timeButton.textColor = Color.White;
+            timeButton.upColor_text = Color.White;
+            timeButton.hoverColor_text = Color.Black;
+            timeButton.textPosition = new Vector2(40, 0);
             // This layer draws the clock hand over the day icon. It is added after the time button
             // so it comes later in the part list.
-            Tactics.UI.UIDynamicText uidt0 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 54, by + 2), "day", "smallpix3x5", new Microsoft.Xna.Framework.Vector2(66, 64), false);
+            UI.UIDynamicText uidt0 = new UI.UIDynamicText(new Vector2(bx + 54, by + 2), "day", "smallpix3x5", new Vector2(66, 64), false);
             uidt0.assignText("<clockhand=>", 0, "", 1, 0.1f);
             travelInfoWindow.addUIPart(uidt0);
-            Tactics.UI.UIPart uipart3 = new Tactics.UI.UIPart("ui_bg_date", null, new Microsoft.Xna.Framework.Vector2(bx + 70, by + 52), new Microsoft.Xna.Framework.Vector2(34, 14), "");
+            UI.UIPart uipart3 = new UI.UIPart("ui_bg_date", null, new Vector2(bx + 70, by + 52), new Vector2(34, 14), "");
             travelInfoWindow.addUIPart(uipart3);
 
             // The month text sits 16 to the right of the day text at the same y. Both are drawn in
             // black onto the date backdrop added just above.
-            Tactics.UI.UIDynamicText dayText0 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 74, by + 43), "month", "smallpix3x5", new Microsoft.Xna.Framework.Vector2(20, 24), false);
+            UI.UIDynamicText dayText0 = new UI.UIDynamicText(new Vector2(bx + 74, by + 43), "month", "smallpix3x5", new Vector2(20, 24), false);
             dayText0.textColor = Color.Black;
             dayText0.upColor_text = Color.Black;
             dayText0.assignText("<math=m:time_month>", 0, "", 1, briefChangeIntervals);
             travelInfoWindow.addUIPart(dayText0);
-            Tactics.UI.UIDynamicText dayText1 = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 58, by + 43), "day", "smallpix3x5", new Microsoft.Xna.Framework.Vector2(60, 24), false);
+            UI.UIDynamicText dayText1 = new UI.UIDynamicText(new Vector2(bx + 58, by + 43), "day", "smallpix3x5", new Vector2(60, 24), false);
             dayText1.drawBGFillFontIfPossible = false;
             dayText1.textColor = Color.Black;
             dayText1.upColor_text = Color.Black;
             dayText1.assignText("<math=m:time_days><rightAdjusted=>", 0, "", 1, briefChangeIntervals);
             travelInfoWindow.addUIPart(dayText1);
 
-            Tactics.UI.UIDynamicText foodDynamicText = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 56, by + 160 + 34), "food", "thickIcons", new Microsoft.Xna.Framework.Vector2(28, 12), false);
-            foodDynamicText.color = Microsoft.Xna.Framework.Color.Black;
-            foodDynamicText.textColor = Microsoft.Xna.Framework.Color.White;
+            UI.UIDynamicText foodDynamicText = new UI.UIDynamicText(new Vector2(bx + 56, by + 160 + 34), "food", "thickIcons", new Vector2(28, 12), false);
+            foodDynamicText.color = Color.Black;
+            foodDynamicText.textColor = Color.White;
             foodDynamicText.tooltipTitle = "Total Food: <math=cargoItem:food><icon=food>";
             // Days left is the food total divided by foodPerDay, so it depends on foodPerDay never
             // being zero.
@@ -92,14 +92,14 @@ namespace Tactics {
 
             // y is 159 + 34 = 193, one pixel above the speed backdrop's 194. It is not
             // interactive, so pointing lands on the food readout instead.
-            Tactics.UI.UIDynamicText speedIndicator = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 92, 159 + by + 34), "speed", "smallpix3x4", new Microsoft.Xna.Framework.Vector2(26, 16), false);
+            UI.UIDynamicText speedIndicator = new UI.UIDynamicText(new Vector2(bx + 92, 159 + by + 34), "speed", "smallpix3x4", new Vector2(26, 16), false);
             speedIndicator.textColor = Color.Black;
             speedIndicator.upColor_text = Color.Black;
             speedIndicator.interactive = false;
             speedIndicator.assignText("<adjX=10><adjY=-8><math=m:player_speed><center2Digit=>", 0, "", 1, 0.05f);
             travelInfoWindow.addUIPart(speedIndicator);
 
-            Tactics.UI.UIDynamicText moralePart = new Tactics.UI.UIDynamicText(new Microsoft.Xna.Framework.Vector2(bx + 50, by - 2), "morale", "thickIcons", new Microsoft.Xna.Framework.Vector2(24, 24), false);
+            UI.UIDynamicText moralePart = new UI.UIDynamicText(new Vector2(bx + 50, by - 2), "morale", "thickIcons", new Vector2(24, 24), false);
             moralePart.tooltip = "Morale: <math=m:player_crewMorale>%";
             moralePart.assignText("<adjX=7><adjY=4><crewmorale=>", 0, "", 1, briefChangeIntervals);
             moralePart.canBePointedAtByButtonCursor = true;
@@ -112,17 +112,17 @@ namespace Tactics {
             travelInfoWindow.bringUIPartToFront(moralePart.name);
 
             // map button
-            Tactics.UI.Button mapButton = new Tactics.UI.Button("ui_mapBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 54, by + 68), new Microsoft.Xna.Framework.Vector2(32, 32), "toggleMap", "mapBtn");
+            UI.Button mapButton = new UI.Button("ui_mapBtn", null, new Vector2(bx + 54, by + 68), new Vector2(32, 32), "toggleMap", "mapBtn");
             travelInfoWindow.addUIPart(mapButton);
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).downColor = theDownColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverAction = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverTexture = "ui_mapBtn_hover";
-            travelInfoWindow.uiPartsDict["mapBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverColor = theHoverOnColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).downColor = theDownColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).disabledColor = Color.Gray;
+            ((UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverAction = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).animateOnlyOnHover = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverTexture = "ui_mapBtn_hover";
+            travelInfoWindow.uiPartsDict["mapBtn"].textColor = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).upColor_text = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["mapBtn"]).hoverColor_text = Color.Black;
             // Each button is drawn 32 by 32 from a 16-wide source frame. With setAnimation, the
             // sheet is stepped through one frame at a time. The rate differs per button: 0.14,
             // 0.12, 0.04, 0.1 and 0.34.
@@ -130,47 +130,47 @@ namespace Tactics {
             travelInfoWindow.uiPartsDict["mapBtn"].setAnimation(1, 0.14f);
 
             // escape menu button
-            Tactics.UI.Button escMenuButton = new Tactics.UI.Button("ui_menuBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 88, by + 68), new Microsoft.Xna.Framework.Vector2(32, 32), "openEscMenu", "menuBtn");
+            UI.Button escMenuButton = new UI.Button("ui_menuBtn", null, new Vector2(bx + 88, by + 68), new Vector2(32, 32), "openEscMenu", "menuBtn");
             travelInfoWindow.addUIPart(escMenuButton);
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).downColor = theDownColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverAction = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverTexture = "ui_menuBtn_hover";
-            travelInfoWindow.uiPartsDict["menuBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverColor = theHoverOnColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).downColor = theDownColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).disabledColor = Color.Gray;
+            ((UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverAction = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).animateOnlyOnHover = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverTexture = "ui_menuBtn_hover";
+            travelInfoWindow.uiPartsDict["menuBtn"].textColor = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).upColor_text = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["menuBtn"]).hoverColor_text = Color.Black;
             travelInfoWindow.uiPartsDict["menuBtn"].sourceRect.Width = 16;
             travelInfoWindow.uiPartsDict["menuBtn"].setAnimation(1, 0.12f);
 
             // look mode button
-            Tactics.UI.Button lookButton = new Tactics.UI.Button("ui_lookBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 54, by + 68 + 34), new Microsoft.Xna.Framework.Vector2(32, 32), "examineMode", "lookBtn");
+            UI.Button lookButton = new UI.Button("ui_lookBtn", null, new Vector2(bx + 54, by + 68 + 34), new Vector2(32, 32), "examineMode", "lookBtn");
             travelInfoWindow.addUIPart(lookButton);
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).downColor = theDownColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverAction = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverTexture = "ui_lookBtn_hover";
-            travelInfoWindow.uiPartsDict["lookBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverColor = theHoverOnColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).downColor = theDownColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).disabledColor = Color.Gray;
+            ((UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverAction = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).animateOnlyOnHover = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverTexture = "ui_lookBtn_hover";
+            travelInfoWindow.uiPartsDict["lookBtn"].textColor = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).upColor_text = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["lookBtn"]).hoverColor_text = Color.Black;
             travelInfoWindow.uiPartsDict["lookBtn"].sourceRect.Width = 16;
             travelInfoWindow.uiPartsDict["lookBtn"].setAnimation(1, 0.04f);
 
             // toggle combat journal button
-            Tactics.UI.Button journalBtn = new Tactics.UI.Button("ui_journalBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 88, by + 68 + 34), new Microsoft.Xna.Framework.Vector2(32, 32), "toggleJournal", "journalBtn");
+            UI.Button journalBtn = new UI.Button("ui_journalBtn", null, new Vector2(bx + 88, by + 68 + 34), new Vector2(32, 32), "toggleJournal", "journalBtn");
             travelInfoWindow.addUIPart(journalBtn);
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).downColor = theDownColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverAction = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverTexture = "ui_journalBtn_hover";
-            travelInfoWindow.uiPartsDict["journalBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverColor = theHoverOnColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).downColor = theDownColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).disabledColor = Color.Gray;
+            ((UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverAction = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).animateOnlyOnHover = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverTexture = "ui_journalBtn_hover";
+            travelInfoWindow.uiPartsDict["journalBtn"].textColor = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).upColor_text = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["journalBtn"]).hoverColor_text = Color.Black;
             // Clearing pR, pG and pB empties the palette settings for the journal button. The
             // stash and fleet buttons do the same, while map, menu and look keep whatever the
             // constructor set.
@@ -182,21 +182,21 @@ namespace Tactics {
             // The alert shares the journal button's top-left corner and is added after it, so it
             // overlays the button's corner. It is kept in a field so it can be shown or hidden
             // later.
-            this.journalAlert = new Tactics.UI.UIPart("ui_newJournalEntry", null, new Microsoft.Xna.Framework.Vector2(bx + 88, by + 68 + 34), new Microsoft.Xna.Framework.Vector2(14, 14), "journalAlert");
+            this.journalAlert = new UI.UIPart("ui_newJournalEntry", null, new Vector2(bx + 88, by + 68 + 34), new Vector2(14, 14), "journalAlert");
             travelInfoWindow.addUIPart(this.journalAlert);
 
             // open stash button
-            Tactics.UI.Button stashBtn = new Tactics.UI.Button("ui_stashBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 54, by + 102 + 34), new Microsoft.Xna.Framework.Vector2(32, 32), "stashContainerButton", "stashBtn");
+            UI.Button stashBtn = new UI.Button("ui_stashBtn", null, new Vector2(bx + 54, by + 102 + 34), new Vector2(32, 32), "stashContainerButton", "stashBtn");
             travelInfoWindow.addUIPart(stashBtn);
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).downColor = theDownColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverAction = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverTexture = "ui_stashBtn_hover";
-            travelInfoWindow.uiPartsDict["stashBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverColor = theHoverOnColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).downColor = theDownColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).disabledColor = Color.Gray;
+            ((UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverAction = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).animateOnlyOnHover = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverTexture = "ui_stashBtn_hover";
+            travelInfoWindow.uiPartsDict["stashBtn"].textColor = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).upColor_text = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["stashBtn"]).hoverColor_text = Color.Black;
             travelInfoWindow.uiPartsDict["stashBtn"].pR = "";
             travelInfoWindow.uiPartsDict["stashBtn"].pG = "";
             travelInfoWindow.uiPartsDict["stashBtn"].pB = "";
@@ -204,17 +204,17 @@ namespace Tactics {
             travelInfoWindow.uiPartsDict["stashBtn"].setAnimation(1, 0.34f);
 
             // open/close fleet menu button
-            Tactics.UI.Button fleetWindowButton = new Tactics.UI.Button("ui_fleetBtn", null, new Microsoft.Xna.Framework.Vector2(bx + 88, by + 102 + 34), new Microsoft.Xna.Framework.Vector2(32, 32), "toggleFleetWindow", "fleetBtn");
+            UI.Button fleetWindowButton = new UI.Button("ui_fleetBtn", null, new Vector2(bx + 88, by + 102 + 34), new Vector2(32, 32), "toggleFleetWindow", "fleetBtn");
             travelInfoWindow.addUIPart(fleetWindowButton);
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverColor = theHoverOnColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).downColor = theDownColor;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).disabledColor = Microsoft.Xna.Framework.Color.Gray;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverAction = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).animateOnlyOnHover = true;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverTexture = "ui_fleetBtn_hover";
-            travelInfoWindow.uiPartsDict["fleetBtn"].textColor = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).upColor_text = Microsoft.Xna.Framework.Color.White;
-            ((Tactics.UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverColor_text = Microsoft.Xna.Framework.Color.Black;
+            ((UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverColor = theHoverOnColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).downColor = theDownColor;
+            ((UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).disabledColor = Color.Gray;
+            ((UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverAction = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).animateOnlyOnHover = true;
+            ((UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverTexture = "ui_fleetBtn_hover";
+            travelInfoWindow.uiPartsDict["fleetBtn"].textColor = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).upColor_text = Color.White;
+            ((UI.Button)travelInfoWindow.uiPartsDict["fleetBtn"]).hoverColor_text = Color.Black;
             travelInfoWindow.uiPartsDict["fleetBtn"].pR = "";
             travelInfoWindow.uiPartsDict["fleetBtn"].pG = "";
             travelInfoWindow.uiPartsDict["fleetBtn"].pB = "";
@@ -223,7 +223,7 @@ namespace Tactics {
 
             // Starts showing "100" until it is updated. Its text sits at by + 165, between the
             // button grid and the food row.
-            this.gpIndicator = new Tactics.UI.UIPart("", null, new Microsoft.Xna.Framework.Vector2(bx + 114, by + 131 + 34), "100", "smallpix3x5Wide", new Microsoft.Xna.Framework.Vector2(0, 0), Microsoft.Xna.Framework.Color.Black, new Microsoft.Xna.Framework.Vector2(32, 32), "gp", Microsoft.Xna.Framework.Color.White, "", "");
+            this.gpIndicator = new UI.UIPart("", null, new Vector2(bx + 114, by + 131 + 34), "100", "smallpix3x5Wide", new Vector2(0, 0), Color.Black, new Vector2(32, 32), "gp", Color.White, "", "");
             this.gpIndicator.canBePointedAtByButtonCursor = true;
             travelInfoWindow.addUIPart(this.gpIndicator);
             // Saved after the part is added, so later code can return the indicator to this spot
@@ -232,23 +232,23 @@ namespace Tactics {
             this.gpIndicator.tooltip = "Daily costs: $<math=min:0:m:pCrewNum - 2>";
             // The hitbox is much wider than the text, 220 by 22. Combined with the -60 x offset,
             // it extends left across the readouts beside it.
-            this.gpIndicator.hitbox = new Microsoft.Xna.Framework.Vector2(220, 22);
-            this.gpIndicator.hitboxOffset = new Microsoft.Xna.Framework.Vector2(-60, 6);
+            this.gpIndicator.hitbox = new Vector2(220, 22);
+            this.gpIndicator.hitboxOffset = new Vector2(-60, 6);
 
             // The panel starts hidden and must be shown by other code before any of these buttons
             // can be used.
             travelInfoWindow.visible = false;
 
             // This is the controller command prompt glyph, placed above the panel at (34, -10).
-            travelInfoWindow.addUIPart(new Tactics.UI.UIPart(new Microsoft.Xna.Framework.Vector2(34, -10), "", "thickIcons", Microsoft.Xna.Framework.Color.White, Microsoft.Xna.Framework.Color.Black, "pad_commandSelect"));
-            Tactics.UI.UIManager.I.addWindow(travelInfoWindow);
+            travelInfoWindow.addUIPart(new UI.UIPart(new Vector2(34, -10), "", "thickIcons", Color.White, Color.Black, "pad_commandSelect"));
+            UI.UIManager.I.addWindow(travelInfoWindow);
         }
 
         private void setup_turnOrderWindow() {
             // The bar is 945 wide and starts at x = -278, partly off to the side. The player drags
             // it within the minX/maxX range set below.
-            this.turnOrderWindow = new Tactics.UI.Window(new Microsoft.Xna.Framework.Vector2(-278, 10), new Microsoft.Xna.Framework.Vector2(945, 45), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
-            Tactics.UI.UIManager.I.addWindow(this.turnOrderWindow);
+            this.turnOrderWindow = new UI.Window(new Vector2(-278, 10), new Vector2(945, 45), Color.Transparent, false, false, false);
+            UI.UIManager.I.addWindow(this.turnOrderWindow);
             this.turnOrderWindow.visible = false;
             this.turnOrderWindow.draggableX = true;
             // The drag range runs from -850 to -8, so the bar can never be pulled fully off either
@@ -260,15 +260,15 @@ namespace Tactics {
             int spacing = 2;
             // A single row of 35 cells, each 38 wide with 2 spacing, so one portrait every 40
             // pixels. Its x comes from a field so the three grids can be lined up elsewhere.
-            this.turnOrder_selectGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2(this.turnOrder_select_Xpos, -6), new Microsoft.Xna.Framework.Vector2(portraitSize, portraitSize), new Microsoft.Xna.Framework.Vector2(spacing, 0), 1, 35, true, new Microsoft.Xna.Framework.Vector2(950, 45), "gridTurns");
+            this.turnOrder_selectGrid = new UI.UIGrid(new Vector2(this.turnOrder_select_Xpos, -6), new Vector2(portraitSize, portraitSize), new Vector2(spacing, 0), 1, 35, true, new Vector2(950, 45), "gridTurns");
             this.turnOrder_selectGrid.applyMask = false; 
             // The time labels use the same column step as the portraits (38 + 2), so each label
             // stays under its own portrait. They are only 8 high, at y = 32.
-            this.turnOrder_timeGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2(this.turnOrder_time_Xpos, 32), new Microsoft.Xna.Framework.Vector2(portraitSize, 8), new Microsoft.Xna.Framework.Vector2(spacing, 0), 1, 35, true, new Microsoft.Xna.Framework.Vector2(950, 10), "gridTimes");
+            this.turnOrder_timeGrid = new UI.UIGrid(new Vector2(this.turnOrder_time_Xpos, 32), new Vector2(portraitSize, 8), new Vector2(spacing, 0), 1, 35, true, new Vector2(950, 10), "gridTimes");
             this.turnOrder_timeGrid.applyMask = false; 
             // The backgrounds use 40-wide cells with no spacing, which matches the portrait step
             // of 38 + 2. This keeps each background aligned with its portrait.
-            this.turnOrder_bgGrid = new Tactics.UI.UIGrid(new Microsoft.Xna.Framework.Vector2(this.turnOrder_bg_Xpos, -2), new Microsoft.Xna.Framework.Vector2(portraitSize + spacing, 50), new Microsoft.Xna.Framework.Vector2(0, 0), 1, 35, true, new Microsoft.Xna.Framework.Vector2(960, 50), "gridBgs");
+            this.turnOrder_bgGrid = new UI.UIGrid(new Vector2(this.turnOrder_bg_Xpos, -2), new Vector2(portraitSize + spacing, 50), new Vector2(0, 0), 1, 35, true, new Vector2(960, 50), "gridBgs");
             this.turnOrder_bgGrid.applyMask = false; 
 
             // The add order is background, then portraits, then times, so each layer comes after
@@ -277,30 +277,30 @@ namespace Tactics {
             this.turnOrderWindow.addUIPart(this.turnOrder_selectGrid);
             this.turnOrderWindow.addUIPart(this.turnOrder_timeGrid);
 
-            this.turnOrderWindow.addUIPart(new Tactics.UI.UIPart("ui_timePointer", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(32, 32), "pointer"));
+            this.turnOrderWindow.addUIPart(new UI.UIPart("ui_timePointer", null, Vector2.Zero, new Vector2(32, 32), "pointer"));
             // The pointer parts start hidden and are positioned and shown while a turn is being
             // shown.
             this.turnOrderWindow.uiPartsDict["pointer"].visible = false;
 
-            this.turnOrderWindow.addUIPart(new Tactics.UI.UIPart("icon_default", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(32, 32), "pointer_action"));
+            this.turnOrderWindow.addUIPart(new UI.UIPart("icon_default", null, Vector2.Zero, new Vector2(32, 32), "pointer_action"));
             this.turnOrderWindow.uiPartsDict["pointer_action"].visible = false;
 
             // Only 23 of the 35 cells get content. Each grid gets one part per loop pass, so index
             // i refers to the same actor slot in all three grids.
             int numActors = 23;
             for (int i = 0; i < numActors; i++) {
-                this.turnOrder_selectGrid.addUIPart(new Tactics.UI.UIActorContent("portrait", "", "portrait", Vector2.Zero, null, null, 10, 10, 2f, 0f));
+                this.turnOrder_selectGrid.addUIPart(new UI.UIActorContent("portrait", "", "portrait", Vector2.Zero, null, null, 10, 10, 2f, 0f));
                 // Each later portrait gets 10 more depth, from 0 up to 220, which keeps
                 // overlapping portraits in a fixed order.
                 this.turnOrder_selectGrid.uiParts[i].depthMod = i * 10;
                 // This is an empty text slot with placeholder glyphs. The actual time text is
                 // written in later.
-                this.turnOrder_timeGrid.addUIPart(new Tactics.UI.UIPart("", null, Microsoft.Xna.Framework.Vector2.Zero, "@@@@", "thickIcons", Vector2.Zero, Microsoft.Xna.Framework.Color.White, null, "", Microsoft.Xna.Framework.Color.Transparent, "", ""));
-                this.turnOrder_bgGrid.addUIPart(new Tactics.UI.UIPart("ui_turnOrderWhite", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(64, 50), ""));
+                this.turnOrder_timeGrid.addUIPart(new UI.UIPart("", null, Vector2.Zero, "@@@@", "thickIcons", Vector2.Zero, Color.White, null, "", Color.Transparent, "", ""));
+                this.turnOrder_bgGrid.addUIPart(new UI.UIPart("ui_turnOrderWhite", null, Vector2.Zero, new Vector2(64, 50), ""));
             }
         }
         private void setup_startCombatAndVictoryWindow() {
-            this.combatAndVictoryWindow = new Tactics.UI.Window(Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(200, 200), Microsoft.Xna.Framework.Color.Transparent, false, false, false);
+            this.combatAndVictoryWindow = new UI.Window(Vector2.Zero, new Vector2(200, 200), Color.Transparent, false, false, false);
             // The 200 by 200 window is scaled to the screen, so the centring below is done in this
             // 200-unit space.
             this.combatAndVictoryWindow.scaleToScreenSize = true;
@@ -309,15 +309,15 @@ namespace Tactics {
             this.combatAndVictoryWindow.interactive = false;
             this.combatAndVictoryWindow.name = "combatAndVictoryWindow";
 
-            this.combatAndVictoryWindow.addUIPart(new Tactics.UI.UIPart("ui_COMBAT", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(360, 90), "COMBAT"));
+            this.combatAndVictoryWindow.addUIPart(new UI.UIPart("ui_COMBAT", null, Vector2.Zero, new Vector2(360, 90), "COMBAT"));
             // A 120 by 30 source drawn at 360 by 90 gives a 3x scale.
-            this.combatAndVictoryWindow.uiPartsDict["COMBAT"].sourceRect = new Microsoft.Xna.Framework.Rectangle(0, 0, 120, 30);
+            this.combatAndVictoryWindow.uiPartsDict["COMBAT"].sourceRect = new Rectangle(0, 0, 120, 30);
             // This centres the banner: (200 - 360) / 2 = -80 and (200 - 90) / 2 = 55. The next
             // line then lifts it one unit to 54.
             this.combatAndVictoryWindow.uiPartsDict["COMBAT"].position = this.combatAndVictoryWindow.size / 2 - this.combatAndVictoryWindow.uiPartsDict["COMBAT"].size / 2;
             this.combatAndVictoryWindow.uiPartsDict["COMBAT"].position.Y--;
 
-            this.combatAndVictoryWindow.addUIPart(new Tactics.UI.UIPart("ui_VICTORY", null, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(160, 40), "VICTORY"));
+            this.combatAndVictoryWindow.addUIPart(new UI.UIPart("ui_VICTORY", null, Vector2.Zero, new Vector2(160, 40), "VICTORY"));
             this.combatAndVictoryWindow.uiPartsDict["VICTORY"].pR = "pGold";
             // Centred the same way: (200 - 160) / 2 = 20 and (200 - 40) / 2 = 80. It starts
             // hidden, while COMBAT is left at its default.
