@@ -31,13 +31,13 @@ namespace Tactics {
             float bx = -50;
             float by = 0;
 
-            UI.UIPart uipart0 = new UI.UIPart("ui_travelInfo", null, new Vector2(bx - 4, by - 2), new Vector2(138, 216), "");
-            travelInfoWindow.addUIPart(uipart0);
+            UI.UIPart background = new UI.UIPart("ui_travelInfo", null, new Vector2(bx - 4, by - 2), new Vector2(138, 216), "");
+            travelInfoWindow.addUIPart(background);
             // The speed backdrop sits at y = by + 194. The speed text below is placed at by + 193,
             // one pixel higher, so it sits on top of this backdrop.
-            UI.UIPart uipart1 = new UI.UIPart("ui_speedIndicator", null, new Vector2(bx + 90, by + 160 + 34), new Vector2(30, 18), "");
-            uipart1.name = "bg_speed";
-            travelInfoWindow.addUIPart(uipart1);
+            UI.UIPart speedBackdrop = new UI.UIPart("ui_speedIndicator", null, new Vector2(bx + 90, by + 160 + 34), new Vector2(30, 18), "");
+            speedBackdrop.name = "bg_speed";
+            travelInfoWindow.addUIPart(speedBackdrop);
 
             Color theHoverOnColor = Color.Yellow;
             Color theDownColor = Color.Gold;
@@ -59,25 +59,25 @@ namespace Tactics {
             timeButton.textPosition = new Vector2(40, 0);
             // This layer draws the clock hand over the day icon. It is added after the time button
             // so it comes later in the part list.
-            UI.UIDynamicText uidt0 = new UI.UIDynamicText(new Vector2(bx + 54, by + 2), "day", "smallpix3x5", new Vector2(66, 64), false);
-            uidt0.assignText("<clockhand=>", 0, "", 1, 0.1f);
-            travelInfoWindow.addUIPart(uidt0);
-            UI.UIPart uipart3 = new UI.UIPart("ui_bg_date", null, new Vector2(bx + 70, by + 52), new Vector2(34, 14), "");
-            travelInfoWindow.addUIPart(uipart3);
+            UI.UIDynamicText clockHandText = new UI.UIDynamicText(new Vector2(bx + 54, by + 2), "day", "smallpix3x5", new Vector2(66, 64), false);
+            clockHandText.assignText("<clockhand=>", 0, "", 1, 0.1f);
+            travelInfoWindow.addUIPart(clockHandText);
+            UI.UIPart dateBackdrop = new UI.UIPart("ui_bg_date", null, new Vector2(bx + 70, by + 52), new Vector2(34, 14), "");
+            travelInfoWindow.addUIPart(dateBackdrop);
 
             // The month text sits 16 to the right of the day text at the same y. Both are drawn in
             // black onto the date backdrop added just above.
-            UI.UIDynamicText dayText0 = new UI.UIDynamicText(new Vector2(bx + 74, by + 43), "month", "smallpix3x5", new Vector2(20, 24), false);
-            dayText0.textColor = Color.Black;
-            dayText0.upColor_text = Color.Black;
-            dayText0.assignText("<math=m:time_month>", 0, "", 1, briefChangeIntervals);
-            travelInfoWindow.addUIPart(dayText0);
-            UI.UIDynamicText dayText1 = new UI.UIDynamicText(new Vector2(bx + 58, by + 43), "day", "smallpix3x5", new Vector2(60, 24), false);
-            dayText1.drawBGFillFontIfPossible = false;
-            dayText1.textColor = Color.Black;
-            dayText1.upColor_text = Color.Black;
-            dayText1.assignText("<math=m:time_days><rightAdjusted=>", 0, "", 1, briefChangeIntervals);
-            travelInfoWindow.addUIPart(dayText1);
+            UI.UIDynamicText monthText = new UI.UIDynamicText(new Vector2(bx + 74, by + 43), "month", "smallpix3x5", new Vector2(20, 24), false);
+            monthText.textColor = Color.Black;
+            monthText.upColor_text = Color.Black;
+            monthText.assignText("<math=m:time_month>", 0, "", 1, briefChangeIntervals);
+            travelInfoWindow.addUIPart(monthText);
+            UI.UIDynamicText dayText = new UI.UIDynamicText(new Vector2(bx + 58, by + 43), "day", "smallpix3x5", new Vector2(60, 24), false);
+            dayText.drawBGFillFontIfPossible = false;
+            dayText.textColor = Color.Black;
+            dayText.upColor_text = Color.Black;
+            dayText.assignText("<math=m:time_days><rightAdjusted=>", 0, "", 1, briefChangeIntervals);
+            travelInfoWindow.addUIPart(dayText);
 
             UI.UIDynamicText foodDynamicText = new UI.UIDynamicText(new Vector2(bx + 56, by + 160 + 34), "food", "thickIcons", new Vector2(28, 12), false);
             foodDynamicText.color = Color.Black;
