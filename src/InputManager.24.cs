@@ -40,7 +40,7 @@ namespace Tactics
                     if (actor == null)
                         return;
                     // Boat actors have no class window, so it is hidden instead of being filled.
-                    if (Data.actorTypes_array[(int) actor.actorTypeIDnum].iAmABoat)
+                    if (Data.actorTypes_array[actor.actorTypeIDnum].iAmABoat)
                     {
                         this.classWindow.visible = false;
                         return;
@@ -97,7 +97,7 @@ namespace Tactics
                     this.classWindow.uiPartsDict["charEdit"].visible = true;
                 UIManager.I.bringWindowToFront(this.classWindow);
                 this.classWindow.actorIDToEncircle = this.classWindow_actorID;
-                bool b = Data.actorTypes_array[(int) actor.actorTypeIDnum].canCarryItemsOrWeapons || this.currentMode == InputManager.gameMode.build;
+                bool b = Data.actorTypes_array[actor.actorTypeIDnum].canCarryItemsOrWeapons || this.currentMode == InputManager.gameMode.build;
                 this.classWindow.uiPartsDict["invSack"].visible = b;
                 this.classWindow.uiPartsDict["sackBG"].visible = b;
                 if (b)
@@ -118,7 +118,7 @@ namespace Tactics
                 // with 2 upgrades, slots 0 and 1 are selectable.
                 foreach (ActorValue actorValue in Data.avs.Values)
                 {
-                    if (actorValue.showAsUpgradeIcon && (double) actor.getActorValue(actorValue.ID, true, false) > 0.0)
+                    if (actorValue.showAsUpgradeIcon && actor.getActorValue(actorValue.ID, true, false) > 0f)
                         stringList.Add(actorValue.ID);
                 }
                 foreach (UIActorContent uiPart in ((UIGroup) this.classWindow.uiPartsDict["charStats"]).uiParts)
@@ -148,10 +148,10 @@ namespace Tactics
                 this.classWindow.uiPartsDict["currentSelectedClass"].text = Data.actorClasses[this.classWindow_class].name;
                 this.classWindow.uiPartsDict["currentSelectedClass"].tooltipTitle = Data.actorClasses[this.classWindow_class].name;
                 this.classWindow.uiPartsDict["currentSelectedClass"].tooltip = Data.actorClasses[this.classWindow_class].description;
-                this.classWindow.uiPartsDict["actorXP"].text = (object) num1 + "xp";
-                this.classWindow.uiPartsDict["actorTotalXP"].text = (object) num2 + "xp";
-                this.classWindow.uiPartsDict["actorTotalStars"].text = (object) num4 + "*";
-                this.classWindow.uiPartsDict["actorStars"].text = "*" + (object) num3;
+                this.classWindow.uiPartsDict["actorXP"].text = num1 + "xp";
+                this.classWindow.uiPartsDict["actorTotalXP"].text = num2 + "xp";
+                this.classWindow.uiPartsDict["actorTotalStars"].text = num4 + "*";
+                this.classWindow.uiPartsDict["actorStars"].text = "*" + num3;
                 this.classWindow.uiPartsDict["actorStars"].visible = true;
                 if (num3 == 0)
                     this.classWindow.uiPartsDict["actorStars"].visible = false;
@@ -418,7 +418,7 @@ namespace Tactics
                         uiPart.uiPartsDict["stat"].tooltipActorID = actor.ID;
                         uiPart.uiPartsDict["stat"].sourceRect.Width = Game1.textures[uiPart.uiPartsDict["stat"].texture].Width;
                         uiPart.uiPartsDict["stat"].sourceRect.Height = Game1.textures[uiPart.uiPartsDict["stat"].texture].Height;
-                        uiPart.uiPartsDict["stat"].size = new Vector2((float) uiPart.uiPartsDict["stat"].sourceRect.Width, (float) uiPart.uiPartsDict["stat"].sourceRect.Height);
+                        uiPart.uiPartsDict["stat"].size = new Vector2(uiPart.uiPartsDict["stat"].sourceRect.Width, uiPart.uiPartsDict["stat"].sourceRect.Height);
                         uiPart.uiPartsDict["ranksBought"].text = "";
                         int num5 = 0;
                         if (actor.numRanksBought.ContainsKey(relevantStat))
@@ -428,7 +428,7 @@ namespace Tactics
                         // Without an fReq, a stat is always allowed. With an fReq, the stat needs
                         // a positive result for the current rank count.
                         if (Data.avs[relevantStat].fReq != null)
-                            flag1 = (double) Data.avs[relevantStat].fReq.calculate(actor, actor, (float) num5, false, 0.0f, null, null, false) > 0.0;
+                            flag1 = Data.avs[relevantStat].fReq.calculate(actor, actor, num5, false, 0.0f, null, null, false) > 0f;
                         uiPart.uiPartsDict["rankCost"].textColor = Color.White;
                         uiPart.uiPartsDict["rankCost"].color = Color.Black;
                         // Costs from 1 to 5 show as that many stars. Any other cost keeps the "*N"
@@ -496,7 +496,7 @@ namespace Tactics
                         actor.chosenAbilityOfEachClass.Add(this.classWindow_class, Data.actorClasses[this.classWindow_class].actions[0]);
                     // The marker is hidden when the actor has no positive value for the chosen
                     // ability.
-                    if ((double) actor.getActorValue(actor.chosenAbilityOfEachClass[this.classWindow_class], true, false) <= 0.0)
+                    if (actor.getActorValue(actor.chosenAbilityOfEachClass[this.classWindow_class], true, false) <= 0f)
                         this.classWindow.uiPartsDict["chosenAbility"].visible = false;
                 }
                 this.alignClassWindowParts();
@@ -546,7 +546,7 @@ namespace Tactics
                     this.classWindow.uiPartsDict[classID].interactive = false;
                     // A class is revealed when it is known, in build mode, or when its requirement
                     // is met. It only becomes clickable if the actor can also use it.
-                    if (Game1.currentGameState.knownClasses.Contains(classID) || this.currentMode == InputManager.gameMode.build || (double)Data.actorClasses[classID].fReq.calculate(actor, actor, 0.0f, false, 0.0f, null, null, false) > 0.0)
+                    if (Game1.currentGameState.knownClasses.Contains(classID) || this.currentMode == InputManager.gameMode.build || Data.actorClasses[classID].fReq.calculate(actor, actor, 0.0f, false, 0.0f, null, null, false) > 0f)
                     {
                         flag1 = true;
                         icon = aClass.icon;
@@ -563,7 +563,7 @@ namespace Tactics
                             this.classWindow.uiPartsDict[classID + "_xp"].size.Y = this.classWindow.uiPartsDict[classID].size.Y * num;
                             if (num < 0.149f)
                                 this.classWindow.uiPartsDict[classID + "_xp"].size.Y = 0.0f;
-                            if ((double)actor.getActorValue(classID + "_XP_stars", true, false) > 0.0)
+                            if (actor.getActorValue(classID + "_XP_stars", true, false) > 0f)
                             {
                                 this.classWindow.uiPartsDict[classID + "_*"].visible = true;
                                 this.classWindow.bringUIPartToFront(classID + "_*");
@@ -589,7 +589,7 @@ namespace Tactics
                     // when its requirement formula fails for the actor.
                     if (icon == "classIcon_locked" || aClass.meetStatsReq(actor))
                     {
-                        if ((double)aClass.fReq.calculate(actor, null, 0.0f, false, 0.0f, null, null, false) <= 0.0)
+                        if (aClass.fReq.calculate(actor, null, 0.0f, false, 0.0f, null, null, false) <= 0f)
                         {
                             if (Data.actorClasses[classID].hideWhenLocked)
                                 this.classWindow.uiPartsDict[classID].visible = false;
@@ -598,7 +598,7 @@ namespace Tactics
                     }
                     // Classes that are not revealed for non-humanoid actors show as unusable. This
                     // overrides the other icons.
-                    if (!flag1 && !Data.actorTypes_array[(int)actor.actorTypeIDnum].humanoid)
+                    if (!flag1 && !Data.actorTypes_array[actor.actorTypeIDnum].humanoid)
                         icon = "classIcon_unusable";
                     this.classWindow.uiPartsDict[classID].texture = icon;
                     this.classWindow.uiPartsDict[classID].tooltipTitle = name;
@@ -634,7 +634,7 @@ namespace Tactics
             this.classWindow.uiPartsDict["passivesBtn"].visible = !support;
             this.classWindow.uiPartsDict["chosenAbility"].visible = actions;
             Actor actor = ZoneManager.I.getActor(this.classWindow_actorID, false, false, false, false);
-            if (actor == null || !actor.chosenAbilityOfEachClass.ContainsKey(this.classWindow_class) || (double) actor.getActorValue(actor.chosenAbilityOfEachClass[this.classWindow_class], true, false) <= 0.0)
+            if (actor == null || !actor.chosenAbilityOfEachClass.ContainsKey(this.classWindow_class) || actor.getActorValue(actor.chosenAbilityOfEachClass[this.classWindow_class], true, false) <= 0f)
                 this.classWindow.uiPartsDict["chosenAbility"].visible = false;
             this.alignClassWindowParts();
         }
