@@ -97,10 +97,10 @@ namespace Tactics
                     this.classWindow.uiPartsDict["charEdit"].visible = true;
                 UIManager.I.bringWindowToFront(this.classWindow);
                 this.classWindow.actorIDToEncircle = this.classWindow_actorID;
-                bool b = Data.actorTypes_array[actor.actorTypeIDnum].canCarryItemsOrWeapons || this.currentMode == InputManager.gameMode.build;
-                this.classWindow.uiPartsDict["invSack"].visible = b;
-                this.classWindow.uiPartsDict["sackBG"].visible = b;
-                if (b)
+                bool canUseInventory = Data.actorTypes_array[actor.actorTypeIDnum].canCarryItemsOrWeapons || this.currentMode == InputManager.gameMode.build;
+                this.classWindow.uiPartsDict["invSack"].visible = canUseInventory;
+                this.classWindow.uiPartsDict["sackBG"].visible = canUseInventory;
+                if (canUseInventory)
                 {
                     // The "pB" palette is not used for the sack icon. The inventory palette is
                     // shown in its place.
@@ -112,65 +112,64 @@ namespace Tactics
                 // Class icons, locks and XP bars are refreshed, and the known-class check is
                 // forced, before the grids below are filled.
                 this.update_classInfo(this.classWindow_actorID, true);
-                List<string> stringList = new List<string>();
+                List<string> heldUpgrades = new List<string>();
                 // These are the upgrade stats the actor holds a positive value in. Upgrade slot n
                 // can only take the cursor when at least n+1 such upgrades exist. For example,
                 // with 2 upgrades, slots 0 and 1 are selectable.
                 foreach (ActorValue actorValue in Data.avs.Values)
                 {
                     if (actorValue.showAsUpgradeIcon && actor.getActorValue(actorValue.ID, true, false) > 0f)
-                        stringList.Add(actorValue.ID);
+                        heldUpgrades.Add(actorValue.ID);
                 }
                 foreach (UIActorContent uiPart in ((UIGroup) this.classWindow.uiPartsDict["charStats"]).uiParts)
                 {
                     uiPart.value = this.classWindow_actorID;
                     if (uiPart.stat == "inventory")
-                        uiPart.visible = b;
+                        uiPart.visible = canUseInventory;
                     if (uiPart.stat == "upgrades")
-                        uiPart.canBePointedAtByButtonCursor = stringList.Count > uiPart.IDnum;
+                        uiPart.canBePointedAtByButtonCursor = heldUpgrades.Count > uiPart.IDnum;
                 }
                 if (Data.actorClasses[this.classWindow_class].selectableClass)
                     this.classWindow.bringUIPartToFront(this.classWindow_class);
                 UIManager.I.bringWindowToFront(this.classWindow);
-                // num1 is the spendable XP in the selected class, num2 is its total XP, num3 is
-                // its stars, and num4 is the stars spent across all classes. Each one stays 0 when
-                // the actor lacks the matching value.
-                int num1 = 0;
-                int num2 = 0;
-                int num3 = 0;
-                int num4 = actor.getTotalStarsSpent();
+                // The spendable XP, total XP and stars of the selected class each stay 0 when the
+                // actor lacks the matching value.
+                int classXP = 0;
+                int classTotalXP = 0;
+                int classStars = 0;
+                int starsSpent = actor.getTotalStarsSpent();
                 if (actor.hasActorValue(Data.actorClasses[this.classWindow_class].actorValueXP))
-                    num1 = (int) actor.getActorValue(Data.actorClasses[this.classWindow_class].actorValueXP, true, false);
+                    classXP = (int) actor.getActorValue(Data.actorClasses[this.classWindow_class].actorValueXP, true, false);
                 if (actor.hasActorValue(Data.actorClasses[this.classWindow_class].actorValueXP + "_total"))
-                    num2 = (int) actor.getActorValue(Data.actorClasses[this.classWindow_class].actorValueXP + "_total", true, false);
+                    classTotalXP = (int) actor.getActorValue(Data.actorClasses[this.classWindow_class].actorValueXP + "_total", true, false);
                 if (actor.hasActorValue(Data.actorClasses[this.classWindow_class].actorValueXP + "_stars"))
-                    num3 = (int) actor.getActorValue(Data.actorClasses[this.classWindow_class].actorValueXP + "_stars", true, false);
+                    classStars = (int) actor.getActorValue(Data.actorClasses[this.classWindow_class].actorValueXP + "_stars", true, false);
                 this.classWindow.uiPartsDict["currentSelectedClass"].text = Data.actorClasses[this.classWindow_class].name;
                 this.classWindow.uiPartsDict["currentSelectedClass"].tooltipTitle = Data.actorClasses[this.classWindow_class].name;
                 this.classWindow.uiPartsDict["currentSelectedClass"].tooltip = Data.actorClasses[this.classWindow_class].description;
-                this.classWindow.uiPartsDict["actorXP"].text = num1 + "xp";
-                this.classWindow.uiPartsDict["actorTotalXP"].text = num2 + "xp";
-                this.classWindow.uiPartsDict["actorTotalStars"].text = num4 + "*";
-                this.classWindow.uiPartsDict["actorStars"].text = "*" + num3;
+                this.classWindow.uiPartsDict["actorXP"].text = classXP + "xp";
+                this.classWindow.uiPartsDict["actorTotalXP"].text = classTotalXP + "xp";
+                this.classWindow.uiPartsDict["actorTotalStars"].text = starsSpent + "*";
+                this.classWindow.uiPartsDict["actorStars"].text = "*" + classStars;
                 this.classWindow.uiPartsDict["actorStars"].visible = true;
-                if (num3 == 0)
+                if (classStars == 0)
                     this.classWindow.uiPartsDict["actorStars"].visible = false;
                 // The star label shows 0 to 3 stars as symbols. It shifts 3 pixels left for three
                 // stars so the wider text stays in place. Counts above 3 keep the "*N" form.
                 this.classWindow.uiPartsDict["actorStars"].position.X = 159f;
-                if (num3 == 0)
+                if (classStars == 0)
                     this.classWindow.uiPartsDict["actorStars"].text = "";
-                if (num3 == 1)
+                if (classStars == 1)
                     this.classWindow.uiPartsDict["actorStars"].text = "*";
-                if (num3 == 2)
+                if (classStars == 2)
                     this.classWindow.uiPartsDict["actorStars"].text = "**";
-                if (num3 == 3)
+                if (classStars == 3)
                 {
                     this.classWindow.uiPartsDict["actorStars"].position.X = 156f;
                     this.classWindow.uiPartsDict["actorStars"].text = "***";
                 }
                 this.classWindow.uiPartsDict["actorTotalStars"].visible = true;
-                if (num4 == 0)
+                if (starsSpent == 0)
                     this.classWindow.uiPartsDict["actorTotalStars"].visible = false;
                 // The total-stars text is left-padded to 6 characters so it lines up on the right.
                 // For example, "12*" becomes "   12*".
@@ -256,30 +255,29 @@ namespace Tactics
                 // The ability grid has 9 rows. Rows past the class's action count are hidden, and
                 // the last visible row's down-navigation points back at itself, so the cursor
                 // cannot move onto a hidden row.
-                int index1 = 0;
-                for (; index1 < 9; ++index1)
+                int abilityIndex = 0;
+                for (; abilityIndex < 9; ++abilityIndex)
                 {
-                    if (Data.actorClasses[this.classWindow_class].actions.Count > index1)
+                    if (Data.actorClasses[this.classWindow_class].actions.Count > abilityIndex)
                     {
-                        Action action = Data.actions[Data.actorClasses[this.classWindow_class].actions[index1]];
-                        UIGroup uiPart = (UIGroup) this.classAbilityGrid.uiParts[index1];
+                        Action action = Data.actions[Data.actorClasses[this.classWindow_class].actions[abilityIndex]];
+                        UIGroup uiPart = (UIGroup) this.classAbilityGrid.uiParts[abilityIndex];
                         uiPart.visible = true;
                         ((ActionUI) uiPart.uiPartsDict["icon"]).action = action.ID;
                         ((ActionUI) uiPart.uiPartsDict["icon"]).actorID = newActorID;
                         uiPart.uiPartsDict["actionName"].text = action.name;
-                        // num5 is the current rank and num6 is the XP cost of the next rank. The
-                        // button is hidden at max rank. It is also hidden when the cost exceeds
-                        // the class XP, except in build mode.
-                        int num5 = (int) actor.getBaseActorValue(action.ID, false, false);
-                        int num6 = action.getNextRankXPCost(actor, num5);
-                        uiPart.uiPartsDict["rankCost"].text = num6.ToString() + "xp";
+                        // The button is hidden at max rank. It is also hidden when the cost of
+                        // the next rank exceeds the class XP, except in build mode.
+                        int rank = (int) actor.getBaseActorValue(action.ID, false, false);
+                        int nextRankCost = action.getNextRankXPCost(actor, rank);
+                        uiPart.uiPartsDict["rankCost"].text = nextRankCost.ToString() + "xp";
                         ((Button) uiPart.uiPartsDict["rankUp"]).value = action.ID;
                         ((Button) uiPart.uiPartsDict["rankUp"]).hoverTexture = "";
                         uiPart.uiPartsDict["rankUp"].interactive = true;
                         uiPart.uiPartsDict["rankUp"].visible = true;
-                        if (num6 > num1 && this.currentMode != InputManager.gameMode.build || num5 >= action.maxRank)
+                        if (nextRankCost > classXP && this.currentMode != InputManager.gameMode.build || rank >= action.maxRank)
                             uiPart.uiPartsDict["rankUp"].visible = false;
-                        if (num5 == 0)
+                        if (rank == 0)
                         {
                             uiPart.uiPartsDict["rankUp"].tooltipTitle = "Learn " + action.name;
                             uiPart.uiPartsDict["rankUp"].tooltip = "";
@@ -295,7 +293,7 @@ namespace Tactics
                             // An ability the actor already knows but cannot afford to improve
                             // still shows a faded, non-interactive button. An unaffordable
                             // unlearned ability shows no button.
-                            if (num6 > num1 && this.currentMode != InputManager.gameMode.build)
+                            if (nextRankCost > classXP && this.currentMode != InputManager.gameMode.build)
                             {
                                 uiPart.uiPartsDict["rankUp"].visible = true;
                                 uiPart.uiPartsDict["rankUp"].interactive = false;
@@ -303,28 +301,28 @@ namespace Tactics
                                 uiPart.uiPartsDict["rankUp"].texture = "ui_rankUpBtn_faded";
                             }
                         }
-                        if (num5 >= action.maxRank)
+                        if (rank >= action.maxRank)
                             uiPart.uiPartsDict["rankCost"].text = "-";
-                        if (index1 < 8)
-                            ((UIGroup) this.classAbilityGrid.uiParts[index1]).uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classAbilityGrid.uiParts[index1 + 1]).uiPartsDict["icon"];
+                        if (abilityIndex < 8)
+                            ((UIGroup) this.classAbilityGrid.uiParts[abilityIndex]).uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classAbilityGrid.uiParts[abilityIndex + 1]).uiPartsDict["icon"];
                     }
                     else
                     {
-                        this.classAbilityGrid.uiParts[index1].visible = false;
-                        if (index1 > 0)
-                            ((UIGroup) this.classAbilityGrid.uiParts[index1 - 1]).uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classAbilityGrid.uiParts[index1 - 1]).uiPartsDict["icon"];
+                        this.classAbilityGrid.uiParts[abilityIndex].visible = false;
+                        if (abilityIndex > 0)
+                            ((UIGroup) this.classAbilityGrid.uiParts[abilityIndex - 1]).uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classAbilityGrid.uiParts[abilityIndex - 1]).uiPartsDict["icon"];
                     }
                 }
                 // The passive grid follows the same 9-row layout as the ability grid, with the
                 // same self-link on the last visible row. Here the links are set both upward and
                 // downward.
-                int index2 = 0;
-                for (; index2 < 9; ++index2)
+                int supportIndex = 0;
+                for (; supportIndex < 9; ++supportIndex)
                 {
-                    if (Data.actorClasses[this.classWindow_class].supportAbilities.Count > index2)
+                    if (Data.actorClasses[this.classWindow_class].supportAbilities.Count > supportIndex)
                     { 
-                        SupportAbility supportAbility = Data.supportAbilities[Data.actorClasses[this.classWindow_class].supportAbilities[index2]];
-                        UIGroup uiPart = (UIGroup) this.classSupportGrid.uiParts[index2];
+                        SupportAbility supportAbility = Data.supportAbilities[Data.actorClasses[this.classWindow_class].supportAbilities[supportIndex]];
+                        UIGroup uiPart = (UIGroup) this.classSupportGrid.uiParts[supportIndex];
                         uiPart.visible = true;
                         uiPart.uiPartsDict["icon"].texture = supportAbility.icon;
                         uiPart.uiPartsDict["icon"].tooltipTitle = supportAbility.name;
@@ -336,17 +334,17 @@ namespace Tactics
                         uiPart.uiPartsDict["actionName"].tooltip = supportAbility.tooltip;
                         uiPart.uiPartsDict["actionName"].tooltipIcons = supportAbility.tooltipIcons;
                         uiPart.uiPartsDict["actionName"].tooltipTopRight = supportAbility.tooltipTopRight;
-                        int num5 = 0;
+                        int rank = 0;
                         if (actor.hasActorValue(supportAbility.ID))
-                            num5 = (int) actor.getActorValue(supportAbility.ID, true, false);
-                        int num6 = supportAbility.getNextRankXPCost(actor, num5);
-                        uiPart.uiPartsDict["rankCost"].text = num6.ToString() + "xp";
+                            rank = (int) actor.getActorValue(supportAbility.ID, true, false);
+                        int nextRankCost = supportAbility.getNextRankXPCost(actor, rank);
+                        uiPart.uiPartsDict["rankCost"].text = nextRankCost.ToString() + "xp";
                         ((Button) uiPart.uiPartsDict["rankUp"]).value = supportAbility.ID;
                         ((Button) uiPart.uiPartsDict["rankUp"]).hoverTexture = "ui_rankUpBigBtn_hover";
                         uiPart.uiPartsDict["rankUp"].visible = true;
-                        if (num6 > num1 && this.currentMode != InputManager.gameMode.build || num5 >= supportAbility.maxRank)
+                        if (nextRankCost > classXP && this.currentMode != InputManager.gameMode.build || rank >= supportAbility.maxRank)
                             uiPart.uiPartsDict["rankUp"].visible = false;
-                        if (num5 == 0)
+                        if (rank == 0)
                         {
                             uiPart.uiPartsDict["rankUp"].tooltipTitle = supportAbility.name;
                             uiPart.uiPartsDict["rankUp"].tooltip = supportAbility.tooltip;
@@ -363,41 +361,41 @@ namespace Tactics
                             ((Button) uiPart.uiPartsDict["rankUp"]).hoverTexture = "ui_rankUpBigBtn_hover";
                         }
                         // The icon of a passive is disabled until at least one rank is owned.
-                        if (num5 <= 0)
+                        if (rank <= 0)
                             ((Button) uiPart.uiPartsDict["icon"]).disabled = true;
                         else
                             ((Button) uiPart.uiPartsDict["icon"]).disabled = false;
                         ((Button) uiPart.uiPartsDict["icon"]).value = supportAbility.ID;
-                        if (num5 >= supportAbility.maxRank)
+                        if (rank >= supportAbility.maxRank)
                             uiPart.uiPartsDict["rankCost"].text = "";
-                        if (index2 > 0)
-                            uiPart.uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, -1f)] = ((UIGroup) this.classSupportGrid.uiParts[index2 - 1]).uiPartsDict["icon"];
-                        if (index2 < 8)
+                        if (supportIndex > 0)
+                            uiPart.uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, -1f)] = ((UIGroup) this.classSupportGrid.uiParts[supportIndex - 1]).uiPartsDict["icon"];
+                        if (supportIndex < 8)
                         {
-                            uiPart.uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classSupportGrid.uiParts[index2 + 1]).uiPartsDict["icon"];
-                            uiPart.uiPartsDict["rankUp"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classSupportGrid.uiParts[index2 + 1]).uiPartsDict["rankUp"];
+                            uiPart.uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classSupportGrid.uiParts[supportIndex + 1]).uiPartsDict["icon"];
+                            uiPart.uiPartsDict["rankUp"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classSupportGrid.uiParts[supportIndex + 1]).uiPartsDict["rankUp"];
                         }
                     }
                     else
                     {
-                        this.classSupportGrid.uiParts[index2].visible = false;
-                        if (index2 > 0)
+                        this.classSupportGrid.uiParts[supportIndex].visible = false;
+                        if (supportIndex > 0)
                         {
-                            ((UIGroup) this.classSupportGrid.uiParts[index2 - 1]).uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classSupportGrid.uiParts[index2 - 1]).uiPartsDict["icon"];
-                            ((UIGroup) this.classSupportGrid.uiParts[index2 - 1]).uiPartsDict["rankUp"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classSupportGrid.uiParts[index2 - 1]).uiPartsDict["rankUp"];
+                            ((UIGroup) this.classSupportGrid.uiParts[supportIndex - 1]).uiPartsDict["icon"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classSupportGrid.uiParts[supportIndex - 1]).uiPartsDict["icon"];
+                            ((UIGroup) this.classSupportGrid.uiParts[supportIndex - 1]).uiPartsDict["rankUp"].buttonCursor_changeToUIPartOnThisDirection[new Vector2(0.0f, 1f)] = ((UIGroup) this.classSupportGrid.uiParts[supportIndex - 1]).uiPartsDict["rankUp"];
                         }
                     }
                 }
                 // The stats grid charges stars, not XP. The cost is compared with this class's
-                // star count num3. Ranks bought for the stat set the next cost.
-                int index3 = 0;
+                // star count. Ranks bought for the stat set the next cost.
+                int statIndex = 0;
 
-                for (; index3 < 9; ++index3)
+                for (; statIndex < 9; ++statIndex)
                 {
-                    if (Data.actorClasses[this.classWindow_class].relevantStats.Count > index3)
+                    if (Data.actorClasses[this.classWindow_class].relevantStats.Count > statIndex)
                     {
-                        string relevantStat = Data.actorClasses[this.classWindow_class].relevantStats[index3];
-                        UIGroup uiPart = (UIGroup) this.classStatsGrid.uiParts[index3];
+                        string relevantStat = Data.actorClasses[this.classWindow_class].relevantStats[statIndex];
+                        UIGroup uiPart = (UIGroup) this.classStatsGrid.uiParts[statIndex];
                         uiPart.visible = true;
                         uiPart.uiPartsDict["statName"].text = Data.avs[relevantStat].name;
                         uiPart.uiPartsDict["statName"].tooltipTitle = Data.avs[relevantStat].name;
@@ -420,15 +418,15 @@ namespace Tactics
                         uiPart.uiPartsDict["stat"].sourceRect.Height = Game1.textures[uiPart.uiPartsDict["stat"].texture].Height;
                         uiPart.uiPartsDict["stat"].size = new Vector2(uiPart.uiPartsDict["stat"].sourceRect.Width, uiPart.uiPartsDict["stat"].sourceRect.Height);
                         uiPart.uiPartsDict["ranksBought"].text = "";
-                        int num5 = 0;
+                        int ranksBought = 0;
                         if (actor.numRanksBought.ContainsKey(relevantStat))
-                            num5 = (int) actor.numRanksBought[relevantStat];
-                        int starCost = Data.avs[relevantStat].getNextRankXPCost(num5);
-                        bool flag1 = true;
+                            ranksBought = (int) actor.numRanksBought[relevantStat];
+                        int starCost = Data.avs[relevantStat].getNextRankXPCost(ranksBought);
+                        bool statAllowed = true;
                         // Without an fReq, a stat is always allowed. With an fReq, the stat needs
                         // a positive result for the current rank count.
                         if (Data.avs[relevantStat].fReq != null)
-                            flag1 = Data.avs[relevantStat].fReq.calculate(actor, actor, num5, false, 0.0f, null, null, false) > 0f;
+                            statAllowed = Data.avs[relevantStat].fReq.calculate(actor, actor, ranksBought, false, 0.0f, null, null, false) > 0f;
                         uiPart.uiPartsDict["rankCost"].textColor = Color.White;
                         uiPart.uiPartsDict["rankCost"].color = Color.Black;
                         // Costs from 1 to 5 show as that many stars. Any other cost keeps the "*N"
@@ -446,27 +444,27 @@ namespace Tactics
                             uiPart.uiPartsDict["rankCost"].text = "*****";
                         ((Button) uiPart.uiPartsDict["rankUp"]).value = relevantStat;
                         uiPart.uiPartsDict["rankUp"].tooltipTitle = "Increase " + Data.avs[relevantStat].name;
-                        if (num5 >= 1)
+                        if (ranksBought >= 1)
                             uiPart.uiPartsDict["rankUp"].tooltip = Data.avs[relevantStat].rankUpTooltip;
                         else
                             uiPart.uiPartsDict["rankUp"].tooltip = "";
                         uiPart.uiPartsDict["rankUp"].texture = "ui_rankUpBtn";
                         ((Button) uiPart.uiPartsDict["rankUp"]).hoverTexture = "ui_rankUpBtn_hover";
                         uiPart.uiPartsDict["rankUp"].visible = true;
-                        if (starCost > num3 && this.currentMode != InputManager.gameMode.build)
+                        if (starCost > classStars && this.currentMode != InputManager.gameMode.build)
                         {
                             uiPart.uiPartsDict["rankUp"].visible = false;
                         }
                         // At the maximum rank, or when the requirement fails, the button is hidden
                         // and the cost shows "-". This overrides the affordability check above.
-                        if (num5 >= Data.avs[relevantStat].maximum || !flag1)
+                        if (ranksBought >= Data.avs[relevantStat].maximum || !statAllowed)
                         {
                             uiPart.uiPartsDict["rankUp"].visible = false;
                             uiPart.uiPartsDict["rankCost"].text = "-";
                         }
                     }
                     else
-                        this.classStatsGrid.uiParts[index3].visible = false;
+                        this.classStatsGrid.uiParts[statIndex].visible = false;
                 }
                 // Opening the window clears movement tiles and any prepared action so that map
                 // input does not act behind it.
@@ -485,12 +483,12 @@ namespace Tactics
                     this.classWindow.uiPartsDict["chosenAbility"].position = this.classAbilityGrid.position + new Vector2(4f, 0f);
                     if (actor.chosenAbilityOfEachClass.ContainsKey(this.classWindow_class))
                     {
-                        string str2 = actor.chosenAbilityOfEachClass[this.classWindow_class];
-                        int num5 = Data.actorClasses[this.classWindow_class].actions.IndexOf(str2);
+                        string chosenAbility = actor.chosenAbilityOfEachClass[this.classWindow_class];
+                        int chosenIndex = Data.actorClasses[this.classWindow_class].actions.IndexOf(chosenAbility);
                         // Index 0 keeps the default top-row position, so only a positive index
                         // moves the marker.
-                        if (num5 > 0 && num5 < classAbilityGrid.uiParts.Count)
-                            this.classWindow.uiPartsDict["chosenAbility"].position = this.classAbilityGrid.position + this.classAbilityGrid.getPartPosition(this.classAbilityGrid.uiParts[num5].name, true) + new Vector2(4f, 0.0f);
+                        if (chosenIndex > 0 && chosenIndex < classAbilityGrid.uiParts.Count)
+                            this.classWindow.uiPartsDict["chosenAbility"].position = this.classAbilityGrid.position + this.classAbilityGrid.getPartPosition(this.classAbilityGrid.uiParts[chosenIndex].name, true) + new Vector2(4f, 0.0f);
                     }
                     else
                         actor.chosenAbilityOfEachClass.Add(this.classWindow_class, Data.actorClasses[this.classWindow_class].actions[0]);
@@ -535,7 +533,7 @@ namespace Tactics
                     if (!aClass.selectableClass)
                         continue;
                     this.classWindow.uiPartsDict[classID].visible = true;
-                    bool flag1 = false;
+                    bool usable = false;
                     string icon = "classIcon_unknown";
                     string name = aClass.name;
                     string description = aClass.getClassRequirements(actor);
@@ -548,7 +546,7 @@ namespace Tactics
                     // is met. It only becomes clickable if the actor can also use it.
                     if (Game1.currentGameState.knownClasses.Contains(classID) || this.currentMode == InputManager.gameMode.build || Data.actorClasses[classID].fReq.calculate(actor, actor, 0.0f, false, 0.0f, null, null, false) > 0f)
                     {
-                        flag1 = true;
+                        usable = true;
                         icon = aClass.icon;
                         description = aClass.description;
                         avIcons = aClass.getAvIcons();
@@ -558,10 +556,10 @@ namespace Tactics
                             // The XP bar fills upward in proportion to XP over 1000, capped at
                             // full. For example, 500 XP fills half the icon height from the
                             // bottom. Fills under about 15% are not drawn.
-                            float num = Math.Min(1f, actor.getActorValue(classID + "_XP", true, false) / 1000f);
-                            this.classWindow.uiPartsDict[classID + "_xp"].position.Y = this.classWindow.uiPartsDict[classID].position.Y + this.classWindow.uiPartsDict[classID].size.Y - this.classWindow.uiPartsDict[classID].size.Y * num;
-                            this.classWindow.uiPartsDict[classID + "_xp"].size.Y = this.classWindow.uiPartsDict[classID].size.Y * num;
-                            if (num < 0.149f)
+                            float xpFill = Math.Min(1f, actor.getActorValue(classID + "_XP", true, false) / 1000f);
+                            this.classWindow.uiPartsDict[classID + "_xp"].position.Y = this.classWindow.uiPartsDict[classID].position.Y + this.classWindow.uiPartsDict[classID].size.Y - this.classWindow.uiPartsDict[classID].size.Y * xpFill;
+                            this.classWindow.uiPartsDict[classID + "_xp"].size.Y = this.classWindow.uiPartsDict[classID].size.Y * xpFill;
+                            if (xpFill < 0.149f)
                                 this.classWindow.uiPartsDict[classID + "_xp"].size.Y = 0.0f;
                             if (actor.getActorValue(classID + "_XP_stars", true, false) > 0f)
                             {
@@ -577,7 +575,7 @@ namespace Tactics
                                 this.classWindow.uiPartsDict[classID + "_*"].visible = false;
                                 this.classWindow.uiPartsDict[classID + "_xp"].visible = false;
                             }
-                            flag1 = false;
+                            usable = false;
                             icon = "classIcon_locked";
                             this.classWindow.uiPartsDict[classID].outlineThickness = 0;
                             this.classWindow.uiPartsDict[classID].interactive = false;
@@ -598,7 +596,7 @@ namespace Tactics
                     }
                     // Classes that are not revealed for non-humanoid actors show as unusable. This
                     // overrides the other icons.
-                    if (!flag1 && !Data.actorTypes_array[actor.actorTypeIDnum].humanoid)
+                    if (!usable && !Data.actorTypes_array[actor.actorTypeIDnum].humanoid)
                         icon = "classIcon_unusable";
                     this.classWindow.uiPartsDict[classID].texture = icon;
                     this.classWindow.uiPartsDict[classID].tooltipTitle = name;
