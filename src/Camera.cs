@@ -2393,27 +2393,27 @@ namespace Tactics
 
                 // Tall or wide sprites grow the hit area to 2, 3 or 4 tiles high or 2 wide. The
                 // sample point moves into the larger image.
-                if (Data.itemTypes_array[(int)item.IDnum].spriteScaleMult.Y == 2)
+                if (Data.itemTypes_array[item.IDnum].spriteScaleMult.Y == 2)
                 {
                     offsetTile2 = offsetTile;
                     tileScreenOffsetCopy.Y += Game1.tileSize;
                     sizeY *= 2;
                 }
-                if (Data.itemTypes_array[(int)item.IDnum].spriteScaleMult.Y == 3)
+                if (Data.itemTypes_array[item.IDnum].spriteScaleMult.Y == 3)
                 {
                     offsetTile2 = offsetTile;
                     tileScreenOffsetCopy.Y += Game1.tileSize * 2;
                     sizeY *= 3;
 
                 }
-                if (Data.itemTypes_array[(int)item.IDnum].spriteScaleMult.Y == 4)
+                if (Data.itemTypes_array[item.IDnum].spriteScaleMult.Y == 4)
                 {
                     offsetTile2 = offsetTile;
                     tileScreenOffsetCopy.Y += Game1.tileSize * 3;
                     sizeY *= 4;
 
                 }
-                if (Data.itemTypes_array[(int)item.IDnum].spriteScaleMult.X == 2)
+                if (Data.itemTypes_array[item.IDnum].spriteScaleMult.X == 2)
                 {
                     tileScreenOffsetCopy.X += Game1.tileSize / 2;
                     sizeX *= 2;
@@ -2433,21 +2433,21 @@ namespace Tactics
                 if (tileScreenOffsetCopy.X < 0)
                     return null;
                 string texName = "items";
-                if (!string.IsNullOrEmpty(Data.itemTypes_array[(int)item.IDnum].texture))
-                    texName = Data.itemTypes_array[(int)item.IDnum].texture;
+                if (!string.IsNullOrEmpty(Data.itemTypes_array[item.IDnum].texture))
+                    texName = Data.itemTypes_array[item.IDnum].texture;
 
 
                 Color[] colorDataOfTexture = new Color[sizeX * (sizeY + itemSizeAdjustment)];
                 if (item.hasSpecialProperty(ItemType.specialProperty.fullTileHitbox)
                     || (treatAllInteractiveItemsAsFullTile && (item.isInteractive() || item.canBePickedUp())
-                    && Data.itemTypes_array[(int)item.IDnum].spriteScaleMult.X == 1 && Data.itemTypes_array[(int)item.IDnum].spriteScaleMult.Y == 1))
+                    && Data.itemTypes_array[item.IDnum].spriteScaleMult.X == 1 && Data.itemTypes_array[item.IDnum].spriteScaleMult.Y == 1))
                 {
 
                     colorDataOfTexture = Data.getColorDataOfItem(texName, new Rectangle(0, 16, sizeX, sizeY));
                 }
                 else
                     colorDataOfTexture = Data.getColorDataOfItem(texName,
-                        Data.itemTypes_array[(int)item.IDnum].getSourceRect(false, false, item.quantity));
+                        Data.itemTypes_array[item.IDnum].getSourceRect(false, false, item.quantity));
 
                 Vector2 tileScreenOffset2 = tileScreenOffsetCopy;
                 // Maps the tile-space point into the unrotated sprite for rotations of 90, 180 and
