@@ -39,11 +39,11 @@ namespace Tactics {
 				"viewChangeY", "viewChangeY", -1, null, true, "", "Maximize", ""));
 			((Button)window.uiPartsDict["viewChangeY"]).value = window.name;
 			((Button)window.uiPartsDict["viewChangeY"]).canBePointedAtByButtonCursor = false;
-			// The object casts force a reference comparison, and it can match only when the caller
+			// This is a reference comparison, and it can match only when the caller
 			// passed the charStatsWindow field itself as the ref argument. The window was just
 			// replaced by a new instance, so the field already points to it at this point. For any
 			// other window passed in, the button keeps the plain "viewChangeY" action.
-			if ((object)window == (object)charStatsWindow)
+			if (window == charStatsWindow)
 				((Button)window.uiPartsDict["viewChangeY"]).action = "viewChangeY_charstats";
 			// Created but hidden. Its visibility must be switched on elsewhere before it can be
 			// clicked.
