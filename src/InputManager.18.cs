@@ -46,7 +46,7 @@ namespace Tactics
 
 			// Done and back sit 120 pixels either side of the screen centre, mirrored. On a
 			// 1280x720 screen, done starts at X 852 and back at X 338, both 100 above the bottom.
-			charGenBGWindow.addUIPart(uiPart = new UI.Button("ui_chargen_done", null, new Vector2(WindowSize.X / 2 + ((float)92f + 120), (WindowSize.Y - 100)), new Vector2(92, 32), "chargenDone", "chargenDone", -1, Color.White, false, "", "", ""));
+			charGenBGWindow.addUIPart(uiPart = new UI.Button("ui_chargen_done", null, new Vector2(WindowSize.X / 2 + (92f + 120), (WindowSize.Y - 100)), new Vector2(92, 32), "chargenDone", "chargenDone", -1, Color.White, false, "", "", ""));
 			uiPart.hoverTexture = "ui_chargen_done_hover";
 			uiPart.downColor = Color.Gold;
 			uiPart.disabledColor = Color.Gray;
@@ -80,7 +80,7 @@ namespace Tactics
 			charGenBGWindow.uiPartsDict["createText"].text = "Who are you?";
 			// Done and back are placed for the screen of this visit, as setup_chargen places them:
 			// the screen may have been resized since setup, which left them under the editors.
-			charGenBGWindow.uiPartsDict["chargenDone"].position = new Vector2(WindowSize.X / 2 + ((float)92f + 120), (WindowSize.Y - 100));
+			charGenBGWindow.uiPartsDict["chargenDone"].position = new Vector2(WindowSize.X / 2 + (92f + 120), (WindowSize.Y - 100));
 			charGenBGWindow.uiPartsDict["chargenBack"].position = new Vector2(WindowSize.X / 2 - 90 - 120, (WindowSize.Y - 100));
 
 			// Assumes the party has at least one actor. The other editors are only reassigned when
