@@ -446,8 +446,8 @@ namespace Tactics
                     // the same ranges, so it matches.
                     if (rot >= 300 || rot <= 60) playerActor.movementInputs.X = 1;
                     if (rot >= 120 && rot <= 240) playerActor.movementInputs.X = -1;
-                    if (rot >= 30 && rot <= 150) { playerActor.movementInputs.Y = 1; bool tst = false; }
-                    if (rot >= 210 && rot <= 330) { playerActor.movementInputs.Y = -1; bool tst = false; }
+                    if (rot >= 30 && rot <= 150) playerActor.movementInputs.Y = 1;
+                    if (rot >= 210 && rot <= 330) playerActor.movementInputs.Y = -1;
                         if (playerActor.movementInputs != Vector2.Zero)
                             lastPlayerMovementInput = playerActor.movementInputs;
                         // Clicking or releasing right mouse next to the player ends auto-move and
