@@ -626,20 +626,19 @@ namespace Tactics
 
         public List<TileCoord> getTilesInAoEWithinListOfTileCoords(List<TileCoord> tiles, ref AreaOfEffect aoe, TileCoord origin, float originRotation = -360)
         {
-            List<TileCoord> outt = new List<TileCoord>();
-            outt = getTilesInAoE(ref aoe, origin, originRotation);
+            List<TileCoord> tilesInAoE = getTilesInAoE(ref aoe, origin, originRotation);
             // Tiles are kept only if they are both in the AoE and in the given list; i is
             // decremented after each removal.
-            for (int i = 0; i < outt.Count; i++)
+            for (int i = 0; i < tilesInAoE.Count; i++)
             {
-                if (!tiles.Contains(outt[i]))
+                if (!tiles.Contains(tilesInAoE[i]))
                 {
-                    outt.RemoveAt(i);
+                    tilesInAoE.RemoveAt(i);
                     i--;
                 }
             }
 
-            return outt;
+            return tilesInAoE;
         }
 
         //private actual meat of the method, check similar methods below for further understanding
