@@ -615,8 +615,7 @@ namespace Tactics
                         questRewards.Add(clearDenRwd);
                         break;
                     case "salvage":
-                        TileCoord salvTC = new TileCoord();
-                        salvTC = pickSalvageTC();
+                        TileCoord salvTC = pickSalvageTC();
                         float salvDist = Game1.currentGameState.getOverworldDistance(salvTC, xy);
                         // The goal is stored as "X,Y" text, unlike the other types, which store an
                         // ID.
