@@ -89,8 +89,6 @@ namespace Tactics
         /// </summary>
         public float calculate(Actor caster = null, Actor target = null, float rank = 0, bool floorResult = false, float x = 0, TileCoord targetTC = null, TileCoord originTC = null, bool usingOffhandParams = false) //Assigns values to the operators in the formulaString
         {
-            float bla = 0;
-
             string outputString = formulaString; //Stores the processed formula as a string
 
             // This is filled in before the loop, so terms that use only a tile, such as item or
@@ -1661,10 +1659,10 @@ namespace Tactics
                 }
             }
 
-            bla = (float)Evaluate(outputString);
+            float result = (float)Evaluate(outputString);
             if (floorResult)
-                bla = (float)Math.Floor(bla);
-            return bla;
+                result = (float)Math.Floor(result);
+            return result;
         }
 
         /// <summary>
