@@ -577,9 +577,9 @@ namespace Tactics
                             if (weaponAoE.aoeCasterAsOrigin)
                                 origin = a.positionTC;
 
-                            List<TileCoord> outt = getTilesInAoE(ref weaponAoE, origin, originRotation, maxRangeOverride, null, a.ID);
+                            List<TileCoord> weaponAoETiles = getTilesInAoE(ref weaponAoE, origin, originRotation, maxRangeOverride, null, a.ID);
 
-                            return outt;
+                            return weaponAoETiles;
                         }
                         else if (aoe.shape == AoEShapeType.useWeaponAVAoE)
                         {
