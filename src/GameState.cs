@@ -316,7 +316,7 @@ namespace Tactics
 
 
             // Ruin mode is not saved itself, so it is recognised from the enemy stats multiplier it uses.
-            if (Globals.enemyStatsMultiplier == 1.8f)
+            if (Globals.enemyStatsMultiplier == Globals.ENEMY_STATS_MULTIPLIER_HARDEST_MODE)
                 Globals.ruinModeOn = true;
 
             // Saves without a version key skip the version fixes entirely. ToString always writes

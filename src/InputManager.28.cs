@@ -320,18 +320,18 @@ namespace Tactics
 			// preview.
 			SoundManager.I.changeSongVolume(float.Parse(options_settings.uiPartsDict["musicVolume"].text) / 200, float.Parse(options_settings.uiPartsDict["masterVolume"].text) / 100);
 
-			((UICheckbox)options_settings.uiPartsDict["easiestMode"]).check = Globals.enemyStatsMultiplier == 0.4f;
+			((UICheckbox)options_settings.uiPartsDict["easiestMode"]).check = Globals.enemyStatsMultiplier == Globals.ENEMY_STATS_MULTIPLIER_EASIEST_MODE;
 			((UICheckbox)options_settings.uiPartsDict["easyMode"]).check = Globals.enemyStatsMultiplier == maxTimeInvViewButtonCanOpenStashCargoCrew;
-			((UICheckbox)options_settings.uiPartsDict["normalMode"]).check = Globals.enemyStatsMultiplier == 1;
-			((UICheckbox)options_settings.uiPartsDict["hardMode"]).check = Globals.enemyStatsMultiplier == 1.2f;
-			((UICheckbox)options_settings.uiPartsDict["hardestMode"]).check = Globals.enemyStatsMultiplier == 1.6f;
-			((UICheckbox)options_settings.uiPartsDict["hardestMode2"]).check = Globals.enemyStatsMultiplier == 1.8f;
+			((UICheckbox)options_settings.uiPartsDict["normalMode"]).check = Globals.enemyStatsMultiplier == Globals.ENEMY_STATS_MULTIPLIER_NORMAL_MODE;
+			((UICheckbox)options_settings.uiPartsDict["hardMode"]).check = Globals.enemyStatsMultiplier == Globals.ENEMY_STATS_MULTIPLIER_HARD_MODE;
+			((UICheckbox)options_settings.uiPartsDict["hardestMode"]).check = Globals.enemyStatsMultiplier == Globals.ENEMY_STATS_MULTIPLIER_HARDER_MODE;
+			((UICheckbox)options_settings.uiPartsDict["hardestMode2"]).check = Globals.enemyStatsMultiplier == Globals.ENEMY_STATS_MULTIPLIER_HARDEST_MODE;
 
-			((UICheckbox)options_settings.uiPartsDict["easiestAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == -6f;
-			((UICheckbox)options_settings.uiPartsDict["easyAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == -3f;
-			((UICheckbox)options_settings.uiPartsDict["normalAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == 0f;
-			((UICheckbox)options_settings.uiPartsDict["hardAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == 4f;
-			((UICheckbox)options_settings.uiPartsDict["hardestAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == 10f;
+			((UICheckbox)options_settings.uiPartsDict["easiestAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == Globals.AI_MAX_TIME_PER_TURN_MOD_EASIEST_AI;
+			((UICheckbox)options_settings.uiPartsDict["easyAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == Globals.AI_MAX_TIME_PER_TURN_MOD_EASY_AI;
+			((UICheckbox)options_settings.uiPartsDict["normalAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == Globals.AI_MAX_TIME_PER_TURN_MOD_NORMAL_AI;
+			((UICheckbox)options_settings.uiPartsDict["hardAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == Globals.AI_MAX_TIME_PER_TURN_MOD_HARD_AI;
+			((UICheckbox)options_settings.uiPartsDict["hardestAI"]).check = Globals.AIMaxTimePerTurnSpeedupMod == Globals.AI_MAX_TIME_PER_TURN_MOD_HARDEST_AI;
 
 			((UICheckbox)options_settings.uiPartsDict["easiestModeS"]).check = Globals.travelDifficulty == 0;
 			((UICheckbox)options_settings.uiPartsDict["easyModeS"]).check = Globals.travelDifficulty == 1;
@@ -399,73 +399,73 @@ namespace Tactics
 			// values stay.
 			if (((UICheckbox)options_settings.uiPartsDict["easiestMode"]).check)
 			{
-				Globals.enemyStatsMultiplier = 0.4f;
-				Globals.enemySpawnPowerMod = 10;
-				Globals.playerBonusMove = 1;
+				Globals.enemyStatsMultiplier = Globals.ENEMY_STATS_MULTIPLIER_EASIEST_MODE;
+				Globals.enemySpawnPowerMod = Globals.ENEMY_SPAWNMOD_EASIEST_MODE;
+				Globals.playerBonusMove = Globals.PLAYER_MOVE_BONUS_EASIEST_MODE;
 				Globals.ruinModeOn = false;
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["easyMode"]).check)
 			{
 				Globals.enemyStatsMultiplier = maxTimeInvViewButtonCanOpenStashCargoCrew;
-				Globals.enemySpawnPowerMod = 10;
-				Globals.playerBonusMove = 0;
+				Globals.enemySpawnPowerMod = Globals.ENEMY_SPAWNMOD_EASY_MODE;
+				Globals.playerBonusMove = Globals.PLAYER_MOVE_BONUS_EASY_MODE;
 				Globals.ruinModeOn = false;
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["normalMode"]).check)
 			{
-				Globals.enemyStatsMultiplier = 1f;
-				Globals.enemySpawnPowerMod = 0;
-				Globals.playerBonusMove = 0;
+				Globals.enemyStatsMultiplier = Globals.ENEMY_STATS_MULTIPLIER_NORMAL_MODE;
+				Globals.enemySpawnPowerMod = Globals.ENEMY_SPAWNMOD_NORMAL_MODE;
+				Globals.playerBonusMove = Globals.PLAYER_MOVE_BONUS_NORMAL_MODE;
 				Globals.ruinModeOn = false;
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["hardMode"]).check)
 			{
-				Globals.enemyStatsMultiplier = 1.2f;
-				Globals.enemySpawnPowerMod = 0;
-				Globals.playerBonusMove = 0;
+				Globals.enemyStatsMultiplier = Globals.ENEMY_STATS_MULTIPLIER_HARD_MODE;
+				Globals.enemySpawnPowerMod = Globals.ENEMY_SPAWNMOD_HARD_MODE;
+				Globals.playerBonusMove = Globals.PLAYER_MOVE_BONUS_HARD_MODE;
 				Globals.ruinModeOn = false;
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["hardestMode"]).check)
 			{
-				Globals.enemyStatsMultiplier = 1.6f;
-				Globals.enemySpawnPowerMod = 0;
-				Globals.playerBonusMove = 0;
+				Globals.enemyStatsMultiplier = Globals.ENEMY_STATS_MULTIPLIER_HARDER_MODE;
+				Globals.enemySpawnPowerMod = Globals.ENEMY_SPAWNMOD_HARDER_MODE;
+				Globals.playerBonusMove = Globals.PLAYER_MOVE_BONUS_HARDER_MODE;
 				Globals.ruinModeOn = false;
 			}
 			// The hardest extra mode is the only one that turns ruin mode on, and it also keeps
 			// the spawn power bonus of 10.
 			if (((UICheckbox)options_settings.uiPartsDict["hardestMode2"]).check)
 			{
-				Globals.enemyStatsMultiplier = 1.8f;
-				Globals.enemySpawnPowerMod = 10;
-				Globals.playerBonusMove = 0;
+				Globals.enemyStatsMultiplier = Globals.ENEMY_STATS_MULTIPLIER_HARDEST_MODE;
+				Globals.enemySpawnPowerMod = Globals.ENEMY_SPAWNMOD_HARDEST_MODE;
+				Globals.playerBonusMove = Globals.PLAYER_MOVE_BONUS_HARDEST_MODE;
 				Globals.ruinModeOn = true;				
 			}
 
 			if (((UICheckbox)options_settings.uiPartsDict["easiestAI"]).check)
 			{
-				Globals.AIMaxTimePerTurnSpeedupMod = -6f;
-				Globals.AIPlan_ratingThresholdMod = -200f;
+				Globals.AIMaxTimePerTurnSpeedupMod = Globals.AI_MAX_TIME_PER_TURN_MOD_EASIEST_AI;
+				Globals.AIPlan_ratingThresholdMod = Globals.AI_PLAN_RATING_THRESHOLD_MOD_EASIEST_AI;
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["easyAI"]).check)
 			{
-				Globals.AIMaxTimePerTurnSpeedupMod = -3f;
-				Globals.AIPlan_ratingThresholdMod = -100f;
+				Globals.AIMaxTimePerTurnSpeedupMod = Globals.AI_MAX_TIME_PER_TURN_MOD_EASY_AI;
+				Globals.AIPlan_ratingThresholdMod = Globals.AI_PLAN_RATING_THRESHOLD_MOD_EASY_AI;
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["normalAI"]).check)
 			{
-				Globals.AIMaxTimePerTurnSpeedupMod = 0f;
-				Globals.AIPlan_ratingThresholdMod = 0f;
+				Globals.AIMaxTimePerTurnSpeedupMod = Globals.AI_MAX_TIME_PER_TURN_MOD_NORMAL_AI;
+				Globals.AIPlan_ratingThresholdMod = Globals.AI_PLAN_RATING_THRESHOLD_MOD_NORMAL_AI;
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["hardAI"]).check)
 			{
-				Globals.AIMaxTimePerTurnSpeedupMod = 4f;
-				Globals.AIPlan_ratingThresholdMod = 300f;
+				Globals.AIMaxTimePerTurnSpeedupMod = Globals.AI_MAX_TIME_PER_TURN_MOD_HARD_AI;
+				Globals.AIPlan_ratingThresholdMod = Globals.AI_PLAN_RATING_THRESHOLD_MOD_HARD_AI;
 			}
 			if (((UICheckbox)options_settings.uiPartsDict["hardestAI"]).check)
 			{
-				Globals.AIMaxTimePerTurnSpeedupMod = 10f;
-				Globals.AIPlan_ratingThresholdMod = 800f;
+				Globals.AIMaxTimePerTurnSpeedupMod = Globals.AI_MAX_TIME_PER_TURN_MOD_HARDEST_AI;
+				Globals.AIPlan_ratingThresholdMod = Globals.AI_PLAN_RATING_THRESHOLD_MOD_HARDEST_AI;
 			}
 
 
