@@ -883,9 +883,9 @@ namespace Tactics
                 // Without the HiDef profile, the screen is held to 2048 per side, and Draw skips
                 // any frame larger than that.
                 if (!Globals.usingHiDefProfile) //if not using hidef, we can't use textures larger than 2048x2048 huh
-                    if (screenRectangle.Width > 2048 || screenRectangle.Height > 2048)
+                    if (screenRectangle.Width > Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE || screenRectangle.Height > Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE)
                     {
-                        changeScreenResolution(Math.Min(screenRectangle.Width, 2048), Math.Min(screenRectangle.Height, 2048));
+                        changeScreenResolution(Math.Min(screenRectangle.Width, Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE), Math.Min(screenRectangle.Height, Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE));
                     }
                 if (changeToDisplayWidth != 0 || shouldBeFullscreen!=isFullscreen) //happens when the window is resized in SDL (client-side) for windowed mode
                 {
@@ -902,7 +902,7 @@ namespace Tactics
                 // The window's physical size, divided by screenScale and floored, must equal the
                 // logical screen. Example: at scale 1.5, a 1366-wide window needs a logical width
                 // of 910.
-                if ((Math.Floor((double)(Math.Max(base.Window.ClientBounds.Width, 300) / Globals.screenScale)) != screenRectangle.Width || Math.Floor((double)(Math.Max(base.Window.ClientBounds.Height, 300) / Globals.screenScale)) != screenRectangle.Height))
+                if ((Math.Floor((double)(Math.Max(base.Window.ClientBounds.Width, Globals.MIN_RESOLUTION_WIDTH) / Globals.screenScale)) != screenRectangle.Width || Math.Floor((double)(Math.Max(base.Window.ClientBounds.Height, Globals.MIN_RESOLUTION_HEIGHT) / Globals.screenScale)) != screenRectangle.Height))
                 {
                     changeScreenResolution(Window.ClientBounds.Width, Window.ClientBounds.Height);
                 }
@@ -1116,7 +1116,7 @@ namespace Tactics
             if (!fullyInitialized) return;
             if (screenRectangle.Height < 20 || screenRectangle.Width < 20) return;
             if (!Globals.usingHiDefProfile) //if not using hidef, we can't use textures larger than 2048x2048 huh
-                if (screenRectangle.Width > 2048 || screenRectangle.Height > 2048)
+                if (screenRectangle.Width > Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE || screenRectangle.Height > Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE)
                     return;
 
             if (GraphicsDevice.IsDisposed) return;
@@ -2241,15 +2241,15 @@ namespace Tactics
             Globals.windowMaximized = isWindowMaximized();
             if (Globals.forcedScreenScale == -1f)
             {
-                if (newRect.Height > 960)
+                if (newRect.Height > Globals.RESOLUTION_HEIGHT_TO_INCREASE_SCALE)
                 {
                     Globals.screenScale = 2f;
                 }
-                else if (newRect.Height < 410)
+                else if (newRect.Height < Globals.RESOLUTION_HEIGHT_TO_DECREASE_SCALE)
                 {
                     Globals.screenScale = 0.5f;
                 }
-                else if (newRect.Height > 801)
+                else if (newRect.Height > Globals.RESOLUTION_HEIGHT_TO_INCREASE_SCALE_BY_50PERCENT)
                 {
                     Globals.screenScale = 1.5f;
                 }
@@ -2261,12 +2261,12 @@ namespace Tactics
             else Globals.screenScale = Globals.forcedScreenScale;
             // The minimum 300 and the non-HiDef maximum 2048 are applied to physical pixels,
             // before dividing by the scale.
-            if (newRect.Width < 300) newRect.Width = 300;
-            if (newRect.Height < 300) newRect.Height = 300;
+            if (newRect.Width < Globals.MIN_RESOLUTION_WIDTH) newRect.Width = Globals.MIN_RESOLUTION_WIDTH;
+            if (newRect.Height < Globals.MIN_RESOLUTION_HEIGHT) newRect.Height = Globals.MIN_RESOLUTION_HEIGHT;
             if (!Globals.usingHiDefProfile) //if not using hidef, we can't use textures larger than 2048x2048 huh
             {
-                if (newRect.Width > 2048) newRect.Width = 2048;
-                if (newRect.Height > 2048) newRect.Height = 2048;
+                if (newRect.Width > Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE) newRect.Width = Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE;
+                if (newRect.Height > Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE) newRect.Height = Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE;
             }
 
             // Logical size is physical divided by scale, truncated. Example: 1920x1080 at 2 gives

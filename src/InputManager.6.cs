@@ -109,8 +109,8 @@ void setup_optionsWindow(){
 	// Resolution limits follow the graphics profile. The XNA Reach profile caps textures and back
 	// buffers at 2048, while HiDef allows larger sizes. Entries are clamped so fullscreen never
 	// asks for more than the profile allows.
-	int maxSizeX = 2048;
-	int maxSizeY = 2048;
+	int maxSizeX = Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE;
+	int maxSizeY = Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE;
 	if(Globals.usingHiDefProfile){
 		maxSizeX = 4096;
 		maxSizeY = 3072;
