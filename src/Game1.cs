@@ -2310,7 +2310,7 @@ namespace Tactics
                 monitorRectangle = new Rectangle(0, 0, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
 
                 krypton.RenderTargets_Reset(screenRectangle);
-                Globals.maxRangeActorUpdate = 900;
+                Globals.maxRangeActorUpdate = Globals.UPDATE_RANGE_IN_TILE_DISTANCE_SQUARED;
                 if (monitorRectangle.Width > 3000)
                 {
                     // On monitors over 3000 pixels wide, the actor update range grows with the
@@ -2318,7 +2318,7 @@ namespace Tactics
                     // 3, screen scale 2 gives 3840/96 = 40, minus 30 = 10, so the range is 900 +
                     // 100 = 1000.
                     int legitrangeodyssey = ((int)((double)monitorRectangle.Width / (Game1.tileSize * camera.scale * Globals.screenScale))) - 30;
-                    Globals.maxRangeActorUpdate = 900 + (legitrangeodyssey * legitrangeodyssey);
+                    Globals.maxRangeActorUpdate = Globals.UPDATE_RANGE_IN_TILE_DISTANCE_SQUARED + (legitrangeodyssey * legitrangeodyssey);
                 }
 
                 //save screen settings

@@ -218,10 +218,10 @@ namespace Tactics {
         public static bool usingHiDefProfile = false;
 
         /// <summary>
-        /// 900 matches UPDATE_RANGE_IN_TILE_DISTANCE_SQUARED, which is 30 squared, the same 30 as
+        /// The default, UPDATE_RANGE_IN_TILE_DISTANCE_SQUARED, is 30 squared, the same 30 as
         /// MAX_TILE_RANGE_TO_UPDATE_NONCOMBAT_ITEM_ACTTIMERS.
         /// </summary>
-        public static int maxRangeActorUpdate = 900;
+        public static int maxRangeActorUpdate = UPDATE_RANGE_IN_TILE_DISTANCE_SQUARED;
 
         public const float REALTIME_PLAYER_ANIM_SPEED_MULT = 1f;
 
