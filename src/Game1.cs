@@ -669,8 +669,8 @@ namespace Tactics
             // something sets it.
             screenShader.Parameters["waveSinFrequency"].SetValue(0); //to disable screen shader, set it all to 0
             screenDarkShader.Parameters["waveSinFrequency"].SetValue(0);
-            screenShader.Parameters["waveSinAmplitude"].SetValue(0.01f);
-            screenDarkShader.Parameters["waveSinAmplitude"].SetValue(0.01f);
+            screenShader.Parameters["waveSinAmplitude"].SetValue(Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE);
+            screenDarkShader.Parameters["waveSinAmplitude"].SetValue(Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE);
             base.Initialize();
 
             firstGameLoaded = true;
@@ -810,8 +810,8 @@ namespace Tactics
                 colorSwap.Parameters["palette"].SetValue(textures[Globals.paletteFile]);
                 screenShader.Parameters["waveSinFrequency"].SetValue(0); //to disable screen shader, set it all to 0
                 screenDarkShader.Parameters["waveSinFrequency"].SetValue(0);
-                screenShader.Parameters["waveSinAmplitude"].SetValue(0.01f);
-                screenDarkShader.Parameters["waveSinAmplitude"].SetValue(0.01f);
+                screenShader.Parameters["waveSinAmplitude"].SetValue(Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE);
+                screenDarkShader.Parameters["waveSinAmplitude"].SetValue(Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE);
                 // Applies 800x600 only when no pending size was requested, or when the pending
                 // size is 800x600 itself. Otherwise the pending resolution is left for Update to
                 // apply.

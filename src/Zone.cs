@@ -90,10 +90,10 @@ namespace Tactics
         //FX
         public float screenWaveFreq = 0;
         public float screenDarkWaveFreq = 0;
-        public float screenWaveAmp = 0.01f;
-        public float screenDarkWaveAmp = 0.01f;
-        public float screenWaveSpeed = 0.2f;
-        public float screenWaveAmp_reflect = 0.0014f;
+        public float screenWaveAmp = Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE;
+        public float screenDarkWaveAmp = Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE;
+        public float screenWaveSpeed = Globals.SCREEN_WAVE_DEFAULT_SPEED;
+        public float screenWaveAmp_reflect = Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE_REFLECT;
 
         //Camera
         public float lockCameraAtX = -1;
