@@ -404,7 +404,7 @@ namespace Tactics
             {
                 // For example, worldTime 50 gives a daytimer of 2 and worldTime_days of about
                 // 2.083.
-                worldTime_daytimer = worldTime % 24;
+                worldTime_daytimer = worldTime % Globals.WORLDTIME_DAY_LENGTH;
                 worldTime_days = convertWorldTimeToDays(worldTime);
 
 
@@ -859,7 +859,7 @@ namespace Tactics
         /// </summary>
         public float getSkyBrightness()
         {
-            float brightness = ((Game1.currentGameState.worldTime_daytimer / 24f)) * 2f;
+            float brightness = ((Game1.currentGameState.worldTime_daytimer / Globals.WORLDTIME_DAY_LENGTH)) * 2f;
             if (brightness > 1f)
                 brightness = 1f - (brightness - 1f);
 
@@ -872,9 +872,9 @@ namespace Tactics
         public float convertWorldTimeToDays(float wtime, bool truncateToInt = false)//converts in-game worldTime value to a float that equals days (1 day = 24)
         {
             if (truncateToInt)
-                return (int)(wtime / 24f);
+                return (int)(wtime / Globals.WORLDTIME_DAY_LENGTH);
             
-            return wtime / 24f;
+            return wtime / Globals.WORLDTIME_DAY_LENGTH;
         }
 
         /// <summary>
@@ -889,7 +889,7 @@ namespace Tactics
             bool isAM = true;
             float currentHours = Game1.currentGameState.worldTime;
 
-            currentHours = currentHours % 24f;
+            currentHours = currentHours % Globals.WORLDTIME_DAY_LENGTH;
 
             float clockRange = 12f;
 

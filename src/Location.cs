@@ -253,7 +253,7 @@ namespace Tactics
 
             int quantity = 0;
 
-            int minAmt = (int)(timeSinceLastVisit / 24);
+            int minAmt = (int)(timeSinceLastVisit / Globals.WORLDTIME_DAY_LENGTH);
 
             if (tradeGood_itemTypeID != "")
             {
