@@ -39,7 +39,7 @@ namespace Tactics.UI
         int lettersRevealed = 0;
         int commandsRevealed = 0;
         float currentTextSpeedMult = 1;
-        float textSpeed = 58;
+        float textSpeed = Globals.BASE_DIALOG_SPEED;
         string reassignIndefinitely_text = "", reassignIndefinitely_actorID = "";
         float reassignIndefinitely_maxWidth = 0;
         float timer = 0;
