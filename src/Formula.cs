@@ -2755,7 +2755,7 @@ namespace Tactics
                     break;
                 case "bribeCost": //Power level as money, divided into a party of 7
                     // 0.14 is about one seventh. For example, group power 700 gives 98.
-                    retVarFloat = (float)Math.Floor(ZoneManager.I.getPowerLevelOfActorCombatGroup(target.ID) * 0.14f * 1f);
+                    retVarFloat = (float)Math.Floor(ZoneManager.I.getPowerLevelOfActorCombatGroup(target.ID) * Globals.BRIBE_COST_PER_POWER_LEVEL * Globals.BRIBE_COST_MULT);
                     break;
                 case "numSelectedTargets":
                     retVarFloat = InputManager.I.selectedTargets.Count;

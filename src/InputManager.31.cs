@@ -516,7 +516,7 @@ namespace Tactics {
 				((Button)fleetGrid.uiPartsDict["trashBoat" + i]).value = pos;
 
 				((Button)fleetGrid.uiPartsDict["sellBoat" + i]).value = pos;
-				((Button)fleetGrid.uiPartsDict["sellBoat" + i]).tooltip = "Sell for <color=Gold>$" + (Data.actorTypes_array[fp.actorTypeIDnum].value * 0.3f).ToString();
+				((Button)fleetGrid.uiPartsDict["sellBoat" + i]).tooltip = "Sell for <color=Gold>$" + (Data.actorTypes_array[fp.actorTypeIDnum].value * Globals.BOAT_SELL_MULT).ToString();
 
 				// Only an uncrewed boat that is not the last one can be removed. In a port it can
 				// be sold; with no current location it can only be scrapped; at a non-port

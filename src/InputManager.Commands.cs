@@ -1324,7 +1324,7 @@ namespace Tactics
                 case "sellBoat_lm":
                     actor = ZoneManager.I.getActor(value, true);
                     if (actor == null) return false;
-                    askForConfirmation("Sell " + actor.name + " for $" + (int)(Data.actorTypes_array[actor.actorTypeIDnum].value * 0.3f) + "?", "", "sellBoat_confirmed", -1, value, true, false, "", "", true, null, null, true, false, 900);
+                    askForConfirmation("Sell " + actor.name + " for $" + (int)(Data.actorTypes_array[actor.actorTypeIDnum].value * Globals.BOAT_SELL_MULT) + "?", "", "sellBoat_confirmed", -1, value, true, false, "", "", true, null, null, true, false, 900);
                     return true;
 
                 case "trashBoat_confirmed":
@@ -1334,7 +1334,7 @@ namespace Tactics
                         if (actor == null) return false;
                         Fleet fleet = FleetManager.I.getFleet(actor);
                         if (action == "sellBoat_confirmed")
-                            Game1.currentGameState.money += (int)(Data.actorTypes_array[actor.actorTypeIDnum].value * 0.3f);
+                            Game1.currentGameState.money += (int)(Data.actorTypes_array[actor.actorTypeIDnum].value * Globals.BOAT_SELL_MULT);
                         if (fleet != null) fleet.removeBoat(actor);
                         ZoneManager.I.removeActor(value, false, false);
                         if (fleet != null && fleet.boats.Count > 0) refresh_fleetWindow(fleet);

@@ -487,7 +487,7 @@ namespace Tactics
             // Sells for a fifth of value unless sellForFullValue is set. For example, value 45
             // gives 9, which becomes 10 when rounding a trailing 9. Values of 1 or less keep their
             // fraction.
-            float val = 0.2f * value;
+            float val = Globals.ITEM_SELL_PRICE_MULTIPLIER * value;
             if (special.Contains(specialProperty.sellForFullValue)) val = value;
             if (val > 1f) val = (int)Math.Floor(val);
             if (roundToNearest10If9) {
