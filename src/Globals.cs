@@ -1441,7 +1441,7 @@ namespace Tactics {
         public const float PIRACY_FAME_PER_GOLD_DONATED = -0.001f;
 
         /// <summary>
-        /// Trade fame per gold earned drops as profit rises: 0.05 up to 200, 0.01 up to 600, then
+        /// Trade fame per gold earned drops as trade fame rises: 0.05 below 200, 0.01 below 600, then
         /// 0.0075. 200 gold at the first rate gives 10 fame.
         /// </summary>
         public const float TRADE_FAME_PER_GOLD_EARNED_ON_TRADEGOOD_PROFIT_EARLY = 0.05f;

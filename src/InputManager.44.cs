@@ -295,9 +295,9 @@ namespace Tactics
                 Game1.currentGameState.modGlobalVar("tradeProfitTotal", profit, -9999999, 9999999);
                 // Fame per dollar of profit shrinks as trade fame rises, e.g. $100 profit gives 5
                 // fame below 200, 1 below 600, and 0.75 after.
-                if (Game1.currentGameState.getGlobalVar("fame_trade") < 200) Game1.currentGameState.modFame("trade", profit * 0.05f);
-                else if (Game1.currentGameState.getGlobalVar("fame_trade") < 600) Game1.currentGameState.modFame("trade", profit * 0.01f);
-                else Game1.currentGameState.modFame("trade", profit * 0.0075f);
+                if (Game1.currentGameState.getGlobalVar("fame_trade") < Globals.TRADE_FAME_PER_GOLD_EARNED_ON_TRADEGOOD_PROFIT_EARLY_THRESHOLD) Game1.currentGameState.modFame("trade", profit * Globals.TRADE_FAME_PER_GOLD_EARNED_ON_TRADEGOOD_PROFIT_EARLY);
+                else if (Game1.currentGameState.getGlobalVar("fame_trade") < Globals.TRADE_FAME_PER_GOLD_EARNED_ON_TRADEGOOD_PROFIT_MED_THRESHOLD) Game1.currentGameState.modFame("trade", profit * Globals.TRADE_FAME_PER_GOLD_EARNED_ON_TRADEGOOD_PROFIT_MED);
+                else Game1.currentGameState.modFame("trade", profit * Globals.TRADE_FAME_PER_GOLD_EARNED_ON_TRADEGOOD_PROFIT);
             }
             loc = Game1.currentGameState.getCurrentLocation();
             if (loc != null)
