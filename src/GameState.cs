@@ -687,9 +687,9 @@ namespace Tactics
 
             //Previous changes might have put us over the limit, so let's prune the result here to ensure we're in the range we want
             if (l.marketRate > 100)
-                l.marketRate = Math.Max(100, l.marketRate - 0.3f);
-            l.marketRate = Math.Max(50, l.marketRate);
-            l.marketRate = Math.Min(120, l.marketRate);
+                l.marketRate = Math.Max(100, l.marketRate - Globals.MARKET_RATE_DECREASE_PER_DAY_BASE);
+            l.marketRate = Math.Max(Globals.MARKET_RATE_MINIMUM, l.marketRate);
+            l.marketRate = Math.Min(Globals.MARKET_RATE_MAXIMUM, l.marketRate);
         }
 
         /// <summary>

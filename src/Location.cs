@@ -883,8 +883,8 @@ namespace Tactics
             // gp adds 2.
             if (!affectWealthLevel)
             {
-                this.marketRate += (gp * 0.002f);
-                this.marketRate = Math.Min(marketRate, 120f);
+                this.marketRate += (gp * Globals.MARKET_RATE_CHANGE_PER_INVESTED_GP);
+                this.marketRate = Math.Min(marketRate, Globals.MARKET_RATE_MAXIMUM);
             }
 
             InputManager.I.refresh_minimapLocation(this, false);
@@ -896,7 +896,7 @@ namespace Tactics
         /// </summary>
         public void affectMarketRateBySelling(float value)
         {
-            this.marketRate_newDay_change += (-0.001f * value);
+            this.marketRate_newDay_change += (Globals.MARKET_RATE_CHANGE_PER_VALUE_SOLD * value);
         }
 
         /// <summary>
