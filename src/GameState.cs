@@ -698,7 +698,7 @@ namespace Tactics
         /// </summary>
         private void changeWind()
         {
-            wind_nextChangeInterval = 14f + ((float)Game1.random.NextDouble() * 2f); // 14 - 16 seconds per change.
+            wind_nextChangeInterval = Globals.WORLDTIME_WIND_CHANGE_BASE + ((float)Game1.random.NextDouble() * Globals.WORLDTIME_WIND_CHANGE_RANDOM); // 14 - 16 seconds per change.
 
             // Check for wind beacons (these can shift the wind too)
             float beaconRot = -1;
@@ -710,7 +710,7 @@ namespace Tactics
             }
 
             // Do stuff with beacon
-            if (beaconRot != -1 && Game1.random.NextDouble() < 0.4f)
+            if (beaconRot != -1 && Game1.random.NextDouble() < Globals.CHANCE_TO_USE_WINDBEACON_ROT)
             {
                 windRot = beaconRot;
             }
@@ -721,10 +721,10 @@ namespace Tactics
                 // While the wind is at -360 it always re-rolls. Otherwise it re-rolls with a 15%
                 // chance, and each re-roll has a 5% chance of landing on -360 again.
                 if (windRot == -360) rotChangeChanced = true;
-                if (Game1.random.NextDouble() < 0.15f) rotChangeChanced = true;
+                if (Game1.random.NextDouble() < Globals.CHANCE_TO_USE_RANDOM_WIND_ROT) rotChangeChanced = true;
                 if (rotChangeChanced)
                 {
-                    if (Game1.random.NextDouble() < 0.05f)
+                    if (Game1.random.NextDouble() < Globals.CHANCE_TO_USE_NO_WIND)
                         windRot = -360;
                     else
                         windRot = Game1.random.Next(0, 360);
