@@ -1344,7 +1344,7 @@ namespace Tactics
         {
             Location newGrove = createLocation_procgen("grove1", ID, tc, ZoneManager.I.z.ID, "tLeaveLocation");
 
-            newGrove.name = makeNewLocationName(ref groveNamesLeft_prefix, ref groveNamesLeft_suffix, "Grove", 0.35f);
+            newGrove.name = makeNewLocationName(ref groveNamesLeft_prefix, ref groveNamesLeft_suffix, "Grove", Globals.CHANCE_TO_END_GROVE_NAME_WITH_GROVE);
 
             newGrove.showNameAsAPopupOnEntering = false;
             newGrove.discoveryFameMod = 5;
