@@ -9,7 +9,7 @@ namespace Tactics
     public class Fleet
     {
         public List<Actor> boats = new List<Actor>();
-        public Container cargo = new Container("", 99, 100000);
+        public Container cargo = new Container("", Globals.CARGO_INVENTORY_SIZE, 100000);
         public string faction = "";
         public bool controllable = false;
         public bool merchant = false;

@@ -187,7 +187,7 @@ namespace Tactics
             #endregion
 
 
-            stashInventory = new Container("", 84, 100);
+            stashInventory = new Container("", Globals.STASH_INVENTORY_SIZE, Globals.STASH_MAX_VOLUME);
             stashInventory.style = "ui_stashBorder";
             stashInventory.bgColor = "30,25,15";
 
@@ -228,7 +228,7 @@ namespace Tactics
 
             #region Setup collections
 
-            stashInventory = new Container("", 84, 100);
+            stashInventory = new Container("", Globals.STASH_INVENTORY_SIZE, Globals.STASH_MAX_VOLUME);
             stashInventory.style = "ui_stashBorder";
             stashInventory.bgColor = "30,25,15";
 
