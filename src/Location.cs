@@ -482,9 +482,9 @@ namespace Tactics
                     // Salvage additionally needs fame_explore of at least 200, no salvage finished
                     // in the last 33 hours, and no salvage quest active.
                     if (possibleQuestTypes[index] == "salvage"
-                        && (33f > Game1.currentGameState.getGlobalVarWorldTimeSinceAssigned("questComplete_salvage")
+                        && (Globals.WORLDTIME_DELAY_BEFORE_ALLOWING_ANOTHER_SALVAGE_QUEST > Game1.currentGameState.getGlobalVarWorldTimeSinceAssigned("questComplete_salvage")
                         || Game1.currentGameState.getGlobalVar_string("questType") == "salvage"
-                        || Game1.currentGameState.getGlobalVar("fame_explore") < 200f
+                        || Game1.currentGameState.getGlobalVar("fame_explore") < Globals.EXPLORE_FAME_REQUIRED_BEFORE_ALLOWING_SALVAGE_QUEST
                         ))
                         continue;
 
@@ -603,15 +603,15 @@ namespace Tactics
                         // 2.
                         int denSize = Game1.random.Next(1, 5);
                         denSize = Math.Min(denSize, 3);
-                        if (Game1.currentGameState.getGlobalVar("fame_combat") < 80f)
+                        if (Game1.currentGameState.getGlobalVar("fame_combat") < Globals.COMBAT_FAME_REQ_FOR_LEVEL_2_MONSTERDENS)
                             denSize = 1;
-                        if (Game1.currentGameState.getGlobalVar("fame_combat") < 699f)
+                        if (Game1.currentGameState.getGlobalVar("fame_combat") < Globals.COMBAT_FAME_REQ_FOR_LEVEL_3_MONSTERDENS)
                             denSize = Math.Min(denSize, 2);
                         questGoals.Add("den" + denSize.ToString());
                         // Rewards are 500 for size 1 and 950 for size 2; size 3 is flat 3000.
-                        int clearDenRwd = 50 + (450 * denSize);
+                        int clearDenRwd = Globals.MONEY_PAID_CLEAR_MONSTERDEN_BASE + (Globals.MONEY_PAID_CLEAR_MONSTERDEN_PER_DEN_LEVEL * denSize);
                         if (denSize == 3)
-                            clearDenRwd = 3000;
+                            clearDenRwd = Globals.MONEY_PAID_CLEAR_MONSTERDEN_FOR_LEVEL3_DEN;
                         questRewards.Add(clearDenRwd);
                         break;
                     case "salvage":
