@@ -473,7 +473,7 @@ namespace Tactics
                     // the active quest.
                     if (possibleQuestTypes[index] == "clearden"
                         && (questTypes.Contains("clearden")
-                        || 3f > Game1.currentGameState.getGlobalVarWorldTimeSinceAssigned("questComplete_clearden")
+                        || Globals.WORLDTIME_DELAY_BEFORE_ALLOWING_ANOTHER_MONSTERDEN_QUEST > Game1.currentGameState.getGlobalVarWorldTimeSinceAssigned("questComplete_clearden")
                         || Game1.currentGameState.getGlobalVar_string("questType") == "clearden"))
                         continue;
                     if (questTypes.Contains("salvage")
@@ -530,7 +530,7 @@ namespace Tactics
                         float dist = Game1.currentGameState.getOverworldDistance(dest.xy, xy);
                         // Example: a distance of 100 gives 50 + 150 = 200 plus 0 to 4 as a random
                         // bonus.
-                        int rew = 50 + (int)(dist * 1.5f);
+                        int rew = 50 + (int)(dist * Globals.MONEY_PAID_PER_DISTANCE_LETTER_DELIVERY);
                         rew += Game1.random.Next(0, 5);
                         questGoals.Add(dest.ID);
                         questRewards.Add(rew);
@@ -559,7 +559,7 @@ namespace Tactics
                         Item cargo = new Item(cargoDest.tradeGood_itemTypeID, 10);
                         // Example: a sell price of 300 for 10 units gives 600 + 300 * (1.4 to 1.5)
                         // = 1020 to 1050, then 0 to 20 more.
-                        int cargoRew = 600 + (int)(cargo.getSellPrice(10) * (1.4f + (Game1.random.NextDouble() * 0.1f)));
+                        int cargoRew = 600 + (int)(cargo.getSellPrice(10) * (Globals.MONEY_PAID_PER_DELIVERY_CARGO_VALUE + (Game1.random.NextDouble() * Globals.MONEY_PAID_PER_DELIVERY_CARGO_VALUE_RAND)));
                         cargoRew += Game1.random.Next(0, 21);
                         questGoals.Add(cargoDest.tradeGood_itemTypeID);
                         questRewards.Add(cargoRew);
@@ -576,10 +576,10 @@ namespace Tactics
                         switch (enemy)
                         {
                             case "sm":
-                                enemyRew = 500;
+                                enemyRew = Globals.MONEY_PAID_DEFEAT_SM_BASE;
                                 break;
                             case "pirate":
-                                enemyRew = 3500;
+                                enemyRew = Globals.MONEY_PAID_DEFEAT_PIRATES_BASE;
                                 break;
                         }
                         questGoals.Add(enemy);
@@ -590,9 +590,9 @@ namespace Tactics
                         // Reward is the actor's value minus 100 plus 25 per power level, rounded
                         // to the nearest 5. Example: value 300 and power 4 give 300, which stays
                         // 300.
-                        int enemyReward = -100;
+                        int enemyReward = Globals.MONEY_PAID_SLAY_BASE;
                         enemyReward += Data.actorTypes[enemyType].value;
-                        enemyReward += (int)(25f * Data.actorPrefabs[enemyType].getPowerLevel());
+                        enemyReward += (int)(Globals.MONEY_PAID_SLAY_POWERLEVEL_MULT * Data.actorPrefabs[enemyType].getPowerLevel());
                         enemyReward = (int)Data.getNearest(enemyReward, 5);
                         questGoals.Add(enemyType);
                         questRewards.Add(enemyReward);
@@ -623,7 +623,7 @@ namespace Tactics
                         questGoals.Add(salvTC.X.ToString() + "," + salvTC.Y.ToString());
                         // Example: a distance of 100 gives 1250 + 80 = 1330, rounded to the
                         // nearest 5.
-                        questRewards.Add((int)Data.getNearest(1250f + (0.8f * salvDist), 5));
+                        questRewards.Add((int)Data.getNearest(Globals.MONEY_PAID_CLEAR_SALVAGE_BASE + (Globals.MONEY_PAID_CLEAR_SALVAGE_PER_DISTANCE_TILES * salvDist), 5));
                         break;
                     default:
                         break;
