@@ -89,7 +89,7 @@ namespace Tactics
 					clearPreparedAction();
 
 					// Enter automove mode if character has been moving for more than 1 second.
-					if (playerIsBoat || Data.actorTypes_array[playerActor.actorTypeIDnum].canBoostInTravelMode) if (playerTimeMoving >= 1 || playerActor_storedBoost)
+					if (playerIsBoat || Data.actorTypes_array[playerActor.actorTypeIDnum].canBoostInTravelMode) if (playerTimeMoving >= Globals.PLAYER_TIME_MOVING_UNTIL_BOOST_MODE || playerActor_storedBoost)
 						{
 							if (playerActor_storedBoost)
 							{
@@ -108,8 +108,8 @@ namespace Tactics
 								// Two bonus-speed effects stack under the same "boost" key, so a
 								// single removeAVEffect("boost") clears both. For example, a move
 								// distance of 10 gives 3.5 + 0.9 = 4.4 extra speed.
-								playerActor.applyAVEffect("boost", "bonusSpeed", 3.5f);
-								playerActor.applyAVEffect("boost", "bonusSpeed", (0.09f * playerActor.getActorValue(Data.avIndex_moveDistance)));
+								playerActor.applyAVEffect("boost", "bonusSpeed", Globals.PLAYER_BOOST_MODE_BONUS_MOD);
+								playerActor.applyAVEffect("boost", "bonusSpeed", (Globals.PLAYER_BOOST_MODE_BONUS_MULT * playerActor.getActorValue(Data.avIndex_moveDistance)));
 							}
 							// Exit automove mode if player presses a movement input in a direction opposite to the actor's current movement.
 							else if (playerIsBoat) if (Math.Sign(playerActor.movement.X) == -Math.Sign(playerActor.movementInputs.X) && Math.Sign(playerActor.movement.Y) == -Math.Sign(playerActor.movementInputs.Y))
@@ -136,7 +136,7 @@ namespace Tactics
 						timeSincePlayerMovementInput += elapsedTime;
 
 					// Player is able to be paused here without it exiting automove
-					if (!playerIsBoat && 0.3f < timeSincePlayerMovementInput)
+					if (!playerIsBoat && Globals.PLAYER_TIME_NOT_MOVING_UNTIL_BOOST_MODE_ENDS < timeSincePlayerMovementInput)
 					{
 						playerActor_autoMoveMode = false;
 						UIManager.I.cancelTimer("boostFx");
