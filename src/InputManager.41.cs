@@ -242,7 +242,7 @@ namespace Tactics
 						// A push fires only after more than 0.32 seconds of being blocked, and the
 						// timer resets afterwards, so the next push needs another full 0.32
 						// seconds.
-						if (playerActor.movement == Vector2.Zero && playerTimeMovingAgainstWall > 0.32f)
+						if (playerActor.movement == Vector2.Zero && playerTimeMovingAgainstWall > Globals.PLAYER_TIME_TO_DO_SOMETHING_AGAINST_WALL)
 						{
 							playerTimeMovingAgainstWall = 0;
 
