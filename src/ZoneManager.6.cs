@@ -25,7 +25,7 @@ namespace Tactics
                 // The player's collision box is a square of half-width 0.4374 tiles around the
                 // tile center, so it is about 0.875 tiles wide. This leaves a small gap so the
                 // player can slide past tile edges without touching both neighbours.
-                float PLAYER_RADIUS = 0.4374f;
+                float PLAYER_RADIUS = Globals.PLAYER_SPECIAL_MOVE_COLLISION_RADIUS;
 
                 //local Player-specific variables, to make things easier to read:
                 Vector2 centerOffset = (Vector2.One * 0.5f);
