@@ -111,7 +111,7 @@ namespace Tactics
             if (ignoreMoveCostSpeedChangeTimer <= 0f)
             {
                 if (moveCost > 1 && animator.animationName != "jump" && !movementAoE.teleporting && !movementAoE.airborne)
-                    actualSpeed = System.Math.Max(0.1f, actualSpeed - moveCost * 0.7f); // lose out on a decent chunk of speed if you're in a storm. Bad?
+                    actualSpeed = System.Math.Max(0.1f, actualSpeed - moveCost * Globals.MOVE_COST_MOVEMENT_SPEED_MULT); // lose out on a decent chunk of speed if you're in a storm. Bad?
                 // Jump Actor (40 actual speed) = (40 - moveCost * 0.7) = 39.126 when you're going through a storm. I think it looks sort of strange.
                 if (isClimbing() == true)
                     actualSpeed = System.Math.Max(0.1f, actualSpeed - 1f);
