@@ -715,13 +715,13 @@ namespace Tactics
                 checkForZoneBounds(ref pos);
                 Game1.currentGameState.zoneFogOfWar[Game1.currentGameState.currentZoneName][(int)pos.X, (int)pos.Y].known = true;
 
-                float maxRange = 14f + bonusMaxRange;
+                float maxRange = Globals.MAX_TILE_RANGE_TO_REVEAL_FOG + bonusMaxRange;
                 // The player casts rays every 2° (180 rays), while other sources cast every 45° (8
                 // rays) unless overridden.
                 float anglePerLook = 45;
                 if (actor != null)
                     if (actor.ID == Game1.currentGameState.playerActorID)
-                        anglePerLook = 2;
+                        anglePerLook = Globals.PLAYER_ANGLE_PER_REVEAL_FOG_DEGREES;
                 if (anglePerLookOverride != 0)
                     anglePerLook = anglePerLookOverride;
 
