@@ -73,7 +73,7 @@ namespace Tactics {
                 }
                 if (applyVisuals && casterA != null) {
                     if (!realtime && combatMode && currentTurn == "") Game1.camera.pointCameraAt(caster.positionTC, target[0], false);
-                    if (!combatMode && a.attractAttention) attractAttention(caster.positionTC, target[0], 12f, false, true, false);
+                    if (!combatMode && a.attractAttention) attractAttention(caster.positionTC, target[0], Globals.DISTANCE_ACTIONS_ATTRACT_ATTENTION, false, true, false);
                     if (a.special.Contains(Action.specialProperty.attractEnemyAttentionInCombat)) {
                         attractAttention(caster.positionTC, target[0], a.aoe.calculateMaxRange(caster.ID, actionID), true, !caster.isHostile(), false);
                     }
