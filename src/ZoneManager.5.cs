@@ -497,7 +497,7 @@ public sealed partial class ZoneManager
 		if (currentTurn == "") return;
 		Actor a = getActor(currentTurn);
 		if (a != null && !a.isControllable())
-		if (timeSpentThisTurn > 36) //delays waiting for an npc to take a turn, skip their turn. This is to prevent an actor without actValue from ruining a combat
+		if (timeSpentThisTurn > Globals.AI_FORCE_END_TURN_AFTER_THIS_LONG) //delays waiting for an npc to take a turn, skip their turn. This is to prevent an actor without actValue from ruining a combat
 		{
 			I.endCurrentTurn();
 			return;
