@@ -124,7 +124,7 @@ namespace Tactics
         public static bool loading_dontLoadFog = false;
         static bool fadingToBlack = false;
         static float loading_fadeAlpha = 0f;
-        public static float loading_fadeSpeed = 2.5f;
+        public static float loading_fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED;
         public static bool loading_showIcon = true;
         const int TargetFrameRate = 60; //this is used ONLY when Game1.IsFixedTimeStep = true
 
@@ -1990,7 +1990,7 @@ namespace Tactics
                 loading_showIcon = true;
             }
             else ZoneManager.I.loadNewZone(loading_nameToLoad, loading_newPlayerTC);
-            loading_fadeSpeed = 2.5f;
+            loading_fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED;
             loading_newSave = false;
             fadingToBlack = false;
         }

@@ -1659,7 +1659,7 @@ namespace Tactics
         /// Autosaves before the move, when allowed, so the save reflects the zone being left.
         /// Interaction is blocked for at least 0.2s afterwards.
         /// </summary>
-        public void travelToZone(string zoneName, TileCoord xyTC, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = 2.5f, bool showLoadingIcon = true)
+        public void travelToZone(string zoneName, TileCoord xyTC, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED, bool showLoadingIcon = true)
         {
             if(canAutosave)
                 if (isSavingAllowedByHardcoreMode(zoneName))
@@ -1679,7 +1679,7 @@ namespace Tactics
         /// 0.01s before the load, so the screenshot and the save still show the old zone.
         /// Interaction is blocked for at least 0.8s.
         /// </summary>
-        public void travelToZone_actualFade(string zoneName, TileCoord xyTC, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = 2.5f)
+        public void travelToZone_actualFade(string zoneName, TileCoord xyTC, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED)
         {
             float delay = 0.3f;           
 
@@ -1708,12 +1708,12 @@ namespace Tactics
         /// <summary>
         /// An X coordinate of -99 marks the Y value as an entry point number instead of a tile.
         /// </summary>
-        public void travelToZone(string zoneName, int pointNumber, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = 2.5f, bool showLoadingIcon = true)
+        public void travelToZone(string zoneName, int pointNumber, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED, bool showLoadingIcon = true)
         {
             travelToZone(zoneName, new TileCoord(-99, pointNumber), canAutosave, newFacingRot, fadeSpeed, showLoadingIcon);
         }
 
-        public void travelToZone_actualFade(string zoneName, int pointNumber, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = 2.5f)
+        public void travelToZone_actualFade(string zoneName, int pointNumber, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED)
         {
             travelToZone_actualFade(zoneName, new TileCoord(-99, pointNumber), canAutosave, newFacingRot, fadeSpeed);
         }

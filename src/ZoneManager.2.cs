@@ -379,7 +379,7 @@ namespace Tactics
             }
             Game1.beginLoadingNewZone(newZoneName, newPlayerTC);
             // A fadeSpeed of zero or less uses the 2.5 default.
-            if (fadeSpeed > 0) Game1.loading_fadeSpeed = fadeSpeed; else Game1.loading_fadeSpeed = 2.5f;
+            if (fadeSpeed > 0) Game1.loading_fadeSpeed = fadeSpeed; else Game1.loading_fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED;
             Game1.loading_showIcon = showLoadingIcon;
         }
         //Loads special zone from memory if memory exists, or from disk otherwise. If this zone is connected/loaded to an NPC, the actor will not be loaded onto the zone here!
