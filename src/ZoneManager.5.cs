@@ -484,7 +484,7 @@ public sealed partial class ZoneManager
 		SoundManager.I.playSound("sfx_thunder_quiet");
 		SoundManager.I.playSound("sfx_gameOver");
 		SoundManager.I.playSong("");
-		Game1.loading_fadeSpeed = 0.3f;
+		Game1.loading_fadeSpeed = Globals.GAME_OVER_FADE_SPEED;
 		Game1.loading_showIcon = false;
 		Game1.goToMainMenu();
 	}
