@@ -71,9 +71,9 @@ namespace Tactics
             {
                 // The flip sound plays only when the width actually changes, so repeated calls are
                 // silent. The playSound parameter is not consulted.
-                if (classWindow.size.X != 436f)
+                if (classWindow.size.X != Globals.SIZE_X_CLASSWINDOW_EXPANDED)
                     SoundManager.I.playSound("sfx_pageFlip");
-                classWindow.size.X = 436f;
+                classWindow.size.X = Globals.SIZE_X_CLASSWINDOW_EXPANDED;
                 classWindow.mask.Width = 0;
                 classWindow.uiPartsDict["foldedParchment"].visible = false;
                 classWindow.uiPartsDict["expandWindow"].visible = false;
@@ -83,15 +83,15 @@ namespace Tactics
                 classWindow.extraCollisionSize[0] = classWindow.size + new Vector2(18f, 16f);
                 classWindow.extraCollisionSize[1] = new Vector2(0f, 0f);
 
-                classWindow.uiPartsDict["closeClassWindow"].position.X = 436 - classWindow.uiPartsDict["closeClassWindow"].size.X;
+                classWindow.uiPartsDict["closeClassWindow"].position.X = Globals.SIZE_X_CLASSWINDOW_EXPANDED - classWindow.uiPartsDict["closeClassWindow"].size.X;
                 classWindow.borderSetTexture = "ui_stoneBorder";
                 
             }
             else
             {
-                if (classWindow.size.X != 148f)
+                if (classWindow.size.X != Globals.SIZE_X_CLASSWINDOW_FOLDED)
                     SoundManager.I.playSound("sfx_pageFlip");
-                classWindow.size.X = 148f;
+                classWindow.size.X = Globals.SIZE_X_CLASSWINDOW_FOLDED;
                 classWindow.mask.Width = 158;
                 classWindow.uiPartsDict["expandWindow"].visible = true;
                 classWindow.uiPartsDict["foldWindow"].visible = false;
@@ -102,7 +102,7 @@ namespace Tactics
 
                 // In the folded state the close button sits 8 units further right than in the
                 // expanded state.
-                classWindow.uiPartsDict["closeClassWindow"].position.X = 148 - classWindow.uiPartsDict["closeClassWindow"].size.X + 8;
+                classWindow.uiPartsDict["closeClassWindow"].position.X = Globals.SIZE_X_CLASSWINDOW_FOLDED - classWindow.uiPartsDict["closeClassWindow"].size.X + 8;
                 classWindow.borderSetTexture = "ui_stoneBorder";
             }
         }
