@@ -607,7 +607,7 @@ namespace Tactics
                 }
             }
             // Knowing 16 or more classes triggers the all-classes achievement on every call.
-            if ((double) Game1.currentGameState.knownClasses.Count >= 16.0)
+            if (Game1.currentGameState.knownClasses.Count >= Globals.NUMBER_OF_CLASSES_TO_GET_ACHIEVEMENT)
                 this.handleUIPartInput("triggerEffect", "trySetAchievement", -1f, "CLASS_ALLUNLOCKED", -1f);
         }
 
