@@ -165,7 +165,7 @@ namespace Tactics {
 					text1.dynamicReveal = true;
 				}
 
-				text1.assignText( Data.journalEntries[entry].text, 274, "" );
+				text1.assignText( Data.journalEntries[entry].text, Globals.JOURNAL_MAX_ENTRY_WIDTH, "" );
 				// The texture name comes from the rarity value. Rarity 2 gives
 				// "ui_journal_rarity2".
 				journalWindow.uiPartsDict["journal_rarity1"].texture = "ui_journal_rarity"+Data.journalEntries[entry].rarity.ToString();
@@ -339,7 +339,7 @@ namespace Tactics {
 							if( newUnreadJournalEntries.Contains(entry) ) {
 								text2.dynamicReveal = true;
 							}
-							text2.assignText( Data.journalEntries[entry].text, 274, "" );
+							text2.assignText( Data.journalEntries[entry].text, Globals.JOURNAL_MAX_ENTRY_WIDTH, "" );
 							journalWindow.uiPartsDict["journal_rarity2"].texture = "ui_journal_rarity"+Data.journalEntries[entry].rarity.ToString();
 							if( Data.journalEntries[entry].rarity >= 0 && Data.journalEntries[entry].category != JournalEntry.JournalCategory.help && Data.journalEntries[entry].category != JournalEntry.JournalCategory.invisible && Data.journalEntries[entry].category != JournalEntry.JournalCategory.other )
 								journalWindow.uiPartsDict["journal_rarity2"].visible = true;
