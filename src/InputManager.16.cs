@@ -255,7 +255,7 @@ namespace Tactics {
             dialogWindowNPC.uiPartsDict["clickContinue"].setAnimation(1.1f, 1, true, false);
 
             dialogWindowNPC.addUIPart(new UI.UIActorContent("portrait", "", "portraitBig", new Vector2(6, 6)));
-            dialogWindowNPC.addUIPart(new UI.UIPart("", new Rectangle(0, 0, 18, 18), new Vector2(6, 18), new Vector2(72, 72), "portraitIcon"));
+            dialogWindowNPC.addUIPart(new UI.UIPart("", new Rectangle(0, 0, Globals.DIALOG_ICON_SIZE, Globals.DIALOG_ICON_SIZE), new Vector2(6, 18), new Vector2(72, 72), "portraitIcon"));
 
             dialogWindowNPC.alignCenterX = true;
 

@@ -234,8 +234,8 @@ namespace Tactics
 					// Nodes with fewer frames than lines keep frame 0 for the extra lines.
 					if (Data.dialogNodes[currentDialogNode].portraitIconFrames.Count > currentDialogLine)
 					{
-						dialogWindowNPC.uiPartsDict["portraitIcon"].sourceRect.X = 18 * (Data.dialogNodes[currentDialogNode].portraitIconFrames[currentDialogLine] % 10);
-						dialogWindowNPC.uiPartsDict["portraitIcon"].sourceRect.Y = 18 * (Data.dialogNodes[currentDialogNode].portraitIconFrames[currentDialogLine] / 10);
+						dialogWindowNPC.uiPartsDict["portraitIcon"].sourceRect.X = Globals.DIALOG_ICON_SIZE * (Data.dialogNodes[currentDialogNode].portraitIconFrames[currentDialogLine] % 10);
+						dialogWindowNPC.uiPartsDict["portraitIcon"].sourceRect.Y = Globals.DIALOG_ICON_SIZE * (Data.dialogNodes[currentDialogNode].portraitIconFrames[currentDialogLine] / 10);
 					}
 				}
 				else
