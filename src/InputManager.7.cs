@@ -12,8 +12,8 @@ namespace Tactics {
 			quickslotWindow.canButtonCursorOntoFromOtherWindows = false;
 			quickslotWindow.alignBottom = true;
 			quickslotWindow.alignCenterX = true;
-			quickslotWindow.minY = -16;
-			quickslotWindow.maxY = -16;
+			quickslotWindow.minY = Globals.QUICKSLOT_WINDOW_OFFSET_Y;
+			quickslotWindow.maxY = Globals.QUICKSLOT_WINDOW_OFFSET_Y;
 			quickslotWindow.bringToFrontOnClick = false;
 			quickslotWindow.draggableX = false;
 			// Registered before any parts are added, so the window is already known to the UI
