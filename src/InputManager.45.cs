@@ -632,7 +632,7 @@ namespace Tactics
             dn.scaleMin = 1f;
             if (errorStyle)
             {
-                dn.durationOverride = 1.7f;
+                dn.durationOverride = Globals.DAMAGE_NUMBER_ERROR_DURATION_OVERRIDE;
                 dn.color = new Color(.7f, 0, 0);
             }
             UIManager.I.addDamageNumber(dn);
