@@ -190,7 +190,7 @@ namespace Tactics.UI
                     Vector2 actorScreenPos = Game1.camera.getActorScreenPosition(act, 1f) - new Vector2(10, -3) * Game1.camera.scale;
                     act.getDrawPtMountAdjust(ref actorScreenPos, ref depth, Game1.camera.scale);
                     //encircle actor if he's close enough
-                    if ((actorScreenPos - (position + size / 2)).LengthSquared() < 140000f)
+                    if ((actorScreenPos - (position + size / 2)).LengthSquared() < Globals.UI_MAX_SCREEN_DISTANCE_TO_DRAW_WINDOW_SOURCE_SQUARED)
                     {
                         Color circleColor = Color.White;
                         // Controllable actors stay white; others are red if hostile and green
