@@ -102,7 +102,7 @@ namespace Tactics
         private float tileHighlightAlphaSpeed = 0.25f;
 
         public float greenTileScaleOffset = 0f;
-        private float greenTileScaleOffsetSpeed = -4f;
+        private float greenTileScaleOffsetSpeed = Globals.GREEN_TILE_HIGHLIGHT_SCALE_OFFSET_SPEED;
         private float greenTileScaleOffset_min = 0f;
         private float greenTileScaleOffset_max = 1f;
 

@@ -213,7 +213,7 @@ namespace Tactics
 					Game1.camera.tileSelectorVisible = true;
 					if (Game1.camera.tileSelectorPosition != origin)
 					{
-						Game1.camera.greenTileScaleOffset = 0.4f;
+						Game1.camera.greenTileScaleOffset = Globals.GREEN_TILE_HIGHLIGHT_SCALE_OFFSET_ON_SELECT_NEW_TILE;
 						SoundManager.I.playSound("sfx_selectBlip_q");
 					}
 					Game1.camera.tileSelectorPosition = origin;
@@ -265,7 +265,7 @@ namespace Tactics
 				{
 					if (Game1.camera.tileSelectorPosition != desiredTC)
 					{
-						Game1.camera.greenTileScaleOffset = 0.4f;
+						Game1.camera.greenTileScaleOffset = Globals.GREEN_TILE_HIGHLIGHT_SCALE_OFFSET_ON_SELECT_NEW_TILE;
 						SoundManager.I.playSound("sfx_selectBlip_q");
 					}
 					Game1.camera.tileSelectorPosition = desiredTC;
@@ -277,7 +277,7 @@ namespace Tactics
 				{
 					if (Game1.camera.tileSelectorPosition != desiredTC)
 					{
-						Game1.camera.greenTileScaleOffset = 0.4f;
+						Game1.camera.greenTileScaleOffset = Globals.GREEN_TILE_HIGHLIGHT_SCALE_OFFSET_ON_SELECT_NEW_TILE;
 						SoundManager.I.playSound("sfx_selectBlip_q");
 					}
 					Game1.camera.tileSelectorPosition = desiredTC;

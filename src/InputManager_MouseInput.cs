@@ -73,7 +73,7 @@ namespace Tactics {
                 // setting the selector position
                 Game1.camera.tileSelectorVisible = true;
                 if (Game1.camera.tileSelectorPosition != tcMouse) {
-                    Game1.camera.greenTileScaleOffset = 0.4f;
+                    Game1.camera.greenTileScaleOffset = Globals.GREEN_TILE_HIGHLIGHT_SCALE_OFFSET_ON_SELECT_NEW_TILE;
                     SoundManager.I.playSound("sfx_selectBlip_q");
                 }
                 Game1.camera.tileSelectorPosition = tcMouse;
@@ -180,7 +180,7 @@ namespace Tactics {
                 if (Game1.camera.tileHighlightsBlue.Contains(tcMouse)) {
                     Game1.camera.tileSelectorVisible = true;
                     if (Game1.camera.tileSelectorPosition != tcMouse) {
-                        Game1.camera.greenTileScaleOffset = 0.4f;
+                        Game1.camera.greenTileScaleOffset = Globals.GREEN_TILE_HIGHLIGHT_SCALE_OFFSET_ON_SELECT_NEW_TILE;
                         SoundManager.I.playSound("sfx_selectBlip_q");
                     }
                     Game1.camera.tileSelectorPosition = tcMouse;
