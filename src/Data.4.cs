@@ -766,7 +766,7 @@ namespace Tactics
 				avs["poison"].reactions.Add(new ElementReaction(Element.combatEnd,"X",1f,1f,"",0f));
 				// Ruin-touch multiplies duration by 1.34 here and on most statuses, because
 				// elementReactionModifiesDuration is true for them.
-				avs["poison"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["poison"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 				avs["poison"].reactions.Add(new ElementReaction(Element.incapped,"X",1f,1f,"",0f));
 			avs.Add("regen", new ActorValue("regen", "Regenerate", "Regen",	"Gradual recovery from wounds.", 0f));
 				avs["regen"].harmfulMagnitude = -1;
@@ -817,7 +817,7 @@ namespace Tactics
 				avs["burn"].reactions.Add(new ElementReaction("oil","",1f,1f,"oilOnBurn",0f));
 				avs["burn"].reactions.Add(new ElementReaction(Element.timerUp,"",1f,1f,"burning",0f));
 				avs["burn"].reactions.Add(new ElementReaction(Element.fire,"",1.3f,1f,"",0f));
-				avs["burn"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["burn"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 			avs.Add("stun", new ActorValue("stun", "Stun", "STUN",	"Can't move or act.", 0f));
 				avs["stun"].harmfulMagnitude = 1;
 				avs["stun"].maximum = 1;
@@ -828,7 +828,7 @@ namespace Tactics
 				avs["stun"].showDamageNumbersMagnitude = false;
 				avs["stun"].showDamageNumbers = false;
 				avs["stun"].AIValue = 11f;
-				avs["stun"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["stun"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 			avs.Add("deathstun", new ActorValue("deathstun", "","", "", 0f));
 				avs["deathstun"].harmfulMagnitude = 1;
 				avs["deathstun"].maximum = 1;
@@ -859,7 +859,7 @@ namespace Tactics
 				avs["silence"].damageNumberColor_Negative = Color.Blue;
 				avs["silence"].showDamageNumbersMagnitude = false;
 				avs["silence"].AIValue = 7f;
-				avs["silence"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["silence"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 			avs.Add("frozen", new ActorValue("frozen", "Frozen", "FROZEN",	"Can't move or act.", 0f));
 				avs["frozen"].harmfulMagnitude = 1;
 				avs["frozen"].maximum = 1;
@@ -883,7 +883,7 @@ namespace Tactics
 				avs["frozen"].reactions.Add(new ElementReaction(Element.elec,"",0f,1f,"",0f));
 				avs["frozen"].reactions.Add(new ElementReaction(Element.geo,"",0f,1f,"",0f));
 				avs["frozen"].reactions.Add(new ElementReaction(Element.ruin,"",1f,1f,"",0f));
-				avs["frozen"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["frozen"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 				avs["frozen"].reactions.Add(new ElementReaction("poison","",0f,1f,"",0f));
 				avs["frozen"].reactions.Add(new ElementReaction("bleed","",0f,1f,"",0f));
 				avs["frozen"].reactions.Add(new ElementReaction("blind","",0f,1f,"",0f));
@@ -919,7 +919,7 @@ namespace Tactics
 				avs["immob"].damageNumberColor_Negative = Color.Blue;
 				avs["immob"].showDamageNumbersMagnitude = false;
 				avs["immob"].AIValue = 4f;
-				avs["immob"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["immob"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 			avs.Add("disable", new ActorValue("disable", "Disable", "DISABLE",	"Can't act!", 0f));
 				avs["disable"].harmfulMagnitude = 1;
 				avs["disable"].maximum = 1;
@@ -929,7 +929,7 @@ namespace Tactics
 				avs["disable"].damageNumberColor_Negative = Color.Blue;
 				avs["disable"].showDamageNumbersMagnitude = false;
 				avs["disable"].AIValue = 6f;
-				avs["disable"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["disable"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 			avs.Add("sleep", new ActorValue("sleep", "Sleep", "Sleep",	"Can't do anything until something wakes you up.", 0f));
 				avs["sleep"].harmfulMagnitude = 1;
 				avs["sleep"].maximum = 1;
@@ -953,7 +953,7 @@ namespace Tactics
 					avs["sleep"].reactions[1].aiRatingMod = 4f;
 				avs["sleep"].reactions.Add(new ElementReaction(Element.magic,"X",1f,1f,"",0f));
 					avs["sleep"].reactions[2].aiRatingMod = 4f;
-				avs["sleep"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["sleep"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 				avs["sleep"].reactions.Add(new ElementReaction("HP","X",1f,1f,"",0f));
 			avs.Add("fragile", new ActorValue("fragile", "Fragile", "Fragile",	"Reduces defense.", 0f));
 				avs["fragile"].harmfulMagnitude = 1;
@@ -967,7 +967,7 @@ namespace Tactics
 				avs["fragile"].removedByNegativeMagnitude = true;
 				avs["fragile"].AIValue = 3.5f;
 				avs["fragile"].reactions.Add(new ElementReaction("HP","",1.3f,1f,"",0f));
-				avs["fragile"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["fragile"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 				// The last argument 1.5 is passed only for this guard reaction; guard has a
 				// matching fragile reaction with 4, so the two statuses cancel each other.
 				avs["fragile"].reactions.Add(new ElementReaction("guard","X",1f,1f,"",1.5f));
@@ -987,7 +987,7 @@ namespace Tactics
 				avs["chilled"].reactions.Add(new ElementReaction(Element.fire,"X",0.5f,1f,"",0f));
 					avs["chilled"].reactions[1].aiRatingMod = 2f;
 				avs["chilled"].reactions.Add(new ElementReaction(Element.ice,"",1.3f,1f,"",0f));
-				avs["chilled"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["chilled"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 				// Applying frozen consumes chilled at 1.5×.
 				avs["chilled"].reactions.Add(new ElementReaction("frozen","X",1.5f,1f,"",0f));
 			avs.Add("wet", new ActorValue("wet", "Wet", "Wet",	"You're soaked! Better stay warm, and stay away from electricity.", 0f));
@@ -1003,7 +1003,7 @@ namespace Tactics
 				// Ice on a wet target converts it to chilled at 1.5×.
 				avs["wet"].reactions.Add(new ElementReaction(Element.ice,"chilled",1.5f,1f,"",0f));
 				avs["wet"].reactions.Add(new ElementReaction(Element.wind,"X",1.1f,1f,"",0f));
-				avs["wet"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["wet"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 				avs["wet"].reactions.Add(new ElementReaction("burn","X",0.5f,1f,"",0f));
 				avs["wet"].reactions.Add(new ElementReaction("frozen","X",1.25f,1f,"",0f));
 				avs["wet"].reactions.Add(new ElementReaction("chilled","X",1.2f,1f,"",0f));
@@ -1057,7 +1057,7 @@ namespace Tactics
 				avs["blind"].removedByNegativeMagnitude = true;
 				avs["blind"].AIValue = 3f;
 				avs["blind"].bubbleIcon = "blindStatus";
-				avs["blind"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["blind"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 			avs.Add("sight", new ActorValue("sight", "Sight", "Sight",	"See in the dark.", 0f));
 				avs["sight"].harmfulMagnitude = -1;
 				avs["sight"].maximum = 1;
@@ -1126,7 +1126,7 @@ namespace Tactics
 					// dispel, at index 1, gets no extra element.
 					avs["decay"].reactions[0].element.Add(Element.removeDecay);
 					avs["decay"].reactions[0].aiRatingMod = 4f;
-				avs["decay"].reactions.Add(new ElementReaction(Element.ruinTouch, "",1.34f,1f,"",0f));
+				avs["decay"].reactions.Add(new ElementReaction(Element.ruinTouch, "",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 				avs["decay"].reactions.Add(new ElementReaction(Element.timerUp, "",1f,1f,"decaying",0f));
 				avs["decay"].reactions.Add(new ElementReaction("regen", "X",1f,1f,"",0f));
 			avs.Add("removeTimer", new ActorValue("removeTimer", "Timer", "Timer",	"Removes target after a set amount of time.", 0f));
@@ -1159,7 +1159,7 @@ namespace Tactics
 				avs["morale"].showDamageNumbersMagnitude = false;
 				avs["morale"].showDamageNumbersSign = true;
 				avs["morale"].AIValue = 2f;
-				avs["morale"].reactions.Add(new ElementReaction(Element.ruinTouch,"",1.34f,1f,"",0f));
+				avs["morale"].reactions.Add(new ElementReaction(Element.ruinTouch,"",Globals.RUIN_TOUCH_MULT,1f,"",0f));
 				avs["morale"].reactions.Add(new ElementReaction("sleep","X",1f,1f,"",0f));
 				avs["morale"].reactions.Add(new ElementReaction("crewless","X",1f,1f,"",0f));
 			avs.Add("invisible", new ActorValue("invisible", "Invisible", "Invis",	"Enemies don't intentionally attack you.", 0f));
