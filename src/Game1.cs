@@ -124,7 +124,7 @@ namespace Tactics
         public static bool loading_dontLoadFog = false;
         static bool fadingToBlack = false;
         static float loading_fadeAlpha = 0f;
-        public static float loading_fadeSpeed = 2.5f;
+        public static float loading_fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED;
         public static bool loading_showIcon = true;
         const int TargetFrameRate = 60; //this is used ONLY when Game1.IsFixedTimeStep = true
 
@@ -669,8 +669,8 @@ namespace Tactics
             // something sets it.
             screenShader.Parameters["waveSinFrequency"].SetValue(0); //to disable screen shader, set it all to 0
             screenDarkShader.Parameters["waveSinFrequency"].SetValue(0);
-            screenShader.Parameters["waveSinAmplitude"].SetValue(0.01f);
-            screenDarkShader.Parameters["waveSinAmplitude"].SetValue(0.01f);
+            screenShader.Parameters["waveSinAmplitude"].SetValue(Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE);
+            screenDarkShader.Parameters["waveSinAmplitude"].SetValue(Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE);
             base.Initialize();
 
             firstGameLoaded = true;
@@ -810,8 +810,8 @@ namespace Tactics
                 colorSwap.Parameters["palette"].SetValue(textures[Globals.paletteFile]);
                 screenShader.Parameters["waveSinFrequency"].SetValue(0); //to disable screen shader, set it all to 0
                 screenDarkShader.Parameters["waveSinFrequency"].SetValue(0);
-                screenShader.Parameters["waveSinAmplitude"].SetValue(0.01f);
-                screenDarkShader.Parameters["waveSinAmplitude"].SetValue(0.01f);
+                screenShader.Parameters["waveSinAmplitude"].SetValue(Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE);
+                screenDarkShader.Parameters["waveSinAmplitude"].SetValue(Globals.SCREEN_WAVE_DEFAULT_WAVE_AMPLITUDE);
                 // Applies 800x600 only when no pending size was requested, or when the pending
                 // size is 800x600 itself. Otherwise the pending resolution is left for Update to
                 // apply.
@@ -883,9 +883,9 @@ namespace Tactics
                 // Without the HiDef profile, the screen is held to 2048 per side, and Draw skips
                 // any frame larger than that.
                 if (!Globals.usingHiDefProfile) //if not using hidef, we can't use textures larger than 2048x2048 huh
-                    if (screenRectangle.Width > 2048 || screenRectangle.Height > 2048)
+                    if (screenRectangle.Width > Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE || screenRectangle.Height > Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE)
                     {
-                        changeScreenResolution(Math.Min(screenRectangle.Width, 2048), Math.Min(screenRectangle.Height, 2048));
+                        changeScreenResolution(Math.Min(screenRectangle.Width, Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE), Math.Min(screenRectangle.Height, Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE));
                     }
                 if (changeToDisplayWidth != 0 || shouldBeFullscreen!=isFullscreen) //happens when the window is resized in SDL (client-side) for windowed mode
                 {
@@ -902,7 +902,7 @@ namespace Tactics
                 // The window's physical size, divided by screenScale and floored, must equal the
                 // logical screen. Example: at scale 1.5, a 1366-wide window needs a logical width
                 // of 910.
-                if ((Math.Floor((double)(Math.Max(base.Window.ClientBounds.Width, 300) / Globals.screenScale)) != screenRectangle.Width || Math.Floor((double)(Math.Max(base.Window.ClientBounds.Height, 300) / Globals.screenScale)) != screenRectangle.Height))
+                if ((Math.Floor((double)(Math.Max(base.Window.ClientBounds.Width, Globals.MIN_RESOLUTION_WIDTH) / Globals.screenScale)) != screenRectangle.Width || Math.Floor((double)(Math.Max(base.Window.ClientBounds.Height, Globals.MIN_RESOLUTION_HEIGHT) / Globals.screenScale)) != screenRectangle.Height))
                 {
                     changeScreenResolution(Window.ClientBounds.Width, Window.ClientBounds.Height);
                 }
@@ -1116,7 +1116,7 @@ namespace Tactics
             if (!fullyInitialized) return;
             if (screenRectangle.Height < 20 || screenRectangle.Width < 20) return;
             if (!Globals.usingHiDefProfile) //if not using hidef, we can't use textures larger than 2048x2048 huh
-                if (screenRectangle.Width > 2048 || screenRectangle.Height > 2048)
+                if (screenRectangle.Width > Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE || screenRectangle.Height > Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE)
                     return;
 
             if (GraphicsDevice.IsDisposed) return;
@@ -1990,7 +1990,7 @@ namespace Tactics
                 loading_showIcon = true;
             }
             else ZoneManager.I.loadNewZone(loading_nameToLoad, loading_newPlayerTC);
-            loading_fadeSpeed = 2.5f;
+            loading_fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED;
             loading_newSave = false;
             fadingToBlack = false;
         }
@@ -2241,15 +2241,15 @@ namespace Tactics
             Globals.windowMaximized = isWindowMaximized();
             if (Globals.forcedScreenScale == -1f)
             {
-                if (newRect.Height > 960)
+                if (newRect.Height > Globals.RESOLUTION_HEIGHT_TO_INCREASE_SCALE)
                 {
                     Globals.screenScale = 2f;
                 }
-                else if (newRect.Height < 410)
+                else if (newRect.Height < Globals.RESOLUTION_HEIGHT_TO_DECREASE_SCALE)
                 {
                     Globals.screenScale = 0.5f;
                 }
-                else if (newRect.Height > 801)
+                else if (newRect.Height > Globals.RESOLUTION_HEIGHT_TO_INCREASE_SCALE_BY_50PERCENT)
                 {
                     Globals.screenScale = 1.5f;
                 }
@@ -2261,12 +2261,12 @@ namespace Tactics
             else Globals.screenScale = Globals.forcedScreenScale;
             // The minimum 300 and the non-HiDef maximum 2048 are applied to physical pixels,
             // before dividing by the scale.
-            if (newRect.Width < 300) newRect.Width = 300;
-            if (newRect.Height < 300) newRect.Height = 300;
+            if (newRect.Width < Globals.MIN_RESOLUTION_WIDTH) newRect.Width = Globals.MIN_RESOLUTION_WIDTH;
+            if (newRect.Height < Globals.MIN_RESOLUTION_HEIGHT) newRect.Height = Globals.MIN_RESOLUTION_HEIGHT;
             if (!Globals.usingHiDefProfile) //if not using hidef, we can't use textures larger than 2048x2048 huh
             {
-                if (newRect.Width > 2048) newRect.Width = 2048;
-                if (newRect.Height > 2048) newRect.Height = 2048;
+                if (newRect.Width > Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE) newRect.Width = Globals.MAX_RESOLUTION_WIDTH_REACH_PROFILE;
+                if (newRect.Height > Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE) newRect.Height = Globals.MAX_RESOLUTION_HEIGHT_REACH_PROFILE;
             }
 
             // Logical size is physical divided by scale, truncated. Example: 1920x1080 at 2 gives
@@ -2310,7 +2310,7 @@ namespace Tactics
                 monitorRectangle = new Rectangle(0, 0, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
 
                 krypton.RenderTargets_Reset(screenRectangle);
-                Globals.maxRangeActorUpdate = 900;
+                Globals.maxRangeActorUpdate = Globals.UPDATE_RANGE_IN_TILE_DISTANCE_SQUARED;
                 if (monitorRectangle.Width > 3000)
                 {
                     // On monitors over 3000 pixels wide, the actor update range grows with the
@@ -2318,7 +2318,7 @@ namespace Tactics
                     // 3, screen scale 2 gives 3840/96 = 40, minus 30 = 10, so the range is 900 +
                     // 100 = 1000.
                     int extraTilesAcross = ((int)((double)monitorRectangle.Width / (Game1.tileSize * camera.scale * Globals.screenScale))) - 30;
-                    Globals.maxRangeActorUpdate = 900 + (extraTilesAcross * extraTilesAcross);
+                    Globals.maxRangeActorUpdate = Globals.UPDATE_RANGE_IN_TILE_DISTANCE_SQUARED + (extraTilesAcross * extraTilesAcross);
                 }
 
                 //save screen settings

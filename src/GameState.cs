@@ -187,7 +187,7 @@ namespace Tactics
             #endregion
 
 
-            stashInventory = new Container("", 84, 100);
+            stashInventory = new Container("", Globals.STASH_INVENTORY_SIZE, Globals.STASH_MAX_VOLUME);
             stashInventory.style = "ui_stashBorder";
             stashInventory.bgColor = "30,25,15";
 
@@ -228,7 +228,7 @@ namespace Tactics
 
             #region Setup collections
 
-            stashInventory = new Container("", 84, 100);
+            stashInventory = new Container("", Globals.STASH_INVENTORY_SIZE, Globals.STASH_MAX_VOLUME);
             stashInventory.style = "ui_stashBorder";
             stashInventory.bgColor = "30,25,15";
 
@@ -316,7 +316,7 @@ namespace Tactics
 
 
             // Ruin mode is not saved itself, so it is recognised from the enemy stats multiplier it uses.
-            if (Globals.enemyStatsMultiplier == 1.8f)
+            if (Globals.enemyStatsMultiplier == Globals.ENEMY_STATS_MULTIPLIER_HARDEST_MODE)
                 Globals.ruinModeOn = true;
 
             // Saves without a version key skip the version fixes entirely. ToString always writes
@@ -404,7 +404,7 @@ namespace Tactics
             {
                 // For example, worldTime 50 gives a daytimer of 2 and worldTime_days of about
                 // 2.083.
-                worldTime_daytimer = worldTime % 24;
+                worldTime_daytimer = worldTime % Globals.WORLDTIME_DAY_LENGTH;
                 worldTime_days = convertWorldTimeToDays(worldTime);
 
 
@@ -687,9 +687,9 @@ namespace Tactics
 
             //Previous changes might have put us over the limit, so let's prune the result here to ensure we're in the range we want
             if (l.marketRate > 100)
-                l.marketRate = Math.Max(100, l.marketRate - 0.3f);
-            l.marketRate = Math.Max(50, l.marketRate);
-            l.marketRate = Math.Min(120, l.marketRate);
+                l.marketRate = Math.Max(100, l.marketRate - Globals.MARKET_RATE_DECREASE_PER_DAY_BASE);
+            l.marketRate = Math.Max(Globals.MARKET_RATE_MINIMUM, l.marketRate);
+            l.marketRate = Math.Min(Globals.MARKET_RATE_MAXIMUM, l.marketRate);
         }
 
         /// <summary>
@@ -698,7 +698,7 @@ namespace Tactics
         /// </summary>
         private void changeWind()
         {
-            wind_nextChangeInterval = 14f + ((float)Game1.random.NextDouble() * 2f); // 14 - 16 seconds per change.
+            wind_nextChangeInterval = Globals.WORLDTIME_WIND_CHANGE_BASE + ((float)Game1.random.NextDouble() * Globals.WORLDTIME_WIND_CHANGE_RANDOM); // 14 - 16 seconds per change.
 
             // Check for wind beacons (these can shift the wind too)
             float beaconRot = -1;
@@ -710,7 +710,7 @@ namespace Tactics
             }
 
             // Do stuff with beacon
-            if (beaconRot != -1 && Game1.random.NextDouble() < 0.4f)
+            if (beaconRot != -1 && Game1.random.NextDouble() < Globals.CHANCE_TO_USE_WINDBEACON_ROT)
             {
                 windRot = beaconRot;
             }
@@ -721,10 +721,10 @@ namespace Tactics
                 // While the wind is at -360 it always re-rolls. Otherwise it re-rolls with a 15%
                 // chance, and each re-roll has a 5% chance of landing on -360 again.
                 if (windRot == -360) rotChangeChanced = true;
-                if (Game1.random.NextDouble() < 0.15f) rotChangeChanced = true;
+                if (Game1.random.NextDouble() < Globals.CHANCE_TO_USE_RANDOM_WIND_ROT) rotChangeChanced = true;
                 if (rotChangeChanced)
                 {
-                    if (Game1.random.NextDouble() < 0.05f)
+                    if (Game1.random.NextDouble() < Globals.CHANCE_TO_USE_NO_WIND)
                         windRot = -360;
                     else
                         windRot = Game1.random.Next(0, 360);
@@ -859,7 +859,7 @@ namespace Tactics
         /// </summary>
         public float getSkyBrightness()
         {
-            float brightness = ((Game1.currentGameState.worldTime_daytimer / 24f)) * 2f;
+            float brightness = ((Game1.currentGameState.worldTime_daytimer / Globals.WORLDTIME_DAY_LENGTH)) * 2f;
             if (brightness > 1f)
                 brightness = 1f - (brightness - 1f);
 
@@ -872,9 +872,9 @@ namespace Tactics
         public float convertWorldTimeToDays(float wtime, bool truncateToInt = false)//converts in-game worldTime value to a float that equals days (1 day = 24)
         {
             if (truncateToInt)
-                return (int)(wtime / 24f);
+                return (int)(wtime / Globals.WORLDTIME_DAY_LENGTH);
             
-            return wtime / 24f;
+            return wtime / Globals.WORLDTIME_DAY_LENGTH;
         }
 
         /// <summary>
@@ -889,7 +889,7 @@ namespace Tactics
             bool isAM = true;
             float currentHours = Game1.currentGameState.worldTime;
 
-            currentHours = currentHours % 24f;
+            currentHours = currentHours % Globals.WORLDTIME_DAY_LENGTH;
 
             float clockRange = 12f;
 
@@ -1344,7 +1344,7 @@ namespace Tactics
         {
             Location newGrove = createLocation_procgen("grove1", ID, tc, ZoneManager.I.z.ID, "tLeaveLocation");
 
-            newGrove.name = makeNewLocationName(ref groveNamesLeft_prefix, ref groveNamesLeft_suffix, "Grove", 0.35f);
+            newGrove.name = makeNewLocationName(ref groveNamesLeft_prefix, ref groveNamesLeft_suffix, "Grove", Globals.CHANCE_TO_END_GROVE_NAME_WITH_GROVE);
 
             newGrove.showNameAsAPopupOnEntering = false;
             newGrove.discoveryFameMod = 5;
@@ -1659,7 +1659,7 @@ namespace Tactics
         /// Autosaves before the move, when allowed, so the save reflects the zone being left.
         /// Interaction is blocked for at least 0.2s afterwards.
         /// </summary>
-        public void travelToZone(string zoneName, TileCoord xyTC, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = 2.5f, bool showLoadingIcon = true)
+        public void travelToZone(string zoneName, TileCoord xyTC, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED, bool showLoadingIcon = true)
         {
             if(canAutosave)
                 if (isSavingAllowedByHardcoreMode(zoneName))
@@ -1679,7 +1679,7 @@ namespace Tactics
         /// 0.01s before the load, so the screenshot and the save still show the old zone.
         /// Interaction is blocked for at least 0.8s.
         /// </summary>
-        public void travelToZone_actualFade(string zoneName, TileCoord xyTC, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = 2.5f)
+        public void travelToZone_actualFade(string zoneName, TileCoord xyTC, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED)
         {
             float delay = 0.3f;           
 
@@ -1708,12 +1708,12 @@ namespace Tactics
         /// <summary>
         /// An X coordinate of -99 marks the Y value as an entry point number instead of a tile.
         /// </summary>
-        public void travelToZone(string zoneName, int pointNumber, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = 2.5f, bool showLoadingIcon = true)
+        public void travelToZone(string zoneName, int pointNumber, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED, bool showLoadingIcon = true)
         {
             travelToZone(zoneName, new TileCoord(-99, pointNumber), canAutosave, newFacingRot, fadeSpeed, showLoadingIcon);
         }
 
-        public void travelToZone_actualFade(string zoneName, int pointNumber, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = 2.5f)
+        public void travelToZone_actualFade(string zoneName, int pointNumber, bool canAutosave = true, float newFacingRot = -1, float fadeSpeed = Globals.DEFAULT_LOADING_FADE_SPEED)
         {
             travelToZone_actualFade(zoneName, new TileCoord(-99, pointNumber), canAutosave, newFacingRot, fadeSpeed);
         }

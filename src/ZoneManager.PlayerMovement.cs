@@ -25,7 +25,7 @@ namespace Tactics
                 // The player's collision box is a square of half-width 0.4374 tiles around the
                 // tile center, so it is about 0.875 tiles wide. This leaves a small gap so the
                 // player can slide past tile edges without touching both neighbours.
-                float PLAYER_RADIUS = 0.4374f;
+                float PLAYER_RADIUS = Globals.PLAYER_SPECIAL_MOVE_COLLISION_RADIUS;
 
                 //local Player-specific variables, to make things easier to read:
                 Vector2 centerOffset = (Vector2.One * 0.5f);
@@ -715,13 +715,13 @@ namespace Tactics
                 checkForZoneBounds(ref pos);
                 Game1.currentGameState.zoneFogOfWar[Game1.currentGameState.currentZoneName][(int)pos.X, (int)pos.Y].known = true;
 
-                float maxRange = 14f + bonusMaxRange;
+                float maxRange = Globals.MAX_TILE_RANGE_TO_REVEAL_FOG + bonusMaxRange;
                 // The player casts rays every 2° (180 rays), while other sources cast every 45° (8
                 // rays) unless overridden.
                 float anglePerLook = 45;
                 if (actor != null)
                     if (actor.ID == Game1.currentGameState.playerActorID)
-                        anglePerLook = 2;
+                        anglePerLook = Globals.PLAYER_ANGLE_PER_REVEAL_FOG_DEGREES;
                 if (anglePerLookOverride != 0)
                     anglePerLook = anglePerLookOverride;
 
