@@ -60,7 +60,7 @@ namespace Tactics {
 
             // byAmount is added to the window size, and to the tabs, grids and borders below, so a
             // longer class grid pushes the whole lower half of the window down by the same amount.
-            classWindow = new Window(new Vector2(50, 50), new Vector2(436, 374) + byAmount, Globals.color_medGrey, Color.White, 2, true, true);
+            classWindow = new Window(new Vector2(50, 50), new Vector2(Globals.SIZE_X_CLASSWINDOW_EXPANDED, 374) + byAmount, Globals.color_medGrey, Color.White, 2, true, true);
             classWindow.visible = false;
             classWindow.borderSetTexture = "ui_stoneBorder";
             classWindow.outlineThickness = 2;
