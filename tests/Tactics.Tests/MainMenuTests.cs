@@ -24,5 +24,40 @@ namespace Tactics.Tests
                 Assert.Contains(n, names);
             Assert.True(InputManager.I.getMainMenuVisible());
         }
+
+        [Fact]
+        public void ADirectionKeyOnTheMainMenuPutsTheKeyboardCursorOnItsButtons()
+        {
+            game.Until(() => !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading);
+            if (InputManager.I.currentMode != InputManager.gameMode.mainMenu)
+                InputManager.I.handleUIPartInput("quitToMainMenu_lm", "quitToMainMenu", -1, "");
+            Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.mainMenu && !InputManager.I.loading
+                && InputManager.I.delay_preventInteraction <= 0));
+            var mainMenu = GameFixture.Field<Tactics.UI.Window>(InputManager.I, "mainMenu");
+            string expected = mainMenu.uiPartsDict["mainMenu_continue"].visible ? "mainMenu_continue" : "mainMenu_newGame";
+            bool cursorBefore = Globals.enableButtonCursor, keyboardBefore = Globals.prioritizeKeyboardControls;
+            try
+            {
+                // the options' keyboard control on, the cursor not yet on any button; Up, as the
+                // same press then moves the cursor on, and nothing lies above the top button
+                Globals.enableButtonCursor = true;
+                Globals.prioritizeKeyboardControls = true;
+                InputManager.I.buttonCursorMode = false;
+                InputManager.I.buttonCursor_button = null;
+                InputManager.I.buttonCursor_disableUntilNextUseRelease = false;
+                game.Press(Microsoft.Xna.Framework.Input.Keys.Up);
+                Assert.True(InputManager.I.buttonCursorMode);
+                Assert.NotNull(InputManager.I.buttonCursor_button);
+                Assert.Equal(expected, InputManager.I.buttonCursor_button.name);
+            }
+            finally
+            {
+                InputManager.I.buttonCursorMode = false;
+                InputManager.I.buttonCursor_button = null;
+                Globals.enableButtonCursor = cursorBefore;
+                Globals.prioritizeKeyboardControls = keyboardBefore;
+                game.Frames(1);
+            }
+        }
     }
 }
