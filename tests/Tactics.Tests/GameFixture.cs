@@ -43,6 +43,21 @@ namespace Tactics.Tests
         }
 
         /// <summary>
+        /// Back to the main menu from a game in progress, the way the escape menu's "main menu"
+        /// button does; false if the main menu never came up.
+        /// </summary>
+        public bool MainMenu()
+        {
+            Until(() => !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading, 600);
+            if (InputManager.I.currentMode != InputManager.gameMode.mainMenu)
+            {
+                InputManager.I.handleUIPartInput("quitToMainMenu_lm", "quitToMainMenu", -1, "");
+                Frames(1);
+            }
+            return Until(() => InputManager.I.currentMode == InputManager.gameMode.mainMenu && !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading, 600);
+        }
+
+        /// <summary>
         /// Starts a new game as the main menu's New Game button does, completes character creation
         /// through the chargen Done buttons and steps frames until the party stands in the starting
         /// zone in travel mode. From a game in progress it first goes back to the main menu the way
@@ -50,13 +65,7 @@ namespace Tactics.Tests
         /// </summary>
         public void NewGame()
         {
-            Until(() => !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading, 600);
-            if (InputManager.I.currentMode != InputManager.gameMode.mainMenu)
-            {
-                InputManager.I.handleUIPartInput("quitToMainMenu_lm", "quitToMainMenu", -1, "");
-                Frames(1);
-                Until(() => InputManager.I.currentMode == InputManager.gameMode.mainMenu && !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading, 600);
-            }
+            MainMenu();
             InputManager.I.handleUIPartInput("mainMenu_loadGame_lm", "mainMenu_newGame", -1, "newGame");
             if (!Until(() => InputManager.I.currentMode == InputManager.gameMode.chargen, 600))
                 throw new InvalidOperationException("new game never reached character creation");

@@ -14,10 +14,7 @@ namespace Tactics.Tests
         public void TheGameStartsIntoTheMainMenuWithItsButtons()
         {
             // Other tests may have left a game going: quit to the main menu as the escape menu does.
-            game.Until(() => !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading);
-            if (InputManager.I.currentMode != InputManager.gameMode.mainMenu)
-                InputManager.I.handleUIPartInput("quitToMainMenu_lm", "quitToMainMenu", -1, "");
-            Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.mainMenu && !InputManager.I.loading));
+            Assert.True(game.MainMenu());
             Assert.Equal(InputManager.gameMode.mainMenu, InputManager.I.currentMode);
             var names = GameFixture.Field<Tactics.UI.Window>(InputManager.I, "mainMenu").uiParts.Select(p => p.name).ToList();
             foreach (var n in new[] { "mainMenu_continue", "mainMenu_newGame", "mainMenu_options", "mainMenu_quit" })
@@ -28,11 +25,8 @@ namespace Tactics.Tests
         [Fact]
         public void ADirectionKeyOnTheMainMenuPutsTheKeyboardCursorOnItsButtons()
         {
-            game.Until(() => !InputManager.I.loading && Game1.currentGameMode != Game1.GameMode.Loading);
-            if (InputManager.I.currentMode != InputManager.gameMode.mainMenu)
-                InputManager.I.handleUIPartInput("quitToMainMenu_lm", "quitToMainMenu", -1, "");
-            Assert.True(game.Until(() => InputManager.I.currentMode == InputManager.gameMode.mainMenu && !InputManager.I.loading
-                && InputManager.I.delay_preventInteraction <= 0));
+            Assert.True(game.MainMenu());
+            Assert.True(game.Until(() => InputManager.I.delay_preventInteraction <= 0));
             var mainMenu = GameFixture.Field<Tactics.UI.Window>(InputManager.I, "mainMenu");
             string expected = mainMenu.uiPartsDict["mainMenu_continue"].visible ? "mainMenu_continue" : "mainMenu_newGame";
             bool cursorBefore = Globals.enableButtonCursor, keyboardBefore = Globals.prioritizeKeyboardControls;
