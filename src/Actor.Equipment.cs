@@ -1014,11 +1014,10 @@ namespace Tactics
                     if (activeEffects[c].durationIsWorldtimeDays)
                         if (!activeEffects[c].durationIsInRealtime)
                         {
-                            // The duration has already been reduced here, and daysPassed is
-                            // subtracted again in the check. For example, a duration of 2 with 1
-                            // day passed becomes 1, and 1 minus 1 is 0, so the effect is removed.
+                            // For example, a duration of 2 with 1 day passed becomes 1, so the
+                            // effect stays for one more day.
                             activeEffects[c].duration -= daysPassed;
-                            if (activeEffects[c].duration - daysPassed <= 0)
+                            if (activeEffects[c].duration <= 0)
                             {
                                 ActorValueEffect effectToRemove = activeEffects[c];
                                 if (activeEffects.Contains(effectToRemove)) activeEffects.Remove(effectToRemove);

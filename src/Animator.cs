@@ -474,14 +474,14 @@ namespace Tactics
         }
 
         /// <summary>
-        /// Returns the part's frame value, not a rotation; 0 is returned when the part has no
+        /// Returns the part's keyframe facing rotation offset; 0 is returned when the part has no
         /// keyframes.
         /// </summary>
         public float getBodyPartFacingRot(string part)
         {
             if (!animation.bodyPartKeyframes.ContainsKey(part))
                 return 0;//0 rotation indicates no override
-            return animation.bodyPartKeyframes[part][bodyPartKeyframeNums[part]].frame;
+            return animation.bodyPartKeyframes[part][bodyPartKeyframeNums[part]].facingRotOffset;
         }
 
         /// <summary>

@@ -2720,10 +2720,11 @@ namespace Tactics
         {
             if (!Globals.IntenseVisualEffectsEnabled && tint.color != Color.Black) return;
             // While a blocking tint is active, other tints, queued ones included, are dropped. The
-            // block lasts for the tint's fade-in plus duration.
+            // block starts when the tint is shown, after any delay, and lasts for its fade-in plus
+            // duration.
             if (preventOtherTints_timer > 0)
                 return;
-            if (tint.preventOtherTints)
+            if (tint.preventOtherTints && delay + tint.delay <= 0f)
                 preventOtherTints_timer = tint.duration + tint.fadeInTime;
             if (delay + tint.delay > 0f)
             {

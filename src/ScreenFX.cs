@@ -175,8 +175,8 @@ namespace Tactics
         }
 
         /// <summary>
-        /// The delay argument is not used; delay comes from cloneFrom. applyTintToUI and
-        /// preventOtherTints are not copied and stay false.
+        /// The delay argument is not used; delay comes from cloneFrom. applyTintToUI is not copied
+        /// and stays false.
         /// </summary>
         public ScreenTint(ScreenTint cloneFrom, float delay = 0)
         {
@@ -188,6 +188,7 @@ namespace Tactics
             this.delay = cloneFrom.delay;
             this.paletteOverride = cloneFrom.paletteOverride;
             this.darknessColor = cloneFrom.darknessColor;
+            this.preventOtherTints = cloneFrom.preventOtherTints;
         }
 
         public ScreenTint(Dictionary<string, string> v)

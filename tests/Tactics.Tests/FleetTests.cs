@@ -161,6 +161,22 @@ namespace Tactics.Tests
             Assert.Contains(flagship.crew, c => c.ID == "piratePrefab");
         }
 
+        [Fact]
+        public void AnEffectLastingTwoDaysOnACrewMemberAtSeaEndsAfterTheSecondDay()
+        {
+            sailOut();
+            Actor deckhand = ZoneManager.I.getActor("playerShip").crew.Single(c => c.ID == "deckhand1");
+            float hpMax = deckhand.getActorValue("HPMax");
+            deckhand.applyAVEffect(new ActorValueEffect("blessing", "HPMax", 5, 2) { durationIsWorldtimeDays = true });
+            Assert.Equal(hpMax + 5, deckhand.getActorValue("HPMax"));
+
+            // Each "time,24" task is a day at sea; the effect holds through the first.
+            Tasker.executeTask(new Task("time,24"), "playerShip");
+            Assert.Equal(hpMax + 5, deckhand.getActorValue("HPMax"));
+            Tasker.executeTask(new Task("time,24"), "playerShip");
+            Assert.Equal(hpMax, deckhand.getActorValue("HPMax"));
+        }
+
         /// <summary>
         /// Days pass (the "time" task) until the pirates, with no fleet at sea, spawn a new one; the
         /// faction tries its spawn 7 days in 10. Its flagship, once at sea.

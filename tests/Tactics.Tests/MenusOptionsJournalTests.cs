@@ -161,6 +161,26 @@ namespace Tactics.Tests
             Assert.False(journal.visible);
         }
 
+        [Fact]
+        public void ABlockingScreenTintPlayedAfterADelayShowsAndHoldsOffOtherTints()
+        {
+            game.NewGame();
+            ScreenTint black = Data.FXs["blackenScreen"].tint;
+            black.preventOtherTints = true;
+            try
+            {
+                // The screen-blackening effect, played a fifth of a second late, turns the world
+                // black when its delay is over.
+                Camera.addFXtoQueue("blackenScreen", true, 0.2f);
+                Assert.True(game.Until(() => Game1.worldTint == Microsoft.Xna.Framework.Color.Black, 60));
+
+                // While it shows, another tint is dropped.
+                Game1.camera.tintScreen(new ScreenTint(Microsoft.Xna.Framework.Color.Red, 0, 1));
+                Assert.Equal(Microsoft.Xna.Framework.Color.Black, Game1.worldTint);
+            }
+            finally { black.preventOtherTints = false; }
+        }
+
         static string JournalText()
         {
             return InputManager.I.journalWindow.uiPartsDict["text1"].text;
