@@ -201,10 +201,10 @@ namespace Tactics
                             {
                                 if (action.special.Contains(Action.specialProperty.autocastInCombat))
                                 {
-                                    // In combat, this branch casts at the caster's own tile and
+                                    // In combat, this branch casts at the selected tile and
                                     // clears the prepared state. It does not go through
                                     // executeSelectedAction.
-                                    ZoneManager.I.castAction(caster, actionID, caster.positionTC);
+                                    ZoneManager.I.castAction(caster, actionID, Game1.camera.tileSelectorPosition);
                                     clearPreparedAction();
                                     return;
                                 }

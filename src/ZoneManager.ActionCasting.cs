@@ -12,9 +12,11 @@ namespace Tactics {
             if (!realtime && delayUntilNextAction > 0f) {
                 // While an earlier action is still playing out in turn mode, the call is split
                 // into two queued entries, one that only casts and one that only executes, so
-                // visuals and effects replay in order once the delay ends.
-                actionsToBeExecuted.Add(new ActionExecution(origin, action, target, applyVisuals, true, false, "", originRotation));
-                actionsToBeExecuted.Add(new ActionExecution(origin, action, target, applyVisuals, false, true, "", originRotation));
+                // visuals and effects replay in order once the delay ends. A call without
+                // executeAfterCast (a charged action's cast-only pass) queues neither; its act
+                // timer casts and executes it later.
+                if (executeAfterCast) actionsToBeExecuted.Add(new ActionExecution(origin, action, target, applyVisuals, true, false, "", originRotation));
+                if (executeAfterCast) actionsToBeExecuted.Add(new ActionExecution(origin, action, target, applyVisuals, false, true, "", originRotation));
             } else {
                 delayUntilNextAction = 0f;
                 if (applyVisuals) {
@@ -36,7 +38,7 @@ namespace Tactics {
                         fxCounter++;
                     }
                     if (executeAfterCast) actionsToBeExecuted.Add(new ActionExecution(origin, action, target, applyVisuals, false, true, "", originRotation));
-                } else executeAction(origin, action, target, applyVisuals, originRotation);
+                } else if (executeAfterCast) executeAction(origin, action, target, applyVisuals, originRotation);
             }
         }
 
@@ -52,10 +54,10 @@ namespace Tactics {
             if (chargeTime > 0) if (!a.special.Contains(Action.specialProperty.requiresCasting) && !a.special.Contains(Action.specialProperty.requiresCharging)) castNotCharge = true;
             if (!getActor(caster.ID).isAbleToAct() && !a.special.Contains(Action.specialProperty.usableEvenWhenCantAct) && !castNotCharge) return;
             if (!realtime && delayUntilNextAction > 0f) {
-                // Same split as the tile overload: the cast-only entry is queued only when
-                // execution should follow, while the execute entry is always queued.
+                // Same split as the tile overload: both entries are queued only when execution
+                // should follow.
                 if (executeAfterCast) actionsToBeExecuted.Add(new ActionExecution(ref itemToUse, caster, actionID, target, applyVisuals, true, false, ""));
-                actionsToBeExecuted.Add(new ActionExecution(ref itemToUse, caster, actionID, target, applyVisuals, false, true, ""));
+                if (executeAfterCast) actionsToBeExecuted.Add(new ActionExecution(ref itemToUse, caster, actionID, target, applyVisuals, false, true, ""));
             }
             else {
                 bool delayActions = true;
@@ -351,10 +353,9 @@ namespace Tactics {
         }
 
         public void queueNextAction(Actor caster, string action, List<TileCoord> target, bool applyVisuals = true, string animationOverride = "") {
-            // An empty action leaves nextAction unchanged, but the next line still looks it up in
-            // Data.actions.
+            // An empty action leaves nextAction unchanged.
             if(action != "") caster.state.nextAction = new ActionExecution(caster, action, target, applyVisuals, true, true, animationOverride);
-            if (Data.actions[action].requiredWeaponElement != Element.none)
+            if (action != "" && Data.actions[action].requiredWeaponElement != Element.none)
                 caster.state.nextAction.assignItemToUse(caster.getWeapon(Element.none));
         }
 

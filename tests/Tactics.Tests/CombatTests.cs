@@ -155,6 +155,64 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void AChargedActionUsedWhileAnEarlierOnePlaysOutWaitsForItsTimer()
+        {
+            Actor bandit = startFight(true);
+            waitForPartyTurn();
+            Actor player = ZoneManager.I.getActor("player");
+
+            // An empty action, as an actor without a weapon or unarmed action uses: nothing is queued.
+            player.useAction("", bandit.positionTC);
+            Assert.Null(player.state.nextAction);
+
+            // Throw Stone with a charge time of two turns, used as a reaction uses it while an
+            // earlier action still plays out: the act timer alone executes it, nothing now.
+            Formula chargeTime = Data.actions["throwStone"].chargeTime;
+            Data.actions["throwStone"].chargeTime = new Formula(2f);
+            try
+            {
+                ZoneManager.I.delayUntilNextAction = 1f;
+                ZoneManager.I.castAction(new ActionExecution(player, "throwStone", bandit.positionTC, true, true), false);
+                Assert.Equal(0, ZoneManager.I.getNumOf_actionsToBeExecuted("player", "throwStone"));
+                Assert.Single(ZoneManager.I.z.actTimers, t => t.actionToBeExecuted != null && t.actionToBeExecuted.action == "throwStone");
+            }
+            finally
+            {
+                Data.actions["throwStone"].chargeTime = chargeTime;
+                ZoneManager.I.z.actTimers.RemoveAll(t => t.actionToBeExecuted != null && t.actionToBeExecuted.action == "throwStone");
+                ZoneManager.I.actionsToBeExecuted.RemoveAll(e => e.action == "throwStone");
+            }
+        }
+
+        [Fact]
+        public void AnAutocastAbilityInCombatStrikesTheTileAheadOfTheCaster()
+        {
+            Actor bandit = startFight(true);
+            Actor player = ZoneManager.I.getActor("player");
+            for (int i = 0; i < 10 && ZoneManager.I.currentTurn != "player"; i++)
+            {
+                waitForPartyTurn();
+                if (ZoneManager.I.currentTurn != "player") endTurn(ZoneManager.I.currentTurn);
+            }
+            waitForPartyTurn();
+            Assert.Equal("player", ZoneManager.I.currentTurn);
+
+            // Throw Stone made an autocast ability; the player faces the bandit and the mouse is
+            // off the red area, so the throw goes to the farthest red tile straight ahead.
+            Data.actions["throwStone"].special.Add(Action.specialProperty.autocastInCombat);
+            try
+            {
+                player.lookAt(bandit.position);
+                InputManager.I.tcMouse = new TileCoord(-1, -1);
+                InputManager.I.handleUIPartInput("quickslot_classAbilities_lm", "throwStone", -1, "player");
+                ActionExecution thrown = ZoneManager.I.actionsToBeExecuted.Last(e => e.action == "throwStone");
+                TileCoord ahead = TileCoord.getFacingDirectionOfRot(player.facingRot);
+                Assert.Contains(thrown.target[0], Enumerable.Range(1, 13).Select(i => player.positionTC + ahead * i));
+            }
+            finally { Data.actions["throwStone"].special.Remove(Action.specialProperty.autocastInCombat); }
+        }
+
+        [Fact]
         public void SlashDoesTheDamageOfTheGlobalFormulaItCalls()
         {
             // 01_actions.txt: [GlobalFormula] weaponHit is 2+c:rank*2, Slash's magnitude 0-d:weaponHit.
