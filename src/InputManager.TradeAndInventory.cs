@@ -242,9 +242,9 @@ namespace Tactics
                 confirmMessage += " (" + quantity + ")<n=>";
                 showSliderWindowName = "sellItem_slider";
                 (confirmWindow.uiPartsDict["confirmSlider"] as UISlider).IDnum = slot;
-                (confirmWindow.uiPartsDict["confirmSlider"] as UISlider).num = quantity;
                 (confirmWindow.uiPartsDict["confirmSlider"] as UISlider).min = minimumSellQuantityByContainer;
                 (confirmWindow.uiPartsDict["confirmSlider"] as UISlider).max = c.items[slot].quantity;
+                (confirmWindow.uiPartsDict["confirmSlider"] as UISlider).num = quantity;
             }
             buySellItem_quantity = quantity;
             // Same one-line layout fix as in tryToBuyAnItem.

@@ -568,9 +568,8 @@ namespace Tactics {
             // height
             int previousHeight = ZoneManager.I.z.tiles[tcMouse.X, tcMouse.Y].height;
             // The old height is captured first so the undo lists can restore it. The new height is
-            // written even when the terrain ID already matches, so painting the same terrain still
-            // reshapes the tile.
-            ZoneManager.I.z.tiles[tcMouse.X, tcMouse.Y].height = buildMode_height;
+            // written below even when the terrain ID already matches, so painting the same terrain
+            // still reshapes the tile.
             bool didHeightChange = previousHeight != buildMode_height;
 
             // real tile change
@@ -584,6 +583,7 @@ namespace Tactics {
                     recentlyChangedTiles.Add(tcMouse);
                     recentlyChangedTileIDs.Add(ZoneManager.I.z.tiles[tcMouse.X, tcMouse.Y].terrainTypeID);
                     recentlyChangedTileHeights.Add(previousHeight);
+                    ZoneManager.I.z.tiles[tcMouse.X, tcMouse.Y].height = buildMode_height;
                     // The last argument is true only for brushes smaller than 8. Larger strokes
                     // pass false for every tile they touch.
                     ZoneManager.I.changeTileToNewTerrainType(tcMouse.X, tcMouse.Y, ZoneManager.I.z, buildID, didHeightChange, build_brushSize < 8);

@@ -902,21 +902,21 @@ namespace Tactics.UI
         /// <param name="dontEncircleThisActor">The actor ID that should not be encircled.</param>
         public void beginEncirclingActor(string dontEncircleThisActor)
         {
-            // Encircling is skipped for the excluded actor, and that actor is restored as the
-            // window's actor.
+            // Encircling is skipped for the excluded actor, and that actor stays the window's
+            // actor.
             if (actorID != dontEncircleThisActor) actorIDToEncircle = actorID;
             else stopEncirclingActor();
         }
 
         public void stopEncirclingActor()
-        { actorID = actorIDToEncircle; actorIDToEncircle = ""; }
+        { if (actorIDToEncircle != "") actorID = actorIDToEncircle; actorIDToEncircle = ""; }
 
         public void setListMode(bool listMode)
         {
             // The flag is set to the opposite value and then toggled, so the window ends in the
-            // requested mode. If the sack is drawn, the toggle returns early and the inverted flag
-            // stays.
-            this.listMode = !listMode;
+            // requested mode. If the sack is drawn, the flag is left alone, as the toggle returns
+            // early and sacks stay in grid mode.
+            if (!drawSack) this.listMode = !listMode;
             toggleListMode();
         }
 

@@ -47,9 +47,9 @@ namespace Tactics.UI
 			this.numbersOnly_maximum = numbersOnly_maximum;
 
 			// Sanitize before storing so the first display already has clamps, char limit and
-			// filename rules applied; prevText keeps the raw text as given.
+			// filename rules applied; prevText keeps the same sanitized text to fall back to.
 			storedText = sanitizeText(text);
-			prevText = text;
+			prevText = storedText;
 
 			// Two spaces pad the title so the measured offset below leaves a gap before the typed
 			// text.

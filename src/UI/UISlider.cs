@@ -82,14 +82,14 @@ namespace Tactics.UI {
 			else
 				size = new Vector2(18, sizeXY);
 			
-			//set num
-			num = startAt;
-			
 			this.action = action;
 			
 			//set min and max
 			this.min = min;
 			this.max = max;
+
+			//set num, clamped to the min and max just set
+			num = startAt;
 
 			//set text variables
 			text = text;

@@ -250,7 +250,7 @@ namespace Tactics.Tests
         }
 
         [Fact]
-        public void UndoPutsBackThePaintedTileAndTheBrushStaysWithinItsRange()
+        public void UndoPutsBackThePaintedTileAndTheBrushStaysWithinItsRangeAndLeavesTilesAloneWhileAnItemIsHeld()
         {
             enterBuildMode();
             try
@@ -269,9 +269,20 @@ namespace Tactics.Tests
                 im.handleUIPartInput("undoZoneChange_lm", "");
                 Assert.Equal(before, ZoneManager.I.z.tiles[tc.X, tc.Y].terrainTypeID);
                 game.Frames(1);
+
+                // While an item is held the brush changes nothing, the tile's height included
+                // (it was raised with no undo entry).
+                int height = ZoneManager.I.z.tiles[tc.X, tc.Y].height;
+                typeof(InputManager).GetField("buildMode_height", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(im, height + 3);
+                im.handleUIPartInput("assignItem_lm", "potion");
+                paintUnderMouse();
+                Assert.Equal(height, ZoneManager.I.z.tiles[tc.X, tc.Y].height);
+                Assert.Equal(before, ZoneManager.I.z.tiles[tc.X, tc.Y].terrainTypeID);
             }
             finally
             {
+                im.heldItems.removeItem();
+                typeof(InputManager).GetField("buildMode_height", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(im, 0);
                 im.changeMode(InputManager.gameMode.travel);
             }
         }

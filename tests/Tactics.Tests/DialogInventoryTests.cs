@@ -191,6 +191,26 @@ namespace Tactics.Tests
             Assert.Equal(0, GS.stashInventory.numOfItem("sword_iron"));
         }
 
+        // Fault: the sale's slider took the quantity before its bounds for this sale were set, so
+        // it was clamped to the last slider's bounds and did not show the 40 being sold.
+        [Fact]
+        public void SellingAHeldStackStartsTheSliderAtTheWholeStack()
+        {
+            TalkToMerchant();
+            Choose("I have things to sell.");
+            IM.heldItems.addItem(new Item("cloth", 40));
+            int gp = GS.money, pay = (int)IM.heldItems.items[0].getSellPrice(40, false, false);
+            ClickSlot(WindowOf(ZoneManager.I.getActor("merchant1").inventory), 0); // released over the merchant
+            UIPart slider = IM.confirmWindow.uiPartsDict["confirmSlider"];
+            Assert.True(slider.visible);
+            Assert.Equal(40f, (float)slider.GetType().GetProperty("num").GetValue(slider));
+
+            Press(ConfirmYes());
+            game.Frames(2);
+            Assert.Equal(gp + pay, GS.money);
+            Assert.Equal(0, IM.heldItems.numOfItem());
+        }
+
         // Fault: Esc in a dialog threw on a reply without a requirement (fReq null) instead of
         // taking the Goodbye reply.
         [Fact]
