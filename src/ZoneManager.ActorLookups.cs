@@ -16,9 +16,8 @@ namespace Tactics
                 for (int y = topLeft.Y; y <= btmRight.Y; y++)
                 {
                     t = new TileCoord(x, y);
-                    // Clamping can map several out-of-range coordinates onto the same edge tile,
-                    // so actors on the zone border can be added more than once.
-                    t.checkForBounds(z.sizeX, z.sizeY);
+                    // Coordinates outside the zone are skipped, so no edge tile is read twice.
+                    if (t.checkForBounds(z.sizeX, z.sizeY)) continue;
                     // getActorIDAt returns a single actor, preferring a standing one, so only one
                     // actor per tile is collected here. The radius overload collects every actor
                     // present.
@@ -39,9 +38,9 @@ namespace Tactics
                 for (int y = tc.Y - radius; y <= tc.Y + radius; y++)
                 {
                     t = new TileCoord(x, y);
-                    t.checkForBounds(z.sizeX, z.sizeY);
-                    // The square loop is trimmed to the radius by tile distance. Clamped border
-                    // tiles can repeat, so duplicate actors are possible here too.
+                    if (t.checkForBounds(z.sizeX, z.sizeY)) continue;
+                    // The square loop is trimmed to the radius by tile distance. Coordinates
+                    // outside the zone are skipped, so border actors are not repeated.
                     if (t.distanceInTiles(tc) <= radius)
                     {
                         List<string> actorIDsAt = getActorIDsAt(t);
@@ -344,9 +343,8 @@ namespace Tactics
         }
         public static TileCoord getClosestTCInStraightLine(TileCoord origin, TileCoord goal, int numTilesFromStraightLineAllowed = 0)
         {
-            // origin is returned itself rather than a copy, so the caller's origin coordinates
-            // change whenever a snap happens.
-            TileCoord returnTC = origin;
+            // A copy of origin is returned, so the caller's origin is left as it was.
+            TileCoord returnTC = new TileCoord(origin);
             // The tile snaps onto the goal's column when X is the smaller gap and within the
             // allowance, and otherwise onto the goal's row when the Y gap is within it. If neither
             // holds, origin comes back unchanged.

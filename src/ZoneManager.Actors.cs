@@ -340,13 +340,13 @@ namespace Tactics
             if (theZone.actors.ContainsKey(actor.ID))
             {
                 // On a replace, the new actor takes over the old actor's position, and the old one
-                // is removed at once so the ID slot is free. The new actor itself is not added in
-                // this call.
+                // is removed at once so the ID slot is free for the new actor.
                 if (replaceExistingActor)
                 {
                     actor.position = theZone.actors[actor.ID].position;
 
                     removeActor(actor.ID, true, false);
+                    addActor(actor, addActorNOW);
                 }
                 else Game1.debug_error("Actor '" + actor.ID + "' already exists!");
             }

@@ -368,10 +368,8 @@ namespace Tactics
                             //get rid of any born-with weapons
                             for (int j = 0; j < summoned.inventory.items.Length; j++)
                             {
-                                // The check is for non-weapon items, even though the comment above
-                                // mentions weapons.
                                 if (summoned.inventory.items[j] != null)
-                                    if (!summoned.inventory.items[j].isOfCategory(ItemType.ItemCategory.weapon))
+                                    if (summoned.inventory.items[j].isOfCategory(ItemType.ItemCategory.weapon))
                                         summoned.unequipItem(j, -1, false, false, false);
                             }
                         }

@@ -354,7 +354,7 @@ namespace Tactics
             }
 
                 //Don't attempt to put a character plainly dead or totally drained of ap/hp into the zone ever
-            if (Game1.currentGameState.playerActorID != "") if (getActor(Game1.currentGameState.playerActorID, false).incapacitated) { foreach (Actor a in Game1.currentGameState.partyActors) if (!a.incapacitated) { InputManager.I.changePlayerActor(a.ID, true); return; } }
+            if (Game1.currentGameState.playerActorID != "") if (getActor(Game1.currentGameState.playerActorID, false).incapacitated) { foreach (Actor a in Game1.currentGameState.partyActors) if (!a.incapacitated) { InputManager.I.changePlayerActor(a.ID, true); break; } }
             InputManager.I.refresh_party_charSelectWindow();
             // Weather is cleared on each zone change; otherwise it would carry over to every later
             // zone.
@@ -444,6 +444,9 @@ namespace Tactics
     
             for (int x = topLeft.X; x <= btmRight.X; x++)  { for (int y = topLeft.Y; y <= btmRight.Y; y++) {  //from the special zone to the merging zone
                     TileCoord tcM = new TileCoord(x + position.X, y + position.Y);  TileCoord tcS = new TileCoord(x, y);
+                    // The tile copied from: the special zone's own tile, or the shifted tile of
+                    // the current zone when copying the other way.
+                    TileCoord tcF = mergeSpecialZoneOntoCurrentZone ? tcS : tcM;
                     // Target tiles outside the map are skipped.
                     if (checkForZoneBounds(ref tcM)) continue;
 
@@ -452,11 +455,11 @@ namespace Tactics
                     bool mergeOntoTile = false;
                     // Opaque, non-reflective terrain is copied; see-through terrain such as
                     // "bgNothing" leaves the tile below as it is.
-                    if (!(!Data.terrainTypes[fromZone.tiles[x, y].terrainTypeID].transparent && !Data.terrainTypes[fromZone.tiles[x, y].terrainTypeID].showBackground) || Data.terrainTypes[fromZone.tiles[x, y].terrainTypeID].reflective) mergeOntoTile = true;//if it's non-opaque
+                    if (!(!Data.terrainTypes[fromZone.tiles[tcF.X, tcF.Y].terrainTypeID].transparent && !Data.terrainTypes[fromZone.tiles[tcF.X, tcF.Y].terrainTypeID].showBackground) || Data.terrainTypes[fromZone.tiles[tcF.X, tcF.Y].terrainTypeID].reflective) mergeOntoTile = true;//if it's non-opaque
                     // With mergeAllReflectiveTerrain, reflective tiles are copied as well.
-                    if (mergeAllReflectiveTerrain) if (Data.terrainTypes[fromZone.tiles[x, y].terrainTypeID].reflective) mergeOntoTile = false; //if it's reflective and we're merging all reflective terrain, definitely merge onto it
+                    if (mergeAllReflectiveTerrain) if (Data.terrainTypes[fromZone.tiles[tcF.X, tcF.Y].terrainTypeID].reflective) mergeOntoTile = false; //if it's reflective and we're merging all reflective terrain, definitely merge onto it
                     // This setting copies every tile except "bgNothing".
-                    if (overwriteAllTerrainExcept_bgNothing) if (fromZone.tiles[x,y].terrainTypeID != "bgNothing") mergeOntoTile = false; 
+                    if (overwriteAllTerrainExcept_bgNothing) if (fromZone.tiles[tcF.X, tcF.Y].terrainTypeID != "bgNothing") mergeOntoTile = false; 
                     if (!mergeOntoTile)
                     {
                         if (mergeSpecialZoneOntoCurrentZone) changeTileToNewTerrainType(tcM.X, tcM.Y, toZone, fromZone.tiles[x, y].terrainTypeID, false, false);
@@ -466,7 +469,7 @@ namespace Tactics
                     if (!mergeOntoTile & destroyPreviousItems)//Clear all previous items if we're destroying previous items
                     {
                         if (mergeSpecialZoneOntoCurrentZone) removeItems(tcM);
-                        else { if (!toZone.checkForZoneBounds(tcM)) toZone.tiles[tcM.X, tcM.Y].clearItems(); }
+                        else { if (!toZone.checkForZoneBounds(tcS)) toZone.tiles[tcS.X, tcS.Y].clearItems(); }
                     }
 
                     //Add all items on that tile to the zone. Duplicate them first to avoid memory reference conflicts.

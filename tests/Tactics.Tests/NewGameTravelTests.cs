@@ -69,6 +69,19 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void AZoneChangeWithTheLeaderKnockedOutGoesOnWithAStandingMember()
+        {
+            game.NewGame();
+            Actor leader = ZoneManager.I.getPlayer();
+            leader.becomeIncapped();
+            Assert.True(Tasker.executeTask(new Task("travel_point,zField1,0")));
+            Assert.True(game.Until(() => ZoneManager.I.z.ID == "zField1" && !InputManager.I.loading
+                && Game1.currentGameMode != Game1.GameMode.Loading, 900));
+            Assert.NotEqual(leader.ID, Game1.currentGameState.playerActorID);
+            Assert.False(ZoneManager.I.getPlayer().incapacitated);
+        }
+
+        [Fact]
         public void AMathTextTagWithoutATargetTileGivesItsValue()
         {
             // The travel window's month text, <math=m:time_month>, is worked out with no actor and no tile.

@@ -70,6 +70,46 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void AnAreaCopiedOutOfTheZoneIsJudgedByTheTilesItCopies()
+        {
+            game.NewGame();
+            ZoneManager zm = ZoneManager.I;
+            string corner = zm.z.tiles[0, 0].terrainTypeID;
+            // A see-through terrain, as a mod defines it; the copy leaves such tiles out.
+            DataManager.readInTextFileData("[TerrainType] ID=bgNothing; name=Nothing; sprite=8; R=1; G=2; B=3; transparent=True;", true);
+            ZoneManager.SpecialZone sz = null;
+            try
+            {
+                zm.changeTileToNewTerrainType(0, 0, zm.z, "bgNothing");
+                zm.changeTileToNewTerrainType(5, 5, zm.z, "c_sand1");
+                // As the build mode's grab copies tile (5,5) out into a new one-tile zone.
+                sz = zm.addSpecialZone(new Zone("grabZone", 1, 1, "c_dirt1"));
+                sz.position = new Vector2(5, 5);
+                zm.mergeSpecialZone(sz, TileCoord.Zero, TileCoord.Zero, true, false, false, true, true);
+                Assert.Equal("c_sand1", sz.zone.tiles[0, 0].terrainTypeID);
+            }
+            finally
+            {
+                zm.specialZones.Remove(sz);
+                zm.changeTileToNewTerrainType(0, 0, zm.z, corner);
+                TerrainType t = Data.terrainTypes["bgNothing"];
+                Data.terrainTypes.Remove(t.ID); Data.terrainTypes_array[t.IDnum] = null; Data.terrainTypesByColor.Remove(t.color);
+            }
+        }
+
+        [Fact]
+        public void EnemyMoraleReachesAnActorOnTheZoneCornerOnce()
+        {
+            game.NewGame();
+            Actor merchant = ZoneManager.I.getActor("merchant1");
+            Assert.True(InputManager.I.talkToActor("merchant1"));
+            merchant.positionTC = TileCoord.Zero;
+            float before = merchant.getActorValue("morale");
+            Assert.True(Run("enemyMoraleUp,1"));
+            Assert.Equal(before + 1, merchant.getActorValue("morale"));
+        }
+
+        [Fact]
         public void DialogNodeTasksSteerTheTalk()
         {
             game.NewGame();

@@ -41,6 +41,43 @@ namespace Tactics.Tests
         }
 
         [Fact]
+        public void ACloneSummonLeavesTheCastersWeaponsBehind()
+        {
+            game.NewGame();
+            ZoneManager zm = ZoneManager.I;
+            Actor player = zm.getPlayer();
+            // The leader holds an iron sword (slot 0) and a potion (slot 3).
+            Assert.True(player.inventory.items[0].isOfCategory(ItemType.ItemCategory.weapon));
+            Assert.Equal("potion", player.inventory.items[3].ID);
+            zm.tileAffecterTimers.Add(new ZoneManager.TileAffecterTimer(player.positionTC + new TileCoord(2, 0),
+                new ActorValueAffecter("summonActor_clone", "0", "-2", "100"), 0, player));
+            Assert.True(game.Until(() => zm.z.actors.Keys.Any(id => id.StartsWith(player.ID + "_clone")), 60));
+            Actor clone = zm.z.actors.Values.Single(a => a.ID.StartsWith(player.ID + "_clone"));
+            Assert.Null(clone.inventory.items[0]);
+            Assert.Equal("potion", clone.inventory.items[3].ID);
+            Assert.NotNull(player.inventory.items[0]);
+        }
+
+        [Fact]
+        public void ZoneLookupsLeaveTheirInputAndAReplacedActorStaysInTheZone()
+        {
+            game.NewGame();
+            ZoneManager zm = ZoneManager.I;
+            // A snap onto the goal's row gives a new tile; the origin passed in keeps its place.
+            TileCoord origin = new TileCoord(3, 5);
+            Assert.Equal(new TileCoord(8, 5), ZoneManager.getClosestTCInStraightLine(origin, new TileCoord(8, 6), 1));
+            Assert.Equal(new TileCoord(3, 5), origin);
+
+            // The merchant replaced by a new actor of the same ID, which takes her place.
+            Actor old = zm.getActor("merchant1");
+            Actor replacement = Actor.cloneActor(old, old.ID);
+            replacement.position = Microsoft.Xna.Framework.Vector2.Zero;
+            zm.addActor(replacement, true, true);
+            Assert.Same(replacement, zm.getActor("merchant1"));
+            Assert.Equal(old.positionTC, replacement.positionTC);
+        }
+
+        [Fact]
         public void SpecialZoneIsSetDownWhereToldAndTakesTheActorOnItsTravelPoint()
         {
             game.NewGame();
